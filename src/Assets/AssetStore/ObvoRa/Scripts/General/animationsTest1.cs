@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class animationsTest1 : MonoBehaviour {
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class Clock_v : MonoBehaviour {
+	
+	public float speed;
+	
+	private CSGauge rpmGauge;
+	
+	private void SetInterfaceState( bool state )
+	{
+		rpmGauge.gameObject.SetActive( state );
+	}
+	
+	void Start()
+	{
+		if( ContentInterfaceManager.use != null )
+		{
+			SetupGauge();
+		}
+		
+		MechanicalInterfaceState mis = gameObject.AddComponent< MechanicalInterfaceState >();
+		mis.mainGauge = rpmGauge;
+		mis.SetState = SetInterfaceState;
+	}
+	
+	void SetupGauge()
+	{
+		rpmGauge = ContentInterfaceManager.use.AddGauge();
+		
+		rpmGauge.gaugeName = "Clock-Input";
+		rpmGauge.allowManualChange = true;
+		rpmGauge.prependWith = "Speed: ";
+		rpmGauge.postpendWith = "x";
+		rpmGauge.significanDigits = 1;
+		rpmGauge.gaugeColor = Color.red;
+		rpmGauge.transform.localPosition = new Vector3( 64f, 32f, 0f );
+		rpmGauge.maxVal = 10f;
+		rpmGauge.minVal = 0f;
+	}
+	
+	void Update()
+	{
+		if( rpmGauge != null )
+		{
+			speed = rpmGauge.value;
+		}
+		Clock_m.speed = speed;	
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class CADataContainer : MonoBehaviour {
+    public CAData myData;//xmlable
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HighlightColor : MonoBehaviour 
+{
+	public Color defaultHoverColor = Color.yellow;
+}

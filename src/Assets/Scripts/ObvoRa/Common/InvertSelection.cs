@@ -1,0 +1,10 @@
+using UnityEngine;
+using PelteTo;
+using ObvoRa;
+
+public class InvertSelection : MonoBehaviour 
+{	
+	void OnClick()
+	{	
+	}
+}

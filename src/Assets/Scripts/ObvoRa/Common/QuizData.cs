@@ -1,0 +1,8 @@
+using UnityEngine;
+using PelteTo;
+
+public class QuizData
+{
+	public string buttonText = string.Empty;
+	public LandmarkData landmarkData;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using ObvoRa;
+using PelteTo;
+using Command;
+
+public class SelectAll : MonoBehaviour 
+{
+	void OnClick()
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+
+public class HelicalGears_m
+{
+    private static float _rpm = 0;
+    public static float rpm
+    {
+        get { return _rpm; }
+        set
+        {
+            if (value != _rpm)
+            {
+                _rpm = value;
+                TriggerVaraibleChange();
+            }
+        }
+    }
+
+    public static float desiredRPM = 0;
+    public delegate void EventHandler();
+    public static event EventHandler VariableChange;
+
+    private static void TriggerVaraibleChange()
+    {
+        if (VariableChange != null)
+        {
+            VariableChange();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class NestedExpando_CollapsibleItem:NestedExpando {
+	private void OnClick() {
+		isExpanded = !isExpanded;
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class HandleSaveAsButtonEnabled : MonoBehaviour {
+
+	SetAllButtonsEnabledState myButton;
+
+	void Start () {
+		myButton = GetComponent<SetAllButtonsEnabledState>();
+		PelteTo.SessionManager.use.OnSessionParametersChange += HandleOnSessionParametersChange;
+		HandleOnSessionParametersChange();
+	}
+
+	void HandleOnSessionParametersChange ()
+	{
+		myButton.SetButtonsEnabled (PelteTo.SessionManager.use.sessionCanBeSavedAs);
+	}
+	}

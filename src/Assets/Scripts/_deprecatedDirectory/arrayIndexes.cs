@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ArrayIndexes {
+
+	public int[] indexes;
+}

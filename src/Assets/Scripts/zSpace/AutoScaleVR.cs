@@ -1,0 +1,6 @@
+using UnityEngine;
+using PelteTo;
+
+public class AutoScaleVR : MonoBehaviour {
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using zSpace.zView;
+
+public class zViewKeyboardAndDebugUI : MonoBehaviour
+{
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class Turbo_v : MonoBehaviour 
+{
+	CSGauge	rpmGauge;
+
+	void SetInterfaceState(bool state)
+	{
+		rpmGauge.gameObject.SetActive(state);
+	}
+
+	void Start () 
+	{
+		SetupGauge();
+
+		MechanicalInterfaceState interfaceState = gameObject.AddComponent<MechanicalInterfaceState>();
+		interfaceState.mainGauge = rpmGauge;
+		interfaceState.SetState = SetInterfaceState;
+	}
+
+	void SetupGauge()
+	{
+		rpmGauge = ContentInterfaceManager.use.AddGauge();
+		
+		rpmGauge.gaugeName = "input";
+		rpmGauge.allowManualChange = true;
+		rpmGauge.prependWith = string.Empty;
+		rpmGauge.postpendWith = " [RPM]";	
+		rpmGauge.significanDigits = 1;
+		rpmGauge.gaugeColor = Color.red;
+		rpmGauge.transform.localPosition = new Vector3(64, 32, 0);
+		rpmGauge.maxVal = 100;
+		rpmGauge.minVal = 0;
+	}
+
+	void Update () 
+	{
+		Turbo_m.desiredRPM = rpmGauge.value;
+	}
+}

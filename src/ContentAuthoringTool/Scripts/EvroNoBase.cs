@@ -1,0 +1,9 @@
+public class EvroNoBase
+{
+    public EvroNoBase()
+    {
+    }
+
+    public int Status { get; set; }
+    public string Message { get; set; }
+}

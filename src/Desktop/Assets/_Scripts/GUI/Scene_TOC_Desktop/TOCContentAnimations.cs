@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TOCContentAnimations : MonoBehaviour {
+	
+	//------------------------------------------------------------
+	public void Sobuku()
+	{
+		Destroy (gameObject);
+	}
+}

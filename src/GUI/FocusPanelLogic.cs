@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace FocusPanelLogic {
+	public class ShowDock : MonoBehaviour {
+
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class DCMotor_m {
+
+    private static float _rpm = 0;
+    public static float rpm
+    {
+        get { return _rpm; }
+        set
+        {
+            if (value != _rpm)
+            {
+                _rpm = value;
+                TriggerVaraibleChange();
+            }
+        }
+    }
+
+    public static float desiredRPM;
+
+    public delegate void EventHandler();
+    public static event EventHandler VariableChange;
+
+    static void TriggerVaraibleChange()
+    {
+        if (VariableChange != null)
+        {
+            VariableChange();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ManageAnatomyChunk : MonoBehaviour {
+
+	public string chunkName;
+}

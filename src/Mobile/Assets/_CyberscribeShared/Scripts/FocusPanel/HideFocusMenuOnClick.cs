@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HideFocusMenuOnClick : MonoBehaviour 
+{
+	void OnClick()
+	{
+		NotificationCenter.DefaultCenter().PostNotification(this, "HideFocusPanel");
+	}
+}

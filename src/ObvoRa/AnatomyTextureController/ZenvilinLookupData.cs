@@ -1,0 +1,6 @@
+public class ZenvilinLookupData
+{
+	public string zenvilinTextureName = string.Empty;
+	public string textureName = string.Empty;
+	public string localPath = string.Empty;
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using PelteTo;
+
+
+public class SaveAs_SetTitle : MonoBehaviour {
+
+	UIInput myInput;
+	
+	void Awake()
+	{
+		myInput = GetComponent<UIInput>();
+	}
+	
+	// Use this for initialization
+	void OnEnable () 
+	{
+		myInput.value = SessionManager.use.currentSessionTitle;
+		myInput.label.text = SessionManager.use.currentSessionTitle;
+		EventDelegate.Add(myInput.onChange, SetDiscription);
+		EventDelegate.Add(myInput.onSubmit, SetDiscription);
+
+
+	}
+	
+	void OnDisable()
+	{
+		EventDelegate.Remove(myInput.onChange, SetDiscription);
+		EventDelegate.Remove(myInput.onSubmit, SetDiscription);
+	}
+	
+	void SetDiscription()
+	{
+		SessionManager.use.currentSessionTitle = myInput.value;
+	}
+}

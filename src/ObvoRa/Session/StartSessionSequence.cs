@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ObvoRa
+{
+	public class StartSessionSequence : MonoBehaviour 
+	{
+		
+	}
+}

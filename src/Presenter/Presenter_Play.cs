@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Presenter_Play : MonoBehaviour
+{
+
+}

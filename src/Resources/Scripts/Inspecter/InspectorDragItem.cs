@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class InspectorDragItem : MonoBehaviour 
+{
+ 	void OnDrag(Vector2 delta) 
+	{
+		if(InspectorWidgetScrollContainer.use != null)
+			InspectorWidgetScrollContainer.use.DragList( delta.x );
+	}
+}

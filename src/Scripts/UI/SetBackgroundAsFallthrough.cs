@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SetBackgroundAsFallthrough : MonoBehaviour {
+
+	void Start () {
+		UICamera.fallThrough = gameObject;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace CAS3Api
+{
+    public class BucketEntry
+    {
+        public string Key;
+        public DateTime LastModified;
+        public int Size;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class EscapeToQuit : MonoBehaviour {
+
+	void Update () {
+
+        if (Input.GetKeyUp(KeyCode.Escape))
+            ApplicationQuitController.use.RequestApplicationQuit();
+	}
+}

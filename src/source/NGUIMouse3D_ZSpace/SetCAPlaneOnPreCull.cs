@@ -1,0 +1,11 @@
+using UnityEngine;
+using PelteTo;
+
+public class SetCAPlaneOnPreCull : MonoBehaviour
+{
+    void OnPreCull()
+    {
+        CADisplayPlane.use.UpdateDisplay();
+    }
+
+}
