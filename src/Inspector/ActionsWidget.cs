@@ -39,7 +39,7 @@ namespace BrideDor {
 			if (bg != null) {
 				UISprite bgSprite = bg.GetComponent<UISprite> ();
 
-				if (ProductManager.use.product != productType.CyberTools)
+				if (ProductManager.use.product != ProductManager.Product.CyberTools)
 					bgSprite.color = Color.green;
 				else
 					bgSprite.color = Color.red;

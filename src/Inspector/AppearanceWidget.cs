@@ -47,7 +47,7 @@ namespace BrideDor {
 			slider.OnSliderThumbPress += OnSliderThumbPress;
 		}
 
-		public void AddSwatch (Color color, string tooltip, bool isOutlined)
+		public void AddSwatch (Color color, string tooltip, bool isOutlined = false)
 		{
 			//find position
 			int swatches = swatchLookup.Count;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ObvoRa;
 
 public class Presenter_PreviousSlide : MonoBehaviour
 {

@@ -220,7 +220,7 @@ namespace PelteTo
 		/// <param name="color">Color to change to.</param>
 		/// <param name="gos">List of game objects to change.</param>
 		/// <param name="keepAlpha">If set to <c>true</c> the alpha val in the input color is ignored, and the current alpha of the appearance used instead.</param>
-		public void SetColor(Color color, List<GameObject> gos, bool keepAlpha)
+		public void SetColor(Color color, List<GameObject> gos, bool keepAlpha = true)
 		{
 			List<AppearanceData> toChange = new List<AppearanceData>();
 			List<GameObject> modGOs = new List<GameObject>();
@@ -260,7 +260,7 @@ namespace PelteTo
 		/// </summary>
 		/// <param name="alpha">Alpha value to change to (0 - 1).</param>
 		/// <param name="gos">List of game objects to change.</param>
-		public void SetAlpha(float alpha, List<GameObject> gos, bool registerUndo)
+		public void SetAlpha(float alpha, List<GameObject> gos, bool registerUndo = true)
 		{
 			List<AppearanceData> toChange = new List<AppearanceData>();
 			List<GameObject> modGOs = new List<GameObject>();

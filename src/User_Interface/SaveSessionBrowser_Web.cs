@@ -1,6 +1,5 @@
 using UnityEngine;
 using PelteTo;
-using PelteTo.XML;
 
 public class SaveSessionBrowser_Web : MonoBehaviour {
 	

@@ -29,7 +29,7 @@ public class SaveSession_PanelManager : MonoBehaviour
 				//LocalBtn is default
                 string result = "Local";
 
-                if (ApplicationVariables.use.osPlatform == osPlatformType.eWeb)
+                if (ApplicationVariables.use.osPlatform == ApplicationVariables.OSPlatform.Web)
                 {
                     return "Web";
                 }
@@ -63,7 +63,7 @@ public class SaveSession_PanelManager : MonoBehaviour
     /// </summary>
     void SetButtonsState()
     {
-        if (ApplicationVariables.use.osPlatform == osPlatformType.eWeb)
+        if (ApplicationVariables.use.osPlatform == ApplicationVariables.OSPlatform.Web)
         {
             localBtn.gameObject.SetActive(false);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PelteTo.XML;
 using I2.Loc;
 
 public class SessionListDisplayItem : MonoBehaviour {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BrideDor;
 using I2.Loc;
-using PelteTo.XML;
 using PelteTo;
 using System.Collections;
 using System.Collections.Generic;

@@ -200,7 +200,7 @@ public class PresenterController : Controller
 		
 		makingStartingSlide = true;
 		
-		if (ProductManager.use.product == MultimediaProduct.AnatomyTV) {
+		if (ProductManager.use.product == ProductManager.Product.AnatomyTV) {
 			
 			// This delay is mainly so there is time for the SL audio story to load and start playing.
 			// It could easily be be lower if we moved the setting of the audio until animation started

@@ -186,7 +186,7 @@ namespace PelteTo
 		}
 
 		// The interface to manipulating a label
-		public void EditLabel( List<GameObject> gos, string newLabel, bool registerUndo )
+		public void EditLabel( List<GameObject> gos, string newLabel, bool registerUndo = true )
 		{
 			// Apply to all objects selected
 			List<GameObject> toEdit = new List<GameObject>();

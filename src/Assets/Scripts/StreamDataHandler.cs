@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.IO;
 
-using PelteTo.CollectionManager; 
+using static PelteTo.CollectionManager; 
 using PelteTo; 
 
 

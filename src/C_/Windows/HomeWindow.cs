@@ -64,7 +64,7 @@ public class HomeWindow : MonoBehaviour {
 	
 	private void CheckIfButtonsShouldBeEnabled() 
 	{
-		if(PelteTo.ProductManager.use.product != PelteTo.ProductManager.ProductType.ComprehensiveV2)
+		if(PelteTo.ProductManager.use.product != PelteTo.ProductManager.Product.ComprehensiveV2)
 		{
 			//V1
 			NewSessionButton.gameObject.SetActive(false);

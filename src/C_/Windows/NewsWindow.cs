@@ -212,7 +212,7 @@ public class NewsWindow : MonoBehaviour {
 
 	private void SetupNewsList()
 	{
-		if((int)PelteTo.ApplicationVariables.use.language != (int)PelteTo.ApplicationVariables.Language.English)
+		if((int)PelteTo.ApplicationVariables.use.language != (int)PelteTo.ApplicationVariables.LanguageName.English)
 		{
 			scrollView.ResetPosition();
 

@@ -42,7 +42,7 @@ public class SettingsWindow : MonoBehaviour
 	
 	private void HandleInitialEditorModeSetting()
 	{
-		if(PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OperatingSystemPlatform.WebPlayer)
+		if(PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OSPlatform.Web)
 		{
 			if(!PelteTo.User.use.userIsAuthenticated)
 			{
@@ -227,7 +227,7 @@ public class SettingsWindow : MonoBehaviour
 
 	private void HandleLocalKeysOutput()
 	{
-		if(PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OperatingSystemPlatform.WebPlayer)
+		if(PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OSPlatform.Web)
 		{
 			LocalKeysRootGO.SetActive(false);
 		}

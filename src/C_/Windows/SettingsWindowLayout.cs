@@ -36,7 +36,7 @@ public class SettingsWindowLayout : MonoBehaviour
 	
 	private void FigureOutLayout()
 	{
-		if(PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OperatingSystemPlatform.WebPlayer)
+		if(PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OSPlatform.Web)
 		{
 			showPlatformSection = false;
 			showDesktop = false;

@@ -42,7 +42,7 @@ public class Settings_UpdateDisplayUI : MonoBehaviour
 	
 	void UpdateUI()
 	{
-		if(ApplicationVariables.use.osPlatform == ApplicationVariables.OperatingSystemPlatform.WebPlayer)
+		if(ApplicationVariables.use.osPlatform == ApplicationVariables.OSPlatform.Web)
 		{
 			forceFullscreenToggle.gameObject.SetActive(false);
 		}

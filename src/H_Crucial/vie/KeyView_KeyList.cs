@@ -1,5 +1,4 @@
 using UnityEngine;
-using VELLANEX.H_Global.Core;
 
 namespace VELLANEX.Security
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VELLANEX.H_Global.Core;
 
 namespace VELLANEX.Security
 {

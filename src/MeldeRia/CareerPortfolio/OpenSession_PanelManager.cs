@@ -65,7 +65,7 @@ public class OpenSession_PanelManager : MonoBehaviour {
     {
         if (!setupInitialPanel)
         {
-            if (PelteTo.ApplicationVariables.use.osPlatform == RuntimePlatform.OSXEditor)
+            if (Application.platform == RuntimePlatform.OSXEditor)
             {
                 if (UserHasWebSessions())
                 {
@@ -87,7 +87,7 @@ public class OpenSession_PanelManager : MonoBehaviour {
     //=====================
 
     private void SetupButtonsAndState() {
-        if (PelteTo.ApplicationVariables.use.osPlatform == RuntimePlatform.OSXEditor)
+        if (Application.platform == RuntimePlatform.OSXEditor)
         {
             DisableIconButton(localSessionsButton);
         }

@@ -118,7 +118,7 @@ namespace ObvoRa
 		{
 			
 			bool shouldResetSimState = false;
-			if(ApplicationVariables.use.osPlatform == ApplicationVariables.OSPlatform.WebGL)
+			if(ApplicationVariables.use.osPlatform == ApplicationVariables.OSPlatform.Web)
 			{
 				shouldResetSimState = true;
 			}

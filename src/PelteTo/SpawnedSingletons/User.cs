@@ -308,7 +308,7 @@ namespace PelteTo
 
         bool CheckIfCanAccess()
         {
-            if (ApplicationVariables.use.osPlatform == OSPlatform.Mac)
+            if (ApplicationVariables.use.osPlatform == ApplicationVariables.OSPlatform.OSX)
             {
                 Debug.Log("CheckIfCanAccess: false");
                 return false;

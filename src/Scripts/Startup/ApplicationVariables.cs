@@ -42,7 +42,9 @@ namespace PelteTo
 			PC,
 			OSX,
 			Linux,
-			Unknown
+			Unknown,
+			NA,
+			iOS
 		}
 		
 		private static ApplicationVariables _use;

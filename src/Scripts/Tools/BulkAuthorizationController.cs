@@ -125,7 +125,7 @@ return true;
 		while (state != State.AddingKey) yield return null;
 
 		//forcefully refresh the legacy authorized status, prior to adding local keys and activating them (which checks for authorization)
-		LocalKeyController.use.UpdateFlags();
+		ObvoRa.AuthorizeApplication.use.UpdateFlags();
 		
 		//add a code controller so we can veirfy the proposed code from the file
 		CodeController cc = gameObject.AddComponent<CodeController>();

@@ -285,7 +285,7 @@ namespace PelteTo
 		
 		#region Public Methods
 		
-		public void ApplySessionString(string sessionString, bool sessionHasBeenSaved, bool sessionIsWebSaved, string lastSavedPath)
+		public void ApplySessionString(string sessionString, bool sessionHasBeenSaved = false, bool sessionIsWebSaved = false, string lastSavedPath = "")
 		{
 			StartCoroutine(DoApplySessionString(sessionString, sessionHasBeenSaved, sessionIsWebSaved, lastSavedPath));
 		}

@@ -82,7 +82,7 @@ public class StylusPointer : MonoBehaviour
 	private void HandleOnFocusMenuStateChange()
 	{
 		if (FocusPanelLogic.FocusMenuManager.use.state == FocusPanelLogic.FocusMenuManager.State.fadingToShown ||
-			FocusPanelLogic.FocusMenuManager.use.state == FocusPanelLogic.FocusMenuManager.State.fadingShown)
+			FocusPanelLogic.FocusMenuManager.use.state == FocusPanelLogic.FocusMenuManager.State.shown)
 		{
 			SetStylusEnabled(false);
 		}

@@ -12,7 +12,7 @@ public class SplashSpinner : MonoBehaviour {
 		if ( ! LaunchSequence.startupIsSuccess ) return;
 
 		// if is not loaded, then continue, otherwise, fade it quick
-		if ( PelteTo.ApplicationVariables.use.osPlatform == BuildPlatform.web && ! Application.CanStreamedLevelBeLoaded(SceneManager.use.tocWeb) )
+		if ( PelteTo.ApplicationVariables.use.osPlatform == PelteTo.ApplicationVariables.OSPlatform.Web && ! Application.CanStreamedLevelBeLoaded(SceneManager.use.tocWeb) )
 		{
 			this.StartCoroutine(this.WaitForLoad());
 		}

@@ -98,7 +98,7 @@ namespace MelreVan {
         void HandleOnRigStateUpdate() {
             if(_myRig.currentState == DicomSliceRig.State.hidden) {
                 _myButton.isEnabled = false;
-            } else if (_myRig.currentState == DicomSliceRig.State.unselected) {
+            } else if (_myRig.currentState == DicomSliceRig.State.shown) {
                 _myButton.isEnabled = true;
                 _myButton.defaultColor = unselectedColor;
                 _myButton.UpdateColor(false);

@@ -44,7 +44,7 @@ public class FC_Transition: MonoBehaviour
       }
 		
 		float dist = Mathf.Lerp(startState.distance, finishState.distance, tweenVal); 
-		PelteTo.FocusCamera.use.SetDistance(dist, sendNotification:true);
+		PelteTo.FocusCamera.use.SetDistance(dist, false);
 		
       currentTime += Time.deltaTime;
       

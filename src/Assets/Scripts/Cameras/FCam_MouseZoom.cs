@@ -25,7 +25,7 @@ public class FCam_MouseZoom : FCam_MouseBase
    public override void OnDrag(Vector2 delta)
    {
       float newDistance = PelteTo.FocusCamera.use.distance + delta.y * sensitivity;
-      PelteTo.FocusCamera.use.SetDistance(newDistance, sendNotification: true);
+      PelteTo.FocusCamera.use.SetDistance(newDistance, false);
     }
    
    ////////////////////////////////////////////////////
@@ -45,6 +45,6 @@ public class FCam_MouseZoom : FCam_MouseBase
          newDist += zoomAmt; 
       }
       
-      PelteTo.FocusCamera.use.SetDistance(newDist, sendNotification: true);
+      PelteTo.FocusCamera.use.SetDistance(newDist, false);
    }
 }

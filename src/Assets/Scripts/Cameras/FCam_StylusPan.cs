@@ -43,7 +43,7 @@ public class FCam_StylusPan : FCam_StylusBase
       
       float newCameraDist = PelteTo.FocusCamera.use.distance - delta_screenDist * zoomSensitivity;
       
-      PelteTo.FocusCamera.use.SetDistance(newCameraDist, sendNotification: true);
+      PelteTo.FocusCamera.use.SetDistance(newCameraDist, false);
       
       previousStylusDistanceFromScreen = distanceFromScreen;
    }

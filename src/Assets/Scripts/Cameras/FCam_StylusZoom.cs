@@ -19,7 +19,7 @@ public class FCam_StylusZoom : FCam_StylusBase
       
       float newCameraDist = PelteTo.FocusCamera.use.distance - delta_screenDist * zoomSensitivity;
       
-      PelteTo.FocusCamera.use.SetDistance(newCameraDist, sendNotification: true);
+      PelteTo.FocusCamera.use.SetDistance(newCameraDist, false);
       
       previousStylusDistanceFromScreen = distanceFromScreen;
    }

@@ -263,7 +263,7 @@ public class ManageKeyList : MonoBehaviour {
 		}
 		// Floating Key
 		else if(KeyTypeIdLookup.use.IsFloatingKeyType(key.keyTypeId)) {
-			if(ApplicationVariables.use.osPlatform != OSPlatform.Windows) {
+			if(ApplicationVariables.use.osPlatform != ApplicationVariables.OSPlatform.PC) {
 				if(KeyModel.use.HasHardwareKey(key.uniqueId)) {
 					keyGUI.showButton = true;
 					keyGUI.buttonIsEnabled = true;

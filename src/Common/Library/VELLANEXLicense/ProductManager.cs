@@ -39,7 +39,20 @@ namespace PelteTo
 		ObvoRa,
 		QuareRa,
 		CyberMechanical,
-		CyberMilitaryEngineering
+		CyberMilitaryEngineering,
+		CyberAssist,
+		CellStructure,
+		Celestial,
+		inApp,
+		Sim,
+		CyberSurgeon,
+		SketchUp,
+		Unity,
+		ZSBrain,
+		Workbench,
+		AnatomyTV,
+		ComprehensiveV2,
+		CyberTools
 	  }
 	  
 	  #region UnityFunctions

@@ -36,12 +36,12 @@ public class LegalDownloadPanel : MonoBehaviour {
         float downloadPercent = 0;
         string localPath = string.Empty;
 
-        DownloadManager.use.StartDownload(eulaUrl);
-        WWW eulaDownload = DownloadManager.use.GetWWW(eulaUrl);
+        PelteTo.DownloadManager.use.StartDownload(eulaUrl);
+        WWW eulaDownload = PelteTo.DownloadManager.use.GetWWW(eulaUrl);
         while (eulaDownload == null)
         {
             yield return null;
-            eulaDownload = DownloadManager.use.GetWWW(eulaUrl);
+            eulaDownload = PelteTo.DownloadManager.use.GetWWW(eulaUrl);
         }
 
         while (!eulaDownload.isDone && eulaDownload.error == null)

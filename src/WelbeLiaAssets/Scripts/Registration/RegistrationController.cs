@@ -32,7 +32,7 @@ public class RegistrationController : SpawnedSingleton
     {
         get
         {
-            if (Version.use.version.releaseStatus == E_release.alpha)
+            if (Version.use.version.releaseStatus == Version.ReleaseStatus.Alpha)
                 return ProductManager.use.trialKey_Alpha;
             return ProductManager.use.trialKey;
         }

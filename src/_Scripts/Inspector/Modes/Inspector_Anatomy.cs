@@ -278,7 +278,7 @@ namespace BrideDor{
 				
 				if (labelText != "NA"){
 					string locID = lb.localizationID;
-					if (ProductManager.use.product == ProductType.CA){
+					if (ProductManager.use.product == ProductManager.Product.ObvoRa){
 						locID = SceneObjectController.use.GetIDForGO(lb.gameObject);
 					}
 					if (locID.Trim().Length > 0){

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BrideDor.InspectorHelpers;
 using PelteTo;
 using I2.Loc;
 

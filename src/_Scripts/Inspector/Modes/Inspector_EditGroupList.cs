@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BrideDor.InspectorHelpers;
 using PelteTo;
 using I2.Loc;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ObvoRa;
 using System;
 
 namespace PelteTo {

@@ -435,7 +435,7 @@ namespace PelteTo
 			
 			previousPlatform = ApplicationVariables.use.hardwarePlatform;
 			
-			if (ApplicationVariables.use.hardwarePlatform == ApplicationVariables.HardwarePlatform.NotZSpace)
+			if (ApplicationVariables.use.hardwarePlatform == ApplicationVariables.HardwarePlatform.Desktop)
 			{
 				Debug.Log("=== NO Z SPACE - Desktop ===");
 				

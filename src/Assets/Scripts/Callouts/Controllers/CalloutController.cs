@@ -253,7 +253,7 @@ namespace PelteTo
 			}
 		}
 
-		public void SetBGAlpha(float alpha, List<GameObject> calloutGOs, bool registerUndo)
+		public void SetBGAlpha(float alpha, List<GameObject> calloutGOs, bool registerUndo = true)
 		{
 			List<CalloutData> calList = new List<CalloutData>();
 			List<GameObject> savedGos = new List<GameObject>();

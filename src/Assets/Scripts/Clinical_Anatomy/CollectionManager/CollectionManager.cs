@@ -332,7 +332,7 @@ namespace PelteTo {
 
         void DoneLoadingObjects () {
             if (!SessionManager.use.hasInitialSession) {
-                if (ProductManager.use.product == ProductInfo.Product.CA) { 
+                if (ProductManager.use.product == ProductManager.Product.ObvoRa) { 
                     AllObjectsBoundingBox.use.FocusCameraOnCurrentBoundingBox();
                 }
             }

@@ -6,11 +6,11 @@ using PelteTo;
 
 public class TestDLManager:MonoBehaviour {
 	public bool showFeedback = false;
-	private DownloadManager dlManager;
+	private PelteTo.DownloadManager dlManager;
 	public List<string> bundlesToGet = new List<string>();
 	IEnumerator Start() {
 		yield return null;
-		dlManager = DownloadManager.use;
+		dlManager = PelteTo.DownloadManager.use;
 		dlManager.useCache = false;
 		
 		foreach(string b in bundlesToGet) {

@@ -65,7 +65,7 @@ namespace FocusPanelLogic {
 			if(dockPanelInstance==null) {
 				if(PelteTo.ProductManager.use.product == PelteTo.ProductManager.Product.QuareRa) {
 					dockPanelInstance = NGUITools.AddChild(this.gameObject, csDockPanel);
-				} else if (PelteTo.ProductManager.use.product == PelteTo.ProductManager.Product.CyberAlgebra) {
+				} else if (PelteTo.ProductManager.use.product == PelteTo.ProductManager.Product.ObvoRa) {
 					dockPanelInstance = NGUITools.AddChild(this.gameObject, caDockPanel);
 				} else if (PelteTo.ProductManager.use.product == PelteTo.ProductManager.Product.CyberMechanical) {
 					dockPanelInstance = NGUITools.AddChild(this.gameObject, cmDockPanel);

@@ -67,7 +67,7 @@ public class Label : MonoBehaviour {
     private void NewLanguageSelected( Notification n )
     {
         string labID = localizationID;
-        if(ProductManager.use.product == Product.Workbench)
+        if(ProductManager.use.product == ProductManager.Product.Workbench)
         {
             labID = _myID;
         }

@@ -13,9 +13,9 @@ using UnityEngine;
 namespace PelteTo
 {
 
-public class Utilities  {
+public static class Utilities  {
 
-    public static Vector3 StringToVector(string str)
+    public static Vector3 StringToVector(this string str)
     {
         Vector3 vec = Vector3.zero;
         string[] parts = str.Split(',');
@@ -34,7 +34,7 @@ public class Utilities  {
         return vec;
     }
 
-    public static Quaternion StringToQuat(string str)
+    public static Quaternion StringToQuat(this string str)
     {
         Quaternion q = Quaternion.identity;
         string[] parts = str.Split(',');
@@ -45,7 +45,7 @@ public class Utilities  {
         return q;
     }
 
-    public static string VectorToString(Vector3 vec)
+    public static string VectorToString(this Vector3 vec)
     {
         string str = vec.x.ToString();
         str += ",";
@@ -63,7 +63,7 @@ public class Utilities  {
         return str;
     }
 
-    public static string QuatToString(Quaternion quat)
+    public static string QuatToString(this Quaternion quat)
     {
         string str = quat.x.ToString();
         str += ",";

@@ -248,7 +248,7 @@ void OnDestroy() {
 	
 }
 
-void HandleOnFocusedSlideChange(PelteTo.PresenterSlideData_v1 focusedSlide) {
+void HandleOnFocusedSlideChange(PresenterSlideData_v1 focusedSlide) {
 	
 	showDetail = false;
 	UpdateFocusState();

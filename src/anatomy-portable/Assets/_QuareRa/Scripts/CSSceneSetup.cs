@@ -19,7 +19,7 @@ public class CSSceneSetup : MonoBehaviour {
 	void LoadInitialScene_Complete( Notification n )
 	{
         // Convert setting to default FourD settings
-        if( ProductManager.use.product != Product.ZSBrain )
+        if( ProductManager.use.product != ProductManager.Product.ZSBrain )
             StartCoroutine(DoCSSceneSetup());
 	}
 

@@ -28,7 +28,7 @@ public class LoadCollection : MonoBehaviour {
     IEnumerator LoadModelsWWW(List<string> bundlesToLoad) {
 
         foreach (string bundleName in bundlesToLoad) {
-            DownloadManager.use.StartDownload(bundleName);
+            PelteTo.DownloadManager.use.StartDownload(bundleName);
         }
 
         bool bundleSucceed = false;
@@ -36,7 +36,7 @@ public class LoadCollection : MonoBehaviour {
         do {
             bundleSucceed = true;
             foreach (string bundleName in bundlesToLoad) {
-                if (DownloadManager.use.GetWWW(bundleName) == null) {
+                if (PelteTo.DownloadManager.use.GetWWW(bundleName) == null) {
                     bundleSucceed = false;
                 } 
             }

@@ -341,7 +341,7 @@ public class PlayPresentationViewController : MonoBehaviour
         // Check if we should do score
         foreach( var slide in PresenterController.use.slides )
         {
-            if( slide.mode != ObvoRa.PresenterSlide.Mode.info )
+            if( slide.mode != ObvoRa.PresenterSlide.Mode.snapshot )
             {
                 _doScore = true;
                 break;

@@ -259,7 +259,7 @@ namespace PelteTo
 			if(ApplicationVariables.isLocal)
 			{
 				string filepath = PathManager.use.localModelDirectory + "\\" + currentAsset.assetBundleFilename;
-				if(ProductManager.use.product == Product.CA)
+				if(ProductManager.use.product == ProductManager.Product.ObvoRa)
 				{
 					filepath = PathManager.use.localModelDirectory + "\\" + myCollection.meta.GetCAModelFilename(currentAsset.lodLevel);
 				}
@@ -293,7 +293,7 @@ namespace PelteTo
 			{
 				// Download file instead
 				string filepath = PathManager.use.webModelURL + "/" + currentAsset.assetBundleFilename;
-				if(ProductManager.use.product == Product.CA)
+				if(ProductManager.use.product == ProductManager.Product.ObvoRa)
 				{
 					filepath = PathManager.use.webModelURL + "/" + myCollection.meta.GetCAModelFilename(currentAsset.lodLevel);
 				}
@@ -404,7 +404,7 @@ namespace PelteTo
 			{
 				// save local copy!
 				string filepath = PathManager.use.localModelDirectory + "\\" + currentAsset.assetBundleFilename;
-				if(ProductManager.use.product == Product.CA)
+				if(ProductManager.use.product == ProductManager.Product.ObvoRa)
 				{
 					filepath = PathManager.use.localModelDirectory + "\\" + myCollection.meta.GetCAModelFilename(currentAsset.lodLevel);
 				}
@@ -553,7 +553,7 @@ namespace PelteTo
 				// Create "root" backup
 				GameObject go = null;
 				
-				if (ProductManager.use.product  == Product.CA)
+				if (ProductManager.use.product  == ProductManager.Product.ObvoRa)
 				{
 					go = (GameObject)UnityEngine.Object.Instantiate(assetBundleRequest.allAssets[assetBundleRequest.allAssets.Length - 1]);
 					

@@ -341,7 +341,7 @@ public class UnsavedController : SpawnedSingleton
 		PelteTo.SessionManager.use.lastPath = pathToFile;
 		PelteTo.SessionManager.use.currentFileName = Path.GetFileName(pathToFile);
 		FocusPanelLogic.FocusMenuManager.use.HideFocusPanel();
-		ViewerEditorController.use.mode = ObvoRa.ObvoRaSimState.use.isAuthoring ? ViewerEditorController.Mode.Editor : ViewerEditorController.Mode.QuickView;
+		ViewerEditorController.use.mode = ObvoRa.ObvoRaSimState.use.isAuthoring ? ViewerEditorController.Mode.Editor : ViewerEditorController.Mode.Viewer;
 		UniFileBrowserModelLogic.use.CloseFileWindow();
 	}
 

@@ -16,7 +16,7 @@ namespace BrideDor
             get { return textButton.isEnabled; }
             set {textButton.isEnabled = value;}
         }
-        public void SetInitialText(string initalText, bool setSelected) {
+        public void SetInitialText(string initalText, bool setSelected = false) {
 
             UILabel nLabel = textInputBox.gameObject.GetComponent<UILabel>();
 

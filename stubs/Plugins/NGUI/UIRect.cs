@@ -1,0 +1,81 @@
+// Stand-in for NGUI's UIRect: the base of widgets and panels, with alpha, corners and edge anchors.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+    [System.Serializable]
+    public class AnchorPoint
+    {
+        public Transform target;
+        public float relative;
+        public int absolute;
+
+        public AnchorPoint() { }
+        public AnchorPoint(float relative) { this.relative = relative; }
+    }
+
+    public AnchorPoint leftAnchor = new AnchorPoint(0f);
+    public AnchorPoint rightAnchor = new AnchorPoint(1f);
+    public AnchorPoint bottomAnchor = new AnchorPoint(0f);
+    public AnchorPoint topAnchor = new AnchorPoint(1f);
+
+    public abstract float alpha { get; set; }
+
+    // Corners bottom-left, top-left, top-right, bottom-right, in local and in world space.
+    public abstract Vector3[] localCorners { get; }
+
+    public virtual Vector3[] worldCorners
+    {
+        get
+        {
+            Vector3[] c = localCorners;
+            for (int i = 0; i < 4; i++) c[i] = transform.TransformPoint(c[i]);
+            return c;
+        }
+    }
+
+    public UIRect parent
+    {
+        get
+        {
+            Transform p = transform.parent;
+            return p == null ? null : NGUITools.FindInParents<UIRect>(p.gameObject);
+        }
+    }
+
+    protected bool isAnchored
+    {
+        get { return leftAnchor.target || rightAnchor.target || bottomAnchor.target || topAnchor.target; }
+    }
+
+    public UIPanel panel { get { return NGUITools.FindInParents<UIPanel>(gameObject); } }
+
+    protected virtual void Update()
+    {
+        if (isAnchored) OnAnchor();
+    }
+
+    protected virtual void OnAnchor() { }
+
+    // The anchor's edge position along one axis, in the space of this rect's parent.
+    protected float AnchorEdge(AnchorPoint a, bool horizontal)
+    {
+        Transform space = transform.parent;
+        UIRect r = a.target.GetComponent<UIRect>();
+        float min, max;
+        if (r != null)
+        {
+            Vector3[] wc = r.worldCorners;
+            Vector3 bl = space ? space.InverseTransformPoint(wc[0]) : wc[0];
+            Vector3 tr = space ? space.InverseTransformPoint(wc[2]) : wc[2];
+            min = horizontal ? bl.x : bl.y;
+            max = horizontal ? tr.x : tr.y;
+        }
+        else
+        {
+            Vector3 p = space ? space.InverseTransformPoint(a.target.position) : a.target.position;
+            min = max = horizontal ? p.x : p.y;
+        }
+        return Mathf.Lerp(min, max, a.relative) + a.absolute;
+    }
+}

@@ -1,0 +1,37 @@
+// Stand-in for UnityEngine.Time: a fixed 1/60 s frame clock that the engine loop advances.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public const float frameLength = 1f / 60f;
+
+        public static float deltaTime { get { return frameLength * timeScale; } }
+        public static float unscaledDeltaTime { get { return frameLength; } }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static float time { get; private set; }
+        public static float unscaledTime { get { return frameCount * frameLength; } }
+        public static float realtimeSinceStartup { get { return frameCount * frameLength; } }
+        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+        public static int frameCount { get; private set; }
+
+        static float levelLoadTime;
+
+        internal static void Advance()
+        {
+            frameCount++;
+            time += deltaTime;
+        }
+
+        internal static void LevelLoaded() { levelLoadTime = time; }
+
+        internal static void Reset()
+        {
+            frameCount = 0;
+            time = 0f;
+            timeScale = 1f;
+            levelLoadTime = 0f;
+        }
+    }
+}
