@@ -75,6 +75,32 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>What Unity's serializer gives a new component: its serialized fields are never null
+        /// (strings empty, lists and arrays empty, [Serializable] classes a new instance).</summary>
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            {
+                if (IsStandIn(t)) return;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+                             && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        FillSerializedDefaults(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
+                }
+            }
+        }
+
         static bool IsStandIn(Type t)
         {
             string asm = t.Assembly.GetName().Name;
@@ -109,6 +135,14 @@ namespace UnityEngine
                 return true;
             }
             Type vt = value.GetType();
+            var del = value as Delegate;
+            if (del != null)
+            {
+                Object target = del.Target as Object, mapped;
+                if (target != null && del.GetInvocationList().Length == 1 && map.TryGetValue(target, out mapped))
+                    result = Delegate.CreateDelegate(vt, mapped, del.Method);
+                return true;
+            }
             if (vt.IsPrimitive || vt.IsEnum || value is string || vt.IsValueType) return true;
             if (depth > 7) return false;
             if (vt.IsArray)

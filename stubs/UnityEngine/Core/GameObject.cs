@@ -84,6 +84,7 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(componentType)) return myTransform;
             RequireComponent.AddRequired(this, componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillSerializedDefaults(c);
             AttachComponent(c);
             return c;
         }

@@ -58,6 +58,7 @@ namespace UnityEngine
             Type e = ElementType(t);
             if (e != null) return !inCollection && Serializable(e, true);
             if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t) || t.IsGenericType) return false;
+            if (t.Assembly == typeof(object).Assembly) return false;
             return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Namespace == "UnityEngine");
         }
 

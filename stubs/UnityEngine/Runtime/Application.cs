@@ -138,12 +138,15 @@ namespace UnityEngine
 
         // ---- quitting ----
 
-        static bool quitCancelled;
+        static bool quitCancelled, quitting;
 
         public static void Quit()
         {
+            if (quitting) return;
+            quitting = true;
             quitCancelled = false;
             Engine.SendToAll("OnApplicationQuit", null, false);
+            quitting = false;
             if (quitCancelled)
             {
                 Debug.Log("Application.Quit was cancelled");

@@ -18,11 +18,12 @@ public class UI_HorizontalSlider : MonoBehaviour
 	
 		public event System.Action<float> OnSliderUpdate;
 		public event System.Action<bool> OnSliderThumbPress;
+		protected virtual int axis { get { return 0; } }
 	
 		public void SetPercent (float final, bool smooth)
 		{
 				Vector3 newPos = sliderHomePos;
-				newPos.x = Mathf.Lerp (minPosition, maxPosition, final);
+				newPos[axis] = Mathf.Lerp (minPosition, maxPosition, final);
 	
 				if (smooth) {
 						iTween.MoveTo (sliderThumb, iTween.Hash ("position", newPos, "time", smoothTime, "islocal", true, "eastype", easeType, "onupdatetarget", gameObject, "onupdate", "OnUpdate", "oncompletetarget", gameObject, "oncomplete", "OnUpdate"));
@@ -36,13 +37,13 @@ public class UI_HorizontalSlider : MonoBehaviour
 		public void SetPercent_Quiet (float final)
 		{
 				Vector3 newPos = sliderHomePos;	
-				newPos.x = Mathf.Lerp (minPosition, maxPosition, final);
+				newPos[axis] = Mathf.Lerp (minPosition, maxPosition, final);
 				sliderThumb.transform.localPosition = newPos;
 		}
 
 		public float GetCurrentPercent ()
 		{
-				float retVal = (sliderThumb.transform.localPosition.x - minPosition) / (maxPosition - minPosition);
+				float retVal = (sliderThumb.transform.localPosition[axis] - minPosition) / (maxPosition - minPosition);
 				return Mathf.Clamp (retVal, 0.0f, 1.0f);
 		}
 	
@@ -88,7 +89,7 @@ public class UI_HorizontalSlider : MonoBehaviour
 
 				Vector3 localPos = rail.transform.InverseTransformPoint (pos);
 
-				float percent = (localPos.x - minPosition) / (maxPosition - minPosition);
+				float percent = (localPos[axis] - minPosition) / (maxPosition - minPosition);
 
 				SetPercent (percent, false);
 		}
@@ -113,8 +114,8 @@ public class UI_HorizontalSlider : MonoBehaviour
 		private void DragOnThumb (GameObject go, Vector2 delta)
 		{
 				Vector3 currPos = sliderThumb.transform.localPosition;
-				currPos.x += delta.x;
-				currPos.x = Mathf.Clamp (currPos.x, minPosition, maxPosition);
+				currPos[axis] += delta[axis];
+				currPos[axis] = Mathf.Clamp (currPos[axis], minPosition, maxPosition);
 				
 				sliderThumb.transform.localPosition = currPos;
 				OnUpdate ();

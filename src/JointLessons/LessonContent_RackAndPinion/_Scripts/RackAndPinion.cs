@@ -88,7 +88,7 @@ public class RackAndPinion_c : MonoBehaviour
 		else if(data<0)
 		{
 			float neg = data/-140f;
-			percent = 50f*neg;
+			percent = 50f - 50f*neg;
 		}
 		else
 		{

@@ -84,7 +84,7 @@ public class Differential_v : MonoBehaviour {
 		Differential_m.rpm = rpm;
 		Differential_m.desiredBias = biasGauge.percent;
 		
-		outputGauge_Right.UpdateGaugeSmooth(Mathf.Lerp(0.0f,2.0f*rpm,Differential_m.bias));
-		outputGauge_Left.UpdateGaugeSmooth(Mathf.Lerp(2.0f*rpm,0.0f,Differential_m.bias));
+		outputGauge_Left.UpdateGaugeSmooth(Mathf.Lerp(0.0f,2.0f*rpm,Differential_m.bias));
+		outputGauge_Right.UpdateGaugeSmooth(Mathf.Lerp(2.0f*rpm,0.0f,Differential_m.bias));
 	}
 }

@@ -223,7 +223,7 @@ public class AssemblyModeController : PresenterModeController_Base {
                 o.assemblyDetails = detail;
             }
         } else {
-            foreach (AssemblyObject obj in _objectsToAssemble) {
+            foreach (AssemblyObject obj in new List<AssemblyObject>(_objectsToAssemble)) {
                 obj.Die();
             }
         }

@@ -9,9 +9,28 @@ public class CryptKeeper
 		private static int keySize = 256;
 		private static int passwordIterations = 2;
 
+		// Mono takes the first block of a longer initialisation vector; .NET throws, so cut it to the block here.
+		private static byte[] FirstBlock (byte[] initVector)
+		{
+				if (initVector.Length <= 16)
+						return initVector;
+				byte[] block = new byte[16];
+				Array.Copy (initVector, block, 16);
+				return block;
+		}
+
+		// A CryptoStream may hand back less than asked for in one Read; read until it is done.
+		private static int ReadAll (CryptoStream cryptoStream, byte[] buffer)
+		{
+				int total = 0, count;
+				while (total < buffer.Length && (count = cryptoStream.Read (buffer, total, buffer.Length - total)) > 0)
+						total += count;
+				return total;
+		}
+
 		public static string EncryptString (string plainText, string passPhrase, string saltValue, string initVector)
 		{
-				byte[] initVectorBytes = Encoding.ASCII.GetBytes (initVector);
+				byte[] initVectorBytes = FirstBlock (Encoding.ASCII.GetBytes (initVector));
 				byte[] saltValueBytes = Encoding.ASCII.GetBytes (saltValue);
 				byte[] plainTextBytes = Encoding.UTF8.GetBytes (plainText);
 
@@ -38,7 +57,7 @@ public class CryptKeeper
 
 		public static string DecryptString (string cipherText, string passPhrase, string saltValue, string initVector)
 		{
-				byte[] initVectorBytes = Encoding.ASCII.GetBytes (initVector);
+				byte[] initVectorBytes = FirstBlock (Encoding.ASCII.GetBytes (initVector));
 				byte[] saltValueBytes = Encoding.ASCII.GetBytes (saltValue);
 				byte[] cipherTextBytes = Convert.FromBase64String (cipherText);
 
@@ -56,7 +75,7 @@ public class CryptKeeper
 				string plainText=string.Empty;
 
 				try {
-						int decryptedByteCount = cryptoStream.Read (plainTextBytes, 0, plainTextBytes.Length);
+						int decryptedByteCount = ReadAll (cryptoStream, plainTextBytes);
 						memoryStream.Dispose ();
 						cryptoStream.Dispose ();
 						plainText = Encoding.UTF8.GetString (plainTextBytes, 0, decryptedByteCount);
@@ -68,7 +87,7 @@ public class CryptKeeper
 	
 		public static byte[] EncryptBytes (byte[] bytes, string passPhrase, string saltValue, string initVector)
 		{
-				byte[] initVectorBytes = Encoding.ASCII.GetBytes (initVector);
+				byte[] initVectorBytes = FirstBlock (Encoding.ASCII.GetBytes (initVector));
 				byte[] saltValueBytes = Encoding.ASCII.GetBytes (saltValue);
 				
 				Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes (passPhrase, saltValueBytes, passwordIterations);
@@ -92,7 +111,7 @@ public class CryptKeeper
 		
 		public static byte[] DecryptBytes (byte[] cipherBytes, string passPhrase, string saltValue, string initVector)
 		{
-				byte[] initVectorBytes = Encoding.ASCII.GetBytes (initVector);
+				byte[] initVectorBytes = FirstBlock (Encoding.ASCII.GetBytes (initVector));
 				byte[] saltValueBytes = Encoding.ASCII.GetBytes (saltValue);
 				
 				Rfc2898DeriveBytes rfc2898DeriveBytes = new Rfc2898DeriveBytes (passPhrase, saltValueBytes, passwordIterations);
@@ -107,7 +126,7 @@ public class CryptKeeper
 				CryptoStream cryptoStream = new CryptoStream (memoryStream, decryptor, CryptoStreamMode.Read);
 				byte[] bytes = new byte[cipherBytes.Length];
 		
-				int decryptedByteCount = cryptoStream.Read (bytes, 0, bytes.Length);
+				int decryptedByteCount = ReadAll (cryptoStream, bytes);
 				memoryStream.Dispose ();
 				cryptoStream.Dispose ();
 				byte[] plainBytes = new byte[decryptedByteCount];
