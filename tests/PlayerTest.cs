@@ -30,6 +30,9 @@ public abstract class PlayerTest : IDisposable
         Environment.SetEnvironmentVariable(Application.DataFolderSetting, dataFolder);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dataFolder, "config"));
         Environment.SetEnvironmentVariable("HOME", Path.Combine(dataFolder, "home"));
+        Directory.CreateDirectory(Path.Combine(dataFolder, "config"));
+        Directory.CreateDirectory(Path.Combine(dataFolder, "home", "Documents"));
+        Environment.SetEnvironmentVariable(WWW.WebServiceSetting, "http://127.0.0.1:1");
         Console.SetOut(output);
         host = new Host(output);
     }
@@ -45,6 +48,13 @@ public abstract class PlayerTest : IDisposable
         {
             return own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
         }
+    }
+
+    /// <summary>XmlSerializer cannot emit code for types of an unloadable load; let it serialize by reflection.</summary>
+    static PlayerTest()
+    {
+        PropertyInfo mode = typeof(System.Xml.Serialization.XmlSerializer).GetProperty("Mode", BindingFlags.NonPublic | BindingFlags.Static);
+        mode.SetValue(null, Enum.Parse(mode.PropertyType, "ReflectionOnly"));
     }
 
     /// <summary>Outside: runs the calling test again in a fresh load of the program and returns true. Inside: false.</summary>
@@ -78,6 +88,12 @@ public abstract class PlayerTest : IDisposable
         return true;
     }
 
+    /// <summary>Builds the start scene, as the Player does when it starts.</summary>
+    protected void StartPlayer()
+    {
+        host.RunFile(Path.Combine(AppContext.BaseDirectory, "StartScene.txt"));
+    }
+
     /// <summary>Runs host commands, one a line.</summary>
     protected void Run(params string[] lines)
     {
@@ -96,6 +112,7 @@ public abstract class PlayerTest : IDisposable
         if (!insideIsolation) return;
         Console.SetOut(console);
         Environment.SetEnvironmentVariable(Application.DataFolderSetting, null);
+        Environment.SetEnvironmentVariable(WWW.WebServiceSetting, null);
         try { Directory.Delete(dataFolder, true); } catch (IOException) { }
     }
 }

@@ -29,4 +29,55 @@ public class RadioButtonTests : PlayerTest
         Assert.False(UI_RadioButton.GetButtonState("Pan"));
         Assert.Equal("Orbit", UI_RadioButton.GetToggledButtonName("Tools"));
     }
+
+    // The scene's buttons: object "ActionPanel/<name>Button", buttonName <name>, a sprite coloured by UI_RadioButton_Color.
+    void ActionButton(string name, bool isDefault = false)
+    {
+        string path = "ActionPanel/" + name + "Button";
+        Run("new " + path,
+            "add " + path + " BoxCollider",
+            "add " + path + " UISprite",
+            "add " + path + " UI_RadioButton",
+            "set " + path + " UI_RadioButton.toggleGroupName ActionPanel",
+            "set " + path + " UI_RadioButton.buttonName " + name,
+            "set " + path + " UI_RadioButton.isDefault " + isDefault,
+            "add " + path + " UI_RadioButton_Color",
+            "set " + path + " UI_RadioButton_Color.target #" + path,
+            "set " + path + " UI_RadioButton_Color.normalColor 0.5,0.5,0.5",
+            "set " + path + " UI_RadioButton_Color.hoverColor 1,1,1",
+            "set " + path + " UI_RadioButton_Color.normalColor_toggled 0,1,0",
+            "set " + path + " UI_RadioButton_Color.hoverColor_toggled 0,0,1",
+            "set " + path + " UI_RadioButton_Color.disabledColor 0,0,0");
+    }
+
+    Color Shown(string name) { return Get<UISprite>("ActionPanel/" + name + "Button").color; }
+
+    [Fact]
+    public void TheStaticCallsNameButtonsByTheirButtonNameAndTheSpriteShowsTheState()
+    {
+        if (Isolated()) return;
+        ActionButton("Pan", true);
+        ActionButton("Move");
+        ActionButton("Mark");
+        Run("frames 40");
+
+        // what PlayPresentationViewController and SlideUI_ObjectPickMode call, and what SelectedAnatomy asks
+        UI_RadioButton.SetButtonActive("ActionPanel", "Move");
+        Assert.True(UI_RadioButton.GetButtonState("Move"));
+        Assert.Equal("Move", UI_RadioButton.GetToggledButtonName("ActionPanel"));
+        Assert.Equal(new Color(0, 1, 0), Shown("Move"));
+        Assert.Equal(new Color(0.5f, 0.5f, 0.5f), Shown("Pan"));
+
+        Run("send ActionPanel/MarkButton OnHover true");
+        Assert.Equal(Color.white, Shown("Mark"));
+        Run("send ActionPanel/MoveButton OnHover true");
+        Assert.Equal(new Color(0, 0, 1), Shown("Move"));
+
+        // a disabled toggled button hands the group back to its default
+        UI_RadioButton.GetRadioButton("Move").SetEnabledState(false);
+        Assert.Equal("Pan", UI_RadioButton.GetToggledButtonName("ActionPanel"));
+        Assert.Equal(Color.black, Shown("Move"));
+        Run("send ActionPanel/MoveButton OnClick");
+        Assert.Equal("Pan", UI_RadioButton.GetToggledButtonName("ActionPanel"));
+    }
 }

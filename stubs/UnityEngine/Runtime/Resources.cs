@@ -78,13 +78,12 @@ namespace UnityEngine
             return file == null ? null : new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
         }
 
-        /// <summary>Registers a GameObject as the prefab loaded under that path; it leaves the scene.</summary>
+        /// <summary>Registers a GameObject as the prefab loaded under that path; it is deactivated and kept across level loads.</summary>
         public static void RegisterPrefab(string path, GameObject prefab)
         {
             prefab.SetActive(false);
-            prefab.keepOnLoad = true;
+            prefab.transform.root.gameObject.keepOnLoad = true;
             prefab.isPrefabAsset = true;
-            if (prefab.transform.parent != null) prefab.transform.SetParent(null, false);
             prefabs[path] = prefab;
         }
 

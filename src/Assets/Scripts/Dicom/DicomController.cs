@@ -245,7 +245,7 @@ namespace MelreVan
 			get
 			{
 				if (PathManager.isAvailable)
-					return PathManager.use.commonApplicationData + "\\DICOM";
+					return PathManager.use.commonApplicationData + "/DICOM";
 				return "C:/ProgramData/VELLANEX/Common/DICOM";
 
 			}
@@ -604,11 +604,11 @@ namespace MelreVan
 			//we first try to load from local folder
 			if (!string.IsNullOrEmpty(currentMelreVanMeta.localFolderName))
 			{ 
-				finalPath = string.Format("{0}\\{1}\\{2}", pathToDefaultDicoms, currentMelreVanMeta.localFolderName, currentMelreVanMeta.dicomFileNameWithWildcard);
+				finalPath = string.Format("{0}/{1}/{2}", pathToDefaultDicoms, currentMelreVanMeta.localFolderName, currentMelreVanMeta.dicomFileNameWithWildcard);
 			}
 			else if (!string.IsNullOrEmpty(currentMelreVanMeta.pathToData))
 			{ 
-				finalPath = string.Format ("{0}\\{1}", currentMelreVanMeta.pathToData, currentMelreVanMeta.dicomFileNameWithWildcard);
+				finalPath = string.Format ("{0}/{1}", currentMelreVanMeta.pathToData, currentMelreVanMeta.dicomFileNameWithWildcard);
 			}
 			else
 			{

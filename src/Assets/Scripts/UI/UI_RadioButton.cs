@@ -71,7 +71,7 @@ public class UI_RadioButton : MonoBehaviour
 		if( radioGroups.TryGetValue( groupName, out radioButtons ) ) {
 			
 			foreach( UI_RadioButton rb in radioButtons ){
-				if( rb.name == buttonName ){
+				if( rb.buttonName == buttonName ){
 					ButtonHasBeenClicked( groupName, rb );
 					return;
 				}	
@@ -120,7 +120,7 @@ public class UI_RadioButton : MonoBehaviour
 		if (radioGroups.TryGetValue (groupName, out radioButtons)) {
 			foreach (UI_RadioButton rb in radioButtons) {
 				if (rb.isToggled) {
-					return rb.name;		
+					return rb.buttonName;		
 				}
 			}
 		}
