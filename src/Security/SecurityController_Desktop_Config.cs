@@ -7,7 +7,7 @@ public class SecurityController_Desktop_Config : MonoBehaviour
   
     public SecurityConfigData configData;
 
-    private String configPath = @"\Config\DesktopSecurityConfig.txt";
+    private String configPath = "/Config/DesktopSecurityConfig.txt";
 
     [System.Serializable]
     public class SecurityConfigData

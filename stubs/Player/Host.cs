@@ -189,7 +189,8 @@ namespace Player
         {
             int dot = spec.LastIndexOf('.');
             if (dot < 0) throw new ArgumentException("write Component.member");
-            target = GetComponent(go, spec.Substring(0, dot));
+            string typeName = spec.Substring(0, dot);
+            target = typeName == "GameObject" ? (object)go : GetComponent(go, typeName);
             string name = spec.Substring(dot + 1);
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {

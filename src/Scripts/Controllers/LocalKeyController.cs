@@ -89,12 +89,18 @@ namespace PelteTo
 		
 		void Start()
 		{
+			myLicense = InitLocalLicense();
 			NotificationCenter.DefaultCenter().AddObserver(this, "LoginIsSeccessful");
+			NotificationCenter.DefaultCenter().AddObserver(this, "AddLocalKey");
+			NotificationCenter.DefaultCenter().AddObserver(this, "RemoveLocalKey");
+			CheckForOldStoredKeysAndConvert();
 		}
 		
 		void OnDestroy()
 		{
 			NotificationCenter.DefaultCenter().RemoveObserver(this, "LoginIsSeccessful");
+			NotificationCenter.DefaultCenter().RemoveObserver(this, "AddLocalKey");
+			NotificationCenter.DefaultCenter().RemoveObserver(this, "RemoveLocalKey");
 		}
 		
 		void LoginIsSeccessful()

@@ -39,8 +39,8 @@ public class BulkAuthorizationController : MonoBehaviour {
 	
 	public event Action OnComplete;
 	
-	string _filename = @"\BulkAuthorize_on.xml";
-	string _filenameComplete = @"\BulkAuthorize_done.xml";
+	string _filename = "/BulkAuthorize_on.xml";
+	string _filenameComplete = "/BulkAuthorize_done.xml";
 
 	string test_user = "tester@company.example";
 	string test_pass = "YOUR_PASSWORD";
@@ -139,8 +139,10 @@ return true;
 
 		//if not a keycard, activate it on the server
 		CAUserKey keyToCheck = PelteTo.User.use.awsSession.GetKeyFromID(bulkAuthInfo.key);
-		if (keyToCheck == null)
+		if (keyToCheck == null) {
             Fail("No key found that matches code in the current awsSession");
+			yield break;
+		}
 		if (PelteTo.User.use.IsHardwareKey(keyToCheck) && keyToCheck.DaysLeft() != 0){
 			NotificationCenter.DefaultCenter().PostNotification (this, "ActivateKeyCode", bulkAuthInfo.key);
 		}

@@ -70,7 +70,7 @@ public class EnableRegisterButton : MonoBehaviour
         RemoveObeservers();
 
         feedback.color = Color.red;
-        feedback.text = "Pasrse";
+        feedback.text = "Registration failed";
     }
 
     void RegistrationIsSeccessful(){

@@ -24,9 +24,9 @@ public class GeneralUserKey : MonoBehaviour
 			myTitleComponent.text = myTitleComponent.text.Replace("for zSpace", I2.Loc.ScriptLocalization_CS.Get("for zSpace"));
 			myTitleComponent.text = myTitleComponent.text.Replace("for Stereoscopic 3D", I2.Loc.ScriptLocalization_CS.Get("for Stereoscopic 3D"));
 			
-			myTitleComponent.text = myTitleComponent.text.Replace("Desktop", I2.Loc.ScriptLocalization_CS.Get("for Desktop"));
-			myTitleComponent.text = myTitleComponent.text.Replace("zSpace", I2.Loc.ScriptLocalization_CS.Get("for zSpace"));
-			myTitleComponent.text = myTitleComponent.text.Replace("Stereoscopic 3D", I2.Loc.ScriptLocalization_CS.Get("for Stereoscopic 3D"));
+			myTitleComponent.text = System.Text.RegularExpressions.Regex.Replace(myTitleComponent.text, "(?<!for )Desktop", I2.Loc.ScriptLocalization_CS.Get("for Desktop"));
+			myTitleComponent.text = System.Text.RegularExpressions.Regex.Replace(myTitleComponent.text, "(?<!for )zSpace", I2.Loc.ScriptLocalization_CS.Get("for zSpace"));
+			myTitleComponent.text = System.Text.RegularExpressions.Regex.Replace(myTitleComponent.text, "(?<!for )Stereoscopic 3D", I2.Loc.ScriptLocalization_CS.Get("for Stereoscopic 3D"));
 			
 			myTitleComponent.text = myTitleComponent.text.Replace("Demo User", I2.Loc.ScriptLocalization_CS.Get("Demo User"));
 			myTitleComponent.text = myTitleComponent.text.Replace("Enable", I2.Loc.ScriptLocalization_CS.Get("Enable"));
@@ -45,9 +45,9 @@ public class GeneralUserKey : MonoBehaviour
 			keyNameLabel.text = keyNameLabel.text.Replace("for zSpace", I2.Loc.ScriptLocalization_CS.Get("for zSpace"));
 			keyNameLabel.text = keyNameLabel.text.Replace("for Stereoscopic 3D", I2.Loc.ScriptLocalization_CS.Get("for Stereoscopic 3D"));
 			
-			keyNameLabel.text = keyNameLabel.text.Replace("Desktop", I2.Loc.ScriptLocalization_CS.Get("for Desktop"));
-			keyNameLabel.text = keyNameLabel.text.Replace("zSpace", I2.Loc.ScriptLocalization_CS.Get("for zSpace"));
-			keyNameLabel.text = keyNameLabel.text.Replace("Stereoscopic 3D", I2.Loc.ScriptLocalization_CS.Get("for Stereoscopic 3D"));
+			keyNameLabel.text = System.Text.RegularExpressions.Regex.Replace(keyNameLabel.text, "(?<!for )Desktop", I2.Loc.ScriptLocalization_CS.Get("for Desktop"));
+			keyNameLabel.text = System.Text.RegularExpressions.Regex.Replace(keyNameLabel.text, "(?<!for )zSpace", I2.Loc.ScriptLocalization_CS.Get("for zSpace"));
+			keyNameLabel.text = System.Text.RegularExpressions.Regex.Replace(keyNameLabel.text, "(?<!for )Stereoscopic 3D", I2.Loc.ScriptLocalization_CS.Get("for Stereoscopic 3D"));
 			
 			keyNameLabel.text = keyNameLabel.text.Replace("Demo User", I2.Loc.ScriptLocalization_CS.Get("Demo User"));
 			keyNameLabel.text = keyNameLabel.text.Replace("Enable", I2.Loc.ScriptLocalization_CS.Get("Enable"));

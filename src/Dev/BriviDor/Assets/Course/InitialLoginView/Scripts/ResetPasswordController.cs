@@ -31,7 +31,7 @@ public class ResetPasswordController : MonoBehaviour
         {
 			if (resetPassword.ErrorWasThrown)
             {
-				NotificationCenter.DefaultCenter().PostNotification(this, "ClickResetPassword_Fail", resetPassword.ErrorMessage);
+				NotificationCenter.DefaultCenter().PostNotification(this, "ClickResetPassword_Fail", -1);
 				Debug.LogWarning("Reset Password fail: " + resetPassword.ErrorMessage);
                 yield break;
 			}

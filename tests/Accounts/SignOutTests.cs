@@ -1,0 +1,51 @@
+using System.IO;
+using PelteTo;
+using UnityEngine;
+using VELLANEX.Security;
+using Xunit;
+
+public class SignOutTests : WebServiceTest
+{
+    [Fact]
+    public void SigningOutFromTheUserPanelReturnsToTheSignInPage()
+    {
+        if (Isolated()) return;
+        StartSignedIn();
+        OpenUserPanel();
+
+        Run("send \"" + UserPanel + "/Logout\" OnClick", "wait 2");
+
+        Assert.NotNull(Find(LoginPanel));
+        Assert.Null(Find("UI Root/FocusMenu").transform.Find("UserPanel(Clone)"));
+        Assert.False(User.use.userIsAuthenticated);
+        Assert.Null(User.use.currentUser.Email);
+        Assert.False(Find("UI Root/Dock/Dock(Clone)").activeSelf);
+        Assert.False(PlayerPrefs.HasKey("RememberCAUser"));
+    }
+
+    [Fact]
+    public void TheSecurityPanelsSignOutForgetsTheUserAndTheKeptSignIn()
+    {
+        if (Isolated()) return;
+        RegisterAccount("ann@school.example", "secret123");
+        StartSignedOut();
+        BuildSecurityPanel();
+        SecurityController_SecurityPanel.use.ShowUserPanel();
+        Run("set " + Security + "/Login/Form/Email InputField.text ann@school.example",
+            "set " + Security + "/Login/Form/Password InputField.text secret123",
+            "set " + Security + "/Login/Form/RememberMe Toggle.isOn true",
+            "send " + Security + "/Login ClickOnSubmit", "wait 1");
+        string kept = Path.Combine(PathManager.use.userApplicationData, "userLSD.json");
+        Assert.True(File.Exists(kept));
+
+        Run("add SecurityControllers UserController_Logout", "frames 1");
+        UserController_Logout.use.ClickLogout();
+        Assert.False(UserModel.use.userIsAuthorized);
+        Assert.False(File.Exists(kept));
+
+        // the user view's own sign-out goes back to the login form
+        Run("send " + Security + "/User ClickOnLogout", "frames 1");
+        Assert.True(Find(Security + "/Login").activeSelf);
+        Assert.False(Find(Security + "/User").activeSelf);
+    }
+}

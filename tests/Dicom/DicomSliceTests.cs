@@ -1,0 +1,54 @@
+using System.IO;
+using MelreVan;
+using Xunit;
+
+public class DicomSliceTests : DicomTest
+{
+    [Fact]
+    public void OpeningASetShowsItsFirstSliceThroughTheWindowLevelTable()
+    {
+        if (Isolated()) return;
+        Launch();
+        Set("Head");
+        Scene();
+        Run("key LeftAlt+D", "frames 3");
+
+        Open("Head");
+
+        Assert.Equal(0, dicom.slice);
+        AssertImage(0, 0.0325f, 0.5f);
+        NoFaults();
+    }
+
+    [Fact]
+    public void ASliceThatIsNotDicomOrIsMissingLeavesTheWidgetEmpty()
+    {
+        if (Isolated()) return;
+        Launch();
+        string head = Set("Head");
+        File.WriteAllText(Path.Combine(head, "slice1.dcm"), "not a DICOM file");
+        File.Delete(Path.Combine(head, "slice2.dcm"));
+        Scene();
+        Run("key LeftAlt+D", "frames 3");
+        Open("Head");
+
+        Send(W + "/Texture", "OnScroll", "0.1");
+
+        Assert.Equal(1, dicom.slice);
+        Assert.False(dicom.hasDicom);
+        Assert.False(Get<UITexture>(W + "/Texture").enabled);
+        Assert.Equal("", Text("PatientInfo"));
+        Assert.Contains("Dicom failed to load: " + Path.Combine(head, "slice1.dcm"), log);
+
+        Send(W + "/Texture", "OnScroll", "0.1");
+
+        Assert.Equal(2, dicom.slice);
+        Assert.False(Get<UITexture>(W + "/Texture").enabled);
+        Assert.Contains("Dicom file does not exist: " + Path.Combine(head, "slice2.dcm"), log);
+
+        Send(W + "/Texture", "OnScroll", "-0.2");
+
+        AssertImage(0, 0.0325f, 0.5f);
+        NoFaults();
+    }
+}

@@ -1,0 +1,199 @@
+// The scene the DICOM viewer jobs run in, built as the CA scene holds it: the focus camera (the main camera, sending
+// NGUI events to the slice planes, with the platform settings that set it up), the content interface panel the widget
+// is added to (placed aside, as its UI layer keeps it out of the 3-D camera's rays in Unity), the widget and
+// slice-plane prefabs, the Dicom_Initialize object, and the presenter's focused starting slide. The DICOM sets (slices
+// and .cdm meta) are input: each test writes its own under PathManager's common data folder.
+using System;
+using System.IO;
+using System.Linq;
+using MelreVan;
+using ObvoRa;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+public abstract class DicomTest : PlayerTest
+{
+    protected const string W = "UI Root/Content/DicomWidget(Clone)/Window";
+    protected const int Size = 64;
+
+    protected static readonly (uint, string, string)[] Tags =
+    {
+        (0x00080020, "DA", "20150615"), (0x00080060, "CS", "CT"), (0x00080080, "LO", "General Hospital"),
+        (0x00080090, "PN", "House^Greg"), (0x00100010, "PN", "Doe^Jane"), (0x00100020, "LO", "P-17"),
+        (0x00100030, "DA", "19800512"), (0x00100040, "CS", "F"), (0x00180050, "DS", "2.5"), (0x00185100, "CS", "HFS"),
+    };
+
+    /// <summary>The presenter's starting slide, focused as its start-over does.</summary>
+    protected PresenterSlide focusedSlide;
+
+    /// <summary>The launch scene and its first frames, which start PathManager.</summary>
+    protected void Launch()
+    {
+        StartPlayer();
+        Run("frames 2");
+    }
+
+    protected string dicomFolder { get { return Path.Combine(PathManager.use.commonApplicationData, "DICOM"); } }
+
+    /// <summary>Slice values spread over the default window (31703..33832) and past both of its ends.</summary>
+    protected static ushort[] Pixels(int slice)
+    {
+        return Enumerable.Range(0, Size * Size).Select(i => (ushort)(31000 + (i * 13 + slice * 500) % 4000)).ToArray();
+    }
+
+    /// <summary>A set's folder with its slices slice0.dcm… and its .cdm meta; cdm adds elements (the plane pose).</summary>
+    protected string Set(string folder, int slices = 3, string cdm = "", params (uint, string, string)[] tags)
+    {
+        string dir = Path.Combine(dicomFolder, folder);
+        Directory.CreateDirectory(dir);
+        for (int s = 0; s < slices; s++)
+            DicomWriter.Write(Path.Combine(dir, "slice" + s + ".dcm"), Size, Size, Pixels(s), tags.Length > 0 ? tags : Tags);
+        File.WriteAllText(Path.Combine(dir, folder.ToLowerInvariant() + ".cdm"),
+            "<?xml version=\"1.0\" encoding=\"utf-16\"?>\n<MelreVanMeta>\n  <guid>" + Guid.NewGuid() + "</guid>\n" +
+            "  <minIndex>0</minIndex>\n  <dicomFileNameWithWildcard>slice{0}.dcm</dicomFileNameWithWildcard>\n" +
+            "  <maxIndex>" + (slices - 1) + "</maxIndex>\n" + cdm + "</MelreVanMeta>\n");
+        return dir;
+    }
+
+    /// <summary>The scene objects, then the presenter's starting slide, focused (the slide list's part).</summary>
+    protected void Scene()
+    {
+        Run("new FocusRoot/FocusCamera",
+            "add FocusRoot/FocusCamera Camera",
+            "set FocusRoot/FocusCamera Camera.tag MainCamera",
+            "add FocusRoot/FocusCamera PelteTo.FocusCamera",
+            "add FocusRoot/FocusCamera UICamera",
+            "add FocusRoot/FocusCamera ApplyPlatformHardwareSettings",
+            "set FocusRoot/FocusCamera Transform.localPosition 0,0,-5",
+            "new \"UI Root/Content\"",
+            "add \"UI Root/Content\" ContentInterfaceManager",
+            "set \"UI Root/Content\" Transform.localPosition 1000,0,0");
+        WidgetPrefab();
+        SlicePlanePrefab();
+        Run("new Dicom",
+            "add Dicom Dicom_Initialize",
+            "set Dicom Dicom_Initialize.dicomPrefab #Prefabs/DicomWidget",
+            "set Dicom Dicom_Initialize.dicomSlicePrefab #Prefabs/DicomSlice",
+            "frames 2");
+        Add("Slides/Start", "UIButton", "ObvoRa.PresenterSlide");
+        Run("frames 1");
+        focusedSlide = Get<PresenterSlide>("Slides/Start");
+        focusedSlide.guid = Guid.NewGuid();
+        focusedSlide.myState = new AnatomyState();
+        NotificationCenter.DefaultCenter().PostNotification(focusedSlide, "SetToSlide", focusedSlide.myData);
+        Run("frames 1");
+    }
+
+    void Add(string path, params string[] components)
+    {
+        Run("new " + path);
+        foreach (string c in components) Run("add " + path + " " + c);
+    }
+
+    // The viewer widget: the window with the image, the slice slider, the resize handle, the level/window tool, the
+    // hint, the four overlays and the X.
+    void WidgetPrefab()
+    {
+        const string P = "Prefabs/DicomWidget", w = P + "/Window", level = w + "/Tools/Level";
+        Add(P, "UIWidget", "DicomUIPanel");
+        Add(w, "UIWidget", "DicomView_WindowSize");
+        Add(w + "/Texture", "UITexture", "BoxCollider", "DicomView_Texture", "DicomView_MouseInput");
+        Add(w + "/Slider/Thumb", "UISprite");
+        Add(w + "/Slider", "BoxCollider", "DicomView_SliceSlider");
+        Add(w + "/Resize/Sprite", "UISprite");
+        Add(w + "/Resize", "UIWidget", "BoxCollider", "DicomView_ResizeHandle");
+        Add(w + "/Tools", "UIWidget", "DicomView_ToolVisibility");
+        foreach (string handle in new[] { "Center", "Left", "Right" }) Add(level + "/" + handle, "UISprite", "BoxCollider");
+        Add(level + "/Background", "UISprite");
+        Add(level, "UIWidget", "DicomView_BrightnessLum");
+        Add(w + "/SelectAPlane", "UILabel", "DicomView_SelectAPlane");
+        foreach (string overlay in new[] { "PatientInfo", "Institute", "Tech", "LevelWindow" })
+            Add(w + "/" + overlay, "UILabel", "DicomView_" + overlay + "Feedback");
+        Add(w + "/Close", "UISprite", "BoxCollider", "UIButtonMessage");
+        Run("set " + w + "/Slider DicomView_SliceSlider.myButton #" + w + "/Slider/Thumb",
+            "set " + w + "/Slider DicomView_SliceSlider.resizableContainer #" + w + ":UIWidget",
+            "set " + w + "/Resize DicomView_ResizeHandle.widgetToResize #" + w + ":UIWidget",
+            "set " + level + " UIWidget.width 256",
+            "set " + level + " DicomView_BrightnessLum.centerButton #" + level + "/Center",
+            "set " + level + " DicomView_BrightnessLum.leftButton #" + level + "/Left",
+            "set " + level + " DicomView_BrightnessLum.rightButton #" + level + "/Right",
+            "set " + level + " DicomView_BrightnessLum.background #" + level + "/Background:UISprite",
+            "set " + level + " DicomView_BrightnessLum.resizableWidget #" + w + ":UIWidget",
+            "set " + w + "/Close UIButtonMessage.target #" + P,
+            "set " + w + "/Close UIButtonMessage.functionName ClickOnX",
+            "prefab " + P + " DicomWidget");
+    }
+
+    // A slice plane rig: the plane (a button) moves from the rig's origin to its max point.
+    void SlicePlanePrefab()
+    {
+        Add("Prefabs/DicomSlice/MaxPoint");
+        Add("Prefabs/DicomSlice/Plane", "BoxCollider", "UISprite", "UIButton", "Dicom_SlicePlane");
+        Run("add Prefabs/DicomSlice DicomSliceRig",
+            "set Prefabs/DicomSlice DicomSliceRig.maxPoint #Prefabs/DicomSlice/MaxPoint",
+            "prefab Prefabs/DicomSlice DicomSlice");
+    }
+
+    /// <summary>A slide's anatomy state holding this DICOM state, as AnatomyState.Current() fills it in.</summary>
+    protected static AnatomyState Kept(DicomStateData dicom) { return new AnatomyState { dicomData = dicom }; }
+
+    /// <summary>The transition a slide posts when it is shown.</summary>
+    protected void Transition(AnatomyState state, float seconds)
+    {
+        var transition = new TransitionAnatomyState { finalState = state, transitionDuration = seconds };
+        NotificationCenter.DefaultCenter().PostNotification(focusedSlide, "DoStateTransition", transition);
+    }
+
+    protected static DicomController dicom { get { return DicomController.use; } }
+
+    protected static DicomSliceRig Rig(string folder)
+    {
+        return UnityEngine.Object.FindObjectsOfType<DicomSliceRig>().Single(r => r.name.StartsWith(folder + "_"));
+    }
+
+    protected static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+    /// <summary>The path of a set's slice plane.</summary>
+    protected static string Plane(string folder) { return PathOf(Rig(folder).transform) + "/Plane"; }
+
+    /// <summary>Sends a message to the object at path as NGUI delivers it, then runs a frame.</summary>
+    protected void Send(string path, string message, string value = "")
+    {
+        Run(("send \"" + path + "\" " + message + " " + value).Trim(), "frames 1");
+    }
+
+    protected void Open(string folder) { Send(Plane(folder), "OnClick"); }
+
+    protected string Text(string overlay) { return Get<UILabel>(W + "/" + overlay).text; }
+
+    /// <summary>The look-up table's value for a pixel: black up to the window's low end, white from its high end.</summary>
+    protected static float Windowed(ushort value, float contrast, float luminance)
+    {
+        float range = Math.Max(65536 * contrast, 2f);
+        int low = (int)(65536 * luminance - range / 2), high = (int)(65536 * luminance + range / 2);
+        return value <= low ? 0f : value >= high ? 1f : (value - low) / range;
+    }
+
+    /// <summary>The widget's image shows this slice through this window and level.</summary>
+    protected void AssertImage(int slice, float contrast, float luminance)
+    {
+        UITexture view = Get<UITexture>(W + "/Texture");
+        Assert.True(view.enabled);
+        var image = (Texture2D)view.mainTexture;
+        Assert.Equal(Size, image.width);
+        Assert.Equal(Size, image.height);
+        Color[] shown = image.GetPixels();
+        ushort[] values = Pixels(slice);
+        for (int i = 0; i < values.Length; i++)
+            Assert.True(Math.Abs(shown[i].r - Windowed(values[i], contrast, luminance)) <= 0.5f / 255 + 1e-4f, "pixel " + i);
+    }
+
+    /// <summary>No DICOM code threw, and the host ran every command.</summary>
+    protected void NoFaults()
+    {
+        var ours = Engine.exceptions.Where(e => (e.StackTrace ?? "").Contains("Dicom")).ToList();
+        Assert.True(ours.Count == 0, string.Join("\n", ours));
+        Assert.DoesNotContain("error: ", log);
+    }
+}

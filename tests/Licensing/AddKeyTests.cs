@@ -1,0 +1,51 @@
+using ObvoRa;
+using PelteTo;
+using UnityEngine;
+using VELLANEX.Security;
+using Xunit;
+
+public class AddKeyTests : WebServiceTest
+{
+    const string Refusal = "AssignUserKey refused: this service grants no licence keys, seats or trials.";
+
+    [Fact]
+    public void AKeyCodeEnteredOnTheUserPanelGetsTheServicesRefusal()
+    {
+        if (Isolated()) return;
+        StartSignedIn();
+        OpenUserPanel();
+        string code = UserPanel + "/Code";
+
+        Run("send \"" + code + "/Submit\" OnClick", "frames 1");
+        Assert.Equal("Enter a valid code", Get<UILabel>(code + "/Feedback").text);
+
+        Run("set \"" + code + "/Input\" UIInput.value ABCD-1234", "send \"" + code + "/Submit\" OnClick", "wait 1");
+
+        Assert.Matches("action=AssignUserKey .*UserKeyId=ABCD-1234", requests);
+        Assert.DoesNotContain("GetUserKeys", requests);
+        Assert.Equal(Refusal, Get<UILabel>(code + "/Feedback").text);
+        Assert.Equal(Color.red, Get<UILabel>(code + "/Feedback").color);
+        Assert.False(Find(code + "/Spinner").activeSelf);
+        Assert.Empty(KeyModel.use.userKeychain);
+        Assert.False(AuthorizeApplication.use.isAuthorizedForStandalone);
+        Assert.False(User.use.userCanAccessSessions);
+    }
+
+    [Fact]
+    public void TheSecurityPanelsKeyFieldShowsTheRefusalToo()
+    {
+        if (Isolated()) return;
+        RegisterAccount("ann@school.example", "secret123");
+        StartSignedOut();
+        BuildSecurityPanel();
+        SecurityController_SecurityPanel.use.ShowUserPanel();
+        SecuritySignIn("ann@school.example", "secret123");
+
+        Run("set " + Security + "/User/Input/Key InputField.text ABCD-1234", "send " + Security + "/User ClickOnSubmitKey", "wait 1");
+
+        Assert.True(Find(Security + "/User/Fail").activeSelf);
+        Assert.Equal(Refusal, Get<UnityEngine.UI.Text>(Security + "/User/Fail/Text").text);
+        Assert.Empty(KeyModel.use.userKeychain);
+        Assert.False(SecurityModel.use.applicationIsUnlocked);
+    }
+}

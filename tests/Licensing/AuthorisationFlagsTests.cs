@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using ObvoRa;
+using VELLANEX.Security;
+using Xunit;
+
+public class AuthorisationFlagsTests : WebServiceTest
+{
+    [Fact]
+    public void ASignInRecomputesTheFlagsAndGrantsNothing()
+    {
+        if (Isolated()) return;
+        RegisterAccount("ann@school.example", "secret123");
+        StartSignedOut();
+        int updates = log.Split("Updating AuthorizeApplication Flags").Length;
+        SignIn("ann@school.example", "secret123");
+
+        Assert.True(log.Split("Updating AuthorizeApplication Flags").Length > updates);
+        AuthorizeApplication flags = AuthorizeApplication.use;
+        Assert.False(flags.isAuthorizedForStandalone || flags.isAuthorizedForVR || flags.isAuthorizedForZSpace || flags.canAccessSim);
+    }
+
+    [Fact]
+    public void KeysPastTheirOwnDaysOrDateAuthoriseNothing()
+    {
+        if (Isolated()) return;
+        StartSignedIn();
+
+        // a 7-day standalone key registered 10 days ago has run out, whatever the 14-day trial length is
+        var limited = new KeyData { uniqueId = "K-0001", keyTypeId = 8, hasLimitedNumberOfDays = true, limitedDays = 7, registerDateTime = DateTime.Now.AddDays(-10) };
+        KeyModel.use.SetHardwareKeychain(new List<KeyData> { limited, new KeyData(ExpiredKey("K-0002", 14)) });
+        KeyModel.use.SetUserKeychain(new List<KeyData>
+        {
+            new KeyData { uniqueId = "K-0003", keyTypeId = 13, hasLimitedNumberOfDays = true, limitedDays = 5, registerDateTime = DateTime.Now.AddDays(-8) },
+        });
+
+        AuthorizeApplication flags = AuthorizeApplication.use;
+        Assert.False(flags.isAuthorizedForStandalone);
+        Assert.False(flags.isAuthorizedForVR);
+        Assert.False(flags.canAccessSim);
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+using VELLANEX.Security;
+using Xunit;
+
+public class KeyListTests : WebServiceTest
+{
+    [Fact]
+    public void TheSignedInUsersKeyListsAreEmpty()
+    {
+        if (Isolated()) return;
+        StartSignedIn();
+        OpenUserPanel();
+        Run("new UserKeys/Empty", "add UserKeys KeyView_KeyList", "set UserKeys KeyView_KeyList.emptyListFeedback #UserKeys/Empty", "frames 1");
+
+        Assert.True(Find(UserPanel + "/Keys/NoKeys").activeSelf);
+        Assert.Equal(0, Find(UserPanel + "/Keys/List").transform.childCount);
+        Assert.Contains("applicableKeys count: 0", log);
+        Assert.True(Find("UserKeys/Empty").activeSelf);
+    }
+
+    [Fact]
+    public void AnExpiredKeyRowReadsExpiredOffersNoActionAndNamesItOnce()
+    {
+        if (Isolated()) return;
+        StartSignedIn();
+        OpenUserPanel();
+
+        KeyModel.use.SubmitUserKeysDataFromAPI(new[] { ExpiredKey("K-0001", 23, "ObvoRa 3D for Desktop") });
+        Run("frames 2");
+
+        string row = UserPanel + "/Keys/List/GeneralUserKey(Clone)";
+        Assert.False(Find(UserPanel + "/Keys/NoKeys").activeSelf);
+        Assert.Equal("Expired", Get<UILabel>(row + "/Days").text);
+        Assert.Equal(Color.red, Get<UILabel>(row + "/Days").color);
+        Assert.Equal("NA", Get<UILabel>(row + "/Count").text);
+        Assert.Equal("Key ID: K-0001", Get<UILabel>(row + "/More/KeyID").text);
+        Assert.EndsWith(" for Desktop", Get<UILabel>(row + "/More/KeyName").text);
+        Assert.DoesNotContain("for for", Get<UILabel>(row + "/More/KeyName").text);
+        Assert.False(Find(row + "/Action").activeSelf);
+    }
+}
