@@ -212,7 +212,8 @@ namespace Player
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, a;b;c for lists.</summary>
+        /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, a;b;c for lists,
+        /// time:value;time:value for a curve.</summary>
         public static object Parse(string text, Type type)
         {
             if (text == "null" && !type.IsValueType) return null;
@@ -228,6 +229,12 @@ namespace Player
             if (type == typeof(Quaternion)) return Quaternion.Euler(n[0], n[1], n[2]);
             if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
             if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
+            if (type == typeof(AnimationCurve))
+            {
+                var curve = new AnimationCurve();
+                foreach (string key in text.Split(';')) curve.AddKey(F(key.Split(':')[0]), F(key.Split(':')[1]));
+                return curve;
+            }
             if (type == typeof(TextAsset) && text.StartsWith("@"))
                 return new TextAsset(File.ReadAllText(text.Substring(1))) { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
             if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("#"))

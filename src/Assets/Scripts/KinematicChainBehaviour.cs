@@ -207,6 +207,11 @@ public class DHLink : MonoBehaviour
         {
             follower.OnReferenceMove();
         }
+
+        if (OnJointMove != null)
+        {
+            OnJointMove(delta);
+        }
     }
 
     private void UpdateDHParameters()

@@ -19,9 +19,12 @@ namespace UnityEngine
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 
+    [System.Serializable]
     public class AnimationCurve
     {
         readonly List<Keyframe> m_Keys = new List<Keyframe>();
+
+        public AnimationCurve() { }
 
         public AnimationCurve(params Keyframe[] keys) { SetKeys(keys); }
 

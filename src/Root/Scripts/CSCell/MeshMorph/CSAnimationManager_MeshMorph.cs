@@ -103,6 +103,11 @@ public class CSAnimationManager_MeshMorph : MonoBehaviour
 
     private IEnumerator GetReadyForMorph()
     {
+        foreach ( DissectableChild child in this.dissectObjects )
+        {
+            child.RecordPosAndStick();
+        }
+
         bool allAreReady = false;
         while ( ! allAreReady )
         {
