@@ -78,7 +78,13 @@ namespace Player
                     }
                 case "prefab": Resources.RegisterPrefab(a[1], Find(a[0])); break;
                 case "send": Send(Find(a[0]), a[1], a.Count > 2 ? string.Join(" ", a.Skip(2)) : null); break;
-                case "key": Input.Press(a[0].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray()); break;
+                case "key":
+                    {
+                        KeyCode[] keys = a[0].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+                        if (a.Count > 1) foreach (KeyCode k in keys) Input.Hold(k, a[1] == "down");
+                        else Input.Press(keys);
+                        break;
+                    }
                 case "mouse": Mouse(a); break;
                 case "gui": GUI.Enter(a[0], a.Count > 1 ? string.Join(" ", a.Skip(1)) : null); break;
                 case "frames": Engine.Frames(int.Parse(a[0], CultureInfo.InvariantCulture)); break;
@@ -185,19 +191,27 @@ namespace Player
 
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
+        /// <summary>Component.member, where the component's name may hold dots (PelteTo.FocusCamera.distance) and the member may
+        /// go on through objects (MeshRenderer.material.color).</summary>
         static void Member(GameObject go, string spec, out object target, out MemberInfo member)
         {
-            int dot = spec.LastIndexOf('.');
-            if (dot < 0) throw new ArgumentException("write Component.member");
-            string typeName = spec.Substring(0, dot);
+            string[] parts = spec.Split('.');
+            if (parts.Length < 2) throw new ArgumentException("write Component.member");
+            int split = parts.Length - 1;
+            while (split > 1 && string.Join(".", parts.Take(split)) != "GameObject"
+                   && !AllTypes().Any(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == string.Join(".", parts.Take(split)) || t.Name == string.Join(".", parts.Take(split)))))
+                split--;
+            string typeName = string.Join(".", parts.Take(split));
             target = typeName == "GameObject" ? (object)go : GetComponent(go, typeName);
-            string name = spec.Substring(dot + 1);
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            member = null;
+            for (int i = split; i < parts.Length; i++)
             {
-                member = (MemberInfo)t.GetField(name, Any | BindingFlags.DeclaredOnly) ?? t.GetProperty(name, Any | BindingFlags.DeclaredOnly);
-                if (member != null) return;
+                if (member != null) target = member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target);
+                member = null;
+                for (Type t = target.GetType(); t != null && member == null; t = t.BaseType)
+                    member = (MemberInfo)t.GetField(parts[i], Any | BindingFlags.DeclaredOnly) ?? t.GetProperty(parts[i], Any | BindingFlags.DeclaredOnly);
+                if (member == null) throw new ArgumentException(target.GetType().Name + " has no member " + parts[i]);
             }
-            throw new ArgumentException(target.GetType().Name + " has no member " + name);
         }
 
         static Type MemberType(MemberInfo m) { return m is FieldInfo ? ((FieldInfo)m).FieldType : ((PropertyInfo)m).PropertyType; }
@@ -213,7 +227,7 @@ namespace Player
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
         /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, a;b;c for lists,
-        /// time:value;time:value for a curve.</summary>
+        /// time:value;time:value for a curve, 16 numbers row by row for a matrix, a shader name for a new material.</summary>
         public static object Parse(string text, Type type)
         {
             if (text == "null" && !type.IsValueType) return null;
@@ -229,12 +243,20 @@ namespace Player
             if (type == typeof(Quaternion)) return Quaternion.Euler(n[0], n[1], n[2]);
             if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
             if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
+            if (type == typeof(LayerMask)) return (LayerMask)(int)n[0];
+            if (type == typeof(Matrix4x4))
+            {
+                var m = new Matrix4x4();
+                for (int i = 0; i < 16; i++) m[i / 4, i % 4] = n[i];
+                return m;
+            }
             if (type == typeof(AnimationCurve))
             {
                 var curve = new AnimationCurve();
                 foreach (string key in text.Split(';')) curve.AddKey(F(key.Split(':')[0]), F(key.Split(':')[1]));
                 return curve;
             }
+            if (type == typeof(Material)) return new Material(Shader.Find(text)) { name = text };
             if (type == typeof(TextAsset) && text.StartsWith("@"))
                 return new TextAsset(File.ReadAllText(text.Substring(1))) { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
             if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("#"))

@@ -17,7 +17,7 @@ public class AdditionalPlayerConfig : MonoBehaviour {
 	{
 		use = this;
 
-			playerConfigPath = Application.streamingAssetsPath + "\\PlayerConfig.txt";
+			playerConfigPath = Application.streamingAssetsPath + "/PlayerConfig.txt";
 		    Read();
 	}
 	

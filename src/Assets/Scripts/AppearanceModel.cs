@@ -458,10 +458,10 @@ namespace PelteTo
 				if(go.layer != AppearanceController.use.hiddenLayer)
 				{
 					objectColor.a = 0;
-					GetComponent<Renderer>().enabled = false;
-					if(GetComponent<Collider>() != null)
+					go.GetComponent<Renderer>().enabled = false;
+					if(go.GetComponent<Collider>() != null)
 					{
-						GetComponent<Collider>().enabled = false;
+						go.GetComponent<Collider>().enabled = false;
 					}
 					
 					go.layer = AppearanceController.use.hiddenLayer;
@@ -471,8 +471,8 @@ namespace PelteTo
 			{
 				if(go.layer != AppearanceController.use.visibleLayer)
 				{
-                    MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
-                    SkinnedMeshRenderer skinnedMeshRenderer = GetComponent<SkinnedMeshRenderer>();
+                    MeshRenderer meshRenderer = go.GetComponent<MeshRenderer>();
+                    SkinnedMeshRenderer skinnedMeshRenderer = go.GetComponent<SkinnedMeshRenderer>();
 					bool animOn = false;
 					AnimationGUI_Rigged[] animGUIs = ContentInterfaceManager.use.gameObject.GetComponentsInChildren<AnimationGUI_Rigged>();
 					foreach(AnimationGUI_Rigged animGUI in animGUIs)
@@ -491,7 +491,7 @@ namespace PelteTo
 						}
 						else
 						{
-							GetComponent<Renderer>().enabled = true;
+							go.GetComponent<Renderer>().enabled = true;
 						}
 					}
 					
@@ -501,11 +501,11 @@ namespace PelteTo
                     }
 					else
 					{
-						GetComponent<Renderer>().enabled = true;
+						go.GetComponent<Renderer>().enabled = true;
 					}
-					if(GetComponent<Collider>() != null)
+					if(go.GetComponent<Collider>() != null)
 					{
-						GetComponent<Collider>().enabled = true;
+						go.GetComponent<Collider>().enabled = true;
 					}
 					
 					go.layer = AppearanceController.use.visibleLayer;

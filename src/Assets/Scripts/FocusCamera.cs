@@ -225,7 +225,7 @@ namespace PelteTo{
 			}
 			float step = range * speed;
 			float newDist = Mathf.MoveTowards(distance, desiredDistance, step);
-			DoSetDistance(desiredDistance);
+			DoSetDistance(newDist);
 		}
 		
 		void HandleOnSceneBoundsChange ()

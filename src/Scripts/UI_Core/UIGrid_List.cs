@@ -180,12 +180,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        y = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
+        x = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
 
-        if (y > 1)
-          x = (int)maxPerLine;
+        if (x > 1)
+          y = (int)maxPerLine;
         else
-          x = (int)objectList.Count % maxPerLine;
+          y = (int)objectList.Count;
       }
     }
     else
@@ -197,12 +197,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        x = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
+        y = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
         
-        if (x > 1)
-          y = (int)maxPerLine;
+        if (y > 1)
+          x = (int)maxPerLine;
         else
-          y = (int)objectList.Count % maxPerLine;
+          x = (int)objectList.Count;
       }
     }
 
@@ -225,12 +225,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        y = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
+        x = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
         
-        if (y > 1)
-          x = (int)maxPerLine;
+        if (x > 1)
+          y = (int)maxPerLine;
         else
-          x = (int)objectList.Count % maxPerLine;
+          y = (int)objectList.Count;
       }
     }
     else
@@ -242,12 +242,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        x = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
+        y = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
         
-        if (x > 1)
-          y = (int)maxPerLine;
+        if (y > 1)
+          x = (int)maxPerLine;
         else
-          y = (int)objectList.Count % maxPerLine;
+          x = (int)objectList.Count;
       }
     }
 

@@ -123,12 +123,12 @@ public class Mouse3D : MonoBehaviour
         myPlane.Raycast(customInput.lastRay, out distance);
 
         transform.position = customInput.lastRay.GetPoint(distance);
-        transform.rotation = Quaternion.LookRotation(pickCam.transform.position);
+        transform.rotation = Quaternion.LookRotation(pickCam.transform.position - transform.position);
     }
 
     void PlaceOnPick()
     {
         transform.position = customInput.lastHit.point;
-        transform.rotation = Quaternion.LookRotation(pickCam.transform.position);
+        transform.rotation = Quaternion.LookRotation(pickCam.transform.position - transform.position);
     }
 }

@@ -120,7 +120,7 @@ namespace zSpace.Core
         public float GetFrustumAttributeFloat(FrustumAttribute attribute) { return frustum[(int)attribute]; }
         public void SetFrustumPortalMode(int mode) { portalMode = mode; }
 
-        public Vector3 GetFrustumCameraOffset() { return cameraOffset * ViewerScale; }
+        public Vector3 GetFrustumCameraOffset() { return cameraOffset; }
         public Vector3 GetDisplayAngle() { return displayAngle; }
         public Vector2 GetDisplaySize() { return displaySize; }
         public Vector2 GetDisplayNativeResolution() { return displayNativeResolution; }

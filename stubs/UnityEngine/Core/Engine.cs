@@ -87,7 +87,10 @@ namespace UnityEngine
 
         internal static void HierarchyActivationChanged(GameObject go, bool active)
         {
-            foreach (GameObject g in go.SelfAndDescendants(false).ToList())
+            // the object itself whatever its own flag, then the descendants active under it
+            var changed = new List<GameObject> { go };
+            foreach (Transform child in go.transform.children) changed.AddRange(child.gameObject.SelfAndDescendants(false));
+            foreach (GameObject g in changed)
             {
                 foreach (Component c in g.components.ToArray())
                 {

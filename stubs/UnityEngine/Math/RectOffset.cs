@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.RectOffset: integer padding/border offsets for the four sides of a rectangle.
 namespace UnityEngine
 {
+    [System.Serializable]
     public class RectOffset
     {
         public RectOffset() { }

@@ -78,6 +78,8 @@ public class FC_Transition: MonoBehaviour
    {
       startState = PelteTo.FocusCamera.use.focusCameraData;
 		finishState = (PelteTo.FocusCameraData) n.data;  
+      currentTime = 0;
+      DoTransition = true;
       
       // this iTween is just a quick way to get from 0 to 1 over 2 secs. 
       float t = 2.0f; 

@@ -37,15 +37,15 @@ public class FCam_StylusPan : FCam_StylusBase
    
    public override void OnDrag(Vector2 delta)
    {  
-      float distanceFromScreen = zSpaceStylus.use.positionInScreenSpace.z;
+      Vector3 stylusPos = zSpaceStylus.use.positionInScreenSpace;
       
-      float delta_screenDist = distanceFromScreen - previousStylusDistanceFromScreen;
+      Vector3 stylusMove = stylusPos - previousStylusPos;
+      stylusMove.z = 0f;
       
-      float newCameraDist = PelteTo.FocusCamera.use.distance - delta_screenDist * zoomSensitivity;
+      // the scene follows the stylus across the screen plane, as the mouse pan drags it with the pointer
+      PelteTo.FocusCamera.use.focusPoint -= transform.TransformDirection(stylusMove) * PelteTo.FocusCamera.use.distance;
       
-      PelteTo.FocusCamera.use.SetDistance(newCameraDist, false);
-      
-      previousStylusDistanceFromScreen = distanceFromScreen;
+      previousStylusPos = stylusPos;
    }
    
    public float zoomSensitivity = 0.1f;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ApplyEffectSliderValue : MonoBehaviour {
 
 	void Start () {
-		float val = PlayerPrefs.GetFloat("StereoEffect", 0.5f);
+		float val = PlayerPrefs.GetFloat("VREffect", 0.5f);
 		UI_HorizontalSlider si = GetComponent<UI_HorizontalSlider>();
 		si.SetPercent_Quiet(val);
 	}

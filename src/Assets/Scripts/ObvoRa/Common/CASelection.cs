@@ -133,9 +133,9 @@ namespace ObvoRa
 				if(selection.Count == 0)
 				{
 					selectionType = SelectionType.none;
-					
-					PostChange();
 				}
+				
+				PostChange();
 			}
 		}
 		

@@ -127,6 +127,7 @@ namespace PelteTo
 		public void SetActiveObjectList(List<string> activeObjectList)
 		{
 			// sets Game Objects to active state;
+			activeObjectList = new List<string>(activeObjectList);
 			List<string> currentActiveObjects = GetActiveObjects();
 			
 			foreach(string id in currentActiveObjects)

@@ -412,8 +412,10 @@ namespace PelteTo
 					gameObject.layer = AppearanceController.use.visibleLayer;
 				}
 				
+				Color currentColor = colorToUse;
 				foreach(ShaderDetails myMaterial in myShaderDetails)
 				{
+					colorToUse = currentColor;
 					//needs to work with planet and stuctures
 					
 					if(colorToUse != Color.white && colorToUse.r == colorToUse.g && colorToUse.g == colorToUse.b)

@@ -1,0 +1,70 @@
+using ObvoRa;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+public class InputNotificationTests : AnatomyScene
+{
+    static FocusCamera cam { get { return PelteTo.FocusCamera.use; } }
+
+    [Fact]
+    public void InputOnAnObjectOrTheBackgroundReachesTheToolsAsNotifications()
+    {
+        if (Isolated()) return;
+        Scene();
+        Tool("Orbit", true);
+        Run("new CameraTools/Zoom",
+            "add CameraTools/Zoom FCam_MouseZoom",
+            "set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.5",
+            "frames 40");
+
+        // "ClickOnAnatomy" selects, "ScrollOnAnatomy" zooms, "PressOnBackground" clears
+        Click(Screen("Model/Bone1"));
+        Assert.Equal(new[] { Find("Model/Bone1") }, CASelection.use.selection);
+        Run("send Model/Bone1 OnScroll 0.1", "frames 1");
+        Assert.Equal(3f, cam.distance, 3);
+        Run("send Background OnScroll -0.1", "frames 1");
+        Assert.Equal(4f, cam.distance, 3);
+        Click(new Vector3(960f, 950f));
+        Assert.Empty(CASelection.use.selection);
+
+        // a fall-through made by code stands in for the background
+        FallthroughEventHandler.Init();
+        Assert.Same(FallthroughEventHandler.use.gameObject, UICamera.fallThrough);
+        CASelection.use.Set(Find("Model/Bone1"), CASelection.SelectionType.anatomy);
+        Click(new Vector3(960f, 950f));
+        Assert.Single(CASelection.use.selection);
+    }
+
+    [Fact]
+    public void AShortStylusPressOnAnObjectIsAClickThatPutsItBackWhereThePressFoundIt()
+    {
+        if (Isolated()) return;
+        Scene();
+        Tool("Orbit", true);
+        Run("new Stylus", "add Stylus zSpaceStylus", "set Stylus zSpaceStylus.enabled false", "frames 40");
+        // the stylus input registers its primary button's touch, as StylusCustomInput does
+        CAButtonType.RegisterPrimaryButtonID(10);
+        var moved = new PositionAndOrientationData("Skull\tBone1", new Vector3(-1f, 1f, 0f), Quaternion.identity);
+
+        UICamera.currentTouchID = 10;
+        Run("send Model/Bone1 OnPress true");
+        NotificationCenter.DefaultCenter().PostNotification(null, "SetPositionAndOrientation", moved);
+        Run("frames 6");
+        UICamera.currentTouchID = 10;
+        Run("send Model/Bone1 OnPress false");
+
+        Assert.Equal(new Vector3(-1f, 0f, 0f), Find("Model/Bone1").transform.localPosition);
+        Assert.Equal(new[] { Find("Model/Bone1") }, CASelection.use.selection);
+
+        // a long press is no click: the object stays where the stylus took it
+        UICamera.currentTouchID = 10;
+        Run("send Model/Bone1 OnPress true");
+        NotificationCenter.DefaultCenter().PostNotification(null, "SetPositionAndOrientation", moved);
+        Run("wait 0.5");
+        UICamera.currentTouchID = 10;
+        Run("send Model/Bone1 OnPress false");
+
+        Assert.Equal(new Vector3(-1f, 1f, 0f), Find("Model/Bone1").transform.localPosition);
+    }
+}

@@ -1,0 +1,56 @@
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+public class ZoomSliderTests : AnatomyScene
+{
+    static FocusCamera cam { get { return PelteTo.FocusCamera.use; } }
+
+    static float ThumbY(string path) { return Find(path).transform.localPosition.y; }
+
+    // the camera's distance as a fraction of its range (1 to 40)
+    static float Percent(float distance) { return (distance - 1f) / 39f; }
+
+    [Fact]
+    public void TheVerticalSliderAndTheCameraDistanceFollowEachOther()
+    {
+        if (Isolated()) return;
+        FocusCamera();
+        Run("new ZoomSlider/Thumb",
+            "add ZoomSlider/Thumb BoxCollider",
+            "add ZoomSlider UI_VerticalSlider",
+            "set ZoomSlider UI_VerticalSlider.sliderThumb #ZoomSlider/Thumb",
+            "set ZoomSlider UI_VerticalSlider.minPosition -100",
+            "set ZoomSlider UI_VerticalSlider.maxPosition 100",
+            "add ZoomSlider ManageZoomSlider",
+            "wait 0.6");
+        Assert.Equal(-100f + 200f * Percent(5f), ThumbY("ZoomSlider/Thumb"), 3);
+
+        Run("send ZoomSlider/Thumb OnDrag 0,100", "frames 30");
+        Assert.Equal(1f + 39f * (Percent(5f) + 0.5f), cam.distance, 3);
+        Assert.Equal(-100f + 200f * (Percent(5f) + 0.5f), ThumbY("ZoomSlider/Thumb"), 3);
+
+        cam.SetDistance(40f, false);
+        Assert.Equal(100f, ThumbY("ZoomSlider/Thumb"), 3);
+    }
+
+    [Fact]
+    public void TheZoomBarThumbShowsNearAtTheTopAndDraggingItDownZoomsOut()
+    {
+        if (Isolated()) return;
+        FocusCamera();
+        Run("new ZoomBar/Thumb",
+            "add ZoomBar UIWidget",
+            "set ZoomBar UIWidget.height 224",
+            "add ZoomBar/Thumb BoxCollider",
+            "add ZoomBar ZoomSliderGUI",
+            "set ZoomBar ZoomSliderGUI.slider #ZoomBar/Thumb",
+            "frames 1");
+        Assert.Equal(200f * (1f - Percent(5f)) - 100f, ThumbY("ZoomBar/Thumb"), 3);
+
+        Run("send ZoomBar/Thumb OnDrag 0,-100", "frames 30");
+        Assert.Equal(1f + 39f * (Percent(5f) + 0.5f), cam.distance, 3);
+        Assert.Equal(200f * (0.5f - Percent(5f)) - 100f, ThumbY("ZoomBar/Thumb"), 3);
+        Assert.Equal(-9f, Find("ZoomBar/Thumb").transform.localPosition.x);
+    }
+}
