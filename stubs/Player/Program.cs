@@ -1,6 +1,7 @@
-// The host's start: builds the start scene, then runs the typed commands from standard input or the files named.
+// The host's start: builds the start scene, then runs the typed commands from standard input or the .txt files named.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace Player
 {
@@ -10,12 +11,14 @@ namespace Player
         {
             var host = new Host(Console.Out);
             host.RunFile(Path.Combine(AppContext.BaseDirectory, "StartScene.txt"));
-            if (args.Length == 0)
+            // .txt arguments are files of commands; the others (a session file, -popupwindow) are the program's own.
+            string[] files = args.Where(a => a.EndsWith(".txt", StringComparison.OrdinalIgnoreCase)).ToArray();
+            if (files.Length == 0)
             {
                 string line;
                 while (!host.finished && (line = Console.ReadLine()) != null) host.Run(line);
             }
-            foreach (string file in args)
+            foreach (string file in files)
             {
                 if (host.finished) break;
                 host.RunFile(file);

@@ -59,7 +59,7 @@ namespace BrideDor {
 			panelGO.transform.localPosition = new Vector3(0,0,0);
 			
 			actionWidget.containerLabel = I2.Loc.ScriptLocalization_CS.Get("Actions");
-			actionWidget.AddButton("Delete","Trash", "Delete Landmark" );
+			actionWidget.AddButton("Delete","Trash", "Delete Note" );
 			actionWidget.AddButton("Bigger","ZoomIn", "Make Bigger" );
 			actionWidget.AddButton("Smaller","ZoomOut", "Make Smaller" );
 			

@@ -155,6 +155,12 @@ namespace ObvoRa
 				showEditorSetting = PlayerPrefs.GetInt("CA_EditorMode");	
 			}
 			
+			int showBigTextSetting = 0;
+			if(PlayerPrefs.HasKey("CA_BigUI"))
+			{
+				showBigTextSetting = PlayerPrefs.GetInt("CA_BigUI");	
+			}
+			
 			if(showEditorSetting == 1)
 			{
 				use.isAuthoring = true;
@@ -164,11 +170,6 @@ namespace ObvoRa
 				use.isAuthoring = false;
 			}
 			
-			int showBigTextSetting = 0;
-			if(PlayerPrefs.HasKey("CA_BigUI"))
-			{
-				showBigTextSetting = PlayerPrefs.GetInt("CA_BigUI");	
-			}
 			if(showBigTextSetting == 1)
 			{
 				use.useBigUI = true;

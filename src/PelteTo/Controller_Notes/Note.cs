@@ -25,6 +25,7 @@ namespace PelteTo
                 d.fontColor = this.fontColor;
                 d.backgroundColor = this.backgroundColor;
                 d.backgroundTexture = this.backgroundTexture;
+                d.optionalWidth = this.optionalWidth;
                 return d;
             }
 		    set
@@ -33,6 +34,7 @@ namespace PelteTo
                     return;
 
                 this.text = value.text;
+                this.optionalWidth = value.optionalWidth;
                 this.viewportPosition = value.viewportPosition;
                 this.fontSize = value.fontSize;
                 this.fontColor = value.fontColor;
@@ -50,6 +52,7 @@ namespace PelteTo
         private UIPanel myPanel;
         private UIInput myInput;
         private int previousTextLength = -1;
+        private float optionalWidth = -1;
         #endregion
 	
         #region my data
@@ -447,6 +450,7 @@ namespace PelteTo
             NotificationCenter.DefaultCenter().AddObserver(this, "ModifyNote");
             NotificationCenter.DefaultCenter().AddObserver(this, "ModifyNotes");
             NotificationCenter.DefaultCenter().AddObserver(this, "DeleteNotes");
+            NotificationCenter.DefaultCenter().AddObserver(this, "SelectionHasChanged");
 		    EventDelegate.Add (myInput.onChange, OnTextChange, false);
 		    NoteController.use.Register(this, this.gameObject);
             UIEventListener.Get(myInput.gameObject).onSelect += OnInputSelect;

@@ -161,7 +161,7 @@ namespace PelteTo
                 count++;
             }
 
-            result = (float)result / (float)count;
+            result = count > 0 ? (float)result / (float)count : 0;
             return Mathf.Clamp(result, 0, 1);
         }
 
@@ -175,7 +175,7 @@ namespace PelteTo
                 if (go == null)
                     continue;
 
-                if (!this.gameObject.activeSelf)
+                if (!go.activeSelf)
                     continue;
 
                 NoteData myNote = noteLookup[go].myData;

@@ -211,7 +211,7 @@ public class UpdatesController : SpawnedSingleton
             currentFeedback = ScriptLocalization_CS.Get("Download Progress") + ": " + GetPercentString(totalPercent);
             UpdateFeedback();
                 
-            if (dataDownload.isDone)
+            if (dataDownload.isDone && dataDownload.error == null)
             {
                 try
                 {
@@ -261,7 +261,7 @@ public class UpdatesController : SpawnedSingleton
             currentFeedback = ScriptLocalization_CS.Get("Download Progress") + ": " + GetPercentString(totalPercent);
             UpdateFeedback();
 
-            if (modelDownload.isDone)
+            if (modelDownload.isDone && modelDownload.error == null)
             {
                 try
                 {

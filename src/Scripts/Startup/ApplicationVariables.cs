@@ -167,7 +167,7 @@ namespace PelteTo
 				}
 				try
 				{
-					Utilities.SerializeToFile<string>(value.ToString(), "C:\\ProgramData\\QuareRa\\CA_HardwarePlatform.txt");
+					Utilities.SerializeToFile<string>(value.ToString(), hardwarePlatformFile);
 				}
 				catch(System.IO.IOException e)
 				{
@@ -183,6 +183,17 @@ namespace PelteTo
 		public bool isEditor
 		{
 			get{return _isEditor;}
+		}
+		
+		//the stored platform choice: C:\ProgramData on Windows; on Linux the user's config folder, where PathManager keeps common data
+		string hardwarePlatformFile
+		{
+			get
+			{
+				if(_osPlatform == OSPlatform.Linux)
+					return System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/QuareRa/CA_HardwarePlatform.txt";
+				return "C:\\ProgramData\\QuareRa\\CA_HardwarePlatform.txt";
+			}
 		}
 		
 		void Awake()
@@ -269,9 +280,9 @@ namespace PelteTo
 					theHardwarePlatform = HardwarePlatform.Desktop;
 				}
 			}
-			else if(System.IO.File.Exists("C:\\ProgramData\\QuareRa\\CA_HardwarePlatform.txt"))
+			else if(System.IO.File.Exists(hardwarePlatformFile))
 			{
-				string fileHardwarePlatform = Utilities.DeserializeFromFile<string>("C:\\ProgramData\\QuareRa\\CA_HardwarePlatform.txt");
+				string fileHardwarePlatform = Utilities.DeserializeFromFile<string>(hardwarePlatformFile);
 				if(fileHardwarePlatform == HardwarePlatform.VR.ToString())
 				{
 					theHardwarePlatform = HardwarePlatform.VR;
@@ -493,7 +504,7 @@ namespace PelteTo
 			{
 				if(!_checkedForShowSlideUrl)
 				{
-					string showSlideUrlFlagLocation = Application.streamingAssetsPath + "\\SlideURL_on";
+					string showSlideUrlFlagLocation = Application.streamingAssetsPath + "/SlideURL_on";
 					if(System.IO.File.Exists(showSlideUrlFlagLocation))
 					{
 						_showSlideUrl = true;

@@ -8,7 +8,7 @@ public class Settings_UpdateLogUI : MonoBehaviour {
 
 	public void ClickOnOpenLog() {
 		Log.use.WriteLogToApplicationData();
-		System.Diagnostics.Process.Start(Log.use.GetLogOutputPath());
+		System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Log.use.GetLogOutputPath()) { UseShellExecute = true });
 	}
 
 	public void ClickOnCopyLog() {

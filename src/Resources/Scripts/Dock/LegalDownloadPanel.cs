@@ -51,7 +51,7 @@ public class LegalDownloadPanel : MonoBehaviour {
             yield return null;
         }
 
-        if (eulaDownload.isDone)
+        if (eulaDownload.isDone && eulaDownload.error == null)
         {
             downloadPercent = 1;
             localPath = PathManager.use.userApplicationData + '/' + System.IO.Path.GetFileName(eulaUrl);
@@ -88,6 +88,7 @@ public class LegalDownloadPanel : MonoBehaviour {
         {
             System.Diagnostics.Process p = new System.Diagnostics.Process();
             p.StartInfo.FileName = localPath;
+            p.StartInfo.UseShellExecute = true;
             processStarted = p.Start();
         }
         catch (System.Exception e)

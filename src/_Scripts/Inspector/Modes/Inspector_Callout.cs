@@ -25,7 +25,7 @@ namespace BrideDor{
 		void SelectionHasChanged(){
 			
 			if (!isShown){return;}
-			if (ObvoRa.CASelection.use.selectionType != ObvoRa.CASelection.SelectionType.note){return;}
+			if (ObvoRa.CASelection.use.selectionType != ObvoRa.CASelection.SelectionType.callout){return;}
 			
 			UpdateWidgets();
 			

@@ -269,7 +269,7 @@ namespace PelteTo
 		{
 			if(data.id >= 0)
 			{
-				if(data.id != myData.id) return false;
+				if(myData.guid.CompareTo(data.guid) != 0) return false;
 			}
 			else
 			{
@@ -359,6 +359,7 @@ namespace PelteTo
 			{
 				if(data.guid.CompareTo(guid) == 0)
 				{
+					CalloutController.use.UnRegister(this.gameObject);
 					myTransition.FadeOut(.5f);
 					return;
 				}

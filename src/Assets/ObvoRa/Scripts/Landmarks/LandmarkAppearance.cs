@@ -47,11 +47,11 @@ public class LandmarkAppearance : MonoBehaviour {
 		pinHead.GetComponent<Renderer>().material.shader = opaqueShader;
 		shaft.GetComponent<Renderer>().material.shader = opaqueShader;
 
-        pinHead.GetComponent<Renderer>().material.SetColor("Specular Color", Color.white);
-        pinHead.GetComponent<Renderer>().material.SetFloat("Shininess", 0.9f);
+        pinHead.GetComponent<Renderer>().material.SetColor("_SpecColor", Color.white);
+        pinHead.GetComponent<Renderer>().material.SetFloat("_Shininess", 0.9f);
 
-        shaft.GetComponent<Renderer>().material.SetColor("Specular Color", Color.white);
-        shaft.GetComponent<Renderer>().material.SetFloat("Shininess", 0.9f);
+        shaft.GetComponent<Renderer>().material.SetColor("_SpecColor", Color.white);
+        shaft.GetComponent<Renderer>().material.SetFloat("_Shininess", 0.9f);
 
 		_shaftColor = shaft.GetComponent<Renderer>().material.color;
 		

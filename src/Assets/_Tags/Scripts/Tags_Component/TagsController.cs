@@ -157,6 +157,8 @@ public class TagsController : MonoBehaviour
         data.objectIDsWithThisTag.Clear();
         tagDataLookup[ groupName ] = data;
 
+        if(OnTagListChange != null) OnTagListChange();
+
         undo.RegisterUndo();
     }
 
@@ -361,7 +363,6 @@ public class TagsController : MonoBehaviour
 
     private void OnApplicationQuitNotification()
     {
-        Application.CancelQuit();
         TagsController.applicationShuttingDown = true;
     }
 

@@ -190,6 +190,14 @@ public class CalloutData
         {
             return false;
         }
+        if ( rootPosition != compareTo.rootPosition )
+        {
+            return false;
+        }
+        if ( rootRotation != compareTo.rootRotation )
+        {
+            return false;
+        }
         if ( text != compareTo.text )
         {
             return false;

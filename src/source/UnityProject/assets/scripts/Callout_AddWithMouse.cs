@@ -77,8 +77,9 @@ public class Callout_AddWithMouse : MonoBehaviour
     
     void MousePressUp()
     {
+        if ( doDrag )
+            NotificationCenter.DefaultCenter().PostNotification( this, "ForceCalloutSelection", CalloutController.use.lastCreatedCallout.gameObject );
         doDrag = false;
-        NotificationCenter.DefaultCenter().PostNotification( this, "ForceCalloutSelection", CalloutController.use.lastCreatedCallout.gameObject );
     }
     
     void DragOnAnatomy( Notification n )

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using ObvoRa;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+public class TagsTests : PlayerTest
+{
+    // The scene's part: two tagged anatomy objects, "Skull" and "Jaw".
+    void Scene()
+    {
+        Run(AnnotationScene.All(AnnotationScene.Start, AnnotationScene.Appearance,
+            AnnotationScene.Anatomy("Skull", "Skull bone"), AnnotationScene.Anatomy("Jaw", "Mandible")));
+        Run("frames 2");
+    }
+
+    List<string> TagsOf(string name)
+    {
+        return Get<Tags>("Anatomy/Bundle/" + name).myTags;
+    }
+
+    [Fact]
+    public void AGroupMadeFromTheSelectionIsRenamedRecolouredClearedAndEachStepUndone()
+    {
+        if (Isolated()) return;
+        Scene();
+        var both = new List<GameObject> { Find("Anatomy/Bundle/Skull"), Find("Anatomy/Bundle/Jaw") };
+
+        string group = TagsController.Instance.MakeNewGroup();
+        TagsController.Instance.AddTagToGOs(group, both);
+        Assert.Equal("New Group", group);
+        Assert.Equal(new List<string> { "New Group" }, TagsOf("Skull"));
+
+        TagsController.Instance.ChangeGroupName(group, "Head");
+        TagsController.Instance.ChangeGroupName("Head", "Head bones");
+        TagsController.Instance.ResetUndoCheck();
+        TagsController.Instance.SetGroupColor("Head bones", Color.red);
+        TagsController.Instance.ClearGroup("Head bones");
+        Assert.Empty(TagsOf("Skull"));
+        Assert.Equal(Color.red, TagsController.Instance.GetTagData("Head bones").color);
+
+        Run("send _ControllerRoot Undo");
+        Assert.Equal(new List<string> { "Head bones" }, TagsOf("Jaw"));
+        Run("send _ControllerRoot Undo");
+        Assert.NotEqual(Color.red, TagsController.Instance.GetTagData("Head bones").color);
+        Run("send _ControllerRoot Undo");
+        Assert.Equal(new List<string> { "New Group" }, TagsOf("Skull"));
+        Assert.False(TagsController.Instance.DoesTagExist("Head bones"));
+
+        Assert.Equal("New Group 1", TagsController.Instance.MakeNewGroup());
+    }
+
+    [Fact]
+    public void MembersAreAddedRemovedAndQueriedAndADeletedGroupComesBackOnUndo()
+    {
+        if (Isolated()) return;
+        Scene();
+        GameObject skull = Find("Anatomy/Bundle/Skull"), jaw = Find("Anatomy/Bundle/Jaw");
+        TagsController.Instance.AddTagToGOs("Head", new List<GameObject> { skull, jaw });
+        TagsController.Instance.AddTagToGOs("Cranium", new List<GameObject> { skull });
+
+        Assert.Equal(new List<string> { "Head", "Cranium" }, TagsController.Instance.GetTagsByID("Skull"));
+        Assert.Equal(new List<string> { "Skull", "Jaw" }, TagsController.Instance.GetTaggedObjectsIDs("Head"));
+        List<TagData> common = TagsController.Instance.GetTagsFor(new List<GameObject> { skull, jaw });
+        Assert.Equal("Head", Assert.Single(common).tagName);
+
+        TagsController.Instance.RemoveTagsFromGOs("Head", new List<GameObject> { jaw });
+        Assert.Empty(TagsOf("Jaw"));
+        Assert.Empty(TagsController.Instance.GetTagsFor(new List<GameObject> { skull, jaw }));
+
+        TagsController.Instance.DeleteTag("Cranium");
+        Assert.Equal(new List<string> { "Head" }, TagsOf("Skull"));
+        Run("send _ControllerRoot Undo");
+        Assert.Equal(new List<string> { "Head", "Cranium" }, TagsOf("Skull"));
+    }
+
+    [Fact]
+    public void TheTagPopupListsTheTagsOfTheSelection()
+    {
+        if (Isolated()) return;
+        Scene();
+        GameObject skull = Find("Anatomy/Bundle/Skull");
+        TagsController.Instance.AddTagToGOs("Head", new List<GameObject> { skull });
+        TagsController.Instance.AddTagToGOs("Cranium", new List<GameObject> { skull });
+        CASelection.use.Set(skull, CASelection.SelectionType.anatomy);
+        Run("new TagButton/Label", "add TagButton/Label UILabel", "prefab TagButton Tags/TagButton");
+
+        Run("new Popup/Background",
+            "add Popup/Background UISprite",
+            "set Popup/Background UISprite.height 20",
+            "add Popup GenerateTagList",
+            "set Popup GenerateTagList.buttonPrefab #TagButton",
+            "frames 1");
+
+        Assert.Equal("Head", Find("Popup/Head").GetComponentInChildren<UILabel>().text);
+        Assert.Equal("Cranium", Find("Popup/Cranium").GetComponentInChildren<UILabel>().text);
+        Assert.Equal(new Vector3(-1, -54, 0), Find("Popup/Cranium").transform.localPosition);
+        Assert.Equal(52, Get<UISprite>("Popup/Background").height);
+        Assert.NotNull(Find("Popup/Background").GetComponent<BoxCollider>());
+    }
+}

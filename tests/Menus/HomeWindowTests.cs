@@ -1,0 +1,72 @@
+using UnityEngine;
+using Xunit;
+
+// J181 the home window in the focus menu's home panel.
+public class HomeWindowTests : SettingsTest
+{
+    const string H = "UI Root/FocusMenu/HomePanel(Clone)";
+    static readonly string[] buttons = { "Support", "Guide", "Feedback", "Facebook", "OpenSession", "NewSession", "NewSessionCS", "Exit" };
+
+    /// <summary>The home panel prefab with its window: title, the user-profile text, link and session buttons, Exit;
+    /// the product's welcome text as the scene sets it; a button that opens the panel.</summary>
+    void HomePanel()
+    {
+        const string P = "Prefabs/HomePanel";
+        Run("set Settings ProductManager.homeMenuWelcomeText \"ObvoRa Med\"");
+        Add(P + "/UserText", "UILabel");
+        foreach (string b in buttons) Button(P + "/" + b);
+        Add(P + "/Exit", "UIButtonMessage", "target=#" + P, "functionName=ExitApplication_ButtonClicked");
+        Add(P, "HomeWindow", "title=#" + P + "/Title:UILabel", "UserProfileDescription=#" + P + "/UserText:UILabel",
+            "SupportButton=#" + P + "/Support:UIButton", "UserGuideButton=#" + P + "/Guide:UIButton", "FeedbackButton=#" + P + "/Feedback:UIButton",
+            "FacebookButton=#" + P + "/Facebook:UIButton", "OpenSessionButton=#" + P + "/OpenSession:UIButton",
+            "NewSessionButton=#" + P + "/NewSession:UIButton", "NewSessionButton_CS=#" + P + "/NewSessionCS:UIButton");
+        Add("UI Root/Buttons/Home", "BoxCollider");
+        Add("UI Root/Buttons/Home", "GoToNewPanel", "goToPanel=#" + P);
+    }
+
+    [Fact]
+    public void TheHomePanelWelcomesOpensTheServedLinksAndExits()
+    {
+        if (Isolated()) return;
+        Web();
+        WebFile("media.example/home_links.txt", "{\"facebookUrl\":\"http://social.example/obvora\",\"feedbackUrl\":\"http://www.anatomy-viewer.example/tell-us\","
+            + "\"supportUrl\":\"http://help.example/obvora\",\"userGuideurl\":\"http://help.example/obvora/guide\"}");
+        StartMenu();
+        HomePanel();
+        Run("send \"UI Root/Buttons/Home\" OnClick", "wait 1");
+
+        Assert.Equal("Welcome to ObvoRa Med", Get<UILabel>(H + "/Title").text);
+        Assert.Equal("Login or Register", Get<UILabel>(H + "/UserText").text);
+        // a version-1 product: the CS new-session button, and no session buttons without session access
+        Assert.False(Find(H + "/NewSession").activeSelf);
+        Assert.True(Find(H + "/NewSessionCS").activeSelf);
+        Assert.False(Get<BoxCollider>(H + "/OpenSession").enabled);
+        Assert.False(Get<BoxCollider>(H + "/NewSessionCS").enabled);
+
+        foreach (string b in new[] { "Support", "Guide", "Feedback", "Facebook" }) Run("send \"" + H + "/" + b + "\" OnClick");
+        Assert.Contains("OpenURL: http://help.example/obvora\n", log.Replace("\r", ""));
+        Assert.Contains("OpenURL: http://help.example/obvora/guide", log);
+        Assert.Contains("OpenURL: http://www.anatomy-viewer.example/tell-us", log);
+        Assert.Contains("OpenURL: http://social.example/obvora", log);
+
+        Run("send \"" + H + "/Exit\" OnClick", "frames 3");
+        Assert.Contains("Exit clicked", log);
+        Assert.True(Engine.quitRequested);
+    }
+
+    [Fact]
+    public void ShownAgainInFrenchTheHomePanelTextsAreFrench()
+    {
+        if (Isolated()) return;
+        TranslatedTerms();
+        StartMenu();
+        HomePanel();
+        Run("send \"UI Root/Buttons/Home\" OnClick", "wait 1");
+        Assert.Equal("Welcome to ObvoRa Med", Get<UILabel>(H + "/Title").text);
+
+        PelteTo.ApplicationVariables.use.language = PelteTo.ApplicationVariables.LanguageName.French;
+        Run("set \"" + H + "\" GameObject.active false", "set \"" + H + "\" GameObject.active true", "frames 1");
+        Assert.Equal("Bienvenue dans ObvoRa Med", Get<UILabel>(H + "/Title").text);
+        Assert.Equal("Se connecter ou s'inscrire", Get<UILabel>(H + "/UserText").text);
+    }
+}

@@ -1,0 +1,110 @@
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J183 the news window and its update notice.
+public class NewsWindowTests : SettingsTest
+{
+    const string N = "UI Root/News";
+    const string List = N + "/Scroll/List";
+
+    const string News = "<?xml version=\"1.0\" encoding=\"utf-8\"?><News><newsItems>"
+        + "<NewsData><title>Spring release</title><messagePreview>New muscles</messagePreview>"
+        + "<message>The spring release adds the muscles of the hand.</message><externalUrl>http://www.anatomy-viewer.example/spring</externalUrl></NewsData>"
+        + "<NewsData><title>Workshop</title><messagePreview>Join us</messagePreview><message>A workshop on sessions.</message></NewsData>"
+        + "</newsItems></News>";
+
+    /// <summary>The news window: a scroll view with an expando list, the no-internet label, and the news row prefab
+    /// (title, message, link button, "click for more").</summary>
+    void NewsWindow()
+    {
+        const string R = "Prefabs/NewsItem";
+        Add(R, "UIWidget", "height=20");
+        Add(R, "BoxCollider");
+        Add(R, "ExpandoList_Item");
+        Add(R + "/Title", "UILabel");
+        Add(R + "/Message", "UILabel");
+        Button(R + "/Url");
+        Add(R + "/More", "UILabel");
+        Add(R, "ExpandoList_NewsItem", "titleLabel=#" + R + "/Title:UILabel", "messageLabel=#" + R + "/Message:UILabel",
+            "urlButton=#" + R + "/Url:UIButton", "clickForMore=#" + R + "/More:UILabel");
+        Run("prefab " + R + " NewsItem");
+        Add(N + "/Scroll", "UIPanel");
+        Add(N + "/Scroll", "CAScrollView");
+        Add(List, "UIWidget");
+        Add(List, "ExpandoList_Container");
+        Add(N + "/NoInternet", "UILabel", "text=No internet connection detected");
+        Add(N, "NewsExpandoList", "list1=#" + List + ":ExpandoList_Container", "listItemPrefab=#" + R);
+        Add(N, "NewsWindow", "scrollView=#" + N + "/Scroll:CAScrollView", "noInternetWarning=#" + N + "/NoInternet:UILabel");
+    }
+
+    ExpandoList_NewsItem[] Rows() { return Find(List).GetComponentsInChildren<ExpandoList_NewsItem>(); }
+
+    string Text(ExpandoList_NewsItem row, string child) { return row.transform.Find(child).GetComponent<UILabel>().text; }
+
+    [Fact]
+    public void TheWindowListsTheServedNewsRowsExpandAndANewVersionIsAnnounced()
+    {
+        if (Isolated()) return;
+        Web();
+        WebFile("media.example/news/news.xml", News);
+        WebFile("media.example/installers/LatestVersion_CA.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><VersionDataLatestInstallers>"
+            + "<version><major>4</major><minor>2</minor><build>10</build><releaseStatus>Release</releaseStatus></version>"
+            + "<notes>Faster start.</notes><linuxInstallerUrl>http://media.example/installers/Program-4.2.10.run</linuxInstallerUrl></VersionDataLatestInstallers>");
+        StartMenu();
+        NewsWindow();
+        Run("wait 2");
+
+        Assert.False(Get<UILabel>(N + "/NoInternet").enabled);
+        ExpandoList_NewsItem[] rows = Rows();
+        Assert.Equal(3, rows.Length);
+        Assert.Equal("Spring release", Text(rows[0], "Title"));
+        Assert.Equal("New muscles", Text(rows[0], "Message"));
+        Assert.Equal("Workshop", Text(rows[1], "Title"));
+        Assert.Equal("New version of " + Application.productName, Text(rows[2], "Title"));
+        Assert.Equal("4.2.10 is now available.", Text(rows[2], "Message"));
+
+        // a click on a row expands it (the rows share the prefab's name, so they are clicked as objects)
+        rows[0].SendMessage("OnClick");
+        Assert.Equal("New muscles\n\nThe spring release adds the muscles of the hand.", Text(rows[0], "Message"));
+        Assert.True(rows[0].transform.Find("Url").gameObject.activeSelf);
+        Assert.False(rows[0].transform.Find("More").gameObject.activeSelf);
+        UIEventListener.Get(rows[0].transform.Find("Url").gameObject).onClick(rows[0].transform.Find("Url").gameObject);
+        Assert.Contains("OpenURL: http://www.anatomy-viewer.example/spring", log);
+
+        rows[2].SendMessage("OnClick");
+        Assert.StartsWith("4.2.10 is now available.\n\nFaster start.\n\nClick the button below to begin download.", Text(rows[2], "Message"));
+    }
+
+    [Fact]
+    public void WithTheServerDownTheWindowWarnsAndListsTheNewsOnceItIsBack()
+    {
+        if (Isolated()) return;
+        StartMenu();
+        NewsWindow();
+        Run("wait 3");
+        Assert.True(Get<UILabel>(N + "/NoInternet").enabled);
+        Assert.Empty(Rows());
+        Assert.Contains("still checking...", log);
+
+        Web();
+        WebFile("media.example/news/news.xml", News);
+        Run("wait 3");
+        Assert.False(Get<UILabel>(N + "/NoInternet").enabled);
+        Assert.Equal("Spring release", Text(Rows()[0], "Title"));
+    }
+
+    [Fact]
+    public void NewsIsListedInEnglishOnly()
+    {
+        if (Isolated()) return;
+        Web();
+        WebFile("media.example/news/news.xml", News);
+        StartMenu();
+        ApplicationVariables.use.language = ApplicationVariables.LanguageName.French;
+        NewsWindow();
+        Run("wait 2");
+        Assert.False(Get<UILabel>(N + "/NoInternet").enabled);
+        Assert.Empty(Rows());
+    }
+}

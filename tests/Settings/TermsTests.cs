@@ -1,0 +1,108 @@
+using System.IO;
+using FocusPanelLogic;
+using UnityEngine;
+using Xunit;
+
+// J177 terms and EULA: the settings' terms button, the legal page of the register form and its download page.
+public class TermsTests : SettingsTest
+{
+    const string Menu = "UI Root/FocusMenu/";
+
+    [Fact]
+    public void TheTermsButtonOpensTheEulaAndShowsItsFeedbackForFiveSeconds()
+    {
+        if (Isolated()) return;
+        StartMenu();
+        const string T = "UI Root/Settings/Terms";
+        Add(T + "/Label", "UILabel");
+        Add(T + "/Opening", "UILabel");
+        Run("set \"" + T + "/Opening\" GameObject.active false");
+        Button(T);
+        Add(T, "Settings_UpdateTermsAndConditions", "mainLabel=#" + T + "/Label", "feedbackLabel=#" + T + "/Opening");
+        Run("frames 1");
+
+        Run("send \"" + T + "\" OnClick", "frames 1");
+        Assert.Contains("OpenURL: http://docs.example/EULA.pdf", log);
+        Assert.True(Find(T + "/Opening").activeSelf);
+        Assert.False(Find(T + "/Label").activeSelf);
+        Assert.False(Get<UIButton>(T).isEnabled);
+        Run("wait 5.1");
+        Assert.True(Find(T + "/Label").activeSelf);
+        Assert.False(Find(T + "/Opening").activeSelf);
+        Assert.True(Get<UIButton>(T).isEnabled);
+    }
+
+    /// <summary>The legal page (EULA text, a download link, a button to the download page) and the download page, as
+    /// prefab assets; the register form's legal button leads to the legal page.</summary>
+    void LegalPages()
+    {
+        Add("Prefabs/LegalPanel", "UIPanel");
+        Add("Prefabs/LegalPanel", "FocusMenuTransition");
+        Add("Prefabs/LegalPanel/Text", "UILabel");
+        Add("Prefabs/LegalPanel/Download", "BoxCollider");
+        Add("Prefabs/LegalPanel/Save", "BoxCollider");
+        Add("Prefabs/LegalPanel", "LegalPanel", "EULAText=#Prefabs/LegalPanel/Text:UILabel", "downloadButton=#Prefabs/LegalPanel/Download");
+        Add("Prefabs/LegalDownloadPanel", "UIPanel");
+        Add("Prefabs/LegalDownloadPanel", "FocusMenuTransition");
+        Add("Prefabs/LegalDownloadPanel/Label", "UILabel");
+        Add("Prefabs/LegalDownloadPanel/Back", "BoxCollider");
+        Add("Prefabs/LegalDownloadPanel", "LegalDownloadPanel", "myLabel=#Prefabs/LegalDownloadPanel/Label:UILabel",
+            "backButton=#Prefabs/LegalDownloadPanel/Back", "defaultLoginPanel=#Prefabs/LoginPanel", "settingsPanel=#Prefabs/HomePanel");
+        Add("Prefabs/LegalPanel/Save", "GoToNewPanel", "goToPanel=#Prefabs/LegalDownloadPanel");
+        Run("prefab Prefabs/LegalPanel LegalPanel", "prefab Prefabs/LegalDownloadPanel LegalDownloadPanel",
+            "set Prefabs/RegisterPanel UserRegisterPanel.LegalPanel #Prefabs/LegalPanel");
+    }
+
+    void OpenDownloadPage()
+    {
+        Run("send \"" + Menu + "LoginPanel(Clone)/Register\" OnClick", "wait 1",
+            "send \"" + Menu + "RegisterPanel(Clone)/Legal\" OnClick", "wait 1");
+    }
+
+    [Fact]
+    public void TheLegalPageShowsTheEulaAndTheDownloadPageSavesThePdf()
+    {
+        if (Isolated()) return;
+        WriteResource("ObvoRa_EULA.txt", "END USER LICENSE AGREEMENT\nUse of the software is licensed, not sold.");
+        Web();
+        WebFile("media.example/EULA.pdf", "%PDF-1.4 the agreement");
+        StartPlayer();
+        LegalPages();
+        Run("wait 15");
+        OpenDownloadPage();
+
+        Assert.StartsWith("END USER LICENSE AGREEMENT", Get<UILabel>(Menu + "LegalPanel(Clone)/Text").text);
+        Run("send \"" + Menu + "LegalPanel(Clone)/Download\" OnClick");
+        Assert.Contains("OpenURL: http://play.example/EULA.pdf", log);
+
+        Run("send \"" + Menu + "LegalPanel(Clone)/Save\" OnClick", "wait 1");
+        string saved = Path.Combine(dataFolder, "config", "VELLANEX", "Program", "EULA.pdf");
+        Assert.Equal("End User License Agreement downloaded to:\n\n" + saved, Get<UILabel>(Menu + "LegalDownloadPanel(Clone)/Label").text);
+        Assert.Equal("%PDF-1.4 the agreement", File.ReadAllText(saved));
+        // handed to the desktop to open, not run as a program
+        Assert.DoesNotContain("Permission denied", log);
+
+        // nobody is signed in: back leads to the sign-in page
+        Run("send \"" + Menu + "LegalDownloadPanel(Clone)/Back\" OnClick", "wait 1");
+        Assert.NotNull(Find("UI Root/FocusMenu").GetComponentInChildren<LoginUserPanel>());
+        Assert.Null(Find("UI Root/FocusMenu").GetComponentInChildren<LegalDownloadPanel>());
+    }
+
+    [Fact]
+    public void WithoutTheEulaTextOrThePdfThePagesSayWhatIsMissing()
+    {
+        if (Isolated()) return;
+        Web();
+        StartPlayer();
+        LegalPages();
+        Run("wait 15");
+        OpenDownloadPage();
+
+        Assert.Contains("No ObvoRa_EULA.txt found in the Resources", log);
+        Assert.Equal("", Get<UILabel>(Menu + "LegalPanel(Clone)/Text").text);
+
+        Run("send \"" + Menu + "LegalPanel(Clone)/Save\" OnClick", "wait 1");
+        Assert.Equal("Error:\n404 Not Found", Get<UILabel>(Menu + "LegalDownloadPanel(Clone)/Label").text);
+        Assert.False(File.Exists(Path.Combine(dataFolder, "config", "VELLANEX", "Program", "EULA.pdf")));
+    }
+}

@@ -1,0 +1,76 @@
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J16 window and fullscreen: ForceFullscreen opens the player fullscreen at the largest resolution; the toolbar's
+// FullscreenToggle (click, or Esc while fullscreen) switches between fullscreen and the window, with its icon and
+// tooltip following.
+public class FullscreenTests : StartupScene
+{
+    const string Toggle = "\"UI Root/Toolbar/Fullscreen\"";
+
+    void FullscreenButton()
+    {
+        Run("new \"UI Root/Toolbar/Fullscreen/Tooltip\"",
+            "add " + Toggle + " BoxCollider", "add " + Toggle + " UISprite", "add " + Toggle + " UIButton",
+            "add \"UI Root/Toolbar/Fullscreen/Tooltip\" UILabel",
+            "add " + Toggle + " FullscreenToggle",
+            "set " + Toggle + " FullscreenToggle.fullscreenSprite Icon_Fullscreen",
+            "set " + Toggle + " FullscreenToggle.windowedSprite Icon_Windowed",
+            "set " + Toggle + " FullscreenToggle.myTooltip \"#UI Root/Toolbar/Fullscreen/Tooltip:UILabel\"");
+    }
+
+    string Icon { get { return Get<UIButton>("UI Root/Toolbar/Fullscreen").normalSprite; } }
+    string Tooltip { get { return Get<UILabel>("UI Root/Toolbar/Fullscreen/Tooltip").text; } }
+
+    [Fact]
+    public void ThePlayerOpensFullscreenAndTheToggleSwitchesToTheWindowAndBack()
+    {
+        if (Isolated()) return;
+        Started();
+        Run("new Window", "add Window ForceFullscreen");
+        FullscreenButton();
+        Run("frames 2");
+        Assert.True(Screen.fullScreen);
+        Assert.Equal(1920, Screen.width);
+
+        Run("send " + Toggle + " OnClick", "frames 1");
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(1024, Screen.width);
+        Assert.Equal(768, Screen.height);
+        Assert.Equal("Icon_Fullscreen", Icon);
+        Assert.Equal("Full screen", Tooltip);
+
+        Run("send " + Toggle + " OnClick", "frames 1");
+        Assert.True(Screen.fullScreen);
+        Assert.Equal("Icon_Windowed", Icon);
+        Assert.Equal("Exit full screen", Tooltip);
+
+        Run("key Escape", "frames 1");
+        Assert.False(Screen.fullScreen);
+        Assert.Equal("Icon_Fullscreen", Icon);
+        Run("key Escape", "frames 1");
+        Assert.False(Screen.fullScreen);
+    }
+
+    [Fact]
+    public void TheWindowComesBackAtTheSizeItHadAndTheSizesAreKept()
+    {
+        if (Isolated()) return;
+        Started();
+        FullscreenButton();
+        Run("frames 2");
+        // the user made the window smaller
+        Screen.SetResolution(1280, 720, false);
+
+        Run("send " + Toggle + " OnClick", "frames 1");
+        Assert.Equal(1920, Screen.width);
+        Run("send " + Toggle + " OnClick", "frames 1");
+        Assert.Equal(1280, Screen.width);
+        Assert.Equal(720, Screen.height);
+
+        var kept = Utilities.Deserialize<DisplayManager.DisplaySettingsClass>(PlayerPrefs.GetString("CA_DisplaySettings"));
+        Assert.Equal(1280, kept.lastWindowedWidth);
+        Assert.Equal(1920, kept.fullscreenWidth);
+    }
+}
