@@ -73,9 +73,18 @@ namespace UnityEngine
 
         public Object[] LoadAllAssets(Type type) { return assets.Where(type.IsInstanceOfType).ToArray(); }
 
+        /// <summary>The assets of that name; missing art comes out as a blank placeholder GameObject of that name.</summary>
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             Object[] hits = assets.Where(a => a.name == name && type.IsInstanceOfType(a)).ToArray();
+            if (hits.Length == 0 && type.IsAssignableFrom(typeof(GameObject)))
+            {
+                var go = new GameObject(name);
+                go.SetActive(false);
+                go.keepOnLoad = true;
+                go.isPrefabAsset = true;
+                hits = new Object[] { go };
+            }
             return new AssetBundleRequest { isDone = true, asset = hits.FirstOrDefault(), allAssets = hits };
         }
     }

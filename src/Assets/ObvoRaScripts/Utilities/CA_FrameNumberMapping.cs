@@ -36,7 +36,7 @@ namespace ObvoRa{
         {
 			string id = string.Empty;
             frameNumberLookup.TryGetValue (frame, out id);
-			return id;
+			return id ?? string.Empty;
         }
         /// <summary>
         /// Gets the mapped object IDs from list of frame numbers.

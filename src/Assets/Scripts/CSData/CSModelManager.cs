@@ -44,7 +44,7 @@ public class CSModelManager {
 		string filenameNoExtension = filename;
 		filename = filename + ".csModel";
 		
-		string localFilePath = PathManager.use.localModelDirectory + "\\" + filename;
+		string localFilePath = PathManager.use.localModelDirectory + "/" + filename;
 		LogManager.AddLogItem("MODEL: Loading bytes from " + localFilePath,"CSModelManager/LoadLocalAssetBundleBytes");
 		
 		

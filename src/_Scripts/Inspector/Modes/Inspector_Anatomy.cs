@@ -397,7 +397,7 @@ namespace BrideDor{
 				
 			}//foreach
 			
-			float percent = percentSum / magnitude;
+			float percent = magnitude > 0 ? percentSum / magnitude : 1f;
 			
 			percent = Mathf.Clamp(percent, 0f, 1f);
 			

@@ -71,6 +71,7 @@ namespace PelteTo {
         //loading all assets for current session
         public void LoadEntireCollection(Notification n) {
             string collectionName = (string)n.data;
+            LoadEntireCollection(collectionName);
         }
         public void LoadEntireCollection(string collectionName) {
 
@@ -212,7 +213,7 @@ namespace PelteTo {
                 yield return null;
             }
 
-            if (manifestDownload.isDone) {
+            if (manifestDownload.isDone && manifestDownload.error == null) {
 
                 //good to go, let us read the data
                 manifestContents = manifestDownload.text;

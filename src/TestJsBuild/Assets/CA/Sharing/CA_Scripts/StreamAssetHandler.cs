@@ -486,6 +486,7 @@ namespace PelteTo
 						
 						LoadAssetObject = os[lm.BundleNumToLoad];
 						state = State.loading_NonAsync;
+						return;
 					}
 				}
 				assetBundleRequest = createBundleRequest.assetBundle.LoadAssetAsync(currentAsset.rootObjectName, typeof(GameObject));
@@ -678,7 +679,7 @@ namespace PelteTo
 			}));
 			
 			// Is there another?
-			currentAsset = null;
+			currentAsset = GetQueuedAssetBundle();
 			if(currentAsset == null)
 			{
 				

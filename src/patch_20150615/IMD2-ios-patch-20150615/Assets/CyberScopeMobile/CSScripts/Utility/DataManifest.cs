@@ -32,7 +32,7 @@ public static class DataManifest
 		public static bool GetManifestFromLocalFile ()
 		{
 				errorWasThrown = false;
-				string fileName = PathManager.use.localDataDirectory + "\\csDataManifest.xml";
+				string fileName = PathManager.use.localDataDirectory + "/csDataManifest.xml";
 				Debug.Log ("checking file: " + fileName);
 				if (! File.Exists (fileName)) {
 						LogManager.AddWarning ("Local manifest doesn't exist", "DataManifest/GetManifestFromLocalFile");
@@ -88,7 +88,7 @@ public static class DataManifest
 						downloadProgress = manifestDownload.progress;
 						yield return null;
 				}
-				if (manifestDownload.isDone) {
+				if (manifestDownload.isDone && manifestDownload.error == null) {
 						manifestContents = manifestDownload.text;
 						ReadXMLString ();
 						SaveManifestLocally ();	//	saves to local file for subsequent fast loading
@@ -211,7 +211,7 @@ public static class DataManifest
 		public static void SaveManifestLocally ()
 		{
 				errorWasThrown = false;
-				string fileName = PathManager.use.localDataDirectory + "\\csDataManifest.xml";
+				string fileName = PathManager.use.localDataDirectory + "/csDataManifest.xml";
 
 				var ser = new XmlSerializer (typeof(List<CSData_ManifestItem>));
 				TextWriter txtWrite = new StreamWriter (fileName);

@@ -25,7 +25,7 @@ public static class ModelManifest
 		//	try to get the manifest from a local save
 		public static bool GetManifestFromLocalFile ()
 		{
-				string fileName = PathManager.use.localModelDirectory + "\\csModelManifest.xml";
+				string fileName = PathManager.use.localModelDirectory + "/csModelManifest.xml";
 				if (! File.Exists (fileName)) {
 						LogManager.AddWarning ("Local manifest doesn't exist", "ModelManifest/GetManifestFromLocalFile");
 						return false;
@@ -77,7 +77,7 @@ public static class ModelManifest
 				while (! manifestDownload.isDone && manifestDownload.error == null) {
 						yield return null;
 				}
-				if (manifestDownload.isDone) {
+				if (manifestDownload.isDone && manifestDownload.error == null) {
 						manifestContents = manifestDownload.text;
 						ReadXMLString ();
 						SaveManifestLocally ();
@@ -133,7 +133,7 @@ public static class ModelManifest
 		public static void SaveManifestLocally ()
 		{
 				errorWasThrown = false;
-				string fileName = PathManager.use.localModelDirectory + "\\csModelManifest.xml";
+				string fileName = PathManager.use.localModelDirectory + "/csModelManifest.xml";
 				using (StreamWriter sw = new StreamWriter (fileName, false)) {
 						try {
 								sw.Write (manifestContents);
@@ -153,7 +153,7 @@ public static class ModelManifest
 		{
 				Dictionary<CSModel_ManifestItem,string> returnValues = new Dictionary <CSModel_ManifestItem, string> ();
 				foreach (KeyValuePair<string,CSModel_ManifestItem> item in modelManifestList) {
-						string filePath = PathManager.use.localModelDirectory + "\\" + item.Value.filename + ".csModel";
+						string filePath = PathManager.use.localModelDirectory + "/" + item.Value.filename + ".csModel";
 						if (! File.Exists (filePath)) {
 								UnityEngine.Debug.Log ("missing: " + filePath);
 								returnValues.Add (item.Value, filePath);

@@ -1,0 +1,54 @@
+using System.IO;
+using ObvoRa;
+using PelteTo;
+using Xunit;
+
+// J217 CA data and frame lookup.
+public class CADataTests : AnatomyTest
+{
+    [Fact]
+    public void AnOldSessionNamingFramesOpensWithTheMappedObjectsOnly()
+    {
+        if (Isolated()) return;
+        WriteResource("frameObjectIDLookup.xml", "<ArrayOfFrameNumberLookup>"
+            + "<FrameNumberLookup><frameNumber>1</frameNumber><objectID>Body\theart</objectID></FrameNumberLookup>"
+            + "<FrameNumberLookup><frameNumber>2</frameNumber><objectID>Body\tlung</objectID></FrameNumberLookup>"
+            + "</ArrayOfFrameNumberLookup>");
+        string file = Path.Combine(dataFolder, "old.xml");
+        File.WriteAllText(file, "<AnatomySession><sessionName>Old</sessionName><currentState><frameNumbers>"
+            + "<int>1</int><int>2</int><int>99</int></frameNumbers></currentState><dataVersion>2</dataVersion></AnatomySession>");
+        Scene();
+        Body("skull", "heart", "lung");
+        Run("new Groups/Old", "add Groups/Old AnatomyGroup", "set Groups/Old AnatomyGroup.ResourceSessionToUse @" + file, "frames 1");
+
+        Run("send Groups/Old OnClick", "wait 2");
+
+        Assert.True(Shown("heart"));
+        Assert.True(Shown("lung"));
+        Assert.False(Shown("skull"));
+        Assert.Equal(new[] { "Body\theart", "Body\tlung" }, SceneObjectController.use.activeObjectIDs);
+        Assert.Equal(string.Empty, CA_FrameNumberMapping.use.GetID(99));
+        NoExceptions();
+    }
+
+    [Fact]
+    public void TheCADataOfAFrameIsLookedUpAndTheFirstOfADuplicateKept()
+    {
+        if (Isolated()) return;
+        WriteResource("allCAData.xml", "<ArrayOfCAData>"
+            + "<CAData><defaultLabel>Heart</defaultLabel><frameNumber>3</frameNumber><tags><string>Organs</string></tags></CAData>"
+            + "<CAData><defaultLabel>Heart copy</defaultLabel><frameNumber>3</frameNumber></CAData>"
+            + "<CAData><defaultLabel>Lung</defaultLabel><frameNumber>4</frameNumber></CAData>"
+            + "</ArrayOfCAData>");
+        Run("new Data", "add Data ObvoRa.CADataManager", "frames 1");
+
+        CAData data;
+        Assert.True(CADataManager.use.GetData(3, out data));
+        Assert.Equal("Heart", data.defaultLabel);
+        Assert.Equal(new[] { "Organs" }, data.tags);
+        Assert.True(CADataManager.use.GetData(4, out data));
+        Assert.Equal("Lung", data.defaultLabel);
+        Assert.False(CADataManager.use.GetData(5, out data));
+        Assert.Contains("[Log] 3", log);
+    }
+}
