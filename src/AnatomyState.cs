@@ -59,6 +59,9 @@ public class AnatomyState {
 			landmarks					= new List<LandmarkData>(landmarks),
 			notes						= new List<NoteData>(notes),
 			callouts					= new List<CalloutData>(callouts),
+			linkObject					= new List<PelteTo.LinkedObjectsData>(linkObject),
+			anatomyRootData				= anatomyRootData.Copy(),
+			quizData					= new List<QuizData>(quizData),
 			dicomData					= new MelreVan.DicomStateData(dicomData),
 		};
 	}

@@ -94,17 +94,15 @@ public class WebDirectoryContentDisplay : MonoBehaviour {
         if (sort)
         {
             List<string> fileSortTitles = new List<string>();
-            Dictionary<string, CAFile> titleToFileLookup = new Dictionary<string, CAFile>();
 
             foreach (CAFile file in folder.Files)
             {
                 fileSortTitles.Add(file.Title);
-                titleToFileLookup.Add(file.Title, file);
             }
             fileSortTitles.Sort();
             foreach (string title in fileSortTitles)
             {
-                CAFile fileToAdd = titleToFileLookup[title];
+                CAFile fileToAdd = folder.Files.Find(f => f.Title == title && !sortedFileList.Contains(f));
                 sortedFileList.Add(fileToAdd);
             }
         }

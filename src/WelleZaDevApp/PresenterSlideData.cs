@@ -97,6 +97,7 @@ public class PresenterSlideData_v1
 		returnValue.labelMatchModeData = labelMatchModeData;
 		returnValue.assemblyModeData = assemblyModeData;
 		returnValue.labelsAreEnabled = labelsAreEnabled;
+		returnValue.slideMediaData = slideMediaData;
 		
 		returnValue.slideState = slideState.Copy();
 		

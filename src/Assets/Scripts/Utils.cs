@@ -31,7 +31,7 @@ namespace CAS3Api {
             }
 
             // cannot have anything other than lower case characters, numbers, underscores, periods, dashes
-            if (!Regex.IsMatch(stringToReturn, "^[a-z0-9\\_\\.\\-]+$")) {
+            if (!Regex.IsMatch(stringToReturn, "^[a-z0-9_\\.\\-]+$")) {
                 throw new Exception("S3 Bucket name has invalid characters (valid characters: a-z, 0-9, _, ., -)");
             }
 
@@ -59,7 +59,7 @@ namespace CAS3Api {
             }
 
             // cannot have anything other than lower case characters, numbers, underscores, periods, dashes
-            if (!Regex.IsMatch(stringToReturn, "^[a-z0-9\\_\\.\\-]+$")) {
+            if (!Regex.IsMatch(stringToReturn, "^[a-z0-9_\\.\\-]+$")) {
                 throw new Exception("S3 File name has invalid characters (valid characters: a-z, 0-9, _, ., -)");
             }
 

@@ -2,7 +2,8 @@ using System;
 
 namespace VELLANEX.Security
 {
-    /// <summary>AuthenticateUser2 reply: the session, the user and the user's keys, with the S3 fields that AWSSession carries.</summary>
+    /// <summary>AuthenticateUser2 reply: the session, the user and the user's keys, with the S3 fields and the cloud folders
+    /// (Content) that AWSSession carries.</summary>
     [Serializable]
     public class APIData_AuthenticateUser2 : APIData_Base
     {
@@ -20,5 +21,6 @@ namespace VELLANEX.Security
         public string SecretAccessKey;
         public string FederatedUserId;
         public APIData_Key[] UserKeys;
+        public APIData_Content Content;
     }
 }

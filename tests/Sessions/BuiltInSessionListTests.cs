@@ -1,0 +1,58 @@
+using System.Linq;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J49 Built-in session list: SessionListFromXML reads Resources <folder>/sessionList into SessionListContentDisplay;
+// a click opens the Resources session through OpenSession_PanelManager.GetStreamingSession.
+public class BuiltInSessionListTests : SessionScene
+{
+    const string List = Window + "/Default/List/Table";
+
+    void BuiltIn(string listedFile)
+    {
+        WriteResource("DefaultSessions/sessionList.xml", "<?xml version=\"1.0\"?><ArrayOfSessionListItem>"
+            + "<SessionListItem><title>Heart</title><discription>The heart alone</discription><sessionFile>" + listedFile + "</sessionFile></SessionListItem>"
+            + "<SessionListItem><title>Skull</title><discription>Both bones</discription><sessionFile>skull</sessionFile></SessionListItem>"
+            + "</ArrayOfSessionListItem>");
+        WriteResource("DefaultSessions/heart.xml", SessionXml("Heart", "", Bone2));
+        WriteResource("DefaultSessions/skull.xml", SessionXml("Skull", "", Bone1, Bone2));
+        Scene();
+        SaveButtons();
+        Bones();
+        OpenSessionWindow();
+        Run("send Toolbar/Open OnClick", "wait 1", "send \"" + Window + "/Tabs/Default\" OnClick", "wait 1");
+    }
+
+    [Fact]
+    public void TheDefaultTabListsTheBuiltInSessionsAndAClickOpensOne()
+    {
+        if (Isolated()) return;
+        BuiltIn("heart");
+
+        var rows = Find(List).transform.Cast<Transform>().Select(t => t.GetComponent<SessionListDisplayItem>()).ToList();
+        Assert.Equal(new[] { "Heart: The heart alone", "Skull: Both bones" }, rows.Select(r => r.title + ": " + r.discription));
+        Assert.False(Find(Window + "/Default/List/NoContent").activeSelf);
+
+        Run("send \"" + List + "/systemListItem_1\" OnClick", "wait 2");
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+        Assert.True(Object(Bone2).activeSelf);
+        Assert.False(Object(Bone1).activeSelf);
+        // a built-in session is saved only under a new name
+        Assert.False(Get<UIButton>("Toolbar/Save").isEnabled);
+        Assert.True(Get<UIButton>("Toolbar/SaveAs").isEnabled);
+        Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
+    }
+
+    [Fact]
+    public void AListedSessionThatIsMissingShowsTheFailPanel()
+    {
+        if (Isolated()) return;
+        BuiltIn("lungs");
+        Run("send \"" + List + "/systemListItem_1\" OnClick", "wait 1");
+        Assert.Equal(OpenSession_PanelManager.State.fail, OpenSession_PanelManager.use.state);
+        Assert.True(Find(Window + "/Fail").activeSelf);
+        Assert.False(Find(Window + "/Default").activeSelf);
+        Assert.True(Object(Bone1).activeSelf);
+    }
+}

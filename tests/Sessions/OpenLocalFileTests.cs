@@ -1,0 +1,132 @@
+using System.IO;
+using System.Linq;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J55 Open a local session file: the open-session window's local tab (OpenSessionBrowser_LocalTOC and its file list),
+// the deprecated OpenFile_Local ("ClickOpenSession"), and the TOC's TOCFileBrowser.
+public class OpenLocalFileTests : SessionScene
+{
+    const string UnsavedWindow = "UI Root/FocusMenu/Unsaved(Clone)";
+
+    [Fact]
+    public void ASessionSavedClearedAndOpenedThroughTheBrowserComesBackWhole()
+    {
+        if (Isolated()) return;
+        FullScene();
+        OpenSessionWindow();
+        MakeLesson();
+        var slides = PresenterController.use.GetAllSlideData().Select(d => d.guid).ToList();
+        Assert.Equal(2, slides.Count);
+        string file = Path.Combine(Folder(), "skull.cas");
+
+        // what the Save-As window's local panel does with the name typed, then a new empty session
+        SessionManager.use.SaveSession_local(file);
+        SessionManager.use.ClearSession();
+        Run("wait 1");
+        Assert.False(Object(Bone1).activeSelf);
+        Assert.Empty(ShownNotes());
+
+        Run("send Toolbar/Open OnClick", "wait 1");
+        Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
+        Run("send " + FileRow("skull.cas") + " OnClick", "frames 2");
+        // clearing deleted callouts and slides: the guard asks first
+        Run("send \"" + UnsavedWindow + "/Continue\" OnClick", "wait 2");
+
+        AssertLessonShown(slides);
+        Assert.Equal(file, SessionManager.use.lastPath);
+        Assert.True(SessionManager.use.hasBeenSaved);
+        Assert.True(Get<UIButton>("Toolbar/Save").isEnabled);
+        Assert.Equal(Folder(), PlayerPrefs.GetString("lastOpenedDirectory"));
+        Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
+    }
+
+    [Fact]
+    public void AFileThatIsNotASessionShowsTheErrorAndTheSessionStays()
+    {
+        if (Isolated()) return;
+        Scene();
+        Bones();
+        OpenSessionWindow();
+        File.WriteAllText(Path.Combine(Folder(), "broken.cas"), "<AnatomySession><currentState><activeObjects>");
+        File.WriteAllText(Path.Combine(Folder(), "empty.cas"), "");
+        File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
+        PlayerPrefs.SetString("lastOpenedDirectory", Folder());
+        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send " + FileRow("heart.cas") + " OnClick", "wait 2");
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+
+        Run("send Toolbar/Menu OnClick", "wait 1");
+        Run("send " + FileRow("broken.cas") + " OnClick", "wait 2");
+        Assert.Contains("[Error] Failed to get session", log);
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+        Assert.True(Object(Bone2).activeSelf);
+        Assert.False(Object(Bone1).activeSelf);
+
+        Run("send Toolbar/Menu OnClick", "wait 1");
+        Run("send " + FileRow("empty.cas") + " OnClick", "wait 1");
+        Assert.Contains("[Warning] File is empty", log);
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+    }
+
+    [Fact]
+    public void TheBrowserStartsInTheLastFolderUsedAndListsOnlyTheProductsSessions()
+    {
+        if (Isolated()) return;
+        Scene();
+        OpenSessionWindow();
+        string saved = Folder("Saved"), opened = Folder("Opened");
+        File.WriteAllText(Path.Combine(saved, "a.cas"), "");
+        File.WriteAllText(Path.Combine(opened, "b.cas"), "");
+        File.WriteAllText(Path.Combine(opened, "c.csSession"), "");
+        File.WriteAllText(Path.Combine(Folder(), "d.cas"), "");
+
+        // nothing stored: the user's documents
+        Run("send Toolbar/Open OnClick", "wait 1");
+        Assert.Equal(Path.Combine(dataFolder, "home", "Documents") + "/", UniFileBrowserModelLogic.use.filePath);
+        Assert.Contains("Sessions", FileRows().Keys);
+        UnityEngine.Object.Destroy(Find(Window));
+
+        PlayerPrefs.SetString("lastSavedDirectory", saved);
+        Run("frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Assert.Equal(new[] { "a.cas" }, FileRows().Keys);
+        UnityEngine.Object.Destroy(Find(Window));
+
+        // the folder last opened from wins; a product other than ObvoRa opens CyberScience sessions
+        PlayerPrefs.SetString("lastOpenedDirectory", opened);
+        Run("set Settings ProductManager.product QuareRa", "frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Assert.Equal(new[] { "c.csSession" }, FileRows().Keys);
+        UnityEngine.Object.Destroy(Find(Window));
+
+        // a folder that is gone: the documents again
+        PlayerPrefs.SetString("lastOpenedDirectory", Path.Combine(dataFolder, "gone"));
+        Run("set Settings ProductManager.product ObvoRa", "frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Assert.Contains("Sessions", FileRows().Keys);
+    }
+
+    [Fact]
+    public void TheOldOpenButtonAsksTheFileDialogOnlyForALicensedOrSignedInUser()
+    {
+        if (Isolated()) return;
+        RegisterAccount("ann@school.example", "secret123");
+        Scene();
+        Bones();
+        File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
+        PlayerPrefs.SetString("lastSavedDirectory", Folder());
+        Run("new FileDialog", "add FileDialog UniFileBrowser",
+            "new Toolbar/OpenOld", "add Toolbar/OpenOld BoxCollider", "add Toolbar/OpenOld PostInputNotification",
+            "set Toolbar/OpenOld PostInputNotification.appendMessageWith OpenSession", "add Toolbar/OpenOld OpenFile_Local", "frames 1");
+
+        // signed out, no standalone licence: the button does nothing
+        Run("gui \"Open file\" heart.cas", "send Toolbar/OpenOld OnClick", "wait 2");
+        Assert.NotEqual("Heart", SessionManager.use.currentSessionTitle);
+
+        SignIn("ann@school.example", "secret123");
+        Run("send Toolbar/OpenOld OnClick", "wait 2");
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+        Assert.True(Object(Bone2).activeSelf);
+        Assert.False(Object(Bone1).activeSelf);
+        Assert.Equal(Path.Combine(Folder(), "heart.cas"), SessionManager.use.lastPath);
+    }
+}

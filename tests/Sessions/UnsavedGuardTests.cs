@@ -1,0 +1,76 @@
+using System.IO;
+using System.Collections.Generic;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J59 Unsaved-changes guard: UnsavedController flags edits, shows its window before a session replaces the edited one,
+// and carries out the waiting open after "SessionSaved_Local" or "ClickContinueWithoutSave".
+public class UnsavedGuardTests : SessionScene
+{
+    const string Unsaved = "UI Root/FocusMenu/Unsaved(Clone)";
+
+    void OpenFromBrowser(string name)
+    {
+        Run("send Toolbar/Menu OnClick", "send Toolbar/Open OnClick", "wait 1");
+        Run("send " + FileRow(name) + " OnClick", "wait 2");
+    }
+
+    /// <summary>The lesson saved to skull.cas, and heart.cas beside it.</summary>
+    string Saved()
+    {
+        FullScene();
+        OpenSessionWindow();
+        MakeLesson();
+        string file = Path.Combine(Folder(), "skull.cas");
+        SessionManager.use.SaveSession_local(file);
+        File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
+        PlayerPrefs.SetString("lastOpenedDirectory", Folder());
+        return file;
+    }
+
+    [Fact]
+    public void AfterAnEditOpeningAnotherSessionWaitsUntilTheEditIsSaved()
+    {
+        if (Isolated()) return;
+        string file = Saved();
+        Assert.False(UnsavedController.use.UnsavedChangesExist);
+
+        AppearanceController.use.SetColor(Color.yellow, new List<GameObject> { Object(Bone1) });   // an edit with undo
+        Assert.True(UnsavedController.use.UnsavedChangesExist);
+        OpenFromBrowser("heart.cas");
+
+        Assert.True(Exists(Unsaved));
+        Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
+        Assert.True(Object(Bone1).activeSelf);
+
+        Run("send \"" + Unsaved + "/Save\" OnClick", "wait 2");
+        Assert.Contains("<color>1,0.92156863,0.015686275,1</color>", File.ReadAllText(file));
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+        Assert.False(Object(Bone1).activeSelf);
+    }
+
+    [Fact]
+    public void CancelForgetsTheWaitingSessionAndViewerChangesAreNoEdits()
+    {
+        if (Isolated()) return;
+        Saved();
+        Post("NewSessionTitleSubmitted");
+        Assert.True(UnsavedController.use.UnsavedChangesExist);
+        OpenFromBrowser("heart.cas");
+        Assert.True(Exists(Unsaved));
+
+        Run("send \"" + Unsaved + "/Cancel\" OnClick", "frames 1");
+        SessionManager.use.SaveSession_local(Path.Combine(Folder(), "other.cas"));
+        Run("wait 2");
+        Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
+
+        ViewerEditorController.use.mode = ViewerEditorController.Mode.Viewer;
+        AppearanceController.use.SetColor(Color.yellow, new List<GameObject> { Object(Bone1) });
+        Assert.False(UnsavedController.use.UnsavedChangesExist);
+        UnityEngine.Object.Destroy(Find(Unsaved));
+        OpenFromBrowser("heart.cas");
+        Assert.False(Exists(Unsaved));
+        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+    }
+}
