@@ -18,7 +18,18 @@ namespace Player
         readonly TextWriter output;
         public bool finished { get; private set; }
 
-        public Host(TextWriter output) { this.output = output; }
+        public Host(TextWriter output)
+        {
+            this.output = output;
+            Application.buildLevel = BuildLevel;
+        }
+
+        /// <summary>A level that loads is built from Scenes/LEVEL.txt beside the host, when there is one.</summary>
+        void BuildLevel(string level)
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "Scenes", level + ".txt");
+            if (File.Exists(file)) RunFile(file);
+        }
 
         public void RunFile(string path)
         {
@@ -309,7 +320,23 @@ namespace Player
 
         // ---- the user's part ----
 
+        /// <summary>Sends an event as NGUI delivers a left-button one (UICamera.currentTouchID -1), unless another
+        /// input's touch (a stylus, 10 and up) is the current one.</summary>
         static void Send(GameObject go, string message, string value)
+        {
+            int touch = UICamera.currentTouchID;
+            if (touch < 0) UICamera.currentTouchID = -1;
+            try
+            {
+                SendNow(go, message, value);
+            }
+            finally
+            {
+                UICamera.currentTouchID = touch;
+            }
+        }
+
+        static void SendNow(GameObject go, string message, string value)
         {
             if (value == null)
             {

@@ -236,6 +236,7 @@ public class CalloutsTests : PlayerTest
         Post("MakeCallout", Data(""));
         Run("wait 0.5");
         UICamera.selectedObject = Callouts()[0].myInput.gameObject;
+        Run("frames 1");
         UICamera.selectedObject = null;
         Run("wait 1");
         Assert.Empty(Callouts());

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UICamera: turns the mouse (or a project's custom input) into NGUI event messages.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -101,25 +102,50 @@ public class UICamera : MonoBehaviour
 
     public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
-    // Changing it sends OnSelect(false) to the old object and OnSelect(true) to the new one.
+    // Changing it sends OnSelect(false) to the old object and OnSelect(true) to the new one, at the end of the frame
+    // (at once when there is no UICamera to wait on).
     public static GameObject selectedObject
     {
         get { return mSelected; }
         set
         {
+            if (mChangingSelection) { mNextSelection = value; return; }
             if (mSelected == value) return;
-            GameObject old = mSelected;
-            mSelected = value;
-            if (old != null)
+            mNextSelection = value;
+            UICamera cam = list.size > 0 ? list[0] : null;
+            if (cam != null && cam.gameObject.activeInHierarchy)
             {
-                if (onSelect != null) onSelect(old, false);
-                Notify(old, "OnSelect", false);
+                mChangingSelection = true;
+                cam.StartCoroutine(cam.ChangeSelection());
             }
-            if (mSelected != null && mSelected == value)
-            {
-                if (onSelect != null) onSelect(mSelected, true);
-                Notify(mSelected, "OnSelect", true);
-            }
+            else ApplySelection();
+        }
+    }
+
+    static GameObject mNextSelection;
+    static bool mChangingSelection;
+
+    IEnumerator ChangeSelection()
+    {
+        yield return new WaitForEndOfFrame();
+        mChangingSelection = false;
+        ApplySelection();
+    }
+
+    static void ApplySelection()
+    {
+        GameObject old = mSelected;
+        if (old == mNextSelection) return;
+        mSelected = mNextSelection;
+        if (old != null)
+        {
+            if (onSelect != null) onSelect(old, false);
+            Notify(old, "OnSelect", false);
+        }
+        if (mSelected != null && mSelected == mNextSelection)
+        {
+            if (onSelect != null) onSelect(mSelected, true);
+            Notify(mSelected, "OnSelect", true);
         }
     }
 
@@ -250,6 +276,7 @@ public class UICamera : MonoBehaviour
             hoveredObject = hit.collider.gameObject;
             return true;
         }
+        lastHit = new RaycastHit();
         return false;
     }
 

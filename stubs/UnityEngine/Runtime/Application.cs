@@ -83,6 +83,9 @@ namespace UnityEngine
         static readonly List<string> levels = new List<string>();
         static readonly List<KeyValuePair<AsyncOperation, Action>> loads = new List<KeyValuePair<AsyncOperation, Action>>();
 
+        /// <summary>The host's part of a level load: it builds the level's objects (there are no scene files).</summary>
+        public static Action<string> buildLevel;
+
         [Obsolete] public static string loadedLevelName { get; private set; } = "";
         [Obsolete] public static int loadedLevel { get; private set; }
         [Obsolete] public static int levelCount { get { return Math.Max(1, levels.Count); } }
@@ -109,6 +112,7 @@ namespace UnityEngine
                     loadedLevel = index;
                     Time.LevelLoaded();
                 }
+                if (buildLevel != null) buildLevel(name);
                 Engine.SendToAll("OnLevelWasLoaded", index, true);
             }));
             return op;
@@ -166,6 +170,7 @@ namespace UnityEngine
             loadedLevelName = "";
             loadedLevel = 0;
             logMessageReceived = null;
+            buildLevel = null;
         }
     }
 }

@@ -96,7 +96,7 @@ public class SlideUI_AudioInput : MonoBehaviour {
 
 	void SetAudioButtonState() {
 
-		if(!System.IO.File.Exists(Application.streamingAssetsPath + "\\SlideAudio_on")) {
+		if(!System.IO.File.Exists(Application.streamingAssetsPath + "/SlideAudio_on")) {
 			audioLabel.parent.parent.gameObject.SetActive(false);
 			return;
 		}

@@ -60,7 +60,7 @@ public class DisplayScore : MonoBehaviour
 				_displayedScore = ScoreManager.use.score;
 			}
 
-			scoreString.text = _displayedScore.ToString("#");
+			scoreString.text = _displayedScore.ToString("0");
 		}
 
 		if(_displayedStars != ScoreManager.use.stars)
@@ -72,7 +72,7 @@ public class DisplayScore : MonoBehaviour
 				_displayedStars = ScoreManager.use.stars;
 			}
 
-			starString.text = _displayedStars.ToString("#.#");
+			starString.text = _displayedStars.ToString("0.#");
 
 			int locationIndex = 0;
 			foreach(UISprite star in stars)

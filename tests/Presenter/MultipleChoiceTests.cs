@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using ObvoRa;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J77 Multiple-choice mode: the three answers under the scene; the right one scores and completes the slide, a wrong
+// one costs a star. On the card, the author ticks the right answer and types the answers.
+public class MultipleChoiceTests : PresenterScene
+{
+    const string Card = Strip + "/Slide(Clone)";
+
+    static GameObject Answer(int i) { return Find("UI Root/Answers/Answer" + i); }
+
+    static Color Background() { return Find("UI Root/BackgroundSprite").GetComponent<UISprite>().color; }
+
+    [Fact]
+    public void AWrongAnswerCostsAStarAndTheRightOneScoresCompletesAndMovesOn()
+    {
+        if (Isolated()) return;
+        Scene(editor: false);
+        Slides();
+        QuizHud();
+        Load();
+        Post("SetSlideList", new List<PresenterSlideData_v1>
+        {
+            SessionSlide(0, "Intro"),
+            MultipleChoiceSlide(1, "Which is the jaw?", 1, "Femur", "Mandible", "Ulna"),
+            SessionSlide(2, "The end"),
+        });
+        Run("wait 1");
+        List<PresenterSlide> slides = SlidesInOrder();
+        PresenterSlide_ScoreKeeper score = slides[1].GetComponent<PresenterSlide_ScoreKeeper>();
+        Assert.False(Answer(1).GetComponent<Collider>().enabled);
+
+        ClickUI(slides[1].gameObject);
+        Run("wait 2.5");
+        Assert.Equal(new[] { "Femur", "Mandible", "Ulna" }, new[] { 1, 2, 3 }.Select(i => Answer(i).GetComponentInChildren<UILabel>().text));
+        Assert.Equal(1f, Answer(2).GetComponent<UIWidget>().alpha);
+        Assert.True(Answer(2).GetComponent<Collider>().enabled);
+
+        ClickUI(Answer(1));
+        Assert.Equal(2, score.stars);
+        Assert.False(score.completed);
+        Assert.True(Background().r > 0.9f && Background().g < 0.1f, "red: " + Background());
+        Run("wait 1");
+        Assert.True(Vector4.Distance(new Color(0.2f, 0.2f, 0.2f), Background()) < 0.001f, "back to grey: " + Background());
+
+        ClickUI(Answer(2));
+        Assert.True(score.completed);
+        Assert.Equal(50f, score.score);   // the wrong answer halved what the right one is worth
+        Assert.True(Background().g > 0.9f && Background().r < 0.1f, "green: " + Background());
+        Assert.Same(slides[2], PresenterController.use.focusedSlide);   // on to the next slide not done
+        Run("wait 2.5");
+        Assert.False(Answer(2).GetComponent<Collider>().enabled);
+        Assert.Equal(0f, Answer(2).GetComponent<UIWidget>().alpha);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void OnTheCardTheAuthorTicksTheRightAnswerAndTypesTheAnswers()
+    {
+        if (Isolated()) return;
+        Scene();
+        Slides();
+        QuizHud();
+        Run("add Slide/MultiChoice UIWidget");
+        for (int i = 1; i <= 3; i++)
+        {
+            Button("Slide/MultiChoice/Check" + i, "Slide/MultiChoice", "ClickCheckbox" + i);
+            Run("add Slide/MultiChoice/Input" + i + " UILabel", "add Slide/MultiChoice/Input" + i + " UIInput",
+                "add Slide/MultiChoice/Hint" + i + " UILabel", "add Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint",
+                "set Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint.input #Slide/MultiChoice/Input" + i);
+        }
+        Run("add Slide/MultiChoice SlideUI_MultiChoiceMode",
+            "set Slide/MultiChoice SlideUI_MultiChoiceMode.checkedSprite Checked",
+            "set Slide/MultiChoice SlideUI_MultiChoiceMode.uncheckedSprite Unchecked");
+        foreach (string part in new[] { "checkbox", "input", "hint" })
+            for (int i = 1; i <= 3; i++)
+            {
+                string name = part == "checkbox" ? "Check" : part == "input" ? "Input" : "Hint";
+                Run("set Slide/MultiChoice SlideUI_MultiChoiceMode." + part + i + " #Slide/MultiChoice/" + name + i);
+            }
+        Load();
+        PresenterSlide slide = PresenterController.use.focusedSlide;
+        slide.GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.multipleChoice;
+        Run("wait 1");
+        Assert.Equal("Checked", Get<UIButton>(Card + "/MultiChoice/Check1").normalSprite);
+
+        Run("send \"" + Card + "/MultiChoice/Check3\" OnClick", "frames 1");
+        Assert.Equal(2, slide.multiChoiceModeData.correctAnswerIndex);
+        Assert.Equal(new[] { "Unchecked", "Unchecked", "Checked" }, new[] { 1, 2, 3 }.Select(i => Get<UIButton>(Card + "/MultiChoice/Check" + i).normalSprite));
+
+        Run("set \"" + Card + "/MultiChoice/Input1\" UIInput.value Femur", "send \"" + Card + "/MultiChoice/Input1\" OnSubmit",
+            "set \"" + Card + "/MultiChoice/Input3\" UIInput.value Mandible", "send \"" + Card + "/MultiChoice/Input3\" OnSubmit", "frames 1");
+        Assert.Equal("Femur", slide.multiChoiceModeData.answer1);
+        Assert.Equal("Mandible", slide.multiChoiceModeData.answer3);
+        Assert.Equal("Mandible", Answer(3).GetComponentInChildren<UILabel>().text);   // the answers under the scene follow
+
+        // in the editor a click on an answer under the scene edits it
+        ClickUI(Answer(2));
+        Run("set \"UI Root/Answers/Answer2/Label\" UIInput.value Ulna", "key Return", "frames 2");
+        Assert.Equal("Ulna", slide.multiChoiceModeData.answer2);
+        Assert.Equal("Ulna", Get<UIInput>(Card + "/MultiChoice/Input2").value);
+        Assert.Equal(3, slide.GetComponent<PresenterSlide_ScoreKeeper>().stars);   // not taken for a (wrong) answer
+        NoExceptions();
+    }
+}

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Linq;
+using ObvoRa;
+using PelteTo;
+using UnityEngine;
+using Xunit;
+
+// J78 Object-pick mode: a click on a listed object or landmark is right and completes the slide, anything else is
+// wrong. On the card the author presses the objects and landmarks that are right.
+public class ObjectPickTests : PresenterScene
+{
+    const string Card = Strip + "/Slide(Clone)";
+
+    [Fact]
+    public void AClickOnTheListedObjectScoresAndAnotherCostsAStar()
+    {
+        if (Isolated()) return;
+        Landmarks();
+        Scene(editor: false);
+        Slides();
+        QuizHud();
+        Load();
+        var pick = SessionSlide(0, "Find the jaw", PresenterSlide.Mode.objectPick);
+        pick.pickModeData.correctObjectIDs.Add(Bone2);
+        var pin = SessionSlide(1, "Find Nasion", PresenterSlide.Mode.objectPick);
+        pin.pickModeData.correctLandmarks.Add(Nasion());
+        pin.slideState.landmarks.Add(Nasion());
+        Post("SetSlideList", new List<PresenterSlideData_v1> { pick, pin, SessionSlide(2) });
+        Run("wait 1");
+        List<PresenterSlide> slides = SlidesInOrder();
+        Post("ClickOnStartOver");
+        Run("wait 2.5");
+        PresenterSlide_ScoreKeeper score = slides[0].GetComponent<PresenterSlide_ScoreKeeper>();
+
+        ClickAnatomy(Bone1);
+        Assert.Equal(2, score.stars);
+        Assert.False(score.completed);
+        ClickAnatomy(Bone2);
+        Assert.True(score.completed);
+        Assert.Equal(50f, score.score);
+        Assert.Same(slides[1], PresenterController.use.focusedSlide);
+
+        // the landmark slide shows its pin; a click on the bone is wrong, on the pin right
+        Run("wait 2.5");
+        ClickAnatomy(Bone2);
+        Click3D(Pin(1).gameObject);
+        PresenterSlide_ScoreKeeper pinScore = slides[1].GetComponent<PresenterSlide_ScoreKeeper>();
+        Assert.True(pinScore.completed);
+        Assert.Equal(2, pinScore.stars);
+        Assert.Same(slides[2], PresenterController.use.focusedSlide);
+
+        // on a snapshot slide clicks score nothing
+        Run("wait 2.5");
+        ClickAnatomy(Bone1);
+        Assert.Equal(3, slides[2].GetComponent<PresenterSlide_ScoreKeeper>().stars);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void WithPickOnTheAuthorPressesTheRightObjectsAndLandmarksAndRemovesOneByItsRow()
+    {
+        if (Isolated()) return;
+        Landmarks();
+        Scene();
+        Slides();
+        Tools();
+        Run("add Prefabs/PickRow UIWidget", "add Prefabs/PickRow NestedExpando", "add Prefabs/PickRow BoxCollider",
+            "add Prefabs/PickRow/Label UILabel", "add Prefabs/PickRow SlideUI_PickObjectLabel", "prefab Prefabs/PickRow Prefabs/PickRow",
+            "add Slide/Pick UIWidget", "add Slide/Pick NestedExpando", "new Slide/Pick/None");
+        Button("Slide/Pick/PickButton", "Slide/Pick", "TogglePickObjectBTN");
+        Run("add Slide/Pick/PickButton UIWidget", "add Slide/Pick/PickButton NestedExpando",
+            "add Slide/Pick SlideUI_ObjectPickMode",
+            "set Slide/Pick SlideUI_ObjectPickMode.myMode objectPick",
+            "set Slide/Pick SlideUI_ObjectPickMode.pickObjectBTN #Slide/Pick/PickButton",
+            "set Slide/Pick SlideUI_ObjectPickMode.toggledColor 1,1,0",
+            "set Slide/Pick SlideUI_ObjectPickMode.pickedObjectLabelPrefab #Prefabs/PickRow",
+            "set Slide/Pick SlideUI_ObjectPickMode.noObjectFeedback #Slide/Pick/None");
+        Load();
+        Post("RestoreLandmarks", new List<LandmarkData> { Nasion() });
+        Run("wait 1.2");
+        PresenterSlide slide = PresenterController.use.focusedSlide;
+        Assert.False(Find(Card + "/Pick").activeSelf);
+        slide.GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.objectPick;   // the card's mode button
+        Run("frames 1");
+        Assert.True(Find(Card + "/Pick/None").activeSelf);
+
+        Run("send \"" + Card + "/Pick/PickButton\" OnClick", "frames 1");
+        Assert.True(UI_RadioButton.GetButtonState("Pan"));
+        Assert.Equal(new Color(1f, 1f, 0f), Get<UIButton>(Card + "/Pick/PickButton").defaultColor);
+        ClickAnatomy(Bone2);
+        Click3D(Pin(1).gameObject);
+        ClickAnatomy(Bone2);   // once only
+        Assert.Equal(new[] { Bone2 }, slide.pickModeData.correctObjectIDs);
+        Assert.Equal("Nasion", Assert.Single(slide.pickModeData.correctLandmarks).label);
+        List<SlideUI_PickObjectLabel> rows = Find(Card + "/Pick").GetComponentsInChildren<SlideUI_PickObjectLabel>().ToList();
+        Assert.Equal(new[] { "Bone2", "Nasion" }, rows.Select(r => r.GetComponentInChildren<UILabel>().text));
+        Assert.False(Find(Card + "/Pick/None").activeSelf);
+
+        rows[0].gameObject.SendMessage("OnClick");   // a row's click takes it out
+        Run("frames 2");
+        Assert.Empty(slide.pickModeData.correctObjectIDs);
+        Assert.Single(Find(Card + "/Pick").GetComponentsInChildren<SlideUI_PickObjectLabel>());
+
+        Run("send \"" + Card + "/Pick/PickButton\" OnClick", "frames 1");   // pick off: presses add nothing
+        ClickAnatomy(Bone1);
+        Assert.Empty(slide.pickModeData.correctObjectIDs);
+        NoExceptions();
+    }
+}
