@@ -107,7 +107,7 @@ public abstract class PlayerTest : IDisposable
 
     protected T Get<T>(string path) where T : Component { return Find(path).GetComponent<T>(); }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         if (!insideIsolation) return;
         Console.SetOut(console);

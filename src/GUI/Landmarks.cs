@@ -38,7 +38,7 @@ public class Landmarks : MonoBehaviour
 
 	public void UnregisterLandmark(Landmark landmark)
 	{
-		if(myPins.ContainsKey(landmark.frame))
+		if(myPins.ContainsKey(landmark.frame) && myPins[landmark.frame] == landmark)
 		{
 			myPins.Remove(landmark.frame);
 			landmark.OnChange -= HandleOnChange;

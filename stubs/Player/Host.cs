@@ -24,11 +24,14 @@ namespace Player
             Application.buildLevel = BuildLevel;
         }
 
-        /// <summary>A level that loads is built from Scenes/LEVEL.txt beside the host, when there is one.</summary>
+        /// <summary>A level that loads is built from Scenes/LEVEL.txt beside the host, when there is one; its objects wake
+        /// as the load ends.</summary>
         void BuildLevel(string level)
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Scenes", level + ".txt");
-            if (File.Exists(file)) RunFile(file);
+            if (!File.Exists(file)) return;
+            RunFile(file);
+            Engine.holdAwake = false;
         }
 
         public void RunFile(string path)
@@ -164,11 +167,23 @@ namespace Player
                 if (next == null)
                 {
                     next = new GameObject(parts[i]);
-                    if (current != null) next.transform.SetParent(current.transform, false);
+                    if (current != null)
+                    {
+                        next.transform.SetParent(current.transform, false);
+                        next.layer = current.layer;
+                    }
                 }
                 current = next;
             }
             return current;
+        }
+
+        static List<Type> componentTypes;
+
+        /// <summary>The component types of the program and the engine, read once.</summary>
+        static List<Type> ComponentTypes()
+        {
+            return componentTypes ?? (componentTypes = AllTypes().Where(t => typeof(Component).IsAssignableFrom(t)).ToList());
         }
 
         static IEnumerable<Type> AllTypes()
@@ -185,7 +200,7 @@ namespace Player
 
         public static Type ComponentType(string name)
         {
-            var matches = AllTypes().Where(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == name || t.Name == name)).ToList();
+            var matches = ComponentTypes().Where(t => t.FullName == name || t.Name == name).ToList();
             Type exact = matches.FirstOrDefault(t => t.FullName == name);
             if (exact != null) return exact;
             if (matches.Count == 1) return matches[0];
@@ -210,7 +225,7 @@ namespace Player
             if (parts.Length < 2) throw new ArgumentException("write Component.member");
             int split = parts.Length - 1;
             while (split > 1 && string.Join(".", parts.Take(split)) != "GameObject"
-                   && !AllTypes().Any(t => typeof(Component).IsAssignableFrom(t) && (t.FullName == string.Join(".", parts.Take(split)) || t.Name == string.Join(".", parts.Take(split)))))
+                   && !ComponentTypes().Any(t => t.FullName == string.Join(".", parts.Take(split)) || t.Name == string.Join(".", parts.Take(split))))
                 split--;
             string typeName = string.Join(".", parts.Take(split));
             target = typeName == "GameObject" ? (object)go : GetComponent(go, typeName);

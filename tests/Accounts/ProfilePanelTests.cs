@@ -10,7 +10,7 @@ public class ProfilePanelTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         Run("new Prefabs/ProfileLogin", "add Prefabs/ProfileLogin UILabel", "prefab Prefabs/ProfileLogin ProfileLogin",
             "new Prefabs/Profile/Title", "add Prefabs/Profile/Title UILabel", "add Prefabs/Profile/Title UserProfile_Title",
             "prefab Prefabs/Profile Profile",
@@ -37,7 +37,7 @@ public class ProfilePanelTests : WebServiceTest
     public void TheUserPanelOpenedWhileSignedOutGoesToTheLoginPanel()
     {
         if (Isolated()) return;
-        StartSignedOut();
+        Started();
         LoginUserPanel first = Find("UI Root/FocusMenu").GetComponentInChildren<LoginUserPanel>();
         FocusMenuManager.use.NewFocusMenu(Find("Prefabs/UserPanel"));
         Run("wait 2");

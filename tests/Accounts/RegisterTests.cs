@@ -22,7 +22,7 @@ public class RegisterTests : WebServiceTest
     public void AnAccountRegisteredThroughTheFormCanSignIn()
     {
         if (Isolated()) return;
-        StartSignedOut();
+        Started();
         Run("send \"" + LoginPanel + "/Register\" OnClick", "wait 1");
 
         Fill("bob@school.example", "secret123", "secret123");
@@ -39,7 +39,7 @@ public class RegisterTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("bob@school.example", "secret123");
-        StartSignedOut();
+        Started();
         Run("send \"" + LoginPanel + "/Register\" OnClick", "wait 1");
 
         Fill("bob", "secret123", "secret123");
@@ -61,7 +61,7 @@ public class RegisterTests : WebServiceTest
     public void TheKeyboardRegisterButtonReportsSuccessAndFailure()
     {
         if (Isolated()) return;
-        StartSignedOut();
+        Started();
         Run("send \"" + LoginPanel + "/Register\" OnClick", "wait 1");
         foreach (string f in new[] { "Email", "Password", "Confirm" }) Run("new Keyboard/" + f, "add Keyboard/" + f + " UIInput");
         Run("new Keyboard/Feedback", "add Keyboard/Feedback UILabel", "new Keyboard/Spinner",
@@ -91,7 +91,7 @@ public class RegisterTests : WebServiceTest
     public void TheSecurityPanelsRegisterFormShowsTheServicesAnswer()
     {
         if (Isolated()) return;
-        StartSignedOut();
+        Started();
         BuildSecurityPanel();
         SecurityController_SecurityPanel.use.ShowUserPanel();
         Run("frames 1");

@@ -19,7 +19,7 @@ public class ResendVerificationTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         OpenResendPanelFor("ann@school.example");
 
         Run("send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
@@ -34,7 +34,7 @@ public class ResendVerificationTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         OpenResendPanelFor("nobody@school.example");
         Run("send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
         Assert.True(Find(Panel + "/Fail").activeSelf);

@@ -15,7 +15,7 @@ public class ResetPasswordTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         Run("send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
 
         Send("ann@school.example");
@@ -30,7 +30,7 @@ public class ResetPasswordTests : WebServiceTest
     public void AnUnknownOrInvalidAddressAndANoAnswerShowTheirReasons()
     {
         if (Isolated()) return;
-        StartSignedOut();
+        Started();
         Run("send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
         Send("nobody");
         Assert.Equal("Email is invalid", Get<UILabel>(Panel + "/Fail/Feedback").text);

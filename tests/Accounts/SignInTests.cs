@@ -31,7 +31,7 @@ public class SignInTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
 
         SignIn("", "secret123");
         Assert.Equal("Email cannot be empty", Feedback);
@@ -57,7 +57,7 @@ public class SignInTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         BuildSecurityPanel();
         Run("new EventSystem", "add EventSystem EventSystem", "add EventSystem TabBehaviour",
             "set " + Security + "/Login/Form/Password Transform.localPosition 0,-40,0");

@@ -28,7 +28,7 @@ public class SignOutTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         BuildSecurityPanel();
         SecurityController_SecurityPanel.use.ShowUserPanel();
         Run("set " + Security + "/Login/Form/Email InputField.text ann@school.example",

@@ -15,7 +15,7 @@ public class SimplePanelsTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         Run("new Simple/Login", "add Simple/Login TweenPosition", "add Simple/Login UserLoginView", "add Simple/Login UserLoginController");
         View("Simple/Login", "UserLoginView", "UsernameLabel", "PasswordLabel");
         Run("send Simple/Login ShowWindow", "wait 1");
@@ -40,7 +40,7 @@ public class SimplePanelsTests : WebServiceTest
     public void TheSimpleRegisterSendsTheTypedUserAndShowsTheRefusal()
     {
         if (Isolated()) return;
-        StartSignedOut();
+        Started();
         Run("new Simple/Register", "add Simple/Register TweenPosition", "add Simple/Register UserRegisterView", "add Simple/Register UserRegisterController");
         View("Simple/Register", "UserRegisterView", "UsernameLabel", "PasswordLabel", "ConfirmPasswordLabel", "EmailLabel", "LicenseKeyLabel");
         Run("frames 1");

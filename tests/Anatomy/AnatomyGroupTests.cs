@@ -42,14 +42,10 @@ public class AnatomyGroupTests : AnatomyTest
         NoExceptions();
     }
 
-    /// <summary>The focus menu and the unsaved-changes window with its "Continue without saving" button, with an edit made.</summary>
+    /// <summary>An edit made: the scene's unsaved-changes guard has something to ask about.</summary>
     void UnsavedEdits()
     {
-        Run("new Prefabs/Unsaved/Continue", "add Prefabs/Unsaved/Continue BoxCollider", "add Prefabs/Unsaved/Continue PostInputNotification",
-            "set Prefabs/Unsaved/Continue PostInputNotification.appendMessageWith ContinueWithoutSave", "prefab Prefabs/Unsaved Menus/Unsaved",
-            "new Menu", "add Menu UIPanel", "add Menu FocusPanelLogic.FocusMenuManager",
-            "new Unsaved", "add Unsaved UnsavedController", "set Unsaved UnsavedController.UnsavedChangesWindow #Prefabs/Unsaved",
-            "set Unsaved UnsavedController.UnsavedChangesExist true", "frames 1");
+        Run("set Unsaved UnsavedController.UnsavedChangesExist true", "frames 1");
     }
 
     [Fact]
@@ -64,13 +60,13 @@ public class AnatomyGroupTests : AnatomyTest
         UnsavedEdits();
 
         Run("send Groups/Bones OnClick", "frames 2");
-        Assert.NotNull(Find("Menu/Unsaved(Clone)"));
+        Assert.NotNull(Find("UI Root/FocusMenu/Unsaved(Clone)"));
         NoExceptions();
 
         Run("send Groups/Heart OnClick", "wait 2");
         Assert.False(Shown("heart"));
 
-        Run("send Menu/Unsaved(Clone)/Continue OnClick", "wait 2");
+        Run("send \"UI Root/FocusMenu/Unsaved(Clone)/Continue\" OnClick", "wait 2");
         Assert.True(Shown("heart"));
         Assert.True(Shown("lung"));
         NoExceptions();

@@ -13,7 +13,7 @@ public class AnnotationInspectorTests : InspectorTest
     public void ALandmarkInspectorRenamesRecoloursAndHidesThePin()
     {
         if (Isolated()) return;
-        Editor(LandmarkParts());
+        Editor();
         var data = new LandmarkData { parentObjectID = "Body\theart", frame = 1, label = "Apex", color = Color.white, localPosition = new Vector3(0, 0.5f, -0.5f) };
         Post("RestoreLandmarks", new List<LandmarkData> { data });
         Run("wait 1.2");
@@ -42,7 +42,7 @@ public class AnnotationInspectorTests : InspectorTest
     public void ANoteInspectorResizesRecoloursAndDeletesTheNote()
     {
         if (Isolated()) return;
-        Editor(NoteParts());
+        Editor();
         var data = new NoteData { guid = System.Guid.NewGuid(), text = "Remember", viewportPosition = new Vector2(0.1f, 0.2f), fontSize = 24,
             backgroundColor = new Color(1, 1, 0, 0.5f) };
         Post("MakeNote", data);
@@ -74,7 +74,7 @@ public class AnnotationInspectorTests : InspectorTest
     public void ACalloutInspectorShrinksRecoloursAndDeletesTheCallout()
     {
         if (Isolated()) return;
-        Editor(CalloutParts());
+        Editor();
         var data = new CalloutData { parentObjectID = "Body\theart", text = "Aorta", rootPosition = new Vector3(0, 0, -0.5f),
             rootRotation = Quaternion.identity, labelPosition = new Vector3(1, 1, -2.5f), labelRotation = Quaternion.identity };
         Post("MakeCallout", data);

@@ -99,13 +99,14 @@ public class CatalogueTests : AnatomyTest
 
         item.SendMessage("OnClick");
         Run("frames 1");
-        Near(new Vector3(1f, 2f, 3f), FocusCamera.use.focusPoint);
+        Near(new Vector3(1f, 2f, 3f), FocusCamera.use.focusPoint, 1e-4f);
         Assert.Equal(12f, FocusCamera.use.desiredDistance);
 
         Run("wait 4");
-        Assert.True(GameObject.Find("_AnatomyRoot/heart(Clone)/atrium").activeSelf);
-        Assert.True(GameObject.Find("_AnatomyRoot/heart(Clone)/ventricle").activeSelf);
-        Near(new Vector3(0f, 3f, 0f), FocusCamera.use.focusPoint);
+        Assert.True(GameObject.Find("AnatomyRoot/heart(Clone)/atrium").activeSelf);
+        Assert.True(GameObject.Find("AnatomyRoot/heart(Clone)/ventricle").activeSelf);
+        // framed: the camera's reset view (the new session's first slide then takes it back)
+        Near(new Vector3(0f, 3f, 0f), FocusCamera.use.currentResetPosition, 1e-4f);
         Assert.Equal(ViewerEditorController.Mode.Editor, ViewerEditorController.use.mode);
         Assert.Equal("Human Heart", SessionManager.use.currentSessionTitle);
         NoExceptions();

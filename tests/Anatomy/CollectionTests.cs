@@ -39,7 +39,7 @@ public class CollectionTests : AnatomyTest
         Run("frames 1");
     }
 
-    GameObject Streamed(string name) { return GameObject.Find("_AnatomyRoot/Body(Clone)/" + name); }
+    GameObject Streamed(string name) { return GameObject.Find("AnatomyRoot/Body(Clone)/" + name); }
 
     [Fact]
     public void ObjectsAskedForStreamTheirCollectionInAndTheCameraFramesThem()
@@ -58,8 +58,9 @@ public class CollectionTests : AnatomyTest
         Assert.True(Streamed("lung").activeSelf);
         Assert.Equal("Heart", Streamed("heart").GetComponent<Label>().label);
         Assert.Same(Streamed("lung"), SceneObjectController.use.GetGOByID("Body\tlung"));
-        Near(new Vector3(1f, 0f, 0f), FocusCamera.use.focusPoint);
-        Assert.Equal(5.629f * 0.5f + 0.223f, FocusCamera.use.distance, 3);
+        // the camera framed them, which is its reset view now (the new session's first slide then takes it back)
+        Near(new Vector3(1f, 0f, 0f), FocusCamera.use.currentResetPosition, 1e-4f);
+        Assert.Equal(5.629f * 0.5f + 0.223f, FocusCamera.use.currentResetDistance, 3);
         NoExceptions();
     }
 
@@ -116,7 +117,7 @@ public class CollectionTests : AnatomyTest
         Assert.True(heart.activeSelf);
         Assert.StartsWith("heart_hi", heart.GetComponent<MeshFilter>().sharedMesh.name);
         Assert.StartsWith("heart_hi", heart.GetComponent<MeshRenderer>().sharedMaterial.name);
-        Assert.Null(GameObject.Find("_AnatomyRoot/Body_hi(Clone)"));
+        Assert.Null(GameObject.Find("AnatomyRoot/Body_hi(Clone)"));
         Assert.Equal(CollectionManager.CACollection.State.ready, CollectionManager.use.collectionLookup["Body"].state);
         Assert.False(CollectionManager.use.isStreaming);
         NoExceptions();
@@ -136,10 +137,10 @@ public class CollectionTests : AnatomyTest
         NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "alternator");
         Run("wait 2");
 
-        GameObject heart = GameObject.Find("_AnatomyRoot/alternator_assembled(Clone)/heart");
+        GameObject heart = GameObject.Find("AnatomyRoot/alternator_assembled(Clone)/heart");
         Assert.NotNull(heart);
         Assert.Equal("Heart", heart.GetComponent<Label>().label);
-        Assert.Null(GameObject.Find("_AnatomyRoot/alternator(Clone)"));
+        Assert.Null(GameObject.Find("AnatomyRoot/alternator(Clone)"));
         NoExceptions();
     }
 
@@ -181,7 +182,7 @@ public class CollectionTests : AnatomyTest
         NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "Gone");
         Run("wait 2");
 
-        Assert.Equal("Old heart", GameObject.Find("_AnatomyRoot/Old(Clone)/heart").GetComponent<Label>().label);
+        Assert.Equal("Old heart", GameObject.Find("AnatomyRoot/Old(Clone)/heart").GetComponent<Label>().label);
         Assert.Contains("[Error] http://media.example/data/Gone.1.csData failed to stream", log);
         Assert.DoesNotContain("gone.1.0.csmodel", log);
         Assert.Equal(CollectionManager.CACollection.State.failed, CollectionManager.use.collectionLookup["Gone"].state);

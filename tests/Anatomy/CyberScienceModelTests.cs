@@ -39,7 +39,7 @@ public class CyberScienceModelTests : AnatomyTest
         return CryptKeeper.EncryptBytes(model, "MODEL_PASSWORD_PLACEHOLDER", "heart_model.1.0.csModel", "MODEL_IV_PLACEHOLDER");
     }
 
-    GameObject Part(string name) { return GameObject.Find("_AnatomyRoot/heart_model(Clone)/" + name); }
+    GameObject Part(string name) { return GameObject.Find("AnatomyRoot/heart_model(Clone)/" + name); }
 
     [Fact]
     public void AModelNamedByItsDataLoadsWithItsLabelsAndTags()

@@ -31,7 +31,7 @@ public class GeneralInspectorTests : InspectorTest
         ClickBackground();
 
         Assert.Equal(InspectorController.ShownPanel.general, InspectorController.use.shownPanel);
-        Assert.Equal(new[] { "ActionsWidget", "GroupsWidget" }, Shown());
+        Assert.Equal(new[] { "ToggleWidget", "ActionsWidget", "GroupsWidget" }, Shown());
         Assert.True(Enabled("Unfill"));
         Assert.False(Enabled("Opaque"));
         Assert.False(Enabled("ClearMarks"));

@@ -49,9 +49,9 @@ public class InspectorWidgetKitTests : InspectorTest
         Assert.Equal("Left heart", Get<PelteTo.Label>(Model + "heart").label);
 
         // control-click adds the lung: Link is offered, and a click links them
-        Vector3 at = Find("FocusPoint/MainCamera").GetComponent<Camera>().WorldToScreenPoint(Find(Model + "lung").transform.position);
+        Vector3 at = OnScreen(Model + "lung");
         Input.Hold(KeyCode.LeftControl, true); // the host's "key" presses for one frame only; Ctrl is held over the click
-        Run("mouse " + at.x.ToString(CultureInfo.InvariantCulture) + " " + at.y.ToString(CultureInfo.InvariantCulture) + " 0", "wait 2");
+        Run("mouse " + F(at.x) + " " + F(at.y) + " 0", "wait 2");
         Input.Hold(KeyCode.LeftControl, false);
         Assert.Equal(2, CASelection.use.selection.Count);
         link = Content.GetComponentsInChildren<ActionButton>().Single(b => b.name == "Link");

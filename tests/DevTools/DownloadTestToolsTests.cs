@@ -2,15 +2,15 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class DownloadTestToolsTests : WebContentTest
+public class DownloadTestToolsTests : WebServiceTest
 {
     [Fact]
     public void SpaceStartsTheCollectionsBundleDownloads()
     {
         if (Isolated()) return;
-        Publish("media.example/bundles/heart_textures.unity3d", new byte[] { 7 });
-        Publish("media.example/bundles/heart_lod1.unity3d", new byte[] { 8 });
-        Publish("media.example/bundles/heart_lod2.unity3d", new byte[] { 9 });
+        WebFile("media.example/bundles/heart_textures.unity3d", new byte[] { 7 });
+        WebFile("media.example/bundles/heart_lod1.unity3d", new byte[] { 8 });
+        WebFile("media.example/bundles/heart_lod2.unity3d", new byte[] { 9 });
         Run("new Loader",
             "add Loader LoadCollection",
             "set Loader LoadCollection.textureBundleName http://media.example/bundles/heart_textures.unity3d",
@@ -28,7 +28,7 @@ public class DownloadTestToolsTests : WebContentTest
     public void TheDownloadTesterRequestsItsBundlesOneByOneAndShowsHowEachWent()
     {
         if (Isolated()) return;
-        Publish("media.example/bundles/brain.unity3d", new byte[] { 1, 2 });
+        WebFile("media.example/bundles/brain.unity3d", new byte[] { 1, 2 });
         Run("new Tester",
             "add Tester TestDLManager",
             "set Tester TestDLManager.showFeedback true",

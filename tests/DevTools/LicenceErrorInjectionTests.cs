@@ -5,14 +5,14 @@ using Xunit;
 // The APIServiceTest_* components force a (status, message) on an account-service action through
 // APIService<T>.AttachTestScript, in the Unity editor only. The player (and the stand-in, which is not the editor)
 // ignores them: the request goes to the service and its own answer counts.
-public class LicenceErrorInjectionTests : WebContentTest
+public class LicenceErrorInjectionTests : WebServiceTest
 {
     [Fact]
     public void OutsideTheEditorAnInjectedErrorIsIgnoredAndTheServiceAnswers()
     {
         if (Isolated()) return;
         RegisterAccount("ana@school.example", "secret123");
-        StartSignedOut();
+        Started();
         Run("add Settings VELLANEX.Security.APIServiceTest_AuthenticateUser2",
             "set Settings VELLANEX.Security.APIServiceTest_AuthenticateUser2.errorToThrow AuthFail",
             "add Settings VELLANEX.Security.APIServiceTest_InitMachine",

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The legacy PHP user database tools, against PHP pages published on the web-service stand-in.
-public class PhpUserToolsTests : WebContentTest
+public class PhpUserToolsTests : WebServiceTest
 {
     void AddUserPanel()
     {
@@ -21,8 +21,8 @@ public class PhpUserToolsTests : WebContentTest
     public void AnAvailableUserIdCanBeAddedWithItsDetails()
     {
         if (Isolated()) return;
-        Publish("db.example/php/isUsernameAvailable.php", "1");
-        Publish("db.example/php/addNewUser.php", "User added");
+        WebFile("db.example/php/isUsernameAvailable.php", "1");
+        WebFile("db.example/php/addNewUser.php", "User added");
         AddUserPanel();
 
         Run("gui \"User ID\" ana.k", "frames 1", "gui \"Check Availability\"", "frames 3");
@@ -39,14 +39,14 @@ public class PhpUserToolsTests : WebContentTest
     public void ATakenOrUnreadableAnswerKeepsTheFormFromSubmitting()
     {
         if (Isolated()) return;
-        Publish("db.example/php/isUsernameAvailable.php", "0");
+        WebFile("db.example/php/isUsernameAvailable.php", "0");
         AddUserPanel();
         Run("gui \"User ID\" admin", "gui \"First Name\" A", "gui \"Last Name\" B", "gui Password secret12", "frames 1",
             "gui \"Check Availability\"", "frames 3", "gui Submit", "frames 3");
         Assert.Contains("User ID is not available", GUI.shownTexts);
         Assert.DoesNotContain("addNewUser.php", requests);
 
-        Publish("db.example/php/isUsernameAvailable.php", "<b>Warning</b>: mysql_connect()");
+        WebFile("db.example/php/isUsernameAvailable.php", "<b>Warning</b>: mysql_connect()");
         Run("gui \"Check Availability\"", "frames 3");
         Assert.Contains("Could not parse return val: <b>Warning</b>: mysql_connect()", log);
         Assert.Contains("Check Availability", GUI.shownTexts);   // it can be asked again
@@ -56,8 +56,8 @@ public class PhpUserToolsTests : WebContentTest
     public void TheRawPageCallsPrintWhatThePagesAnswer()
     {
         if (Isolated()) return;
-        Publish("db.example/php/first.php", "Connected to the anatomy database");
-        Publish("db.example/php/getNameByFrame.php", "Femur_L");
+        WebFile("db.example/php/first.php", "Connected to the anatomy database");
+        WebFile("db.example/php/getNameByFrame.php", "Femur_L");
         Run("new Probe",
             "add Probe firstCallToPhp",
             "set Probe firstCallToPhp.url http://db.example/php/first.php",

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class UpdateCheckerPanelTests : WebContentTest
+public class UpdateCheckerPanelTests : WebServiceTest
 {
     const string Feed = "<?xml version=\"1.0\"?><VersionDataLatestInstallers><version><major>{0}</major><minor>{1}</minor><build>{2}</build>"
         + "<releaseStatus>Release</releaseStatus></version><notes>Faster start</notes>"
@@ -21,8 +21,8 @@ public class UpdateCheckerPanelTests : WebContentTest
     public void ThePanelFindsDownloadsAndOffersTheNewerInstaller()
     {
         if (Isolated()) return;
-        Publish("media.example/installers/LatestVersion_CA.xml", string.Format(Feed, 4, 2, 7, "http://media.example/installers/Program_4.2.7.run"));
-        Publish("media.example/installers/Program_4.2.7.run", new byte[] { 1, 2, 3, 4 });
+        WebFile("media.example/installers/LatestVersion_CA.xml", string.Format(Feed, 4, 2, 7, "http://media.example/installers/Program_4.2.7.run"));
+        WebFile("media.example/installers/Program_4.2.7.run", new byte[] { 1, 2, 3, 4 });
         Panel();
         Assert.Contains("4.1.1492", GUI.shownTexts);
 
@@ -45,11 +45,11 @@ public class UpdateCheckerPanelTests : WebContentTest
         Assert.Contains("Error: ", Shown);
         Assert.DoesNotContain("Download new installer", GUI.shownTexts);
 
-        Publish("media.example/installers/LatestVersion_CA.xml", string.Format(Feed, 4, 1, 1492, ""));
+        WebFile("media.example/installers/LatestVersion_CA.xml", string.Format(Feed, 4, 1, 1492, ""));
         Run("gui \"Check for updates\"", "frames 3");
         Assert.Contains("Currently up to date", GUI.shownTexts);
 
-        Publish("media.example/installers/LatestVersion_CA.xml", string.Format(Feed, 5, 0, 0, ""));
+        WebFile("media.example/installers/LatestVersion_CA.xml", string.Format(Feed, 5, 0, 0, ""));
         Run("gui \"Check for updates\"", "frames 3", "gui \"Download new installer\"", "frames 3");
         Assert.Contains("Error: No installer available for this platform", GUI.shownTexts);
         Assert.DoesNotContain("Run new installer", GUI.shownTexts);

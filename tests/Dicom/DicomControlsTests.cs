@@ -6,7 +6,6 @@ public class DicomControlsTests : DicomTest
 {
     void OpenHead()
     {
-        Launch();
         Set("Head");
         Scene();
         Run("key LeftAlt+D", "frames 3");
@@ -105,7 +104,6 @@ public class DicomControlsTests : DicomTest
     public void TheHintTheToolsAndTheWindowSizeFollowTheOpenSet()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head");
         Scene();
         Run("key LeftAlt+D", "frames 3");

@@ -6,7 +6,6 @@ public class DicomOverlayTests : DicomTest
     public void TheOverlaysShowThePatientTheInstitutionAndTheScanOfTheSlice()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head");
         Scene();
         Run("key LeftAlt+D", "frames 3");
@@ -27,7 +26,6 @@ public class DicomOverlayTests : DicomTest
     public void MissingOrBadTagsLeaveTheirFieldsBlankAndClosingClearsTheOverlays()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head", tags: new[] { (0x00100010u, "PN", "Doe^Jane"), (0x00100030u, "DA", "19801332"), (0x00080020u, "DA", "2015") });
         Scene();
         Run("key LeftAlt+D", "frames 3");

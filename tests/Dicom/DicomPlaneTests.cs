@@ -9,7 +9,6 @@ public class DicomPlaneTests : DicomTest
     // Sets whose slices stack upwards: a plane's axis (its rig's z) points up the screen. Knee stands beside Head.
     void UprightSets()
     {
-        Launch();
         Set("Head", cdm: Upright);
         Set("Knee", cdm: Upright + "  <initialPlanePositionString>1,0,0</initialPlanePositionString>\n");
         Scene();

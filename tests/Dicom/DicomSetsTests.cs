@@ -10,7 +10,6 @@ public class DicomSetsTests : DicomTest
     public void EachFolderWithACdmFileIsASetPlacedAsItsMetaSays()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head", cdm: "  <maxDistance>4</maxDistance>\n  <initialPlanePositionString>1,2,3</initialPlanePositionString>\n" +
                          "  <planeScaleString>2,2,2</planeScaleString>\n  <planeRotationString>0,0.7071068,0,0.7071068</planeRotationString>\n");
         Set("Knee", slices: 2);
@@ -36,7 +35,6 @@ public class DicomSetsTests : DicomTest
     public void WithoutADicomFolderTheWidgetOpensWithNoPlanes()
     {
         if (Isolated()) return;
-        Launch();
         Scene();
 
         Run("key LeftAlt+D", "frames 3");

@@ -8,7 +8,6 @@ public class DicomSliceTests : DicomTest
     public void OpeningASetShowsItsFirstSliceThroughTheWindowLevelTable()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head");
         Scene();
         Run("key LeftAlt+D", "frames 3");
@@ -24,7 +23,6 @@ public class DicomSliceTests : DicomTest
     public void ASliceThatIsNotDicomOrIsMissingLeavesTheWidgetEmpty()
     {
         if (Isolated()) return;
-        Launch();
         string head = Set("Head");
         File.WriteAllText(Path.Combine(head, "slice1.dcm"), "not a DICOM file");
         File.Delete(Path.Combine(head, "slice2.dcm"));

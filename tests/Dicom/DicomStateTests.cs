@@ -5,7 +5,6 @@ public class DicomStateTests : DicomTest
 {
     void OpenHead(params string[] sets)
     {
-        Launch();
         Set("Head");
         foreach (string set in sets) Set(set);
         Scene();

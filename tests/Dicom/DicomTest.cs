@@ -1,8 +1,6 @@
-// The scene the DICOM viewer jobs run in, built as the CA scene holds it: the focus camera (the main camera, sending
-// NGUI events to the slice planes, with the platform settings that set it up), the content interface panel the widget
-// is added to (placed aside, as its UI layer keeps it out of the 3-D camera's rays in Unity), the widget and
-// slice-plane prefabs, the Dicom_Initialize object, and the presenter's focused starting slide. The DICOM sets (slices
-// and .cdm meta) are input: each test writes its own under PathManager's common data folder.
+// The DICOM viewer jobs run in the CA scene the launch loads (its focus camera, lesson-control panel, DICOM widget and
+// slice-plane prefabs and Dicom_Initialize), with the presenter's focused starting slide. The DICOM sets (slices and
+// .cdm meta) are input: each test writes its own under PathManager's common data folder before the program starts.
 using System;
 using System.IO;
 using System.Linq;
@@ -14,7 +12,7 @@ using Xunit;
 
 public abstract class DicomTest : PlayerTest
 {
-    protected const string W = "UI Root/Content/DicomWidget(Clone)/Window";
+    protected const string W = "UI Root/ContentInterface/DicomWidget(Clone)/Window";
     protected const int Size = 64;
 
     protected static readonly (uint, string, string)[] Tags =
@@ -27,14 +25,8 @@ public abstract class DicomTest : PlayerTest
     /// <summary>The presenter's starting slide, focused as its start-over does.</summary>
     protected PresenterSlide focusedSlide;
 
-    /// <summary>The launch scene and its first frames, which start PathManager.</summary>
-    protected void Launch()
-    {
-        StartPlayer();
-        Run("frames 2");
-    }
-
-    protected string dicomFolder { get { return Path.Combine(PathManager.use.commonApplicationData, "DICOM"); } }
+    /// <summary>PathManager's common data folder on Linux (the user's application data), as it is before the start.</summary>
+    protected string dicomFolder { get { return Path.Combine(dataFolder, "config", "VELLANEX", Application.productName, "DICOM"); } }
 
     /// <summary>Slice values spread over the default window (31703..33832) and past both of its ends.</summary>
     protected static ushort[] Pixels(int slice)
@@ -56,83 +48,18 @@ public abstract class DicomTest : PlayerTest
         return dir;
     }
 
-    /// <summary>The scene objects, then the presenter's starting slide, focused (the slide list's part).</summary>
+    /// <summary>The program started, its CA scene loaded, then the presenter's starting slide, focused (the slide
+    /// list's part).</summary>
     protected void Scene()
     {
-        Run("new FocusRoot/FocusCamera",
-            "add FocusRoot/FocusCamera Camera",
-            "set FocusRoot/FocusCamera Camera.tag MainCamera",
-            "add FocusRoot/FocusCamera PelteTo.FocusCamera",
-            "add FocusRoot/FocusCamera UICamera",
-            "add FocusRoot/FocusCamera ApplyPlatformHardwareSettings",
-            "set FocusRoot/FocusCamera Transform.localPosition 0,0,-5",
-            "new \"UI Root/Content\"",
-            "add \"UI Root/Content\" ContentInterfaceManager",
-            "set \"UI Root/Content\" Transform.localPosition 1000,0,0");
-        WidgetPrefab();
-        SlicePlanePrefab();
-        Run("new Dicom",
-            "add Dicom Dicom_Initialize",
-            "set Dicom Dicom_Initialize.dicomPrefab #Prefabs/DicomWidget",
-            "set Dicom Dicom_Initialize.dicomSlicePrefab #Prefabs/DicomSlice",
-            "frames 2");
-        Add("Slides/Start", "UIButton", "ObvoRa.PresenterSlide");
-        Run("frames 1");
+        StartPlayer();
+        Run("frames 3");
+        Run("add Slides/Start UIButton", "add Slides/Start ObvoRa.PresenterSlide", "frames 1");
         focusedSlide = Get<PresenterSlide>("Slides/Start");
         focusedSlide.guid = Guid.NewGuid();
         focusedSlide.myState = new AnatomyState();
         NotificationCenter.DefaultCenter().PostNotification(focusedSlide, "SetToSlide", focusedSlide.myData);
         Run("frames 1");
-    }
-
-    void Add(string path, params string[] components)
-    {
-        Run("new " + path);
-        foreach (string c in components) Run("add " + path + " " + c);
-    }
-
-    // The viewer widget: the window with the image, the slice slider, the resize handle, the level/window tool, the
-    // hint, the four overlays and the X.
-    void WidgetPrefab()
-    {
-        const string P = "Prefabs/DicomWidget", w = P + "/Window", level = w + "/Tools/Level";
-        Add(P, "UIWidget", "DicomUIPanel");
-        Add(w, "UIWidget", "DicomView_WindowSize");
-        Add(w + "/Texture", "UITexture", "BoxCollider", "DicomView_Texture", "DicomView_MouseInput");
-        Add(w + "/Slider/Thumb", "UISprite");
-        Add(w + "/Slider", "BoxCollider", "DicomView_SliceSlider");
-        Add(w + "/Resize/Sprite", "UISprite");
-        Add(w + "/Resize", "UIWidget", "BoxCollider", "DicomView_ResizeHandle");
-        Add(w + "/Tools", "UIWidget", "DicomView_ToolVisibility");
-        foreach (string handle in new[] { "Center", "Left", "Right" }) Add(level + "/" + handle, "UISprite", "BoxCollider");
-        Add(level + "/Background", "UISprite");
-        Add(level, "UIWidget", "DicomView_BrightnessLum");
-        Add(w + "/SelectAPlane", "UILabel", "DicomView_SelectAPlane");
-        foreach (string overlay in new[] { "PatientInfo", "Institute", "Tech", "LevelWindow" })
-            Add(w + "/" + overlay, "UILabel", "DicomView_" + overlay + "Feedback");
-        Add(w + "/Close", "UISprite", "BoxCollider", "UIButtonMessage");
-        Run("set " + w + "/Slider DicomView_SliceSlider.myButton #" + w + "/Slider/Thumb",
-            "set " + w + "/Slider DicomView_SliceSlider.resizableContainer #" + w + ":UIWidget",
-            "set " + w + "/Resize DicomView_ResizeHandle.widgetToResize #" + w + ":UIWidget",
-            "set " + level + " UIWidget.width 256",
-            "set " + level + " DicomView_BrightnessLum.centerButton #" + level + "/Center",
-            "set " + level + " DicomView_BrightnessLum.leftButton #" + level + "/Left",
-            "set " + level + " DicomView_BrightnessLum.rightButton #" + level + "/Right",
-            "set " + level + " DicomView_BrightnessLum.background #" + level + "/Background:UISprite",
-            "set " + level + " DicomView_BrightnessLum.resizableWidget #" + w + ":UIWidget",
-            "set " + w + "/Close UIButtonMessage.target #" + P,
-            "set " + w + "/Close UIButtonMessage.functionName ClickOnX",
-            "prefab " + P + " DicomWidget");
-    }
-
-    // A slice plane rig: the plane (a button) moves from the rig's origin to its max point.
-    void SlicePlanePrefab()
-    {
-        Add("Prefabs/DicomSlice/MaxPoint");
-        Add("Prefabs/DicomSlice/Plane", "BoxCollider", "UISprite", "UIButton", "Dicom_SlicePlane");
-        Run("add Prefabs/DicomSlice DicomSliceRig",
-            "set Prefabs/DicomSlice DicomSliceRig.maxPoint #Prefabs/DicomSlice/MaxPoint",
-            "prefab Prefabs/DicomSlice DicomSlice");
     }
 
     /// <summary>A slide's anatomy state holding this DICOM state, as AnatomyState.Current() fills it in.</summary>

@@ -8,7 +8,6 @@ public class DicomWidgetTests : DicomTest
     public void AltDShowsTheWidgetWithAPlanePerSetAndClickingAPlaneOpensItsSet()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head");
         Set("Knee");
         Scene();
@@ -36,7 +35,6 @@ public class DicomWidgetTests : DicomTest
     public void TheXClosesTheSetAndAltDAgainTakesTheWidgetAndItsPlanesAway()
     {
         if (Isolated()) return;
-        Launch();
         Set("Head");
         Scene();
         Run("key LeftAlt+D", "frames 3");

@@ -11,7 +11,7 @@ public class AuthorisationFlagsTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         int updates = log.Split("Updating AuthorizeApplication Flags").Length;
         SignIn("ann@school.example", "secret123");
 

@@ -9,7 +9,7 @@ public class RequestTrialTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        StartSignedOut();
+        Started();
         BuildSecurityPanel();
         SecurityController_SecurityPanel.use.ShowUserPanel();
         SecuritySignIn("ann@school.example", "secret123");

@@ -1,43 +1,20 @@
-// The base of the licensing and account tests: the web-service stand-in runs in-process on a free loopback port with
-// its data in the test's data folder, and PLAYER_WEB_SERVICE sends the program's web requests to it.
+// The base of the licensing and account tests: the web-service stand-in runs from the start, with its data in the test's
+// data folder (SceneTest.Web).
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using UnityEngine;
 
-public abstract class WebServiceTest : PlayerTest, IDisposable
+public abstract class WebServiceTest : SceneTest
 {
     protected const string LoginPanel = "UI Root/FocusMenu/LoginPanel(Clone)";
     protected const string UserPanel = "UI Root/FocusMenu/UserPanel(Clone)";
     protected const string Dialog = "DialogManager/ServiceDialog(Clone)";
 
-    protected readonly WebService.Server service;
-    readonly StringWriter serviceLog = new StringWriter();
-    string serviceUrl;
-
     protected WebServiceTest()
     {
-        if (host == null) return;
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        service = new WebService.Server { log = TextWriter.Synchronized(serviceLog) };
-        service.Start(port, Path.Combine(dataFolder, "web"));
-        serviceUrl = "http://127.0.0.1:" + port;
-        Environment.SetEnvironmentVariable(WWW.WebServiceSetting, serviceUrl);
+        if (host != null) Web();
     }
-
-    public new void Dispose()
-    {
-        if (service != null) service.Stop();
-        base.Dispose();
-    }
-
-    /// <summary>The requests the stand-in answered, one a line ("POST … action=X Field=value … -> {"Status":n,…}").</summary>
-    protected string requests { get { return serviceLog.ToString(); } }
 
     /// <summary>An account made at the stand-in, as the register forms make it.</summary>
     protected void RegisterAccount(string email, string password)
@@ -48,16 +25,9 @@ public abstract class WebServiceTest : PlayerTest, IDisposable
             form.Add(new StringContent("RegisterAccount"), "action");
             form.Add(new StringContent(email), "Email");
             form.Add(new StringContent(password), "Password");
-            string reply = client.PostAsync(serviceUrl + "/accounts.service-host.example/services/service.php", form).Result.Content.ReadAsStringAsync().Result;
+            string reply = client.PostAsync(webAddress + "/accounts.service-host.example/services/service.php", form).Result.Content.ReadAsStringAsync().Result;
             if (!reply.StartsWith("{\"Status\":0")) throw new InvalidOperationException(reply);
         }
-    }
-
-    /// <summary>The Player started and past its splash, on the sign-in page.</summary>
-    protected void StartSignedOut()
-    {
-        StartPlayer();
-        Run("wait 15");
     }
 
     /// <summary>Types into the sign-in page and presses Submit.</summary>
@@ -73,7 +43,7 @@ public abstract class WebServiceTest : PlayerTest, IDisposable
     protected void StartSignedIn(string email = "ann@school.example", string password = "secret123")
     {
         RegisterAccount(email, password);
-        StartSignedOut();
+        Started();
         SignIn(email, password);
     }
 

@@ -10,7 +10,7 @@ public class BannerTests : SettingsTest
         if (Isolated()) return;
         Web();
         WebFile("status.vendor.example/maintenance.txt", "Maintenance on Saturday from 10:00 to 12:00 UTC");
-        StartMenu();
+        Started();
         Add("UI Root/Home/Maintenance", "UILabel");
         Add("UI Root/Home/Maintenance", "CheckForCAMatenance");
         Run("wait 1");
@@ -28,7 +28,7 @@ public class BannerTests : SettingsTest
     public void WithoutTheStatusTheBannerIsEmpty()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add("UI Root/Home/Maintenance", "UILabel", "text=Maintenance");
         Add("UI Root/Home/Maintenance", "CheckForCAMatenance");
         Run("wait 1");
@@ -52,7 +52,7 @@ public class BannerTests : SettingsTest
     public void AReleaseBuildShowsItsVersionAndNoBanner()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         VersionLabels();
         Assert.Equal("Version 4.1.1492", Get<UILabel>("UI Root/Menu/Version").text);
         Assert.Equal(0f, Get<UIWidget>("UI Root/Menu/Build").alpha);
@@ -68,7 +68,7 @@ public class BannerTests : SettingsTest
         if (Isolated(new object[] { status, banner, title })) return;
         WriteResource("VersionData_CA.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><VersionData><major>4</major><minor>2</minor><build>3</build>"
             + "<releaseStatus>" + status + "</releaseStatus><latestVersionUrl>http://media.example/installers/LatestVersion_CA.xml</latestVersionUrl></VersionData>");
-        StartMenu();
+        Started();
         VersionLabels();
         Assert.Equal("Version 4.2.3", Get<UILabel>("UI Root/Menu/Version").text);
         Assert.Equal(1f, Get<UIWidget>("UI Root/Menu/Build").alpha);

@@ -11,7 +11,7 @@ public class DockTests : SettingsTest
     public void TheDockSwitchesPanelsMovesItsUnderlineAndItsBackButtonHidesTheMenu()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         // the dock prefab's underline, session buttons and back button
         Add("Prefabs/Dock/Underline", "UISprite");
         Add("Prefabs/Dock/Underline", "TweenPosition");

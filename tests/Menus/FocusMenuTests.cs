@@ -11,7 +11,7 @@ public class FocusMenuTests : SettingsTest
     public void HideFadesTheMenuAndDocksItsPanelShowBringsThemBack()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add("UI Root/Buttons/Hide", "BoxCollider");
         Add("UI Root/Buttons/Hide", "HideFocusMenuOnClick");
         Add("UI Root/Buttons/Show", "BoxCollider");
@@ -50,7 +50,7 @@ public class FocusMenuTests : SettingsTest
     public void ANewPanelSlidesInTheOldOneIsDestroyedAndSignOutReturnsToTheSignInPage()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add("UI Root/Buttons/Home", "BoxCollider");
         Add("UI Root/Buttons/Home", "GoToNewPanel", "goToPanel=#Prefabs/HomePanel", "fadeDirection=right");
         Run("frames 1");

@@ -5,23 +5,12 @@ using Xunit;
 public class HomeWindowTests : SettingsTest
 {
     const string H = "UI Root/FocusMenu/HomePanel(Clone)";
-    static readonly string[] buttons = { "Support", "Guide", "Feedback", "Facebook", "OpenSession", "NewSession", "NewSessionCS", "Exit" };
 
-    /// <summary>The home panel prefab with its window: title, the user-profile text, link and session buttons, Exit;
-    /// the product's welcome text as the scene sets it; a button that opens the panel.</summary>
+    /// <summary>A button that opens the home panel (the start scene's prefab with its window).</summary>
     void HomePanel()
     {
-        const string P = "Prefabs/HomePanel";
-        Run("set Settings ProductManager.homeMenuWelcomeText \"ObvoRa Med\"");
-        Add(P + "/UserText", "UILabel");
-        foreach (string b in buttons) Button(P + "/" + b);
-        Add(P + "/Exit", "UIButtonMessage", "target=#" + P, "functionName=ExitApplication_ButtonClicked");
-        Add(P, "HomeWindow", "title=#" + P + "/Title:UILabel", "UserProfileDescription=#" + P + "/UserText:UILabel",
-            "SupportButton=#" + P + "/Support:UIButton", "UserGuideButton=#" + P + "/Guide:UIButton", "FeedbackButton=#" + P + "/Feedback:UIButton",
-            "FacebookButton=#" + P + "/Facebook:UIButton", "OpenSessionButton=#" + P + "/OpenSession:UIButton",
-            "NewSessionButton=#" + P + "/NewSession:UIButton", "NewSessionButton_CS=#" + P + "/NewSessionCS:UIButton");
         Add("UI Root/Buttons/Home", "BoxCollider");
-        Add("UI Root/Buttons/Home", "GoToNewPanel", "goToPanel=#" + P);
+        Add("UI Root/Buttons/Home", "GoToNewPanel", "goToPanel=#Prefabs/HomePanel");
     }
 
     [Fact]
@@ -31,7 +20,7 @@ public class HomeWindowTests : SettingsTest
         Web();
         WebFile("media.example/home_links.txt", "{\"facebookUrl\":\"http://social.example/obvora\",\"feedbackUrl\":\"http://www.anatomy-viewer.example/tell-us\","
             + "\"supportUrl\":\"http://help.example/obvora\",\"userGuideurl\":\"http://help.example/obvora/guide\"}");
-        StartMenu();
+        Started();
         HomePanel();
         Run("send \"UI Root/Buttons/Home\" OnClick", "wait 1");
 
@@ -59,7 +48,7 @@ public class HomeWindowTests : SettingsTest
     {
         if (Isolated()) return;
         TranslatedTerms();
-        StartMenu();
+        Started();
         HomePanel();
         Run("send \"UI Root/Buttons/Home\" OnClick", "wait 1");
         Assert.Equal("Welcome to ObvoRa Med", Get<UILabel>(H + "/Title").text);

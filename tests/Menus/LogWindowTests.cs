@@ -10,7 +10,7 @@ public class LogWindowTests : SettingsTest
     public void TheLogWindowListsTheLogNewestFirstAndCopiesIt()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add(W + "/Output", "UILabel");
         Add(W + "/Output", "BoxCollider");
         Add(W, "LogWindow", "LogOutput=#" + W + "/Output:UILabel");

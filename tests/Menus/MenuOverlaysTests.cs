@@ -9,7 +9,7 @@ public class MenuOverlaysTests : SettingsTest
     public void TheSubtitleShowsTheTextPostedToIt()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add("UI Root/Menu/Subtitle", "UILabel");
         Add("UI Root/Menu/Subtitle", "MenuSubtitle");
         Run("frames 1");
@@ -22,7 +22,7 @@ public class MenuOverlaysTests : SettingsTest
     public void TheDimFadesInBlocksInputAndFadesOut()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         const string D = "UI Root/Dim";
         Add(D, "UISprite");
         Add(D, "BoxCollider");

@@ -51,7 +51,7 @@ public class NewsWindowTests : SettingsTest
         WebFile("media.example/installers/LatestVersion_CA.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><VersionDataLatestInstallers>"
             + "<version><major>4</major><minor>2</minor><build>10</build><releaseStatus>Release</releaseStatus></version>"
             + "<notes>Faster start.</notes><linuxInstallerUrl>http://media.example/installers/Program-4.2.10.run</linuxInstallerUrl></VersionDataLatestInstallers>");
-        StartMenu();
+        Started();
         NewsWindow();
         Run("wait 2");
 
@@ -80,7 +80,7 @@ public class NewsWindowTests : SettingsTest
     public void WithTheServerDownTheWindowWarnsAndListsTheNewsOnceItIsBack()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         NewsWindow();
         Run("wait 3");
         Assert.True(Get<UILabel>(N + "/NoInternet").enabled);
@@ -100,7 +100,7 @@ public class NewsWindowTests : SettingsTest
         if (Isolated()) return;
         Web();
         WebFile("media.example/news/news.xml", News);
-        StartMenu();
+        Started();
         ApplicationVariables.use.language = ApplicationVariables.LanguageName.French;
         NewsWindow();
         Run("wait 2");

@@ -38,7 +38,7 @@ public class TOCPanelsTests : SettingsTest
     public void TheTabsSwapTheContentAndTheLastOneComesBackWithTheScene()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         TOC();
         Run("wait 1");
         Assert.Equal(new[] { "TOCIntro(Clone)" }, Shown());
@@ -63,7 +63,7 @@ public class TOCPanelsTests : SettingsTest
     public void AWebLinkOpensItsPageAndBackSlidesTheRegionsHome()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add("TOC/Links/Store", "BoxCollider");
         Add("TOC/Links/Store", "ShowWebpageOnClick", "URL=http://www.anatomy-viewer.example/store");
         Add("TOC/Regions/Systems/Back", "BoxCollider");

@@ -25,7 +25,7 @@ public class UpdatesTests : SettingsTest
         Web();
         WebFile("media.example/data/Body.1.csData", "<CollectionDataFile />");
         WebFile("media.example/models/body.1.0.csmodel", "body model, LOD 0");
-        StartMenu();
+        Started();
 
         UpdatesController.use.CheckForUpdates();
         Run("wait 1");
@@ -53,7 +53,7 @@ public class UpdatesTests : SettingsTest
         Manifest();
         Web();
         WebFile("media.example/data/Body.1.csData", "<CollectionDataFile />");
-        StartMenu();
+        Started();
 
         UpdatesController.use.CheckForUpdates();
         Run("wait 1");

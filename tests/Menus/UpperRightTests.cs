@@ -36,7 +36,7 @@ public class UpperRightTests : SettingsTest
     public void SettingsAndLogSlideInAndOutOneAtATime()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         UpperRight();
 
         Run("send \"UI Root/UpperRight/Settings\" OnClick", "wait 0.5");

@@ -18,10 +18,8 @@ public class BuiltInSessionListTests : SessionScene
         WriteResource("DefaultSessions/heart.xml", SessionXml("Heart", "", Bone2));
         WriteResource("DefaultSessions/skull.xml", SessionXml("Skull", "", Bone1, Bone2));
         Scene();
-        SaveButtons();
         Bones();
-        OpenSessionWindow();
-        Run("send Toolbar/Open OnClick", "wait 1", "send \"" + Window + "/Tabs/Default\" OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/Default\" OnClick", "wait 1");
     }
 
     [Fact]
@@ -36,11 +34,11 @@ public class BuiltInSessionListTests : SessionScene
 
         Run("send \"" + List + "/systemListItem_1\" OnClick", "wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
-        Assert.True(Object(Bone2).activeSelf);
-        Assert.False(Object(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone2).activeSelf);
+        Assert.False(Anatomy(Bone1).activeSelf);
         // a built-in session is saved only under a new name
-        Assert.False(Get<UIButton>("Toolbar/Save").isEnabled);
-        Assert.True(Get<UIButton>("Toolbar/SaveAs").isEnabled);
+        Assert.False(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
+        Assert.True(Get<UIButton>("UI Root/Toolbar/SaveAs").isEnabled);
         Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
     }
 
@@ -53,6 +51,6 @@ public class BuiltInSessionListTests : SessionScene
         Assert.Equal(OpenSession_PanelManager.State.fail, OpenSession_PanelManager.use.state);
         Assert.True(Find(Window + "/Fail").activeSelf);
         Assert.False(Find(Window + "/Default").activeSelf);
-        Assert.True(Object(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone1).activeSelf);
     }
 }

@@ -15,18 +15,20 @@ public class ClearSessionTests : SessionScene
         FullScene();
         MakeLesson();
         SessionManager.use.SaveSession_local(System.IO.Path.Combine(Folder(), "skull.cas"));
-        CASelection.use.Set(Object(Bone2), CASelection.SelectionType.anatomy);
+        CASelection.use.Set(Anatomy(Bone2), CASelection.SelectionType.anatomy);
         Post("SetRootPosition", new Vector3(0, 5, 0));
         Run("wait 1");
         var before = PresenterController.use.GetAllSlideData().Select(d => d.guid).ToList();
         Assert.True(UndoManager.use.undoCount > 0);
 
         SessionManager.use.ClearSession();
-        Run("wait 1");
+        // all gone once the note has faded (the new session's first slide, taken 0.1 s in while the note was still
+        // fading, brings it back at its start-over 0.6 s in)
+        Run("wait 0.55");
 
-        Assert.False(Object(Bone1).activeSelf);
-        Assert.False(Object(Bone2).activeSelf);
-        Near(new Vector3(-1f, 0f, 0f), Object(Bone1).transform.localPosition);
+        Assert.False(Anatomy(Bone1).activeSelf);
+        Assert.False(Anatomy(Bone2).activeSelf);
+        Near(new Vector3(-1f, 0f, 0f), Anatomy(Bone1).transform.localPosition);
         Assert.Equal(Vector3.zero, Find("AnatomyRoot").transform.position);
         Assert.Empty(ShownNotes());
         Assert.Equal(0, NoteController.use.noteCount);

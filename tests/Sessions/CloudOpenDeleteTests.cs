@@ -12,14 +12,12 @@ public class CloudOpenDeleteTests : SessionScene
     {
         RegisterAccount("ann@school.example", "secret123");
         FullScene();
-        SaveAsWindow();
-        OpenSessionWindow();
         SignIn("ann@school.example", "secret123");
     }
 
     void UserTab()
     {
-        Run("send Toolbar/Open OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
     }
 
     [Fact]
@@ -46,7 +44,7 @@ public class CloudOpenDeleteTests : SessionScene
         Assert.True(SessionManager.use.isWebSaved);
         Assert.True(SessionManager.use.hasBeenSaved);
         Assert.Equal("user-1/public/root/skull_lesson", SessionManager.use.lastPath);
-        Assert.True(Get<UIButton>("Toolbar/Save").isEnabled);
+        Assert.True(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
         Assert.Equal(OpenSession_PanelManager.State.user, OpenSession_PanelManager.use.state);
     }
 

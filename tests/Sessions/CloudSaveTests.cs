@@ -14,7 +14,6 @@ public class CloudSaveTests : SessionScene
     {
         RegisterAccount("ann@school.example", "secret123");
         FullScene();
-        SaveAsWindow();
         SignIn("ann@school.example", "secret123");
         MakeLesson();
     }
@@ -75,14 +74,13 @@ public class CloudSaveTests : SessionScene
     {
         if (Isolated()) return;
         SignedInLesson();
-        OpenSessionWindow();
         SaveToCloud("Skull lesson", "Bones of the skull");
-        Run("send Toolbar/Open OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
         Run("send " + WebRow("Skull lesson") + " OnClick", "wait 3");
         Assert.True(SessionManager.use.isWebSaved);
 
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -2f, 0f), Quaternion.identity));
-        Run("wait 1", "send Toolbar/Save OnClick", "wait 4");
+        Run("wait 1", "send \"UI Root/Toolbar/Save\" OnClick", "wait 4");
 
         Assert.False(Exists(SaveAs));
         Assert.Contains("1,-2,0", File.ReadAllText(S3Object(Key)));

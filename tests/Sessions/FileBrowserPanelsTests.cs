@@ -16,7 +16,6 @@ public class FileBrowserPanelsTests : SessionScene
     {
         if (Isolated()) return;
         Scene();
-        OpenSessionWindow();
         string sessions = Folder();
         Directory.CreateDirectory(Path.Combine(sessions, "Anatomy"));
         File.WriteAllText(Path.Combine(sessions, "Anatomy", "inner.cas"), "");
@@ -24,7 +23,7 @@ public class FileBrowserPanelsTests : SessionScene
         File.WriteAllText(Path.Combine(sessions, "notes.txt"), "");
         PlayerPrefs.SetString("lastOpenedDirectory", sessions);
 
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
 
         Assert.Equal(new[] { "a.cas", "Anatomy" }, FileRows().Keys);
         OpenSessionDirectoryItem file = FileRows()["a.cas"].GetComponent<OpenSessionDirectoryItem>();
@@ -53,12 +52,11 @@ public class FileBrowserPanelsTests : SessionScene
     {
         if (Isolated()) return;
         Scene();
-        OpenSessionWindow();
         string sessions = Folder();
         Directory.CreateDirectory(Path.Combine(sessions, "Old"));
         File.WriteAllText(Path.Combine(sessions, "a.cas"), "");
         PlayerPrefs.SetString("lastOpenedDirectory", sessions);
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(0f, Get<UIPanel>(Local + "/Popup").alpha);
 
         Directory.Delete(Path.Combine(sessions, "Old"));

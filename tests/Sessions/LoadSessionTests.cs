@@ -21,10 +21,10 @@ public class LoadSessionTests : SessionScene
         SessionManager.use.ApplySessionString(SessionXml("Heart", Lesson, Bone2), true, false, "/lessons/heart.cas");
         Run("wait 2");
 
-        Assert.False(Object(Bone1).activeSelf);
-        Assert.True(Object(Bone2).activeSelf);
-        Near(new Vector3(1f, 3f, 0f), Object(Bone2).transform.localPosition);
-        NearColor(Color.green, Object(Bone2).GetComponent<Renderer>().material.color);
+        Assert.False(Anatomy(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone2).activeSelf);
+        Near(new Vector3(1f, 3f, 0f), Anatomy(Bone2).transform.localPosition);
+        NearColor(Color.green, Anatomy(Bone2).GetComponent<Renderer>().material.color);
         Assert.Equal("Read me", Assert.Single(ShownNotes()).text);
         Assert.Equal(new Vector3(0, 1, 0), FocusCamera.use.focusPoint);
         Assert.Equal(7f, FocusCamera.use.desiredDistance);
@@ -58,10 +58,10 @@ public class LoadSessionTests : SessionScene
         Run("wait 2");
 
         Assert.Equal(new[] { Bone2 }, SessionManager.use.initialSession.currentState.activeObjects);
-        Assert.False(Object(Bone1).activeSelf);
-        Assert.True(Object(Bone2).activeSelf);
-        Near(new Vector3(1f, 0f, 4f), Object(Bone2).transform.localPosition);
-        NearColor(new Color(1, 0, 1), Object(Bone2).GetComponent<Renderer>().material.color);
+        Assert.False(Anatomy(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone2).activeSelf);
+        Near(new Vector3(1f, 0f, 4f), Anatomy(Bone2).transform.localPosition);
+        NearColor(new Color(1, 0, 1), Anatomy(Bone2).GetComponent<Renderer>().material.color);
         Assert.Equal(new Vector3(0, 2, 0), FocusCamera.use.focusPoint);
         Assert.Equal(9f, FocusCamera.use.desiredDistance);
     }
@@ -80,7 +80,7 @@ public class LoadSessionTests : SessionScene
 
         Assert.Contains("[Error] Failed to get session", log);
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
-        Assert.True(Object(Bone2).activeSelf);
-        Assert.False(Object(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone2).activeSelf);
+        Assert.False(Anatomy(Bone1).activeSelf);
     }
 }

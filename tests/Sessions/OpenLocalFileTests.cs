@@ -15,7 +15,6 @@ public class OpenLocalFileTests : SessionScene
     {
         if (Isolated()) return;
         FullScene();
-        OpenSessionWindow();
         MakeLesson();
         var slides = PresenterController.use.GetAllSlideData().Select(d => d.guid).ToList();
         Assert.Equal(2, slides.Count);
@@ -24,11 +23,13 @@ public class OpenLocalFileTests : SessionScene
         // what the Save-As window's local panel does with the name typed, then a new empty session
         SessionManager.use.SaveSession_local(file);
         SessionManager.use.ClearSession();
-        Run("wait 1");
-        Assert.False(Object(Bone1).activeSelf);
+        // all gone once the note has faded (the new session's first slide, taken 0.1 s in while the note was still
+        // fading, brings it back at its start-over 0.6 s in)
+        Run("wait 0.55");
+        Assert.False(Anatomy(Bone1).activeSelf);
         Assert.Empty(ShownNotes());
 
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
         Run("send " + FileRow("skull.cas") + " OnClick", "frames 2");
         // clearing deleted callouts and slides: the guard asks first
@@ -37,7 +38,7 @@ public class OpenLocalFileTests : SessionScene
         AssertLessonShown(slides);
         Assert.Equal(file, SessionManager.use.lastPath);
         Assert.True(SessionManager.use.hasBeenSaved);
-        Assert.True(Get<UIButton>("Toolbar/Save").isEnabled);
+        Assert.True(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
         Assert.Equal(Folder(), PlayerPrefs.GetString("lastOpenedDirectory"));
         Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
     }
@@ -48,23 +49,22 @@ public class OpenLocalFileTests : SessionScene
         if (Isolated()) return;
         Scene();
         Bones();
-        OpenSessionWindow();
         File.WriteAllText(Path.Combine(Folder(), "broken.cas"), "<AnatomySession><currentState><activeObjects>");
         File.WriteAllText(Path.Combine(Folder(), "empty.cas"), "");
         File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
         PlayerPrefs.SetString("lastOpenedDirectory", Folder());
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Run("send " + FileRow("heart.cas") + " OnClick", "wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
 
-        Run("send Toolbar/Menu OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
         Run("send " + FileRow("broken.cas") + " OnClick", "wait 2");
         Assert.Contains("[Error] Failed to get session", log);
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
-        Assert.True(Object(Bone2).activeSelf);
-        Assert.False(Object(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone2).activeSelf);
+        Assert.False(Anatomy(Bone1).activeSelf);
 
-        Run("send Toolbar/Menu OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
         Run("send " + FileRow("empty.cas") + " OnClick", "wait 1");
         Assert.Contains("[Warning] File is empty", log);
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
@@ -75,7 +75,6 @@ public class OpenLocalFileTests : SessionScene
     {
         if (Isolated()) return;
         Scene();
-        OpenSessionWindow();
         string saved = Folder("Saved"), opened = Folder("Opened");
         File.WriteAllText(Path.Combine(saved, "a.cas"), "");
         File.WriteAllText(Path.Combine(opened, "b.cas"), "");
@@ -83,25 +82,25 @@ public class OpenLocalFileTests : SessionScene
         File.WriteAllText(Path.Combine(Folder(), "d.cas"), "");
 
         // nothing stored: the user's documents
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(Path.Combine(dataFolder, "home", "Documents") + "/", UniFileBrowserModelLogic.use.filePath);
         Assert.Contains("Sessions", FileRows().Keys);
         UnityEngine.Object.Destroy(Find(Window));
 
         PlayerPrefs.SetString("lastSavedDirectory", saved);
-        Run("frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Run("frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(new[] { "a.cas" }, FileRows().Keys);
         UnityEngine.Object.Destroy(Find(Window));
 
         // the folder last opened from wins; a product other than ObvoRa opens CyberScience sessions
         PlayerPrefs.SetString("lastOpenedDirectory", opened);
-        Run("set Settings ProductManager.product QuareRa", "frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Run("set Settings ProductManager.product QuareRa", "frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(new[] { "c.csSession" }, FileRows().Keys);
         UnityEngine.Object.Destroy(Find(Window));
 
         // a folder that is gone: the documents again
         PlayerPrefs.SetString("lastOpenedDirectory", Path.Combine(dataFolder, "gone"));
-        Run("set Settings ProductManager.product ObvoRa", "frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Run("set Settings ProductManager.product ObvoRa", "frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Contains("Sessions", FileRows().Keys);
     }
 
@@ -125,8 +124,8 @@ public class OpenLocalFileTests : SessionScene
         SignIn("ann@school.example", "secret123");
         Run("send Toolbar/OpenOld OnClick", "wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
-        Assert.True(Object(Bone2).activeSelf);
-        Assert.False(Object(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone2).activeSelf);
+        Assert.False(Anatomy(Bone1).activeSelf);
         Assert.Equal(Path.Combine(Folder(), "heart.cas"), SessionManager.use.lastPath);
     }
 }

@@ -16,7 +16,7 @@ public class OpenSessionTabsTests : SessionScene
     void Reopen()
     {
         UnityEngine.Object.Destroy(Find(Window));
-        Run("frames 1", "send Toolbar/Open OnClick", "wait 1");
+        Run("frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
     }
 
     [Fact]
@@ -24,8 +24,7 @@ public class OpenSessionTabsTests : SessionScene
     {
         if (Isolated()) return;
         Scene();
-        OpenSessionWindow();
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
 
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
         Assert.True(Shown("Local"));
@@ -55,9 +54,8 @@ public class OpenSessionTabsTests : SessionScene
         WriteResource("DefaultSessions/sessionList.xml",
             "<ArrayOfSessionListItem><SessionListItem><title>Heart</title><discription>The heart</discription><sessionFile>heart</sessionFile></SessionListItem></ArrayOfSessionListItem>");
         Scene();
-        OpenSessionWindow();
         SignIn("ann@school.example", "secret123");
-        Run("send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
 
         // signed in, but the account has no cloud-session key: the user tab stays grey
         Assert.True(User.use.userIsAuthenticated);

@@ -12,10 +12,9 @@ public class SaveAsWindowTests : SessionScene
     {
         if (Isolated()) return;
         FullScene();
-        SaveAsWindow();
         MakeLesson();
 
-        Run("send Toolbar/SaveAs OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
 
         Assert.True(Shown("Local"));
         Assert.False(Shown("Web"));
@@ -43,12 +42,11 @@ public class SaveAsWindowTests : SessionScene
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
         FullScene();
-        SaveAsWindow();
         SignIn("ann@school.example", "secret123");
 
         // a session opened from the cloud is saved back there
         SessionManager.use.ApplySessionString(SessionXml("Heart", "", Bone2), true, true, "user-1/private/root/heart");
-        Run("wait 2", "send Toolbar/SaveAs OnClick", "wait 1");
+        Run("wait 2", "send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
         Assert.True(Shown("Tabs/Web"));
         Assert.True(Shown("Web"));
         Assert.False(Shown("Local"));
@@ -56,7 +54,7 @@ public class SaveAsWindowTests : SessionScene
         // the tab the user picks is where the next Save-As opens
         Run("send \"" + SaveAs + "/Tabs/Local\" OnClick", "frames 1");
         Assert.True(Shown("Local"));
-        Run("send \"" + SaveAs + "/Close\" OnClick", "wait 1", "send Toolbar/SaveAs OnClick", "wait 1");
+        Run("send \"" + SaveAs + "/Close\" OnClick", "wait 1", "send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
         Assert.True(Shown("Local"));
     }
 
@@ -65,13 +63,13 @@ public class SaveAsWindowTests : SessionScene
     {
         if (Isolated()) return;
         FullScene();
-        Assert.False(Get<UIButton>("Toolbar/Save").isEnabled);
-        Assert.False(Get<UIButton>("Toolbar/SaveAs").isEnabled);
+        Assert.False(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
+        Assert.False(Get<UIButton>("UI Root/Toolbar/SaveAs").isEnabled);
 
         SessionManager.use.sessionCanBeSavedAs = true;   // what opening a built-in session allows
-        Assert.False(Get<UIButton>("Toolbar/Save").isEnabled);
-        Assert.True(Get<UIButton>("Toolbar/SaveAs").isEnabled);
+        Assert.False(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
+        Assert.True(Get<UIButton>("UI Root/Toolbar/SaveAs").isEnabled);
         SessionManager.use.sessionCanBeSaved = true;
-        Assert.True(Get<UIButton>("Toolbar/Save").isEnabled);
+        Assert.True(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
     }
 }

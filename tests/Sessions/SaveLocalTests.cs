@@ -39,11 +39,10 @@ public class SaveLocalTests : SessionScene
     {
         if (Isolated()) return;
         FullScene();
-        SaveAsWindow();
         MakeLesson();
         string file = Path.Combine(Folder(), "skull.cas");
 
-        Run("send Toolbar/Save OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Save\" OnClick", "wait 1");
         Assert.True(Exists(SaveAs));
         Assert.False(File.Exists(file));
 
@@ -53,7 +52,7 @@ public class SaveLocalTests : SessionScene
         Assert.False(Exists(SaveAs));
 
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -2f, 0f), Quaternion.identity));
-        Run("wait 1", "send Toolbar/Save OnClick", "wait 1");
+        Run("wait 1", "send \"UI Root/Toolbar/Save\" OnClick", "wait 1");
 
         Assert.False(Exists(SaveAs));
         AnatomySession saved = Utilities.Deserialize<AnatomySession>(File.ReadAllText(file));

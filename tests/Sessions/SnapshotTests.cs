@@ -57,7 +57,7 @@ public class SnapshotTests : SessionScene
         Post("ClickOnMakeNewSlide", 1);
 
         // the inspector's delete takes Bone2 out of the scene
-        SceneObjectController.use.RemoveGOsFromScene(new List<GameObject> { Object(Bone2) });
+        SceneObjectController.use.RemoveGOsFromScene(new List<GameObject> { Anatomy(Bone2) });
         Run("wait 1");
         AnatomySession session = AnatomySession.Current();
 

@@ -12,7 +12,7 @@ public class UnsavedGuardTests : SessionScene
 
     void OpenFromBrowser(string name)
     {
-        Run("send Toolbar/Menu OnClick", "send Toolbar/Open OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Menu\" OnClick", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Run("send " + FileRow(name) + " OnClick", "wait 2");
     }
 
@@ -20,7 +20,6 @@ public class UnsavedGuardTests : SessionScene
     string Saved()
     {
         FullScene();
-        OpenSessionWindow();
         MakeLesson();
         string file = Path.Combine(Folder(), "skull.cas");
         SessionManager.use.SaveSession_local(file);
@@ -36,18 +35,18 @@ public class UnsavedGuardTests : SessionScene
         string file = Saved();
         Assert.False(UnsavedController.use.UnsavedChangesExist);
 
-        AppearanceController.use.SetColor(Color.yellow, new List<GameObject> { Object(Bone1) });   // an edit with undo
+        AppearanceController.use.SetColor(Color.yellow, new List<GameObject> { Anatomy(Bone1) });   // an edit with undo
         Assert.True(UnsavedController.use.UnsavedChangesExist);
         OpenFromBrowser("heart.cas");
 
         Assert.True(Exists(Unsaved));
         Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
-        Assert.True(Object(Bone1).activeSelf);
+        Assert.True(Anatomy(Bone1).activeSelf);
 
         Run("send \"" + Unsaved + "/Save\" OnClick", "wait 2");
         Assert.Contains("<color>1,0.92156863,0.015686275,1</color>", File.ReadAllText(file));
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
-        Assert.False(Object(Bone1).activeSelf);
+        Assert.False(Anatomy(Bone1).activeSelf);
     }
 
     [Fact]
@@ -66,7 +65,7 @@ public class UnsavedGuardTests : SessionScene
         Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
 
         ViewerEditorController.use.mode = ViewerEditorController.Mode.Viewer;
-        AppearanceController.use.SetColor(Color.yellow, new List<GameObject> { Object(Bone1) });
+        AppearanceController.use.SetColor(Color.yellow, new List<GameObject> { Anatomy(Bone1) });
         Assert.False(UnsavedController.use.UnsavedChangesExist);
         UnityEngine.Object.Destroy(Find(Unsaved));
         OpenFromBrowser("heart.cas");

@@ -27,7 +27,7 @@ public class LanguageTests : SettingsTest
     {
         if (Isolated()) return;
         TranslatedTerms();
-        StartMenu();
+        Started();
         LanguagePicker();
         Run("frames 1");
         Assert.Equal(Color.white, Check("English"));
@@ -48,7 +48,7 @@ public class LanguageTests : SettingsTest
     {
         if (Isolated()) return;
         TranslatedTerms();
-        StartMenu();
+        Started();
         LanguagePicker();
         Add("UI Root/Menu/Tools", "UILabel");
         Add("UI Root/Menu/Tools", "I2.Loc.Localize", "Term=Tools");

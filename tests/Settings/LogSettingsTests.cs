@@ -12,7 +12,7 @@ public class LogSettingsTests : SettingsTest
     public void OpenLogWritesTheLogFileAndCopyLogShowsItsFeedbackForFiveSeconds()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Button(L + "/Copy");
         Add(L + "/Copy", "SetAllButtonsEnabledState");
         Add(L + "/Copied", "UILabel");

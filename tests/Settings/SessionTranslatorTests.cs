@@ -21,7 +21,7 @@ public class SessionTranslatorTests : SettingsTest
         TranslatedTerms();
         string heart = Session("heart.cas", "Heart", "The chambers of the heart", "Cardio");
         string lung = Session("lung.cas", "Lung", "The lobes of the lung");
-        StartMenu();
+        Started();
         Run("new Tools/Translator", "add Tools/Translator SessionTranslator", "frames 1");
 
         Run("gui \"Open multiple session files\" " + heart + ";" + lung, "gui \"Load session files\"", "frames 2");
@@ -49,7 +49,7 @@ public class SessionTranslatorTests : SettingsTest
     public void ACancelledDialogLoadsAndSavesNothing()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Run("new Tools/Translator", "add Tools/Translator SessionTranslator", "frames 1");
 
         Run("gui \"Load session files\"", "frames 2");

@@ -20,7 +20,7 @@ public class SettingsPanelsTests : SettingsTest
     public void ThePlatformPickerShowsOnlyOnAPCWithAStereoLicence()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         foreach (string p in new[] { "Desktop", "VR", "zSpace" })
         {
             Add(P + "/Platforms/" + p + "/Check", "UISprite");
@@ -74,7 +74,7 @@ public class SettingsPanelsTests : SettingsTest
     public void OnDesktopTheZViewSettingsShowTheirDescriptionAndStayDisconnected()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add(P + "/zView/Discription", "UILabel");
         Add(P + "/zView/UI/Toggle", "BoxCollider");
         Add(P + "/zView/UI/Toggle", "UI_ToggleEvent");
@@ -104,7 +104,7 @@ public class SettingsPanelsTests : SettingsTest
     public void TheLocalLicenceListIsForWindowsAndMacPlayers()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         Add(P + "/LocalKeys/Item/Keys", "UILabel");
         Add(P + "/LocalKeys/Item/Keys", "NestedExpando");
         Add(P + "/LocalKeys", "Settings_UpdateLocalLicUI", "keyFeedback=#" + P + "/LocalKeys/Item/Keys:UILabel", "localKeysListItem=#" + P + "/LocalKeys/Item");

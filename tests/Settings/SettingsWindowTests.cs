@@ -49,7 +49,7 @@ public class SettingsWindowTests : SettingsTest
     public void WithoutAKeyTheWindowOffersNoPlatformAndNoEditorModeAndCopiesTheLog()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         SettingsWindow();
 
         Assert.False(Find(R + "/Platform").activeSelf);
@@ -105,7 +105,7 @@ public class SettingsWindowTests : SettingsTest
     public void TheDisplaySectionShowsTheSizesAndSwitchesFullscreenTheModeSectionHidesAuthorWithoutSessions()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         const string D = W + "/Display";
         Add(D + "/ForceFullscreen", "BoxCollider");
         Add(D + "/ForceFullscreen", "UI_ToggleEvent");

@@ -24,7 +24,7 @@ public class TOCVRSettingsTests : SettingsTest
     public void OffWindowsVRIsOffTheDesktopTOCIsLoadedAndTheSettingsSaySo()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         PlayerPrefs.SetInt("ObvoRa_VREnable", 1);
         PlayerPrefs.SetFloat("ObvoRa_VREffect", 0.8f);
         TOCSettings();

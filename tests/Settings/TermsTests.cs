@@ -12,7 +12,7 @@ public class TermsTests : SettingsTest
     public void TheTermsButtonOpensTheEulaAndShowsItsFeedbackForFiveSeconds()
     {
         if (Isolated()) return;
-        StartMenu();
+        Started();
         const string T = "UI Root/Settings/Terms";
         Add(T + "/Label", "UILabel");
         Add(T + "/Opening", "UILabel");
@@ -32,27 +32,6 @@ public class TermsTests : SettingsTest
         Assert.True(Get<UIButton>(T).isEnabled);
     }
 
-    /// <summary>The legal page (EULA text, a download link, a button to the download page) and the download page, as
-    /// prefab assets; the register form's legal button leads to the legal page.</summary>
-    void LegalPages()
-    {
-        Add("Prefabs/LegalPanel", "UIPanel");
-        Add("Prefabs/LegalPanel", "FocusMenuTransition");
-        Add("Prefabs/LegalPanel/Text", "UILabel");
-        Add("Prefabs/LegalPanel/Download", "BoxCollider");
-        Add("Prefabs/LegalPanel/Save", "BoxCollider");
-        Add("Prefabs/LegalPanel", "LegalPanel", "EULAText=#Prefabs/LegalPanel/Text:UILabel", "downloadButton=#Prefabs/LegalPanel/Download");
-        Add("Prefabs/LegalDownloadPanel", "UIPanel");
-        Add("Prefabs/LegalDownloadPanel", "FocusMenuTransition");
-        Add("Prefabs/LegalDownloadPanel/Label", "UILabel");
-        Add("Prefabs/LegalDownloadPanel/Back", "BoxCollider");
-        Add("Prefabs/LegalDownloadPanel", "LegalDownloadPanel", "myLabel=#Prefabs/LegalDownloadPanel/Label:UILabel",
-            "backButton=#Prefabs/LegalDownloadPanel/Back", "defaultLoginPanel=#Prefabs/LoginPanel", "settingsPanel=#Prefabs/HomePanel");
-        Add("Prefabs/LegalPanel/Save", "GoToNewPanel", "goToPanel=#Prefabs/LegalDownloadPanel");
-        Run("prefab Prefabs/LegalPanel LegalPanel", "prefab Prefabs/LegalDownloadPanel LegalDownloadPanel",
-            "set Prefabs/RegisterPanel UserRegisterPanel.LegalPanel #Prefabs/LegalPanel");
-    }
-
     void OpenDownloadPage()
     {
         Run("send \"" + Menu + "LoginPanel(Clone)/Register\" OnClick", "wait 1",
@@ -66,9 +45,7 @@ public class TermsTests : SettingsTest
         WriteResource("ObvoRa_EULA.txt", "END USER LICENSE AGREEMENT\nUse of the software is licensed, not sold.");
         Web();
         WebFile("media.example/EULA.pdf", "%PDF-1.4 the agreement");
-        StartPlayer();
-        LegalPages();
-        Run("wait 15");
+        Started();
         OpenDownloadPage();
 
         Assert.StartsWith("END USER LICENSE AGREEMENT", Get<UILabel>(Menu + "LegalPanel(Clone)/Text").text);
@@ -93,9 +70,7 @@ public class TermsTests : SettingsTest
     {
         if (Isolated()) return;
         Web();
-        StartPlayer();
-        LegalPages();
-        Run("wait 15");
+        Started();
         OpenDownloadPage();
 
         Assert.Contains("No ObvoRa_EULA.txt found in the Resources", log);

@@ -6,23 +6,13 @@ using Xunit;
 // keys restore them only with a valid hardware key), and leaves author mode on sign-out.
 public class AuthorModeTests : StartupScene
 {
-    /// <summary>The start past the splash, with the CA toolbar's mode switch (which brings up the author state).</summary>
-    void StartWithModeSwitch()
-    {
-        Started();
-        ModeSwitchButton();
-        Run("frames 2");
-    }
-
-    static void Post(string name) { NotificationCenter.DefaultCenter().PostNotification(null, name); }
-
     [Fact]
     public void SigningInRestoresTheStoredStateAndSigningOutLeavesAuthorMode()
     {
         if (Isolated()) return;
         PlayerPrefs.SetInt("CA_EditorMode", 1);
         PlayerPrefs.SetInt("CA_BigUI", 1);
-        StartWithModeSwitch();
+        Started();
         Assert.False(ObvoRaSimState.use.isAuthoring);
 
         // User's answer to a sign-in
@@ -45,7 +35,7 @@ public class AuthorModeTests : StartupScene
     public void LocalKeysWithoutAHardwareKeyChangeNothingAndASignInDefaultsToAuthorMode()
     {
         if (Isolated()) return;
-        StartWithModeSwitch();
+        Started();
 
         Post("LocalKeysReadIn");
         Assert.False(ObvoRaSimState.use.isAuthoring);

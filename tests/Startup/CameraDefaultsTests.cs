@@ -6,23 +6,18 @@ using Xunit;
 // clip planes, callout and landmark sizes and zoom speeds of the scene (not for the zSpace brain product).
 public class CameraDefaultsTests : StartupScene
 {
-    void CameraTools()
+    /// <summary>The start with the CyberScience setup placed beside the CA scene.</summary>
+    void StartWithSetup()
     {
-        CAScene();
-        Run("add FocusRoot/FocusCamera FCam_FocusOnClick",
-            "add FocusRoot/FocusCamera FCam_MouseZoom",
-            "add FocusRoot/FocusCamera FCam_StylusZoom",
-            "new Tools/Zoom", "add Tools/Zoom Zoom",
-            "new Annotations", "add Annotations CalloutController", "add Annotations LandmarksController",
-            "new CSSetup", "add CSSetup CSSceneSetup");
+        StartPlayer();
+        Run("new CSSetup", "add CSSetup CSSceneSetup");
     }
 
     [Fact]
     public void TheInitialSceneGetsTheCyberScienceSettings()
     {
         if (Isolated()) return;
-        StartPlayer();
-        CameraTools();
+        StartWithSetup();
         Run("wait 3");
 
         FocusCamera camera = Get<FocusCamera>("FocusRoot/FocusCamera");
@@ -31,25 +26,24 @@ public class CameraDefaultsTests : StartupScene
         Assert.Equal(80f, camera.maxDistance);
         Assert.Equal(200f, Get<Camera>("FocusRoot/FocusCamera").farClipPlane);
         Assert.Equal(0.1f, Get<Camera>("FocusRoot/FocusCamera").nearClipPlane);
-        Assert.Equal(20f, Get<CalloutController>("Annotations").maxCalloutSize);
-        Assert.Equal(150f, Get<LandmarksController>("Annotations").maxSize);
-        Assert.Equal(20f, Get<FCam_FocusOnClick>("FocusRoot/FocusCamera").moveSpeed);
-        Assert.Equal(0.1f, Get<FCam_MouseZoom>("FocusRoot/FocusCamera").sensitivity);
-        Assert.Equal(0.1f, Get<Zoom>("Tools/Zoom").sensitivity);
-        Assert.Equal(-100f, Get<FCam_StylusZoom>("FocusRoot/FocusCamera").zoomSensitivity);
+        Assert.Equal(20f, Get<CalloutController>("Callouts").maxCalloutSize);
+        Assert.Equal(150f, Get<LandmarksController>("Landmarks").maxSize);
+        Assert.Equal(20f, Get<FCam_FocusOnClick>("CameraTools/FocusOnClick").moveSpeed);
+        Assert.Equal(0.1f, Get<FCam_MouseZoom>("CameraTools/Zoom").sensitivity);
+        Assert.Equal(0.1f, Get<Zoom>("CameraTools/Peel").sensitivity);
+        Assert.Equal(-100f, Get<FCam_StylusZoom>("CameraTools/StylusZoom").zoomSensitivity);
     }
 
     [Fact]
     public void TheZSpaceBrainKeepsItsOwnCamera()
     {
         if (Isolated()) return;
-        StartPlayer();
+        StartWithSetup();
         Run("set Settings ProductManager.product ZSBrain");
-        CameraTools();
         Run("wait 3");
 
         Assert.DoesNotContain("Doing CS specific scene setup", log);
         Assert.NotEqual(80f, Get<FocusCamera>("FocusRoot/FocusCamera").maxDistance);
-        Assert.NotEqual(-100f, Get<FCam_StylusZoom>("FocusRoot/FocusCamera").zoomSensitivity);
+        Assert.NotEqual(-100f, Get<FCam_StylusZoom>("CameraTools/StylusZoom").zoomSensitivity);
     }
 }

@@ -40,12 +40,12 @@ public class SceneRootsTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        CAScene("heart", "skull");
+        Body("heart", "skull");
         Run("set Settings ProductManager.introScene @" + Session("Intro", "heart"), "new CA", "add CA CA_IntroSceneRoot", "wait 2");
 
         Assert.Equal("Intro", SessionManager.use.currentSessionTitle);
-        Assert.True(Find("Body/heart").activeSelf);
-        Assert.False(Find("Body/skull").activeSelf);
+        Assert.True(Find("AnatomyRoot/Body/heart").activeSelf);
+        Assert.False(Find("AnatomyRoot/Body/skull").activeSelf);
         Assert.False(SessionManager.use.sessionCanBeSaved);
         Assert.True(SessionManager.use.sessionCanBeSavedAs);
 
@@ -54,9 +54,9 @@ public class SceneRootsTests : StartupScene
 
         Assert.False(ObvoRaSimState.use.isAuthoring);
         Assert.Equal("Lesson", SessionManager.use.currentSessionTitle);
-        Assert.True(Find("Body/skull").activeSelf);
+        Assert.True(Find("AnatomyRoot/Body/skull").activeSelf);
         Assert.False(SessionManager.use.sessionCanBeSavedAs);
-        Assert.True(Thrown().Length == 0, Thrown());
+        NoExceptions();
     }
 
     [Fact]
@@ -64,13 +64,13 @@ public class SceneRootsTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        CAScene("heart");
+        Body("heart");
         // as CommandLineArgsManager (or UrlArgsManager) leaves it when a session was given
         CommandLineArgsManager.loadingSessionAtStartup = true;
         Run("set Settings ProductManager.introScene @" + Session("Intro", "heart"), "new CA", "add CA CA_IntroSceneRoot",
             "set CA CA_IntroSceneRoot.blankScene @" + Session("Blank"), "wait 2");
         Assert.Equal("Blank", SessionManager.use.currentSessionTitle);
-        Assert.False(Find("Body/heart").activeSelf);
+        Assert.False(Find("AnatomyRoot/Body/heart").activeSelf);
 
         Run("new Web", "add Web CA_WebViewerRoot", "set Web CA_WebViewerRoot.session @" + Session("Lesson", "heart"), "wait 2");
         Assert.Equal("Blank", SessionManager.use.currentSessionTitle);

@@ -18,7 +18,7 @@ public class UrlArgsTests : StartupScene
         Run("frames 1");
         // the stand-in player is Linux: the test names the web player the code checks for
         ApplicationVariables.use.osPlatform = ApplicationVariables.OSPlatform.Web;
-        CAScene("arm", "leg");
+        Body("arm", "leg");
         Run("new UrlArgs", "add UrlArgs ObvoRa.UrlArgsManager", "frames 1");
         Assert.Contains("ExternalCall: GetURLInfo", log);
 
@@ -30,10 +30,10 @@ public class UrlArgsTests : StartupScene
 
         Run("wait 14");
         Assert.Equal("Arm", SessionManager.use.currentSessionTitle);
-        Assert.True(Find("Body/arm").activeSelf);
-        Assert.False(Find("Body/leg").activeSelf);
+        Assert.True(Find("AnatomyRoot/Body/arm").activeSelf);
+        Assert.False(Find("AnatomyRoot/Body/leg").activeSelf);
         Assert.True(SessionManager.use.sessionCanBeSavedAs);
-        Assert.True(Thrown().Length == 0, Thrown());
+        NoExceptions();
     }
 
     [Fact]

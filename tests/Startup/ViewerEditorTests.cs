@@ -8,7 +8,6 @@ public class ViewerEditorTests : StartupScene
 {
     void Panels()
     {
-        ModeSwitchButton();
         Run("new \"UI Root/Tools\"", "add \"UI Root/Tools\" ViewerEditor_SetUIPosition",
             "set \"UI Root/Tools\" ViewerEditor_SetUIPosition.editorPosition 0,100,0",
             "set \"UI Root/Tools\" ViewerEditor_SetUIPosition.viewerPosition 0,-200,0", "frames 2");
@@ -49,7 +48,6 @@ public class ViewerEditorTests : StartupScene
         if (Isolated()) return;
         Started();
         Panels();
-        Run("new \"UI Root/Viewer\"", "add \"UI Root/Viewer\" ViewerInterface_Manager", "frames 1");
 
         Run("send \"UI Root/Viewer\" ClickOnClose", "wait 1");
         Assert.True(ViewerEditorController.use.isInEditorMode);

@@ -6,7 +6,7 @@ using Xunit;
 // The encryption (CryptKeeper, with LogManager reporting its failures) as the program uses it: the home-page links are
 // downloaded at start and cached encrypted; offline, the cache is decrypted. (Utilities' XML and vector strings are
 // exercised by the CS4 session import, tests/DevTools/CS4SessionImportTests.cs.)
-public class UtilitiesAndEncryptionTests : WebContentTest
+public class UtilitiesAndEncryptionTests : WebServiceTest
 {
     const string Links = "{\"facebookUrl\":\"http://social.example/anatomy-viewer-official-page\","
         + "\"feedbackUrl\":\"http://www.anatomy-viewer.example/contact/feedback-form\","
@@ -27,7 +27,7 @@ public class UtilitiesAndEncryptionTests : WebContentTest
     public void TheHomeLinksAreDownloadedAtStartAndCachedEncrypted()
     {
         if (Isolated()) return;
-        Publish("media.example/home_links.txt", Links);
+        WebFile("media.example/home_links.txt", Links);
         StartPlayer();
         Run("frames 3");
 

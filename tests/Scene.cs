@@ -1,0 +1,209 @@
+// The base of the tests that need the CA scene or the web: the program started past its splash (Started), or the CA
+// scene alone (CAScene: stubs/Player/Scenes/CA_Desktop.txt over the few launch objects it hangs on), the anatomy objects
+// a user builds (Bone), the web-service stand-in (Web), content put where the code loads it, and the mouse on the scene.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public abstract class SceneTest : PlayerTest
+{
+    /// <summary>The focus camera (the main camera) and the NGUI camera of the CA scene.</summary>
+    protected const string Cam = "FocusRoot/FocusCamera";
+    protected const string UICam = "UI Root/Camera";
+    protected const string Tools = "AuthorToolbar/ActionPanel/";
+
+    /// <summary>The program started and past its splash (about seven seconds): the CA scene is loaded and the focus
+    /// menu shows the sign-in page.</summary>
+    protected void Started()
+    {
+        StartPlayer();
+        Run("wait 8");
+    }
+
+    /// <summary>The CA scene without the launch: the settings, the NGUI root with its camera and focus menu, and the
+    /// controller root the scene's controllers go on, then the scene itself; in editor mode unless told otherwise. It
+    /// wakes at the next command that is not an editor command.</summary>
+    protected void CAScene(bool editor = true)
+    {
+        Settings();
+        Run("new Prefabs",
+            "set Prefabs GameObject.layer 9",
+            "new \"UI Root\"",
+            "set \"UI Root\" GameObject.layer 9",
+            "new \"" + UICam + "\"",
+            "add \"" + UICam + "\" Camera",
+            "set \"" + UICam + "\" Camera.orthographic true",
+            "set \"" + UICam + "\" Camera.orthographicSize 540",
+            "set \"" + UICam + "\" Camera.cullingMask 512",
+            "set \"" + UICam + "\" Camera.depth 2",
+            "set \"" + UICam + "\" Transform.localPosition 0,0,-100",
+            "add \"" + UICam + "\" UICamera",
+            "add \"UI Root/FocusMenu\" FocusMenuManager",
+            "new _ControllerRoot",
+            "set _ControllerRoot GameObject.tag ControllerRoot");
+        host.RunFile(Path.Combine(AppContext.BaseDirectory, "Scenes", "CA_Desktop.txt"));
+        if (editor) Run("set SimState ObvoRaSimState.isAuthoring true");
+    }
+
+    /// <summary>The product and player settings of the launch scene (once).</summary>
+    protected void Settings()
+    {
+        if (Exists("Settings")) return;
+        Run("new Settings",
+            "add Settings ProductManager",
+            "set Settings ProductManager.product ObvoRa",
+            "add Settings AdditionalPlayerConfig");
+    }
+
+    /// <summary>An anatomy object of a model under the anatomy root, as a user builds one with the commands: a box
+    /// (size 1, or as given) at x with its renderer and the scene-object parts (ID "MODEL\tNAME"), its label, landmarks
+    /// and tags, posting "…OnAnatomy" when clicked. Returns its path.</summary>
+    protected string Bone(string name, float x = 0f, string model = "Skull", string label = null, bool forceActive = true, float size = 1f)
+    {
+        string path = "AnatomyRoot/" + model + "/" + name;
+        label = label ?? name;
+        Run("add AnatomyRoot/" + model + " AssetName",
+            "set AnatomyRoot/" + model + " AssetName.assetName " + model,
+            "new " + path,
+            "set " + path + " Transform.localPosition " + F(x) + ",0,0",
+            "add " + path + " MeshRenderer",
+            // the renderer's material, as the model's asset gives it
+            "get " + path + " MeshRenderer.material",
+            "add " + path + " BoxCollider",
+            "set " + path + " BoxCollider.size " + F(size) + "," + F(size) + "," + F(size),
+            "add " + path + " SceneObject",
+            "set " + path + " SceneObject.forceActive " + forceActive,
+            "add " + path + " PelteTo.Appearance",
+            "add " + path + " PositionAndOrientation",
+            "add " + path + " Label",
+            "set " + path + " Label.label \"" + label + "\"",
+            "set " + path + " Label.defaultLabel \"" + label + "\"",
+            "add " + path + " Landmarks",
+            "add " + path + " Tags",
+            "add " + path + " PostInputNotificationOnAnatomy");
+        return path;
+    }
+
+    /// <summary>The anatomy object of an ID ("MODEL\tNAME").</summary>
+    protected static GameObject Anatomy(string id) { return Find("AnatomyRoot/" + id.Replace('\t', '/')); }
+
+    protected static string F(float v) { return v.ToString(CultureInfo.InvariantCulture); }
+
+    protected static void Post(string name, object data = null) { NotificationCenter.DefaultCenter().PostNotification(null, name, data); }
+
+    /// <summary>Whether an object is at that path (active or not).</summary>
+    protected static bool Exists(string path)
+    {
+        try { return Find(path) != null; }
+        catch (ArgumentException) { return false; }
+    }
+
+    // ---- the mouse ----
+
+    /// <summary>Where a world point shows on the screen of the focus camera (or of the camera at that path).</summary>
+    protected static Vector3 OnScreen(Vector3 world, string camera = Cam) { return Find(camera).GetComponent<Camera>().WorldToScreenPoint(world); }
+
+    protected static Vector3 OnScreen(string path) { return OnScreen(Find(path).transform.position); }
+
+    /// <summary>Clicks a mouse button at a screen point (move, press, release) and lets the frames run.</summary>
+    protected void Click(Vector3 at, int button = 0)
+    {
+        Run("mouse " + F(at.x) + " " + F(at.y) + " " + button, "frames 4");
+    }
+
+    /// <summary>Clicks an object where the focus camera shows it (an anatomy object, a pin, a slice plane).</summary>
+    protected void Click3D(GameObject go) { Click(OnScreen(go.transform.position)); }
+
+    /// <summary>Clicks an NGUI object where the NGUI camera shows it.</summary>
+    protected void ClickUI(GameObject go) { Click(OnScreen(go.transform.position, UICam)); }
+
+    /// <summary>Presses at one point, drags by (dx, dy) pixels, lets go there.</summary>
+    protected void Drag(Vector3 from, float dx, float dy, int button = 0)
+    {
+        Run("mouse " + F(from.x) + " " + F(from.y) + " " + button + " down",
+            "mouse " + F(from.x + dx) + " " + F(from.y + dy),
+            "mouse " + F(from.x + dx) + " " + F(from.y + dy) + " " + button + " up",
+            "frames 6");
+    }
+
+    // ---- content and the web ----
+
+    /// <summary>Content the code loads with Resources.Load, under Application.dataPath/Resources.</summary>
+    protected void WriteResource(string path, string text) { WriteResource(path, Encoding.UTF8.GetBytes(text)); }
+
+    protected void WriteResource(string path, byte[] bytes)
+    {
+        string file = Path.Combine(dataFolder, "Data", "Resources", path);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllBytes(file, bytes);
+    }
+
+    protected WebService.Server service;
+    readonly StringWriter serviceLog = new StringWriter();
+    string serviceUrl;
+
+    /// <summary>The web-service stand-in on a free loopback port with its data in the test's folder; the program's web
+    /// requests go to it.</summary>
+    protected void Web()
+    {
+        if (service != null) return;
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        service = new WebService.Server { log = TextWriter.Synchronized(serviceLog) };
+        service.Start(port, Path.Combine(dataFolder, "web"));
+        serviceUrl = "http://127.0.0.1:" + port;
+        Environment.SetEnvironmentVariable(WWW.WebServiceSetting, serviceUrl);
+    }
+
+    /// <summary>The address the program's requests go to.</summary>
+    protected string webAddress { get { return serviceUrl; } }
+
+    /// <summary>The requests the stand-in answered, one a line ("POST … action=X Field=value … -> {"Status":n,…}").</summary>
+    protected string requests { get { return serviceLog.ToString(); } }
+
+    /// <summary>A file the web serves at http://HOST/PATH.</summary>
+    protected void WebFile(string hostAndPath, byte[] bytes)
+    {
+        string file = Path.Combine(dataFolder, "web", hostAndPath);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllBytes(file, bytes);
+    }
+
+    protected void WebFile(string hostAndPath, string text) { WebFile(hostAndPath, Encoding.UTF8.GetBytes(text)); }
+
+    /// <summary>The server goes away: requests to it are refused.</summary>
+    protected void WebDown() { service.Stop(); }
+
+    // ---- checks ----
+
+    protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.001f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " but was " + actual);
+    }
+
+    protected static void NearColor(Color expected, Color actual, float tolerance = 0.002f)
+    {
+        Assert.True(Vector4.Distance(expected, actual) < tolerance, "expected " + expected + " but was " + actual);
+    }
+
+    /// <summary>Nothing the program did threw, but at the places named (in the exception's trace).</summary>
+    protected static void NoExceptions(params string[] except)
+    {
+        var thrown = Engine.exceptions.Where(e => !except.Any(x => e.ToString().Contains(x))).ToList();
+        Assert.True(thrown.Count == 0, string.Join("\n", thrown));
+    }
+
+    public override void Dispose()
+    {
+        if (service != null) service.Stop();
+        base.Dispose();
+    }
+}
