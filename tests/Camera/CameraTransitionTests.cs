@@ -6,8 +6,6 @@ public class CameraTransitionTests : AnatomyScene
 {
     static FocusCamera cam { get { return PelteTo.FocusCamera.use; } }
 
-    static void Post(string name, object data) { NotificationCenter.DefaultCenter().PostNotification(null, name, data); }
-
     static FocusCameraData View(Vector3 focus, float yaw, float distance)
     {
         return new FocusCameraData { version = 1, focusPos = focus, focusRot = Quaternion.Euler(0f, yaw, 0f), distance = distance };
@@ -15,9 +13,8 @@ public class CameraTransitionTests : AnatomyScene
 
     void Transition()
     {
-        Controllers();
-        FocusCamera();
-        Run("add FocusPoint FC_Transition", "frames 2");
+        CAScene();
+        Settle();
     }
 
     [Fact]

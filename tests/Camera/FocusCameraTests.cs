@@ -10,8 +10,8 @@ public class FocusCameraTests : AnatomyScene
     public void ASmoothDistanceChangeMovesTheCameraAStepAFrameUpToTheLimit()
     {
         if (Isolated()) return;
-        FocusCamera();
-        Run("frames 1");
+        CAScene();
+        Settle();
         Assert.Equal(5f, cam.distance);
         float step = cam.range * cam.speed;
 
@@ -34,8 +34,8 @@ public class FocusCameraTests : AnatomyScene
     public void ResetGoesToTheCurrentResetViewAndTheDataRoundTrips()
     {
         if (Isolated()) return;
-        FocusCamera();
-        Run("frames 1");
+        CAScene();
+        Settle();
         cam.focusPoint = new Vector3(1f, 2f, 3f);
         cam.focusRotation = Quaternion.Euler(10f, 20f, 0f);
         cam.SetDistance(12f, false);
@@ -44,7 +44,7 @@ public class FocusCameraTests : AnatomyScene
         cam.SetCurrentResetCameraData(new Vector3(0f, 1f, 0f), new Vector3(0f, 90f, 0f), 8f);
         cam.ResetCamera();
         Run("frames 10");
-        Assert.Equal(new Vector3(0f, 1f, 0f), Find("FocusPoint").transform.position);
+        Assert.Equal(new Vector3(0f, 1f, 0f), Find("FocusRoot").transform.position);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), cam.focusRotation) < 0.01f);
         Assert.Equal(8f, cam.distance);
 

@@ -11,15 +11,15 @@ public class FocusOnClickTests : AnatomyScene
     {
         if (Isolated()) return;
         Scene();
-        Tool("Orbit", true);
-        Run("new CameraTools/FocusOnClick", "add CameraTools/FocusOnClick FCam_FocusOnClick", "frames 40");
+        Run("frames 40");
+        Tool("Orbit");
 
         // a plain click selects and leaves the camera where it is
-        Click(Screen("Model/Bone2"));
+        Click(OnScreen(Bone2));
         Run("wait 1");
         Assert.Equal(Vector3.zero, cam.focusPoint);
 
-        Click(Screen("Model/Bone2"), 1);
+        Click(OnScreen(Bone2), 1);
         Run("wait 1");
         Assert.InRange(cam.focusPoint.x, 0.1f, 0.8f);
         Run("wait 1.2");

@@ -11,7 +11,7 @@ public class FollowFocusCameraTests : AnatomyScene
         Run("new Follower", "add Follower FollowFocusCamera", "frames 2");
         Assert.Equal(Vector3.zero, Find("Follower").transform.position);
 
-        FocusCamera();
+        CAScene();
         Run("frames 1");
         PelteTo.FocusCamera.use.focusRotation = Quaternion.Euler(0f, 90f, 0f);
         PelteTo.FocusCamera.use.SetDistance(10f, false);

@@ -13,8 +13,8 @@ public class FrameAllTests : AnatomyScene
         if (Isolated()) return;
         Scene();
         Bone("Bone3", 9f);
-        Run("set Model/Bone2 Transform.localPosition 1,2,0", "frames 2");
-        AppearanceController.use.SetAlpha(0f, new List<GameObject> { Find("Model/Bone3") });
+        Run("set AnatomyRoot/Skull/Bone2 Transform.localPosition 1,2,0", "frames 2");
+        AppearanceController.use.SetAlpha(0f, new List<GameObject> { Find("AnatomyRoot/Skull/Bone3") });
 
         // what the collection loader does once the models are in
         AllObjectsBoundingBox.use.FocusCameraOnCurrentBoundingBox();

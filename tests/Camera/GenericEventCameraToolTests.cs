@@ -6,30 +6,27 @@ public class GenericEventCameraToolTests : AnatomyScene
 {
     static FocusCamera cam { get { return PelteTo.FocusCamera.use; } }
 
-    // The camera tools that listen to NGUI's generic event handler, and the zoom buttons (posting "ClickZoomIn/Out").
+    // The camera tools that listen to NGUI's generic event handler in place of the scene's mouse tools (put away), and
+    // the zoom buttons (posting "ClickZoomIn/Out").
     void Tools(string selected)
     {
-        Controllers();
-        FocusCamera();
+        CAScene();
         Bone("Bone1", -1f);
-        Tool("Orbit", selected == "Orbit");
-        Tool("Pan", selected == "Pan");
-        Run("new CameraTools/Orbit",
-            "add CameraTools/Orbit FocusCamera_OrbitController",
-            "set CameraTools/Orbit FocusCamera_OrbitController.alternateButton secondary",
-            "new CameraTools/Pan",
-            "add CameraTools/Pan FocusCamera_PanController",
-            "set CameraTools/Pan FocusCamera_PanController.alternateButton tertiary",
-            "new CameraTools/Zoom",
-            "add CameraTools/Zoom FocusCamera_ZoomController",
-            "set CameraTools/Zoom FocusCamera_ZoomController.alternateButton tertiary");
+        Run("set CameraTools GameObject.active false",
+            "add GenericTools/Orbit FocusCamera_OrbitController",
+            "set GenericTools/Orbit FocusCamera_OrbitController.alternateButton secondary",
+            "add GenericTools/Pan FocusCamera_PanController",
+            "set GenericTools/Pan FocusCamera_PanController.alternateButton tertiary",
+            "add GenericTools/Zoom FocusCamera_ZoomController",
+            "set GenericTools/Zoom FocusCamera_ZoomController.alternateButton tertiary");
         foreach (string zoom in new[] { "ZoomIn", "ZoomOut" })
             Run("new ZoomButtons/" + zoom,
                 "set ZoomButtons Transform.position 0,-100,0",
                 "add ZoomButtons/" + zoom + " BoxCollider",
                 "add ZoomButtons/" + zoom + " PostInputNotification",
                 "set ZoomButtons/" + zoom + " PostInputNotification.appendMessageWith " + zoom);
-        Run("frames 40");
+        Settle();
+        Tool(selected);
     }
 
     static readonly Vector3 background = new Vector3(960f, 950f);
@@ -43,7 +40,7 @@ public class GenericEventCameraToolTests : AnatomyScene
         Drag(background, 100f, 0f);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 10f, 0f), cam.focusRotation) < 0.01f, cam.focusRotation.eulerAngles.ToString());
         // the generic handler hears presses on objects too
-        Drag(Screen("Model/Bone1"), -100f, 0f);
+        Drag(OnScreen(Bone1), -100f, 0f);
         Assert.True(Quaternion.Angle(Quaternion.identity, cam.focusRotation) < 0.01f, cam.focusRotation.eulerAngles.ToString());
 
         Run("send ZoomButtons/ZoomIn OnClick", "frames 2");
@@ -54,7 +51,7 @@ public class GenericEventCameraToolTests : AnatomyScene
         Run("send ZoomButtons/ZoomOut OnClick", "send ZoomButtons/ZoomOut OnClick", "frames 90");
         Assert.Equal(8.9f, cam.distance, 3);
 
-        Run("send ActionPanel/Pan OnClick", "frames 1");
+        Tool("Pan");
         Vector3 before = cam.focusPoint;
         Drag(background, 100f, 0f);
         Assert.True(cam.focusPoint.x < before.x - 0.1f, cam.focusPoint.ToString());

@@ -21,7 +21,7 @@ public class GenericEventHandlerTests : AnatomyScene
         handler.OnAnyScroll += d => heard.Add("scroll");
         Assert.Same(handler.gameObject, UICamera.genericEventHandler);
 
-        Vector3 bone = Screen("Model/Bone1");
+        Vector3 bone = OnScreen(Bone1);
         Run("mouse " + F(bone.x) + " " + F(bone.y), "frames 2");
         Assert.Equal("hover True", heard[heard.Count - 1]);
         heard.Clear();

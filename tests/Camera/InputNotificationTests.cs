@@ -12,16 +12,13 @@ public class InputNotificationTests : AnatomyScene
     {
         if (Isolated()) return;
         Scene();
-        Tool("Orbit", true);
-        Run("new CameraTools/Zoom",
-            "add CameraTools/Zoom FCam_MouseZoom",
-            "set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.5",
-            "frames 40");
+        Run("set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.5", "frames 40");
+        Tool("Orbit");
 
         // "ClickOnAnatomy" selects, "ScrollOnAnatomy" zooms, "PressOnBackground" clears
-        Click(Screen("Model/Bone1"));
-        Assert.Equal(new[] { Find("Model/Bone1") }, CASelection.use.selection);
-        Run("send Model/Bone1 OnScroll 0.1", "frames 1");
+        Click(OnScreen(Bone1));
+        Assert.Equal(new[] { Find(Bone1) }, CASelection.use.selection);
+        Run("send AnatomyRoot/Skull/Bone1 OnScroll 0.1", "frames 1");
         Assert.Equal(3f, cam.distance, 3);
         Run("send Background OnScroll -0.1", "frames 1");
         Assert.Equal(4f, cam.distance, 3);
@@ -31,7 +28,7 @@ public class InputNotificationTests : AnatomyScene
         // a fall-through made by code stands in for the background
         FallthroughEventHandler.Init();
         Assert.Same(FallthroughEventHandler.use.gameObject, UICamera.fallThrough);
-        CASelection.use.Set(Find("Model/Bone1"), CASelection.SelectionType.anatomy);
+        CASelection.use.Set(Find(Bone1), CASelection.SelectionType.anatomy);
         Click(new Vector3(960f, 950f));
         Assert.Single(CASelection.use.selection);
     }
@@ -41,30 +38,30 @@ public class InputNotificationTests : AnatomyScene
     {
         if (Isolated()) return;
         Scene();
-        Tool("Orbit", true);
         Run("new Stylus", "add Stylus zSpaceStylus", "set Stylus zSpaceStylus.enabled false", "frames 40");
+        Tool("Orbit");
         // the stylus input registers its primary button's touch, as StylusCustomInput does
         CAButtonType.RegisterPrimaryButtonID(10);
         var moved = new PositionAndOrientationData("Skull\tBone1", new Vector3(-1f, 1f, 0f), Quaternion.identity);
 
         UICamera.currentTouchID = 10;
-        Run("send Model/Bone1 OnPress true");
+        Run("send AnatomyRoot/Skull/Bone1 OnPress true");
         NotificationCenter.DefaultCenter().PostNotification(null, "SetPositionAndOrientation", moved);
         Run("frames 6");
         UICamera.currentTouchID = 10;
-        Run("send Model/Bone1 OnPress false");
+        Run("send AnatomyRoot/Skull/Bone1 OnPress false");
 
-        Assert.Equal(new Vector3(-1f, 0f, 0f), Find("Model/Bone1").transform.localPosition);
-        Assert.Equal(new[] { Find("Model/Bone1") }, CASelection.use.selection);
+        Assert.Equal(new Vector3(-1f, 0f, 0f), Find(Bone1).transform.localPosition);
+        Assert.Equal(new[] { Find(Bone1) }, CASelection.use.selection);
 
         // a long press is no click: the object stays where the stylus took it
         UICamera.currentTouchID = 10;
-        Run("send Model/Bone1 OnPress true");
+        Run("send AnatomyRoot/Skull/Bone1 OnPress true");
         NotificationCenter.DefaultCenter().PostNotification(null, "SetPositionAndOrientation", moved);
         Run("wait 0.5");
         UICamera.currentTouchID = 10;
-        Run("send Model/Bone1 OnPress false");
+        Run("send AnatomyRoot/Skull/Bone1 OnPress false");
 
-        Assert.Equal(new Vector3(-1f, 1f, 0f), Find("Model/Bone1").transform.localPosition);
+        Assert.Equal(new Vector3(-1f, 1f, 0f), Find(Bone1).transform.localPosition);
     }
 }

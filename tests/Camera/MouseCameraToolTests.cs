@@ -10,27 +10,17 @@ public class MouseCameraToolTests : AnatomyScene
     void Tools(string selected)
     {
         Scene();
-        Tool("Orbit", selected == "Orbit");
-        Tool("Pan", selected == "Pan");
-        Tool("Zoom", selected == "Zoom");
-        Run("new CameraTools/Orbit",
-            "add CameraTools/Orbit FCam_MouseOrbit",
-            "set CameraTools/Orbit FCam_MouseOrbit.alternateButton secondary",
-            "new CameraTools/Pan",
-            "add CameraTools/Pan FCam_MousePan",
-            "set CameraTools/Pan FCam_MousePan.alternateButton tertiary",
-            "new CameraTools/Zoom",
-            "add CameraTools/Zoom FCam_MouseZoom",
-            "set CameraTools/Zoom FCam_MouseZoom.alternateButton tertiary",
-            "set CameraTools/Zoom FCam_MouseZoom.sensitivity 0.01",
+        Run("set CameraTools/Zoom FCam_MouseZoom.sensitivity 0.01",
             "set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.25",
             "frames 40");
+        Tool(selected);
     }
 
     static readonly Vector3 background = new Vector3(960f, 950f);
 
-    // world units per pixel on the plane through the focus point, 5 units in front of a 60° camera on a 1080-pixel screen
-    static readonly float unitsPerPixel = 2f * 5f * Mathf.Tan(30f * Mathf.Deg2Rad) / 1080f;
+    // world units per pixel on the plane through the focus point, 5 units in front of the desktop camera (23.5°) on a
+    // 1080-pixel screen
+    static readonly float unitsPerPixel = 2f * 5f * Mathf.Tan(11.75f * Mathf.Deg2Rad) / 1080f;
 
     [Fact]
     public void DraggingTheBackgroundOrbitsPansOrZoomsWithTheChosenTool()
@@ -43,12 +33,12 @@ public class MouseCameraToolTests : AnatomyScene
         Drag(background, 0f, 50f);
         Assert.True(Quaternion.Angle(Quaternion.Euler(-5f, 10f, 0f), cam.focusRotation) < 0.01f, cam.focusRotation.eulerAngles.ToString());
 
-        Run("send ActionPanel/Pan OnClick", "frames 1");
+        Tool("Pan");
         cam.focusRotation = Quaternion.identity;
         Drag(background, 100f, 0f);
         Assert.True(Vector3.Distance(new Vector3(-100f * unitsPerPixel, 0f, 0f), cam.focusPoint) < 0.001f, cam.focusPoint.ToString());
 
-        Run("send ActionPanel/Zoom OnClick", "frames 1");
+        Tool("Zoom");
         Drag(background, 0f, 100f);
         Assert.Equal(6f, cam.distance, 3);
         // a scroll step zooms by a quarter of the way to the nearest distance
@@ -65,7 +55,7 @@ public class MouseCameraToolTests : AnatomyScene
         Tools("Zoom");
 
         // the right button orbits around the point pressed on an object
-        Drag(Screen("Model/Bone2"), 100f, 0f, 1);
+        Drag(OnScreen(Bone2), 100f, 0f, 1);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 10f, 0f), cam.focusRotation) < 0.01f);
         Assert.NotEqual(Vector3.zero, cam.focusPoint);
         Assert.Equal(5f, cam.distance, 3);
@@ -73,7 +63,7 @@ public class MouseCameraToolTests : AnatomyScene
         // the primary button on an object neither orbits nor pans nor zooms the camera
         Quaternion turned = cam.focusRotation;
         Vector3 focus = cam.focusPoint;
-        Drag(Screen("Model/Bone1"), 100f, 100f);
+        Drag(OnScreen(Bone1), 100f, 100f);
         Assert.Equal(turned, cam.focusRotation);
         Assert.Equal(focus, cam.focusPoint);
         Assert.Equal(5f, cam.distance, 3);

@@ -10,9 +10,8 @@ public class StylusCameraToolTests : AnatomyScene
     // reports it) and its pointer, asleep here as nothing tracks; the platform is the zSpace display on Windows.
     void Stylus()
     {
-        Controllers();
-        FocusCamera();
-        Background();
+        CAScene();
+        Settle();
         Run("new Stylus",
             "add Stylus zSpaceStylus",
             "set Stylus zSpaceStylus.enabled false",
@@ -26,18 +25,9 @@ public class StylusCameraToolTests : AnatomyScene
             "set StylusPointer StylusPointer.tip #StylusPointer/Tip",
             "set StylusPointer StylusPointer.screenRing #StylusPointer/Ring:UISprite",
             "set StylusPointer StylusPointer.tooltipRoot #StylusPointer/TooltipRoot",
-            "new CameraTools/StylusZoom",
-            "add CameraTools/StylusZoom FCam_StylusZoom",
-            "set CameraTools/StylusZoom FCam_StylusZoom.button primary",
-            "new CameraTools/StylusPan",
-            "add CameraTools/StylusPan FCam_StylusPan",
-            "set CameraTools/StylusPan FCam_StylusPan.button secondary",
-            "new CameraTools/StylusOrbit",
-            "add CameraTools/StylusOrbit FCam_StylusOrbit",
-            "set CameraTools/StylusOrbit FCam_StylusOrbit.button tertiary",
             "frames 2");
         ApplicationVariables.use.osPlatform = ApplicationVariables.OSPlatform.PC;
-        Run("send ControllerRoot SetPlatformToZSpace");
+        Run("send _ControllerRoot SetPlatformToZSpace");
         // the stylus input registers its buttons' touches (10 to 12) as StylusCustomInput does
         CAButtonType.RegisterPrimaryButtonID(10);
         CAButtonType.RegisterSecondaryButtonID(11);
@@ -98,7 +88,7 @@ public class StylusCameraToolTests : AnatomyScene
     {
         if (Isolated()) return;
         Stylus();
-        Run("send ControllerRoot SetPlatformToDesktop");
+        Run("send _ControllerRoot SetPlatformToDesktop");
         StylusAt(0f, 0f, 0.1f);
 
         StylusPress(10, true);

@@ -15,7 +15,8 @@ public class ZoomSliderTests : AnatomyScene
     public void TheVerticalSliderAndTheCameraDistanceFollowEachOther()
     {
         if (Isolated()) return;
-        FocusCamera();
+        CAScene();
+        Settle();
         Run("new ZoomSlider/Thumb",
             "add ZoomSlider/Thumb BoxCollider",
             "add ZoomSlider UI_VerticalSlider",
@@ -38,7 +39,8 @@ public class ZoomSliderTests : AnatomyScene
     public void TheZoomBarThumbShowsNearAtTheTopAndDraggingItDownZoomsOut()
     {
         if (Isolated()) return;
-        FocusCamera();
+        CAScene();
+        Settle();
         Run("new ZoomBar/Thumb",
             "add ZoomBar UIWidget",
             "set ZoomBar UIWidget.height 224",

@@ -20,30 +20,21 @@ public class AssemblyTests : PresenterScene
         return mesh;
     }
 
-    /// <summary>The Zoom tool that peels objects off along the line of sight, and the stick-target controller.</summary>
-    void PeelTool()
+    /// <summary>The model's mesh filters, for the scene's Zoom tool that peels objects off and its stick targets.</summary>
+    void MeshFilters()
     {
-        Tools();
-        Run("new ActionPanel/Zoom", "add ActionPanel/Zoom BoxCollider", "add ActionPanel/Zoom UI_RadioButton",
-            "set ActionPanel/Zoom UI_RadioButton.toggleGroupName ActionPanel", "set ActionPanel/Zoom UI_RadioButton.buttonName Zoom",
-            "new PeelTool", "add PeelTool FollowTransform_Anatomy", "add PeelTool Zoom",
-            "set PeelTool Zoom.mainCamera #" + Cam, "set PeelTool Zoom.followMe_anatomy #PeelTool", "set PeelTool Zoom.sensitivity 0.01",
-            "add StickTargets StickTargetController", "set StickTargets StickTargetController.ghostMaterial Standard",
-            "set StickTargets StickTargetController.normalColor 0,0,1,0.3", "set StickTargets StickTargetController.highlightColor 0,1,0,0.5");
-        foreach (string bone in new[] { "Bone1", "Bone2" }) Run("add AnatomyRoot/Model/" + bone + " MeshFilter");
+        foreach (string bone in new[] { "Bone1", "Bone2" }) Run("add AnatomyRoot/Skull/" + bone + " MeshFilter");
     }
 
     void Meshes()
     {
-        foreach (string id in new[] { Bone1, Bone2 }) Object(id).GetComponent<MeshFilter>().sharedMesh = Cube();
+        foreach (string id in new[] { Bone1, Bone2 }) Anatomy(id).GetComponent<MeshFilter>().sharedMesh = Cube();
     }
-
-    Vector3 Screen(Vector3 world) { return Find(Cam).GetComponent<Camera>().WorldToScreenPoint(world); }
 
     /// <summary>Presses on an object with the Zoom tool, drags up by 40 pixels and lets go there.</summary>
     void Peel(string id, Vector3 releaseAt)
     {
-        Vector3 from = Screen(Object(id).transform.position);
+        Vector3 from = OnScreen(Anatomy(id).transform.position);
         Run("mouse " + F(from.x) + " " + F(from.y) + " 0 down",
             "mouse " + F(from.x) + " " + F(from.y + 20),
             "mouse " + F(releaseAt.x) + " " + F(releaseAt.y),
@@ -70,9 +61,7 @@ public class AssemblyTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        Slides();
-        QuizHud();
-        PeelTool();
+        MeshFilters();
         Load();
         Meshes();
         Post("SetSlideList", new List<PresenterSlideData_v1> { AssemblySlide(), SessionSlide(1) });
@@ -80,28 +69,28 @@ public class AssemblyTests : PresenterScene
         List<PresenterSlide> slides = SlidesInOrder();
         PresenterSlide_ScoreKeeper score = slides[0].GetComponent<PresenterSlide_ScoreKeeper>();
         Post("ClickOnStartOver");
-        Run("wait 2.5", "send ActionPanel/Zoom OnClick", "frames 1");
-        Assert.Equal(new Vector3(-1f, 0f, -3f), Object(Bone1).transform.localPosition);
-        Assert.Equal(new[] { "Bone1[TARGET]", "Bone2[TARGET]" }, Find("AnatomyRoot/Model").transform.Cast<Transform>().Select(t => t.name).Where(n => n.EndsWith("[TARGET]")).OrderBy(n => n));
+        Run("wait 2.5", "send " + Tools + "Zoom OnClick", "frames 1");
+        Assert.Equal(new Vector3(-1f, 0f, -3f), Anatomy(Bone1).transform.localPosition);
+        Assert.Equal(new[] { "Bone1[TARGET]", "Bone2[TARGET]" }, Find("AnatomyRoot/Skull").transform.Cast<Transform>().Select(t => t.name).Where(n => n.EndsWith("[TARGET]")).OrderBy(n => n));
 
         // Bone1 dropped where Bone2 belongs: wrong, it goes back
-        Peel(Bone1, Screen(new Vector3(1f, 0.3f, 0f)));
+        Peel(Bone1, OnScreen(new Vector3(1f, 0.3f, 0f)));
         Assert.Equal(2, score.stars);
         Run("wait 1");
-        Assert.Equal(new Vector3(-1f, 0f, -3f), Object(Bone1).transform.localPosition);
+        Assert.Equal(new Vector3(-1f, 0f, -3f), Anatomy(Bone1).transform.localPosition);
 
         // each dropped where it belongs: it sticks home
-        Peel(Bone1, Screen(new Vector3(-1f, 0.3f, 0f)));
+        Peel(Bone1, OnScreen(new Vector3(-1f, 0.3f, 0f)));
         Assert.Equal(50f, score.score);
         Assert.False(score.completed);
         Run("wait 1.5");
-        Assert.True(Vector3.Distance(new Vector3(-1f, 0f, 0f), Object(Bone1).transform.localPosition) < 0.001f);
-        Assert.Equal(new[] { "Bone2[TARGET]" }, Find("AnatomyRoot/Model").transform.Cast<Transform>().Select(t => t.name).Where(n => n.EndsWith("[TARGET]")));
-        Peel(Bone2, Screen(new Vector3(1f, 0.3f, 0f)));
+        Assert.True(Vector3.Distance(new Vector3(-1f, 0f, 0f), Anatomy(Bone1).transform.localPosition) < 0.001f);
+        Assert.Equal(new[] { "Bone2[TARGET]" }, Find("AnatomyRoot/Skull").transform.Cast<Transform>().Select(t => t.name).Where(n => n.EndsWith("[TARGET]")));
+        Peel(Bone2, OnScreen(new Vector3(1f, 0.3f, 0f)));
         Assert.True(score.completed);
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
         Run("wait 1");
-        Assert.Empty(Find("AnatomyRoot/Model").transform.Cast<Transform>().Where(t => t.name.EndsWith("[TARGET]")));
+        Assert.Empty(Find("AnatomyRoot/Skull").transform.Cast<Transform>().Where(t => t.name.EndsWith("[TARGET]")));
         NoExceptions();
     }
 
@@ -110,31 +99,30 @@ public class AssemblyTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
-        PeelTool();
+        MeshFilters();
         Load();
         Meshes();
-        Run("send ActionPanel/Zoom OnClick", "frames 1");
-        Vector3 home = Screen(Object(Bone1).transform.position);
+        Run("send " + Tools + "Zoom OnClick", "frames 1");
+        Vector3 home = OnScreen(Anatomy(Bone1).transform.position);
         MeshRenderer ghost = null;
 
         // pressed at home, pulled away (the ghost shows, in its normal colour), brought back over home (highlighted)
         Run("mouse " + F(home.x) + " " + F(home.y) + " 0 down", "mouse " + F(home.x) + " " + F(home.y + 300), "frames 3");
-        ghost = Find("AnatomyRoot/Model/Bone1[GHOST]").GetComponent<MeshRenderer>();
+        ghost = Find("AnatomyRoot/Skull/Bone1[GHOST]").GetComponent<MeshRenderer>();
         Assert.True(ghost.enabled);
         Assert.Equal(new Color(0, 0, 1, 0.3f), ghost.sharedMaterial.color);
         Run("mouse " + F(home.x) + " " + F(home.y + 20), "frames 2");
         Assert.Equal(new Color(0, 1, 0, 0.5f), ghost.sharedMaterial.color);
-        Assert.True(Object(Bone1).transform.localPosition.z > 0.1f, "pulled along the line of sight");
+        Assert.True(Anatomy(Bone1).transform.localPosition.z > 0.1f, "pulled along the line of sight");
         Run("mouse " + F(home.x) + " " + F(home.y + 20) + " 0 up", "frames 2");
         Run("wait 1");
-        Assert.True(Vector3.Distance(new Vector3(-1f, 0f, 0f), Object(Bone1).transform.localPosition) < 0.001f);
+        Assert.True(Vector3.Distance(new Vector3(-1f, 0f, 0f), Anatomy(Bone1).transform.localPosition) < 0.001f);
         Assert.True(GameObject.Find("Bone1[GHOST]") == null);
 
         // dropped away from home, it stays where it was put
         Run("mouse " + F(home.x) + " " + F(home.y) + " 0 down", "mouse " + F(home.x) + " " + F(home.y + 300),
             "mouse " + F(home.x) + " " + F(home.y + 300) + " 0 up", "frames 3", "wait 1");
-        Assert.True(Object(Bone1).transform.localPosition.z > 0.5f, "left away, at " + Object(Bone1).transform.localPosition);
+        Assert.True(Anatomy(Bone1).transform.localPosition.z > 0.5f, "left away, at " + Anatomy(Bone1).transform.localPosition);
         NoExceptions();
     }
 }

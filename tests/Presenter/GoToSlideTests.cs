@@ -27,17 +27,11 @@ public class GoToSlideTests : PresenterScene
 
     static Color Shown(GameObject go) { return go.GetComponent<Renderer>().material.color; }
 
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < 0.001f, "expected " + expected + " but was " + actual);
-    }
-
     [Fact]
     public void ThreeSlidesOfThreeScenesPlayBackInOrderWithTheirTransitions()
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         Run("new Gearbox");
         Mechanism gear = Find("Gearbox").AddComponent<Mechanism>();
         Load();
@@ -45,7 +39,7 @@ public class GoToSlideTests : PresenterScene
 
         // the second scene: Bone1 raised, Bone2 red, the camera turned, the anatomy root pushed back; the gear at 60
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
-        AppearanceController.use.SetColor(Color.red, new List<GameObject> { Object(Bone2) });
+        AppearanceController.use.SetColor(Color.red, new List<GameObject> { Anatomy(Bone2) });
         FocusCamera.use.focusRotation = Quaternion.Euler(0f, 90f, 0f);
         Post("SetRootPosition", new Vector3(0f, 0f, 2f));
         gear.value = "Gear\t60";
@@ -53,7 +47,7 @@ public class GoToSlideTests : PresenterScene
         Run("wait 1");
         // the third: Bone2 lowered, Bone1 blue (the root and camera as in the second)
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -3f, 0f), Quaternion.identity));
-        AppearanceController.use.SetColor(Color.blue, new List<GameObject> { Object(Bone1) });
+        AppearanceController.use.SetColor(Color.blue, new List<GameObject> { Anatomy(Bone1) });
         Post("ClickOnMakeNewSlide", 2);
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
@@ -63,13 +57,13 @@ public class GoToSlideTests : PresenterScene
         ClickUI(slides[0].gameObject);
         Assert.Same(slides[0], PresenterController.use.focusedSlide);
         Run("wait 0.5");
-        float y = Object(Bone1).transform.localPosition.y;
+        float y = Anatomy(Bone1).transform.localPosition.y;
         Assert.True(y > 0.1f && y < 1.9f, "Bone1 halfway down, at " + y);
         Run("wait 3");
-        Near(new Vector3(-1f, 0f, 0f), Object(Bone1).transform.localPosition);
-        Near(new Vector3(1f, 0f, 0f), Object(Bone2).transform.localPosition);
-        Assert.Equal(Color.white, Shown(Object(Bone1)));
-        Assert.Equal(Color.white, Shown(Object(Bone2)));
+        Near(new Vector3(-1f, 0f, 0f), Anatomy(Bone1).transform.localPosition);
+        Near(new Vector3(1f, 0f, 0f), Anatomy(Bone2).transform.localPosition);
+        Assert.Equal(Color.white, Shown(Anatomy(Bone1)));
+        Assert.Equal(Color.white, Shown(Anatomy(Bone2)));
         Assert.True(Quaternion.Angle(Quaternion.identity, FocusCamera.use.focusRotation) < 0.1f);
         Near(Vector3.zero, AnatomyRoot.use.transform.position);
         Assert.Equal("Gear\t30", gear.applied.Last());
@@ -77,19 +71,19 @@ public class GoToSlideTests : PresenterScene
         ClickUI(slides[1].gameObject);
         Run("wait 3");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
-        Near(new Vector3(-1f, 2f, 0f), Object(Bone1).transform.localPosition);
-        Assert.Equal(Color.white, Shown(Object(Bone1)));
-        Assert.Equal(Color.red, Shown(Object(Bone2)));
+        Near(new Vector3(-1f, 2f, 0f), Anatomy(Bone1).transform.localPosition);
+        Assert.Equal(Color.white, Shown(Anatomy(Bone1)));
+        Assert.Equal(Color.red, Shown(Anatomy(Bone2)));
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), FocusCamera.use.focusRotation) < 0.1f);
         Near(new Vector3(0f, 0f, 2f), AnatomyRoot.use.transform.position);
         Assert.Equal("Gear\t60", gear.applied.Last());
 
         ClickUI(slides[2].gameObject);
         Run("wait 3");
-        Near(new Vector3(-1f, 2f, 0f), Object(Bone1).transform.localPosition);
-        Near(new Vector3(1f, -3f, 0f), Object(Bone2).transform.localPosition);
-        Assert.Equal(Color.blue, Shown(Object(Bone1)));
-        Assert.Equal(Color.red, Shown(Object(Bone2)));
+        Near(new Vector3(-1f, 2f, 0f), Anatomy(Bone1).transform.localPosition);
+        Near(new Vector3(1f, -3f, 0f), Anatomy(Bone2).transform.localPosition);
+        Assert.Equal(Color.blue, Shown(Anatomy(Bone1)));
+        Assert.Equal(Color.red, Shown(Anatomy(Bone2)));
         Assert.Equal(3, gear.slideEnds);   // each half a second after its transition
         NoExceptions();
     }

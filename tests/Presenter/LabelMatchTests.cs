@@ -21,8 +21,8 @@ public class LabelMatchTests : PresenterScene
     /// and lets go there.</summary>
     void DragOnto(DropLabel label, string id)
     {
-        Vector3 from = Find("UI Root/Camera").GetComponent<Camera>().WorldToScreenPoint(label.transform.position);
-        Vector3 to = Find(Cam).GetComponent<Camera>().WorldToScreenPoint(Object(id).transform.position);
+        Vector3 from = OnScreen(label.transform.position, UICam);
+        Vector3 to = OnScreen(Anatomy(id).transform.position);
         Run("mouse " + F(from.x) + " " + F(from.y) + " 0 down",
             "mouse " + F((from.x + to.x) / 2) + " " + F((from.y + to.y) / 2),
             "mouse " + F(to.x) + " " + F(to.y),
@@ -42,8 +42,6 @@ public class LabelMatchTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        Slides();
-        QuizHud();
         Load();
         var quiz = SessionSlide(0, "Name them", PresenterSlide.Mode.labelMatch);
         quiz.labelMatchModeData.data.Add(Match("Mandible", Bone2));
@@ -81,20 +79,18 @@ public class LabelMatchTests : PresenterScene
     public void WithPickOnAClickedObjectAndItsLinkedObjectsOrALandmarkBecomeALabel()
     {
         if (Isolated()) return;
-        Landmarks();
         Scene();
-        Slides();
-        Tools();
-        Run("add Slide/LabelMatch UIWidget");
-        Button("Slide/LabelMatch/Pick", "Slide/LabelMatch", "TogglePickObjectBTN");
-        Button("Slide/LabelMatch/False", "Slide/LabelMatch", "AddFalseAnswer");
-        Run("add Slide/LabelMatch SlideUI_LabelMatchMode",
-            "set Slide/LabelMatch SlideUI_LabelMatchMode.myMode labelMatch",
-            "set Slide/LabelMatch SlideUI_LabelMatchMode.pickObjectBTN #Slide/LabelMatch/Pick",
-            "set Slide/LabelMatch SlideUI_LabelMatchMode.toggledColor 1,1,0");
+        Run("add Prefabs/Slide/LabelMatch UIWidget");
+        Button("Prefabs/Slide/LabelMatch/Pick", "Prefabs/Slide/LabelMatch", "TogglePickObjectBTN");
+        Button("Prefabs/Slide/LabelMatch/False", "Prefabs/Slide/LabelMatch", "AddFalseAnswer");
+        Run("add Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode",
+            "set Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode.myMode labelMatch",
+            "set Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode.pickObjectBTN #Prefabs/Slide/LabelMatch/Pick",
+            "set Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode.toggledColor 1,1,0");
         Load();
+        OrbitTool();
         Post("RestoreLandmarks", new List<LandmarkData> { Nasion() });
-        LinkedObjectController.use.LinkGOs(new List<GameObject> { Object(Bone1), Object(Bone2) });
+        LinkedObjectController.use.LinkGOs(new List<GameObject> { Anatomy(Bone1), Anatomy(Bone2) });
         Run("wait 1.2");
         PresenterSlide slide = PresenterController.use.focusedSlide;
         slide.GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.labelMatch;   // the card's mode button

@@ -20,8 +20,6 @@ public class MultipleChoiceTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        Slides();
-        QuizHud();
         Load();
         Post("SetSlideList", new List<PresenterSlideData_v1>
         {
@@ -63,24 +61,22 @@ public class MultipleChoiceTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
-        QuizHud();
-        Run("add Slide/MultiChoice UIWidget");
+        Run("add Prefabs/Slide/MultiChoice UIWidget");
         for (int i = 1; i <= 3; i++)
         {
-            Button("Slide/MultiChoice/Check" + i, "Slide/MultiChoice", "ClickCheckbox" + i);
-            Run("add Slide/MultiChoice/Input" + i + " UILabel", "add Slide/MultiChoice/Input" + i + " UIInput",
-                "add Slide/MultiChoice/Hint" + i + " UILabel", "add Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint",
-                "set Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint.input #Slide/MultiChoice/Input" + i);
+            Button("Prefabs/Slide/MultiChoice/Check" + i, "Prefabs/Slide/MultiChoice", "ClickCheckbox" + i);
+            Run("add Prefabs/Slide/MultiChoice/Input" + i + " UILabel", "add Prefabs/Slide/MultiChoice/Input" + i + " UIInput",
+                "add Prefabs/Slide/MultiChoice/Hint" + i + " UILabel", "add Prefabs/Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint",
+                "set Prefabs/Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint.input #Prefabs/Slide/MultiChoice/Input" + i);
         }
-        Run("add Slide/MultiChoice SlideUI_MultiChoiceMode",
-            "set Slide/MultiChoice SlideUI_MultiChoiceMode.checkedSprite Checked",
-            "set Slide/MultiChoice SlideUI_MultiChoiceMode.uncheckedSprite Unchecked");
+        Run("add Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode",
+            "set Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode.checkedSprite Checked",
+            "set Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode.uncheckedSprite Unchecked");
         foreach (string part in new[] { "checkbox", "input", "hint" })
             for (int i = 1; i <= 3; i++)
             {
                 string name = part == "checkbox" ? "Check" : part == "input" ? "Input" : "Hint";
-                Run("set Slide/MultiChoice SlideUI_MultiChoiceMode." + part + i + " #Slide/MultiChoice/" + name + i);
+                Run("set Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode." + part + i + " #Prefabs/Slide/MultiChoice/" + name + i);
             }
         Load();
         PresenterSlide slide = PresenterController.use.focusedSlide;

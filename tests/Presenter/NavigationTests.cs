@@ -28,7 +28,6 @@ public class NavigationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         NavigationBar();
         Load();
         Post("ClickOnMakeNewSlide", 1);
@@ -67,7 +66,7 @@ public class NavigationTests : PresenterScene
     /// <summary>Moves the mouse onto an NGUI object and rests it there.</summary>
     void Rest(GameObject go)
     {
-        Vector3 p = Find("UI Root/Camera").GetComponent<Camera>().WorldToScreenPoint(go.transform.position);
+        Vector3 p = OnScreen(go.transform.position, UICam);
         Run("mouse 100 100", "frames 1", "mouse " + F(p.x) + " " + F(p.y), "wait 1.5");
     }
 
@@ -76,14 +75,13 @@ public class NavigationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         NavigationBar();
         Run("new Prefabs/Tooltip/Label", "add Prefabs/Tooltip/Label UILabel", "add Prefabs/Tooltip UIPanel", "add Prefabs/Tooltip ManageSimpleTooltip",
             "prefab Prefabs/Tooltip Prefabs/Tooltip",
-            "add Slide Presenter_SlideTooltip", "set Slide Presenter_SlideTooltip.simpleTooltip #Prefabs/Tooltip",
-            "add Slide/Dial UISprite", "new Slide/Icon", "add Slide/Icon UISprite",
-            "add Slide Presenter_TransitionFeedback", "set Slide Presenter_TransitionFeedback.myDial #Slide/Dial",
-            "set Slide Presenter_TransitionFeedback.icons #Slide/Icon");
+            "add Prefabs/Slide Presenter_SlideTooltip", "set Prefabs/Slide Presenter_SlideTooltip.simpleTooltip #Prefabs/Tooltip",
+            "add Prefabs/Slide/Dial UISprite", "new Prefabs/Slide/Icon", "add Prefabs/Slide/Icon UISprite",
+            "add Prefabs/Slide Presenter_TransitionFeedback", "set Prefabs/Slide Presenter_TransitionFeedback.myDial #Prefabs/Slide/Dial",
+            "set Prefabs/Slide Presenter_TransitionFeedback.icons #Prefabs/Slide/Icon");
         Load();
         Post("ClickOnMakeNewSlide", 1);
         Run("wait 3");

@@ -15,10 +15,7 @@ public class ObjectPickTests : PresenterScene
     public void AClickOnTheListedObjectScoresAndAnotherCostsAStar()
     {
         if (Isolated()) return;
-        Landmarks();
         Scene(editor: false);
-        Slides();
-        QuizHud();
         Load();
         var pick = SessionSlide(0, "Find the jaw", PresenterSlide.Mode.objectPick);
         pick.pickModeData.correctObjectIDs.Add(Bone2);
@@ -60,22 +57,20 @@ public class ObjectPickTests : PresenterScene
     public void WithPickOnTheAuthorPressesTheRightObjectsAndLandmarksAndRemovesOneByItsRow()
     {
         if (Isolated()) return;
-        Landmarks();
         Scene();
-        Slides();
-        Tools();
         Run("add Prefabs/PickRow UIWidget", "add Prefabs/PickRow NestedExpando", "add Prefabs/PickRow BoxCollider",
             "add Prefabs/PickRow/Label UILabel", "add Prefabs/PickRow SlideUI_PickObjectLabel", "prefab Prefabs/PickRow Prefabs/PickRow",
-            "add Slide/Pick UIWidget", "add Slide/Pick NestedExpando", "new Slide/Pick/None");
-        Button("Slide/Pick/PickButton", "Slide/Pick", "TogglePickObjectBTN");
-        Run("add Slide/Pick/PickButton UIWidget", "add Slide/Pick/PickButton NestedExpando",
-            "add Slide/Pick SlideUI_ObjectPickMode",
-            "set Slide/Pick SlideUI_ObjectPickMode.myMode objectPick",
-            "set Slide/Pick SlideUI_ObjectPickMode.pickObjectBTN #Slide/Pick/PickButton",
-            "set Slide/Pick SlideUI_ObjectPickMode.toggledColor 1,1,0",
-            "set Slide/Pick SlideUI_ObjectPickMode.pickedObjectLabelPrefab #Prefabs/PickRow",
-            "set Slide/Pick SlideUI_ObjectPickMode.noObjectFeedback #Slide/Pick/None");
+            "add Prefabs/Slide/Pick UIWidget", "add Prefabs/Slide/Pick NestedExpando", "new Prefabs/Slide/Pick/None");
+        Button("Prefabs/Slide/Pick/PickButton", "Prefabs/Slide/Pick", "TogglePickObjectBTN");
+        Run("add Prefabs/Slide/Pick/PickButton UIWidget", "add Prefabs/Slide/Pick/PickButton NestedExpando",
+            "add Prefabs/Slide/Pick SlideUI_ObjectPickMode",
+            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.myMode objectPick",
+            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.pickObjectBTN #Prefabs/Slide/Pick/PickButton",
+            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.toggledColor 1,1,0",
+            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.pickedObjectLabelPrefab #Prefabs/PickRow",
+            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.noObjectFeedback #Prefabs/Slide/Pick/None");
         Load();
+        OrbitTool();
         Post("RestoreLandmarks", new List<LandmarkData> { Nasion() });
         Run("wait 1.2");
         PresenterSlide slide = PresenterController.use.focusedSlide;

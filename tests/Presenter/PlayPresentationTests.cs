@@ -12,8 +12,8 @@ public class PlayPresentationTests : PresenterScene
     const string V = "Prefabs/ViewerInterface";
     const string Viewer = "HUD/ViewerInterface(Clone)";
 
-    /// <summary>The viewer prefab (Resources "ViewerInterface"): its bars, labels, feedbacks and buttons; the display
-    /// plane the HUD it goes on follows; and the presenter tab's Play button.</summary>
+    /// <summary>The viewer prefab (Resources "ViewerInterface"): its bars, labels, feedbacks and buttons; and the
+    /// presenter tab's Play button.</summary>
     void ViewerPrefab()
     {
         Run("add " + V + "/Lower UIWidget", "add " + V + "/Upper UILabel", "add " + V + "/Lower/Spinner UISprite",
@@ -33,8 +33,7 @@ public class PlayPresentationTests : PresenterScene
         sets.AddRange(new[] { "loopBtn=Lower/Loop", "startOverBtn=Lower/StartOver", "nextBtn=Lower/Next", "prevBtn=Lower/Previous", "playBtn=Lower/PlayPause" });
         foreach (string s in sets)
             Run("set " + V + " PlayPresentationViewController." + s.Split('=')[0] + " #" + V + "/" + s.Split('=')[1]);
-        Run("prefab " + V + " ViewerInterface",
-            "new DisplayPlane", "add DisplayPlane CADisplayPlane", "set DisplayPlane CADisplayPlane.focus #Focus");
+        Run("prefab " + V + " ViewerInterface");
         Run("add \"UI Root/PresenterTab\" PresenterTab_ViewController");
         Button("UI Root/PresenterTab/Play", "UI Root/PresenterTab", "ClickOnPlayViewer");
     }
@@ -46,10 +45,9 @@ public class PlayPresentationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
-        Tools();
         ViewerPrefab();
         Load();
+        OrbitTool();
         for (int i = 1; i < 4; i++) Post("ClickOnMakeNewSlide", i);
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
@@ -93,8 +91,6 @@ public class PlayPresentationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
-        Tools();
         ViewerPrefab();
         Load();
         Post("ClickOnMakeNewSlide", 1);

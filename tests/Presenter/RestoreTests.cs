@@ -9,9 +9,8 @@ public class RestoreTests : PresenterScene
 {
     void RestoreButton()
     {
-        Tools();
         Run("new \"UI Root/Restore\"", "add \"UI Root/Restore\" BoxCollider", "add \"UI Root/Restore\" UIButton",
-            "add \"UI Root/Restore\" Presenter_RestoreButton", "set \"UI Root/Restore\" Presenter_RestoreButton.PanButton #ActionPanel/Pan");
+            "add \"UI Root/Restore\" Presenter_RestoreButton", "set \"UI Root/Restore\" Presenter_RestoreButton.PanButton #" + Tools + "Pan");
     }
 
     [Fact]
@@ -19,13 +18,13 @@ public class RestoreTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         RestoreButton();
         Load();
+        OrbitTool();
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
-        AppearanceController.use.SetColor(Color.red, new List<GameObject> { Object(Bone2) });
-        AppearanceController.use.SetAlpha(0.5f, new List<GameObject> { Object(Bone1) });
-        LinkedObjectController.use.LinkGOs(new List<GameObject> { Object(Bone1), Object(Bone2) });
+        AppearanceController.use.SetColor(Color.red, new List<GameObject> { Anatomy(Bone2) });
+        AppearanceController.use.SetAlpha(0.5f, new List<GameObject> { Anatomy(Bone1) });
+        LinkedObjectController.use.LinkGOs(new List<GameObject> { Anatomy(Bone1), Anatomy(Bone2) });
         FocusCamera.use.focusRotation = Quaternion.Euler(0f, 90f, 0f);
         Post("SetRootPosition", new Vector3(0f, 0f, 3f));
         Run("frames 2");
@@ -37,9 +36,9 @@ public class RestoreTests : PresenterScene
         Assert.False(Get<UIButton>("UI Root/Restore").isEnabled);
         Run("wait 3");
 
-        Assert.Equal(new Vector3(-1f, 0f, 0f), Object(Bone1).transform.localPosition);
-        Assert.Equal(Color.white, Object(Bone1).GetComponent<Renderer>().material.color);
-        Assert.Equal(Color.white, Object(Bone2).GetComponent<Renderer>().material.color);
+        Assert.Equal(new Vector3(-1f, 0f, 0f), Anatomy(Bone1).transform.localPosition);
+        Assert.Equal(Color.white, Anatomy(Bone1).GetComponent<Renderer>().material.color);
+        Assert.Equal(Color.white, Anatomy(Bone2).GetComponent<Renderer>().material.color);
         Assert.Equal(0, LinkedObjectController.use.linkedGroupCount);
         Assert.True(Quaternion.Angle(Quaternion.Euler(FocusCamera.use.currentResetEuler), FocusCamera.use.focusRotation) < 0.1f);
         Assert.Equal(Vector3.zero, AnatomyRoot.use.transform.position);
@@ -53,7 +52,6 @@ public class RestoreTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         RestoreButton();
         Load();
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
@@ -61,7 +59,7 @@ public class RestoreTests : PresenterScene
         Assert.False(Get<UIButton>("UI Root/Restore").isEnabled);
         Run("wait 0.2");
         Assert.True(Get<UIButton>("UI Root/Restore").isEnabled);
-        Assert.Equal(new Vector3(-1f, 2f, 0f), Object(Bone1).transform.localPosition);
+        Assert.Equal(new Vector3(-1f, 2f, 0f), Anatomy(Bone1).transform.localPosition);
         NoExceptions();
     }
 }

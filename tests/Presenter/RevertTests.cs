@@ -19,7 +19,6 @@ public class RevertTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         Run("add Revert RevertScene");
         PostingButton("UI Root/Revert", "Revert");
         PostingButton("UI Root/StartOver", "OnStartOver");
@@ -34,18 +33,18 @@ public class RevertTests : PresenterScene
 
         // the user moves things about, then reverts
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, 5f, 0f), Quaternion.identity));
-        AppearanceController.use.SetColor(Color.green, new List<GameObject> { Object(Bone1) });
+        AppearanceController.use.SetColor(Color.green, new List<GameObject> { Anatomy(Bone1) });
         Run("frames 2", "send \"UI Root/Revert\" OnClick", "wait 3");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
-        Assert.Equal(new Vector3(1f, 0f, 0f), Object(Bone2).transform.localPosition);
-        Assert.Equal(new Vector3(-1f, 2f, 0f), Object(Bone1).transform.localPosition);
-        Assert.Equal(Color.white, Object(Bone1).GetComponent<Renderer>().material.color);
+        Assert.Equal(new Vector3(1f, 0f, 0f), Anatomy(Bone2).transform.localPosition);
+        Assert.Equal(new Vector3(-1f, 2f, 0f), Anatomy(Bone1).transform.localPosition);
+        Assert.Equal(Color.white, Anatomy(Bone1).GetComponent<Renderer>().material.color);
 
         Run("send \"UI Root/StartOver\" OnClick", "frames 2");
         Assert.Same(slides[0], PresenterController.use.focusedSlide);
         Assert.False(slides[1].GetComponent<PresenterSlide_ScoreKeeper>().completed);
         Run("wait 3");
-        Assert.Equal(new Vector3(-1f, 0f, 0f), Object(Bone1).transform.localPosition);
+        Assert.Equal(new Vector3(-1f, 0f, 0f), Anatomy(Bone1).transform.localPosition);
         NoExceptions();
     }
 }

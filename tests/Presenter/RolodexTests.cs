@@ -37,7 +37,6 @@ public class RolodexTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         RolodexList();
         Load();
         for (int i = 1; i < 4; i++) Post("ClickOnMakeNewSlide", i);

@@ -18,8 +18,6 @@ public class ScoreTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        Slides();
-        QuizHud();
         Load();
         Post("SetSlideList", new List<PresenterSlideData_v1>
         {
@@ -69,8 +67,6 @@ public class ScoreTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        Slides();
-        QuizHud();
         Load();
         Post("SetSlideList", new List<PresenterSlideData_v1>
         {

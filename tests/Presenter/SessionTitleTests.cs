@@ -36,7 +36,6 @@ public class SessionTitleTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         SessionTitle();
         Run("new Listener");
         Listener listener = Find("Listener").AddComponent<Listener>();
@@ -59,7 +58,7 @@ public class SessionTitleTests : PresenterScene
         Run("frames 1");
         Assert.Equal("Skull", SessionManager.use.currentSessionTitle);
         Assert.Equal("Skull", Get<UIInput>(Title).value);
-        NoExceptions(TitleSelectsItself);
+        NoExceptions();
     }
 
     [Fact]
@@ -67,11 +66,10 @@ public class SessionTitleTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        Slides();
         SessionTitle();
         Load();
         Assert.False(Get<UIButton>(Title).isEnabled);
         Assert.False(Find(Title + "/Hint").activeSelf);
-        NoExceptions(TitleSelectsItself);
+        NoExceptions();
     }
 }

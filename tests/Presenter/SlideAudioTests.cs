@@ -13,16 +13,16 @@ public class SlideAudioTests : PresenterScene
     /// <summary>The card's audio row: the clip's name, Add (the label's button), Play and Delete.</summary>
     void AudioRow()
     {
-        Run("add Slide/Audio UIWidget",
-            "add Slide/Audio/Row UIWidget",
-            "add Slide/Audio/Row/Label UILabel",
-            "add Slide/Audio SlideUI_AudioInput",
-            "set Slide/Audio SlideUI_AudioInput.audioLabel #Slide/Audio/Row/Label");
-        Button("Slide/Audio/Row/Label", "Slide/Audio", "ClickOnAddAudio");
-        Button("Slide/Audio/Row/Play", "Slide/Audio", "ClickOnPlayAudio");
-        Button("Slide/Audio/Row/Delete", "Slide/Audio", "ClickOnDeleteAudio");
-        Run("set Slide/Audio SlideUI_AudioInput.audioPlayButton #Slide/Audio/Row/Play",
-            "set Slide/Audio SlideUI_AudioInput.audioDeleteButton #Slide/Audio/Row/Delete");
+        Run("add Prefabs/Slide/Audio UIWidget",
+            "add Prefabs/Slide/Audio/Row UIWidget",
+            "add Prefabs/Slide/Audio/Row/Label UILabel",
+            "add Prefabs/Slide/Audio SlideUI_AudioInput",
+            "set Prefabs/Slide/Audio SlideUI_AudioInput.audioLabel #Prefabs/Slide/Audio/Row/Label");
+        Button("Prefabs/Slide/Audio/Row/Label", "Prefabs/Slide/Audio", "ClickOnAddAudio");
+        Button("Prefabs/Slide/Audio/Row/Play", "Prefabs/Slide/Audio", "ClickOnPlayAudio");
+        Button("Prefabs/Slide/Audio/Row/Delete", "Prefabs/Slide/Audio", "ClickOnDeleteAudio");
+        Run("set Prefabs/Slide/Audio SlideUI_AudioInput.audioPlayButton #Prefabs/Slide/Audio/Row/Play",
+            "set Prefabs/Slide/Audio SlideUI_AudioInput.audioDeleteButton #Prefabs/Slide/Audio/Row/Delete");
     }
 
     /// <summary>A short mono 8 kHz 16-bit WAV file of the given number of samples.</summary>
@@ -54,7 +54,6 @@ public class SlideAudioTests : PresenterScene
         if (Isolated()) return;
         AudioOn();
         Scene();
-        Slides();
         AudioRow();
         Load();
         PresenterSlide slide = PresenterController.use.firstSlide;
@@ -96,7 +95,6 @@ public class SlideAudioTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         AudioRow();
         Load();
         Assert.False(Find(Card + "/Audio").activeSelf);

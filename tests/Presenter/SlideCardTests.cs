@@ -14,41 +14,41 @@ public class SlideCardTests : PresenterScene
     /// per mode in the details, the details arrow, the labels toggle, Apply and Delete.</summary>
     void CardEditor()
     {
-        Run("new Slide/Mode/Indicator", "add Slide/Mode SlideUI_Mode", "set Slide/Mode SlideUI_Mode.indicator #Slide/Mode/Indicator");
+        Run("new Prefabs/Slide/Mode/Indicator", "add Prefabs/Slide/Mode SlideUI_Mode", "set Prefabs/Slide/Mode SlideUI_Mode.indicator #Prefabs/Slide/Mode/Indicator");
         for (int i = 0; i < Modes.Length; i++)
         {
-            string b = "Slide/Mode/" + Modes[i];
-            Button(b, "Slide/Mode", "ClickOn" + Modes[i]);
+            string b = "Prefabs/Slide/Mode/" + Modes[i];
+            Button(b, "Prefabs/Slide/Mode", "ClickOn" + Modes[i]);
             Run("add " + b + " SetAllButtonsEnabledState", "set " + b + " Transform.localPosition " + (20 * i) + ",0,0");
         }
-        Run("set Slide/Mode SlideUI_Mode.buttons " + string.Join(";", Modes.Select(m => "#Slide/Mode/" + m)));
+        Run("set Prefabs/Slide/Mode SlideUI_Mode.buttons " + string.Join(";", Modes.Select(m => "#Prefabs/Slide/Mode/" + m)));
 
-        Run("add Slide/Icon UIWidget");
-        foreach (string icon in Modes.Concat(new[] { "Gauge" })) Run("new Slide/Icon/" + icon);
-        Run("add Slide/Icon/Gauge UISprite", "add Slide/Icon SlideUI_HandleIcons",
-            "set Slide/Icon SlideUI_HandleIcons.snapshotIcon #Slide/Icon/Snapshot",
-            "set Slide/Icon SlideUI_HandleIcons.labelMatchIcon #Slide/Icon/LabelMatch",
-            "set Slide/Icon SlideUI_HandleIcons.assemblyIcon #Slide/Icon/Assembly",
-            "set Slide/Icon SlideUI_HandleIcons.objectPickIcon #Slide/Icon/ObjectPick",
-            "set Slide/Icon SlideUI_HandleIcons.multipleChoiceIcon #Slide/Icon/MultipleChoice",
-            "set Slide/Icon SlideUI_HandleIcons.gauge #Slide/Icon/Gauge");
+        Run("add Prefabs/Slide/Icon UIWidget");
+        foreach (string icon in Modes.Concat(new[] { "Gauge" })) Run("new Prefabs/Slide/Icon/" + icon);
+        Run("add Prefabs/Slide/Icon/Gauge UISprite", "add Prefabs/Slide/Icon SlideUI_HandleIcons",
+            "set Prefabs/Slide/Icon SlideUI_HandleIcons.snapshotIcon #Prefabs/Slide/Icon/Snapshot",
+            "set Prefabs/Slide/Icon SlideUI_HandleIcons.labelMatchIcon #Prefabs/Slide/Icon/LabelMatch",
+            "set Prefabs/Slide/Icon SlideUI_HandleIcons.assemblyIcon #Prefabs/Slide/Icon/Assembly",
+            "set Prefabs/Slide/Icon SlideUI_HandleIcons.objectPickIcon #Prefabs/Slide/Icon/ObjectPick",
+            "set Prefabs/Slide/Icon SlideUI_HandleIcons.multipleChoiceIcon #Prefabs/Slide/Icon/MultipleChoice",
+            "set Prefabs/Slide/Icon SlideUI_HandleIcons.gauge #Prefabs/Slide/Icon/Gauge");
 
-        Run("add Slide/Details UIWidget", "add Slide/Details NestedExpando", "add Slide/Details SlideUI_DetailsPanel");
+        Run("add Prefabs/Slide/Details UIWidget", "add Prefabs/Slide/Details NestedExpando", "add Prefabs/Slide/Details SlideUI_DetailsPanel");
         for (int i = 0; i < Modes.Length; i++)
-            Run("add Slide/Details/" + Modes[i] + "Panel UIWidget", "add Slide/Details/" + Modes[i] + "Panel NestedExpando",
-                "add Slide/Details/" + Modes[i] + "Panel SlideUI_ModeContent",
-                "set Slide/Details/" + Modes[i] + "Panel SlideUI_ModeContent.myMode " + (PresenterSlide.Mode)i);
-        Run("new Slide/Arrow", "add Slide/Arrow BoxCollider", "add Slide/Arrow SlideUI_MoreArrow");
+            Run("add Prefabs/Slide/Details/" + Modes[i] + "Panel UIWidget", "add Prefabs/Slide/Details/" + Modes[i] + "Panel NestedExpando",
+                "add Prefabs/Slide/Details/" + Modes[i] + "Panel SlideUI_ModeContent",
+                "set Prefabs/Slide/Details/" + Modes[i] + "Panel SlideUI_ModeContent.myMode " + (PresenterSlide.Mode)i);
+        Run("new Prefabs/Slide/Arrow", "add Prefabs/Slide/Arrow BoxCollider", "add Prefabs/Slide/Arrow SlideUI_MoreArrow");
 
-        Run("new Slide/Details/Labels/Icon", "add Slide/Details/Labels/Icon UISprite", "add Slide/Details/Labels/Text UILabel",
-            "add Slide/Details/Labels SlideUI_LabelToggle",
-            "set Slide/Details/Labels SlideUI_LabelToggle.myIcon #Slide/Details/Labels/Icon",
-            "set Slide/Details/Labels SlideUI_LabelToggle.myLabel #Slide/Details/Labels/Text",
-            "set Slide/Details/Labels SlideUI_LabelToggle.iconColor_enabled 0,1,0",
-            "set Slide/Details/Labels SlideUI_LabelToggle.iconColor_disabled 1,0,0");
-        Button("Slide/Details/Labels/Toggle", "Slide/Details/Labels", "ClickOnToggle");
-        Button("Slide/Apply", "Slide", "ClickOnApply");
-        Button("Slide/Delete", "Slide", "ClickOnDelete");
+        Run("new Prefabs/Slide/Details/Labels/Icon", "add Prefabs/Slide/Details/Labels/Icon UISprite", "add Prefabs/Slide/Details/Labels/Text UILabel",
+            "add Prefabs/Slide/Details/Labels SlideUI_LabelToggle",
+            "set Prefabs/Slide/Details/Labels SlideUI_LabelToggle.myIcon #Prefabs/Slide/Details/Labels/Icon",
+            "set Prefabs/Slide/Details/Labels SlideUI_LabelToggle.myLabel #Prefabs/Slide/Details/Labels/Text",
+            "set Prefabs/Slide/Details/Labels SlideUI_LabelToggle.iconColor_enabled 0,1,0",
+            "set Prefabs/Slide/Details/Labels SlideUI_LabelToggle.iconColor_disabled 1,0,0");
+        Button("Prefabs/Slide/Details/Labels/Toggle", "Prefabs/Slide/Details/Labels", "ClickOnToggle");
+        Button("Prefabs/Slide/Apply", "Prefabs/Slide", "ClickOnApply");
+        Button("Prefabs/Slide/Delete", "Prefabs/Slide", "ClickOnDelete");
     }
 
     // A listener for what the card posts.
@@ -69,7 +69,6 @@ public class SlideCardTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         CardEditor();
         Run("new Listener");
         Listener listener = Find("Listener").AddComponent<Listener>();

@@ -20,7 +20,6 @@ public class SlideListTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         Load();
         PresenterSlide first = Assert.Single(PresenterController.use.slides);
         Assert.Empty(first.myState.positionAndOrientations);
@@ -30,7 +29,7 @@ public class SlideListTests : PresenterScene
         Run("new Gearbox");
         Find("Gearbox").AddComponent<Mechanism>();
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
-        AppearanceController.use.SetColor(Color.red, new List<GameObject> { Object(Bone2) });
+        AppearanceController.use.SetColor(Color.red, new List<GameObject> { Anatomy(Bone2) });
         Run("frames 2");
         Post("ClickOnMakeNewSlide", 1);
         Run("wait 1");
@@ -54,7 +53,6 @@ public class SlideListTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         Load();
         PresenterSlide old = PresenterController.use.firstSlide;
 

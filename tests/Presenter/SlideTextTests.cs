@@ -11,6 +11,10 @@ public class SlideTextTests : PresenterScene
     const string Card = Strip + "/Slide(Clone)";
     const string Description = "UI Root/Description";
 
+    /// <summary>A new slide card's title input selects itself when it is enabled, and NGUI tells it so before its Start
+    /// has found its input.</summary>
+    const string TitleSelectsItself = "SlideUI_TitleInput.OnSelect";
+
     // Records what the inputs post.
     class Listener : MonoBehaviour
     {
@@ -43,11 +47,11 @@ public class SlideTextTests : PresenterScene
     /// <summary>The card's title, text and URL inputs, and the slide text shown under the scene.</summary>
     void TextParts(bool showUrl)
     {
-        Field("Slide/TitleInput", 30f);
-        Field("Slide/TextInput", 0f);
-        Field("Slide/UrlInput", -30f);
-        Run("add Slide/TitleInput SlideUI_TitleInput", "set Slide/TitleInput SlideUI_TitleInput.slideTextUI #Slide/TextInput",
-            "add Slide/TextInput SlideUI_SlideTextInput", "add Slide/UrlInput SlideUI_UrlInput");
+        Field("Prefabs/Slide/TitleInput", 30f);
+        Field("Prefabs/Slide/TextInput", 0f);
+        Field("Prefabs/Slide/UrlInput", -30f);
+        Run("add Prefabs/Slide/TitleInput SlideUI_TitleInput", "set Prefabs/Slide/TitleInput SlideUI_TitleInput.slideTextUI #Prefabs/Slide/TextInput",
+            "add Prefabs/Slide/TextInput SlideUI_SlideTextInput", "add Prefabs/Slide/UrlInput SlideUI_UrlInput");
         Field(Description + "/Label", 0f);
         Run("set \"" + Description + "\" Transform.localPosition 0,-400,0",
             "add \"" + Description + "\" BoxCollider",
@@ -74,7 +78,6 @@ public class SlideTextTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         TextParts(true);
         Run("new Listener");
         Listener listener = Find("Listener").AddComponent<Listener>();
@@ -108,7 +111,6 @@ public class SlideTextTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         TextParts(false);
         Run("new Listener");
         Listener listener = Find("Listener").AddComponent<Listener>();

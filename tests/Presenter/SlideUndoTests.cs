@@ -13,7 +13,6 @@ public class SlideUndoTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         Load();
         Post("ClickOnMakeNewSlide", 1);
         Post("ClickOnMakeNewSlide", 2);

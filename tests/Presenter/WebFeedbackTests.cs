@@ -34,7 +34,6 @@ public class WebFeedbackTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Slides();
         FeedbackStrip();
         Run("frames 1");
         Assert.Equal(new[] { "InitCard(Clone)" }, Cards());

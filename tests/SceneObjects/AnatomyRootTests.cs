@@ -4,24 +4,12 @@ using Xunit;
 
 public class AnatomyRootTests : AnatomyScene
 {
-    static void Post(string name, object data) { NotificationCenter.DefaultCenter().PostNotification(null, name, data); }
-
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < 0.001f, "expected " + expected + " but was " + actual);
-    }
-
+    /// <summary>The CA scene's anatomy root with one object of the model "Skull" at x = 1.</summary>
     void Root()
     {
-        Run("new AnatomyRoot",
-            "set AnatomyRoot Transform.tag AnatomyRoot",
-            "add AnatomyRoot ObvoRa.AnatomyRoot",
-            "new AnatomyRoot/Model",
-            "add AnatomyRoot/Model AssetName",
-            "set AnatomyRoot/Model AssetName.assetName Skull",
-            "new AnatomyRoot/Model/Bone1",
-            "set AnatomyRoot/Model/Bone1 Transform.localPosition 1,0,0",
-            "frames 1");
+        CAScene();
+        Bone("Bone1", 1f);
+        Settle();
     }
 
     [Fact]
@@ -33,14 +21,14 @@ public class AnatomyRootTests : AnatomyScene
         Post("SetRootPosition", new Vector3(0f, 1f, 0f));
         Post("SetRootRotation", Quaternion.Euler(0f, 90f, 0f));
         Post("SetRootScale", new Vector3(2f, 2f, 2f));
-        Near(new Vector3(0f, 1f, -2f), Find("AnatomyRoot/Model/Bone1").transform.position);
+        Near(new Vector3(0f, 1f, -2f), Find(Bone1).transform.position);
         Assert.Same(Find("AnatomyRoot"), AnatomyRoot.use.gameObject);
 
         AnatomyRoot.use.ResetAnatomyRoot_Smooth();
         Run("wait 0.5");
         Assert.InRange(Find("AnatomyRoot").transform.position.y, 0.05f, 0.95f);
         Run("wait 0.6");
-        Near(new Vector3(1f, 0f, 0f), Find("AnatomyRoot/Model/Bone1").transform.position);
+        Near(new Vector3(1f, 0f, 0f), Find(Bone1).transform.position);
         Assert.Equal(new AnatomyRootData().rootScale, Find("AnatomyRoot").transform.localScale);
     }
 
@@ -81,7 +69,7 @@ public class AnatomyRootTests : AnatomyScene
         handle.DoRotate(Vector3.up, 180f);
 
         Near(new Vector3(2f, 0f, 0f), Find("AnatomyRoot").transform.position);
-        Near(new Vector3(1f, 0f, 0f), Find("AnatomyRoot/Model/Bone1").transform.position);
+        Near(new Vector3(1f, 0f, 0f), Find(Bone1).transform.position);
         handle.DoTranslate(new Vector3(0f, 0f, 1f));
         Near(new Vector3(2f, 0f, 1f), Find("AnatomyRoot").transform.position);
     }

@@ -4,11 +4,6 @@ using Xunit;
 
 public class FollowTransformTests : AnatomyScene
 {
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < 0.001f, "expected " + expected + " but was " + actual);
-    }
-
     [Fact]
     public void ObjectsFollowingAMoverTurnAndShiftWithItKeepingTheirOffsets()
     {
@@ -16,18 +11,18 @@ public class FollowTransformTests : AnatomyScene
         Scene();
         Run("new Mover", "add Mover FollowTransform_Anatomy", "frames 2");
         var mover = Get<FollowTransform_Anatomy>("Mover");
-        mover.SetFollowerList(new List<GameObject> { Find("Model/Bone1"), Find("Model/Bone2") });
+        mover.SetFollowerList(new List<GameObject> { Find(Bone1), Find(Bone2) });
         mover.InitializeAt(Vector3.zero, Quaternion.identity);
 
         mover.DoRotate(Vector3.up, 90f);
-        Near(new Vector3(0f, 0f, 1f), Find("Model/Bone1").transform.position);
-        Near(new Vector3(0f, 0f, -1f), Find("Model/Bone2").transform.position);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), Find("Model/Bone1").transform.rotation) < 0.1f);
+        Near(new Vector3(0f, 0f, 1f), Find(Bone1).transform.position);
+        Near(new Vector3(0f, 0f, -1f), Find(Bone2).transform.position);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 90f, 0f), Find(Bone1).transform.rotation) < 0.1f);
 
         mover.DoTranslate(new Vector3(0f, 2f, 0f));
-        Near(new Vector3(0f, 2f, 1f), Find("Model/Bone1").transform.position);
+        Near(new Vector3(0f, 2f, 1f), Find(Bone1).transform.position);
         Assert.Equal(2, mover.followingMe.Count);
-        Assert.True(PositionandOrientationController.use.IsMoved(Find("Model/Bone2")));
+        Assert.True(PositionandOrientationController.use.IsMoved(Find(Bone2)));
     }
 
     [Fact]

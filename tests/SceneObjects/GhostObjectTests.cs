@@ -12,15 +12,11 @@ public class GhostObjectTests : AnatomyScene
 
     static Color Shown(string path) { return Find(path).GetComponent<Renderer>().material.color; }
 
-    static void Near(Color expected, Color actual)
-    {
-        Assert.True(Vector4.Distance(expected, actual) < 0.01f, "expected " + expected + " but was " + actual);
-    }
+    static void Near(Color expected, Color actual) { NearColor(expected, actual, 0.01f); }
 
     void Ghost()
     {
-        Controllers();
-        FocusCamera();
+        CAScene();
         Run("new Ghost",
             "add Ghost MeshRenderer",
             "get Ghost MeshRenderer.material",

@@ -9,10 +9,9 @@ public class InitializeDataTests : AnatomyScene
     /// <summary>A loaded model's object as the loader finds it: a mesh with its renderer, under the model root.</summary>
     void Loaded(string name, float x)
     {
-        string path = "Model/" + name;
-        Run("new Model",
-            "add Model AssetName",
-            "set Model AssetName.assetName Skull",
+        string path = "AnatomyRoot/Skull/" + name;
+        Run("add AnatomyRoot/Skull AssetName",
+            "set AnatomyRoot/Skull AssetName.assetName Skull",
             "new " + path,
             "set " + path + " Transform.localPosition " + F(x) + ",0,0",
             "add " + path + " MeshFilter",
@@ -35,19 +34,16 @@ public class InitializeDataTests : AnatomyScene
     public void AnObjectSetUpFromItsDataIsShownLabelledTaggedAndSelectable()
     {
         if (Isolated()) return;
-        Controllers();
-        FocusCamera();
-        Background();
-        Run("new Selection", "add Selection SelectedAnatomy");
-        Tool("Orbit", true);
+        CAScene();
         Loaded("Femur_L", 1f);
-        Find("Model/Femur_L").GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) } };
+        Find("AnatomyRoot/Skull/Femur_L").GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { new Vector3(-0.5f, -0.5f, -0.5f), new Vector3(0.5f, 0.5f, 0.5f) } };
 
         Run("frames 1");
-        SetUp("Model/Femur_L", new CAData { defaultLabel = "", tags = new List<string> { "Bones" } });
+        SetUp("AnatomyRoot/Skull/Femur_L", new CAData { defaultLabel = "", tags = new List<string> { "Bones" } });
         Run("frames 40");
+        Tool("Orbit");
 
-        GameObject femur = Find("Model/Femur_L");
+        GameObject femur = Find("AnatomyRoot/Skull/Femur_L");
         Assert.True(femur.activeSelf);
         Assert.Equal("Anatomy", femur.tag);
         Assert.Equal(LayerMask.NameToLayer("Anatomy"), femur.layer);
@@ -57,7 +53,7 @@ public class InitializeDataTests : AnatomyScene
         Assert.NotNull(femur.GetComponent<PositionAndOrientation>());
         Assert.Contains("Bones", TagsController.Instance.GetTagsByID("Skull\tFemur_L"));
 
-        Click(Screen("Model/Femur_L"));
+        Click(OnScreen("AnatomyRoot/Skull/Femur_L"));
         Assert.Equal(new[] { femur }, CASelection.use.selection);
     }
 
@@ -65,7 +61,7 @@ public class InitializeDataTests : AnatomyScene
     public void AnObjectOfAnOpenedSessionTakesTheSessionsColourAndLabelInsteadOfItsDefaults()
     {
         if (Isolated()) return;
-        Controllers();
+        CAScene();
         Loaded("Femur_L", 1f);
         var session = new AnatomySession();
         session.currentState.appearances.Add(new AppearanceData("Skull\tFemur_L", Color.red));
@@ -74,10 +70,10 @@ public class InitializeDataTests : AnatomyScene
         SessionManager.use.hasInitialSession = true;
         Run("frames 1");
 
-        SetUp("Model/Femur_L", new CAData { defaultLabel = "Femur", tags = new List<string> { "Bones" } });
+        SetUp("AnatomyRoot/Skull/Femur_L", new CAData { defaultLabel = "Femur", tags = new List<string> { "Bones" } });
         Run("frames 2");
 
-        GameObject femur = Find("Model/Femur_L");
+        GameObject femur = Find("AnatomyRoot/Skull/Femur_L");
         Assert.Equal(Color.red, femur.GetComponent<Appearance>().myData.color);
         Assert.Equal(Color.red, femur.GetComponent<Renderer>().material.color);
         Assert.Equal("Thigh bone", femur.GetComponent<Label>().label);

@@ -18,24 +18,24 @@ public class OutlineHighlightTests : AnatomyScene
     {
         if (Isolated()) return;
         Scene();
-        Tool("Orbit", true);
-        Outlined("Model/Bone1");
-        Outlined("Model/Bone2");
+        Outlined(Bone1);
+        Outlined(Bone2);
         Run("frames 40");
-        GameObject outline = Find("Model/Bone1/Bone1_high");
+        Tool("Orbit");
+        GameObject outline = Find("AnatomyRoot/Skull/Bone1/Bone1_high");
         Assert.False(outline.activeSelf);
 
-        Click(Screen("Model/Bone1"));
+        Click(OnScreen(Bone1));
         Assert.True(outline.activeSelf);
         Assert.Equal(new Color(1f, 0.5f, 0f), outline.GetComponent<Renderer>().sharedMaterial.GetColor("_OutlineColor"));
-        Assert.Equal(Find("Model/Bone1").transform.position, outline.transform.position);
-        Assert.False(Find("Model/Bone2/Bone2_high").activeSelf);
+        Assert.Equal(Find(Bone1).transform.position, outline.transform.position);
+        Assert.False(Find("AnatomyRoot/Skull/Bone2/Bone2_high").activeSelf);
 
-        Click(Screen("Model/Bone2"));
+        Click(OnScreen(Bone2));
         Assert.False(outline.activeSelf);
-        Assert.True(Find("Model/Bone2/Bone2_high").activeSelf);
+        Assert.True(Find("AnatomyRoot/Skull/Bone2/Bone2_high").activeSelf);
 
         CASelection.use.Clear();
-        Assert.False(Find("Model/Bone2/Bone2_high").activeSelf);
+        Assert.False(Find("AnatomyRoot/Skull/Bone2/Bone2_high").activeSelf);
     }
 }

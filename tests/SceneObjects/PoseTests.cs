@@ -5,14 +5,7 @@ using Xunit;
 
 public class PoseTests : AnatomyScene
 {
-    static void Post(string name, object data) { NotificationCenter.DefaultCenter().PostNotification(null, name, data); }
-
     static Vector3 At(string path) { return Find(path).transform.localPosition; }
-
-    static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < 0.001f, "expected " + expected + " but was " + actual);
-    }
 
     [Fact]
     public void AMovedObjectIsListedAndStickSendsItHomeWithUndo()
@@ -21,22 +14,22 @@ public class PoseTests : AnatomyScene
         Scene();
         Run("frames 2");
         Post("SetPositionAndOrientation", new PositionAndOrientationData("Skull\tBone1", new Vector3(-1f, 2f, 0f), Quaternion.Euler(0f, 90f, 0f)));
-        Near(new Vector3(-1f, 2f, 0f), At("Model/Bone1"));
-        Assert.True(PositionandOrientationController.use.IsMoved(Find("Model/Bone1")));
-        Assert.False(PositionandOrientationController.use.IsMoved(Find("Model/Bone2")));
+        Near(new Vector3(-1f, 2f, 0f), At(Bone1));
+        Assert.True(PositionandOrientationController.use.IsMoved(Find(Bone1)));
+        Assert.False(PositionandOrientationController.use.IsMoved(Find(Bone2)));
         Assert.Single(PositionandOrientationController.use.GetMovedObjects());
 
-        PositionandOrientationController.use.Stick(new List<GameObject> { Find("Model/Bone1"), Find("Model/Bone2") });
+        PositionandOrientationController.use.Stick(new List<GameObject> { Find(Bone1), Find(Bone2) });
         Run("frames 10");
-        Assert.NotEqual(new Vector3(-1f, 2f, 0f), At("Model/Bone1"));
+        Assert.NotEqual(new Vector3(-1f, 2f, 0f), At(Bone1));
         Run("wait 1");
-        Near(new Vector3(-1f, 0f, 0f), At("Model/Bone1"));
-        Assert.True(Quaternion.Angle(Quaternion.identity, Find("Model/Bone1").transform.localRotation) < 0.1f);
+        Near(new Vector3(-1f, 0f, 0f), At(Bone1));
+        Assert.True(Quaternion.Angle(Quaternion.identity, Find(Bone1).transform.localRotation) < 0.1f);
         Assert.Empty(PositionandOrientationController.use.GetMovedObjects());
         Assert.Null(GameObject.Find("StickFollowTransform"));
 
-        Run("send ControllerRoot Undo", "frames 1");
-        Near(new Vector3(-1f, 2f, 0f), At("Model/Bone1"));
+        Run("send _ControllerRoot Undo", "frames 1");
+        Near(new Vector3(-1f, 2f, 0f), At(Bone1));
     }
 
     [Fact]
@@ -51,14 +44,14 @@ public class PoseTests : AnatomyScene
 
         Post("DoStateTransition", slide);
         Run("wait 0.5");
-        Assert.InRange(At("Model/Bone1").y, 0.5f, 3.5f);
-        Assert.InRange(At("Model/Bone2").z, 0.5f, 2.5f);
+        Assert.InRange(At(Bone1).y, 0.5f, 3.5f);
+        Assert.InRange(At(Bone2).z, 0.5f, 2.5f);
         Run("wait 0.6");
-        Near(new Vector3(-1f, 4f, 0f), At("Model/Bone1"));
-        Near(new Vector3(1f, 0f, 0f), At("Model/Bone2"));
+        Near(new Vector3(-1f, 4f, 0f), At(Bone1));
+        Near(new Vector3(1f, 0f, 0f), At(Bone2));
 
         Run("frames 1");
         Post("DoStateTransition", new TransitionAnatomyState { doImmediate = true });
-        Near(new Vector3(-1f, 0f, 0f), At("Model/Bone1"));
+        Near(new Vector3(-1f, 0f, 0f), At(Bone1));
     }
 }

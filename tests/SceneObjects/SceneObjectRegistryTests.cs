@@ -11,7 +11,7 @@ public class SceneObjectRegistryTests : AnatomyScene
     public void ObjectsRegisterByAssetAndNameAndTheActiveListShowsThem()
     {
         if (Isolated()) return;
-        Controllers();
+        CAScene();
         Bone("Bone1", -1f);
         Bone("Bone2", 1f, forceActive: false);
         Bone("Bone3", 3f, forceActive: false);
@@ -19,40 +19,40 @@ public class SceneObjectRegistryTests : AnatomyScene
         registry.AddObjectToActiveList("Skull\tBone3");
         Run("frames 2");
 
-        Assert.Same(Find("Model/Bone2"), registry.GetGOByID("Skull\tBone2"));
-        Assert.Equal("Skull\tBone1", Find("Model/Bone1").GetComponent<SceneObject>().myID);
-        Assert.True(Find("Model/Bone1").activeSelf);
-        Assert.False(Find("Model/Bone2").activeSelf);
-        Assert.True(Find("Model/Bone3").activeSelf);
+        Assert.Same(Find(Bone2), registry.GetGOByID("Skull\tBone2"));
+        Assert.Equal("Skull\tBone1", Find(Bone1).GetComponent<SceneObject>().myID);
+        Assert.True(Find(Bone1).activeSelf);
+        Assert.False(Find(Bone2).activeSelf);
+        Assert.True(Find("AnatomyRoot/Skull/Bone3").activeSelf);
 
         // a session's list shows its objects and keeps the others
         var sessionList = new List<string> { "Skull\tBone2" };
         registry.SetActiveObjectList(sessionList);
-        Assert.True(Find("Model/Bone2").activeSelf);
-        Assert.True(Find("Model/Bone1").activeSelf && Find("Model/Bone3").activeSelf);
+        Assert.True(Find(Bone2).activeSelf);
+        Assert.True(Find(Bone1).activeSelf && Find("AnatomyRoot/Skull/Bone3").activeSelf);
         Assert.Equal(new[] { "Skull\tBone2" }, sessionList);
         Assert.Equal(3, registry.GetActiveObjects().Count);
 
-        Find("Model/Bone3").transform.localPosition = new Vector3(3f, 2f, 0f);
+        Find("AnatomyRoot/Skull/Bone3").transform.localPosition = new Vector3(3f, 2f, 0f);
         registry.ClearScene();
         Assert.Empty(registry.GetAllActiveSceneGOs());
-        Assert.Equal(new Vector3(3f, 0f, 0f), Find("Model/Bone3").transform.localPosition);
+        Assert.Equal(new Vector3(3f, 0f, 0f), Find("AnatomyRoot/Skull/Bone3").transform.localPosition);
     }
 
     [Fact]
     public void RemovedObjectsComeBackOnUndoAndTheOthersStay()
     {
         if (Isolated()) return;
-        Controllers();
+        CAScene();
         Bone("Bone1", -1f);
         Bone("Bone2", 1f);
         Bone("Bone3", 3f);
         Run("frames 2");
 
-        registry.RemoveGOsFromScene(new List<GameObject> { Find("Model/Bone1"), Find("Model/Bone2") });
+        registry.RemoveGOsFromScene(new List<GameObject> { Find(Bone1), Find(Bone2) });
         Assert.Equal(new[] { "Skull\tBone3" }, registry.GetActiveObjects());
 
-        Run("send ControllerRoot Undo", "frames 1");
+        Run("send _ControllerRoot Undo", "frames 1");
         Assert.Equal(3, registry.GetActiveObjects().Count);
     }
 
