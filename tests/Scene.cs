@@ -51,6 +51,12 @@ public abstract class SceneTest : PlayerTest
         if (editor) Run("set SimState ObvoRaSimState.isAuthoring true");
     }
 
+    /// <summary>Chooses a tool of the author tool bar (Pan, Orbit, Zoom, Move, Mark, Landmark) by clicking it.</summary>
+    protected void Tool(string name)
+    {
+        Run("send " + Tools + name + " OnClick", "frames 1");
+    }
+
     /// <summary>The product and player settings of the launch scene (once).</summary>
     protected void Settings()
     {

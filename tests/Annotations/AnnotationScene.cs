@@ -1,112 +1,68 @@
-// The scene's part shared by the annotation tests: the objects the Unity editor would place, as host commands.
-using System.Collections.Generic;
+// The CA scene the annotation tests share (notes, callouts, landmarks, labels, tags, tooltips): editor mode, with the
+// scene's note, callout and landmark controllers and prefabs, its focus camera and author tool bar, over the model
+// "Head" a user builds (Skull, a 2x2x2 box at the origin, and Jaw beside it when asked for).
+using UnityEngine;
 
-static class AnnotationScene
+public abstract class AnnotationScene : SceneTest
 {
-    // The settings object, the editor mode (set first, so everything starts in it) and the controller root.
-    public static readonly string[] Start =
-    {
-        "add Settings ProductManager",
-        "set Settings ProductManager.product ObvoRa",
-        "add Settings AdditionalPlayerConfig",
-        "add SimState ObvoRaSimState",
-        "set SimState ObvoRaSimState.isAuthoring true",
-        "new _ControllerRoot",
-        "set _ControllerRoot Transform.tag ControllerRoot",
-        "add _ControllerRoot CASelection",
-    };
+    protected const string Skull = "AnatomyRoot/Head/Skull", Jaw = "AnatomyRoot/Head/Jaw";
+    protected const string SkullID = "Head\tSkull", JawID = "Head\tJaw";
 
-    // The main camera, looking along +z at the origin from 10 units away, turning the mouse into NGUI events.
-    public static readonly string[] Camera =
+    /// <summary>The CA scene in editor mode with Skull ("Skull bone") at the origin and, if asked, Jaw ("Mandible") at
+    /// x = 4, awake and settled: the presenter has made its starting slide and started over on it, and the author tool
+    /// bar has set itself up (Pan).</summary>
+    protected void Scene(bool jaw = false)
     {
-        "new Focus/Camera",
-        "set Focus/Camera Transform.tag MainCamera",
-        "set Focus/Camera Transform.localPosition 0,0,-10",
-        "add Focus/Camera Camera",
-        "add Focus/Camera UICamera",
-        "add Focus/Camera FocusCamera",
-    };
-
-    // The appearance controller (it puts shown objects on the Anatomy layer) and the lesson panel it looks at.
-    public static readonly string[] Appearance =
-    {
-        "add Content ContentInterfaceManager",
-        "add Appearances AppearanceController",
-        "set Appearances AppearanceController.visibleLayerName Anatomy",
-        "set Appearances AppearanceController.hiddenLayerName Hidden",
-    };
-
-    // A landmark pin prefab (head, shaft, collider) and the ghost shown while placing one, on a landmarks controller.
-    public static readonly string[] Landmarks =
-    {
-        "new Pin/Head",
-        "new Pin/Shaft",
-        "add Pin/Head MeshRenderer",
-        "add Pin/Shaft MeshRenderer",
-        "add Pin CapsuleCollider",
-        "add Pin LandmarkAppearance",
-        "set Pin LandmarkAppearance.pinHead #Pin/Head",
-        "set Pin LandmarkAppearance.shaft #Pin/Shaft",
-        "add Pin LandmarkTransition",
-        "add Pin Landmark",
-        "set Pin Landmark.head #Pin/Head",
-        "set Pin Landmark.shaft #Pin/Shaft",
-        "add Pin PostInputNotification",
-        "set Pin PostInputNotification.appendMessageWith OnLandmark",
-        "prefab Pin Landmarks/Pin",
-        "new Ghost",
-        "prefab Ghost Landmarks/Ghost",
-        "add Landmarks LandmarksController",
-        "set Landmarks LandmarksController.pinPrefab #Pin",
-        "set Landmarks LandmarksController.ghostPrefab #Ghost",
-        "add _ControllerRoot SelectedLandmark",
-    };
-
-    // An anatomy object two levels under the anatomy root: a 2x2x2 box at the origin with its label.
-    public static string[] Anatomy(string name, string label)
-    {
-        string path = "Anatomy/Bundle/" + name;
-        return new[]
-        {
-            "new " + path,
-            "add " + path + " MeshRenderer",
-            "add " + path + " BoxCollider",
-            "set " + path + " BoxCollider.size 2,2,2",
-            "add " + path + " SceneObject",
-            "set " + path + " SceneObject.myID " + name,
-            "set " + path + " SceneObject.forceActive true",
-            "add " + path + " PelteTo.Appearance",
-            "add " + path + " Label",
-            "set " + path + " Label.label \"" + label + "\"",
-            "set " + path + " Label.defaultLabel \"" + label + "\"",
-            "add " + path + " Landmarks",
-            "add " + path + " Tags",
-            "add " + path + " PostInputNotificationOnAnatomy",
-        };
+        CAScene();
+        Bone("Skull", 0f, "Head", "Skull bone", size: 2f);
+        if (jaw) Bone("Jaw", 4f, "Head", "Mandible");
+        Run("wait 2");
     }
 
-    // A radio button of the Tools group, clicked on, as the tool bar does ("<name>Toggled" true).
-    public static string[] Tool(string name)
+    /// <summary>The 2-D tooltip layer under the NGUI root (anatomy and landmark tooltips) with its tooltip prefab.</summary>
+    protected void Tooltips2D()
     {
-        string path = "Tools/" + name;
-        return new[]
-        {
-            "new " + path,
-            "set " + path + " Transform.localPosition 100,100,100",
-            "add " + path + " BoxCollider",
-            "add " + path + " UI_RadioButton",
-            "set " + path + " UI_RadioButton.toggleGroupName Tools",
-            "set " + path + " UI_RadioButton.buttonName " + name,
-            "frames 2",
-            "send " + path + " OnClick",
-            "frames 1",
-        };
+        Run("new Prefabs/Tip/Label",
+            "add Prefabs/Tip UIPanel",
+            "add Prefabs/Tip ManageSimpleTooltip",
+            "add Prefabs/Tip/Label UILabel",
+            "prefab Prefabs/Tip Tip2D",
+            "new \"UI Root/Tooltips\"",
+            "add \"UI Root/Tooltips\" AnatomyTooltip_2d",
+            "set \"UI Root/Tooltips\" AnatomyTooltip_2d.tooltip #Prefabs/Tip",
+            "add \"UI Root/Tooltips\" LandmarkTooltip_2d",
+            "set \"UI Root/Tooltips\" LandmarkTooltip_2d.tooltip #Prefabs/Tip",
+            "frames 2");
     }
 
-    public static string[] All(params string[][] parts)
+    /// <summary>The stylus (no device here: it stays where it is put), 5 units in front of the origin.</summary>
+    protected void Stylus()
     {
-        var all = new List<string>();
-        foreach (string[] part in parts) all.AddRange(part);
-        return all.ToArray();
+        Run("new Stylus",
+            "add Stylus zSpaceStylus",
+            "set Stylus zSpaceStylus.enabled false",
+            "set Stylus Transform.position 0,0,-5");
+    }
+
+    /// <summary>The stylus and the 3-D tooltips shown along its ray, set back from the object or on the scene's display
+    /// plane.</summary>
+    protected void Tooltips3D()
+    {
+        Stylus();
+        Run("new Prefabs/Tip3D/Label",
+            "add Prefabs/Tip3D UIPanel",
+            "add Prefabs/Tip3D Manage3DTooltip",
+            "add Prefabs/Tip3D/Label UILabel",
+            "prefab Prefabs/Tip3D Tip3D",
+            "new Tooltips3D",
+            "add Tooltips3D AnatomyTooltop_3d",
+            "set Tooltips3D AnatomyTooltop_3d.tooltip #Prefabs/Tip3D",
+            "set Tooltips3D AnatomyTooltop_3d.displayRoot #DisplayPlane",
+            "set Tooltips3D AnatomyTooltop_3d.setback 0.5",
+            "add Tooltips3D LandmarkTooltip_3d",
+            "set Tooltips3D LandmarkTooltip_3d.tooltip #Prefabs/Tip3D",
+            "set Tooltips3D LandmarkTooltip_3d.displayRoot #DisplayPlane",
+            "set Tooltips3D LandmarkTooltip_3d.setback 0.5",
+            "frames 1");
     }
 }

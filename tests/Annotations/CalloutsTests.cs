@@ -4,55 +4,12 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public class CalloutsTests : PlayerTest
+public class CalloutsTests : AnnotationScene
 {
-    // The scene's part: the callout controller with its prefab and, beside it, the mouse and stylus adders.
-    void Scene()
-    {
-        Run(AnnotationScene.All(AnnotationScene.Start, AnnotationScene.Camera, AnnotationScene.Appearance,
-            AnnotationScene.Anatomy("Skull", "Skull bone")));
-        Run("new Callout/Label/Input/Text",
-            "new Callout/Lead",
-            "add Callout/Label UIPanel",
-            "add Callout/Label/Input UISprite",
-            "add Callout/Label/Input BoxCollider",
-            "add Callout/Label/Input/Text UILabel",
-            "add Callout/Label/Input UIInput",
-            "new Callout/Label/Input/Highlight",
-            "add Callout/Label/Input/Highlight UISprite",
-            "add Callout/Label/Input UIButton",
-            "set Callout/Label/Input UIButton.tweenTarget #Callout/Label/Input/Highlight",
-            "add Callout/Label/Input Callout_HandleSelection",
-            "set Callout/Label/Input Callout_HandleSelection.myButton #Callout/Label/Input:UIButton",
-            "set Callout/Label/Input Callout_HandleSelection.myInput #Callout/Label/Input:UIInput",
-            "add Callout/Label DragCallout_Mouse",
-            "set Callout/Label DragCallout_Mouse.myBackground #Callout/Label/Input",
-            "add Callout/Lead MeshRenderer",
-            "add Callout/Lead MegaShapeLine",
-            "add Callout/Lead Callout_Updateleader",
-            "set Callout/Lead Callout_Updateleader.reference #Callout/Label/Input:UISprite",
-            "add Callout Callout",
-            "set Callout Callout.myInput #Callout/Label/Input:UIInput",
-            "set Callout Callout.myBackground #Callout/Label/Input:UISprite",
-            "set Callout Callout.myLead #Callout/Lead",
-            "set Callout Callout.labelPanel #Callout/Label",
-            "add Callout CalloutTransition",
-            "set Callout CalloutTransition.myPanel #Callout/Label:UIPanel",
-            "set Callout CalloutTransition.myLine #Callout/Lead:MegaShapeLine",
-            "add Callout Callout_Scale",
-            "prefab Callout Callouts/Callout",
-            "add Callouts CalloutController",
-            "set Callouts CalloutController.calloutPrefab #Callout",
-            "add Callouts Callout_AddWithMouse",
-            "add Callouts Callout_AddWithStylus",
-            "add Callouts Selectcallout",
-            "frames 2");
-    }
-
     static CalloutData Data(string text)
     {
         var data = new CalloutData();
-        data.parentObjectID = "Skull";
+        data.parentObjectID = SkullID;
         data.text = text;
         data.rootPosition = new Vector3(0, 0, -1);
         data.rootRotation = Quaternion.identity;
@@ -61,14 +18,9 @@ public class CalloutsTests : PlayerTest
         return data;
     }
 
-    static void Post(string name, object data)
-    {
-        NotificationCenter.DefaultCenter().PostNotification(null, name, data);
-    }
-
     static List<Callout> Callouts()
     {
-        return new List<Callout>(Find("Anatomy/Bundle/Skull").GetComponentsInChildren<Callout>());
+        return new List<Callout>(Find(Skull).GetComponentsInChildren<Callout>());
     }
 
     [Fact]
@@ -87,7 +39,7 @@ public class CalloutsTests : PlayerTest
         Assert.Equal(1f, callout.GetComponent<CalloutTransition>().myPanel.alpha);
         MegaSpline leader = callout.myLead.GetComponent<MegaShapeLine>().splines[0];
         Assert.True(leader.length > 1f);
-        Assert.True(Vector3.Angle(new Vector3(-1, -1, 10.5f), callout.labelPanel.transform.forward) < 1f);
+        Assert.True(Vector3.Angle(new Vector3(-1, -1, 5.5f), callout.labelPanel.transform.forward) < 1f);
     }
 
     [Fact]
@@ -95,7 +47,7 @@ public class CalloutsTests : PlayerTest
     {
         if (Isolated()) return;
         Scene();
-        Run(AnnotationScene.Tool("Mark"));
+        Tool("Mark");
 
         Run("mouse 960 540", "frames 2", "mouse 960 540 0 down", "frames 3");
         Callout callout = Assert.Single(Callouts());
@@ -160,18 +112,15 @@ public class CalloutsTests : PlayerTest
         if (Isolated()) return;
         Scene();
         CalloutData onJaw = Data("Jaw");
-        onJaw.parentObjectID = "Jaw";
+        onJaw.parentObjectID = JawID;
         Post("MakeCallout", onJaw);
         Run("frames 2");
         Assert.Empty(Object.FindObjectsOfType<Callout>());
 
-        Run("new Anatomy/Bundle/Jaw",
-            "add Anatomy/Bundle/Jaw SceneObject",
-            "set Anatomy/Bundle/Jaw SceneObject.myID Jaw",
-            "set Anatomy/Bundle/Jaw SceneObject.forceActive true",
-            "wait 0.5");
+        Bone("Jaw", 4f, "Head", "Mandible");
+        Run("wait 0.5");
         Callout made = Assert.Single(Object.FindObjectsOfType<Callout>());
-        Assert.Equal(Find("Anatomy/Bundle/Jaw").transform, made.transform.parent);
+        Assert.Equal(Find(Jaw).transform, made.transform.parent);
 
         CalloutData first = Data("Same");
         Post("MakeCallout", first);
@@ -255,13 +204,13 @@ public class CalloutsTests : PlayerTest
         string at = (int)screen.x + " " + (int)screen.y;
 
         Run("mouse " + at, "frames 2", "mouse " + at + " 0 down", "frames 2",
-            "mouse " + ((int)screen.x - 100) + " " + (int)screen.y, "frames 3",
-            "mouse " + ((int)screen.x - 100) + " " + (int)screen.y + " 0 up", "frames 2");
+            "mouse " + ((int)screen.x - 500) + " " + (int)screen.y, "frames 3",
+            "mouse " + ((int)screen.x - 500) + " " + (int)screen.y + " 0 up", "frames 2");
         Vector3 dragged = callout.labelPosition_world;
         Assert.True(dragged.x < start.x - 0.25f, dragged.ToString());
         Assert.Equal(start.z, dragged.z, 2);
 
-        Run("send Anatomy/Bundle/Skull/Callout(Clone)/Label/Input OnScroll 5", "frames 1");
+        Run("send " + Skull + "/Callout(Clone)/Label/Input OnScroll 5", "frames 1");
         Assert.True(callout.labelPosition_world.z < dragged.z, callout.labelPosition_world.ToString());
 
         Run("send _ControllerRoot Undo", "frames 1");
@@ -273,11 +222,11 @@ public class CalloutsTests : PlayerTest
     {
         if (Isolated()) return;
         Scene();
-        Run(AnnotationScene.Tool("Mark"));
+        Tool("Mark");
         Run("mouse 960 540", "frames 2", "mouse 960 540 0 down", "frames 2", "mouse 960 540 0 up", "wait 0.5");
         Assert.Single(Callouts());
 
-        GameObject skull = Find("Anatomy/Bundle/Skull");
+        GameObject skull = Find(Skull);
         CASelection.use.Set(skull, CASelection.SelectionType.anatomy);
         Run("mouse 1200 540", "frames 2", "mouse 1200 540 0 down", "frames 2", "mouse 1200 540 0 up", "wait 0.5");
 
@@ -291,15 +240,12 @@ public class CalloutsTests : PlayerTest
     {
         if (Isolated()) return;
         Scene();
-        Run("new Stylus",
-            "add Stylus zSpaceStylus",
-            "set Stylus zSpaceStylus.enabled false",
-            "set Stylus Transform.position 0,0,-5");
-        Run(AnnotationScene.Tool("Mark"));
+        Stylus();
+        Tool("Mark");
         Run("mouse 960 540", "wait 0.5");
 
-        Run("set Focus/Camera UICamera.currentTouchID 10", "send Anatomy/Bundle/Skull OnPress true");
-        Run("set Focus/Camera UICamera.currentTouchID 10", "send Anatomy/Bundle/Skull OnPress false", "wait 0.5");
+        Run("set " + Cam + " UICamera.currentTouchID 10", "send " + Skull + " OnPress true");
+        Run("set " + Cam + " UICamera.currentTouchID 10", "send " + Skull + " OnPress false", "wait 0.5");
 
         Callout callout = Assert.Single(Callouts());
         Assert.Equal("Skull bone", callout.text);

@@ -4,41 +4,19 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public class LabelsTests : PlayerTest
+public class LabelsTests : AnnotationScene
 {
-    // The scene's part: the controller root and two labelled anatomy objects, "Skull" and "Jaw".
-    void Scene()
-    {
-        Run("add Settings ProductManager",
-            "set Settings ProductManager.product ObvoRa",
-            "add Settings AdditionalPlayerConfig",
-            "new _ControllerRoot",
-            "set _ControllerRoot Transform.tag ControllerRoot");
-        foreach (string name in new[] { "Skull", "Jaw" })
-        {
-            string path = "Anatomy/Bundle/" + name;
-            Run("new " + path,
-                "add " + path + " SceneObject",
-                "set " + path + " SceneObject.myID " + name,
-                "set " + path + " SceneObject.forceActive true",
-                "add " + path + " Label",
-                "set " + path + " Label.label " + name,
-                "set " + path + " Label.defaultLabel " + name);
-        }
-        Run("frames 2");
-    }
-
     string LabelOf(string name)
     {
-        return Get<Label>("Anatomy/Bundle/" + name).label;
+        return Get<Label>("AnatomyRoot/Head/" + name).label;
     }
 
     [Fact]
     public void EditingLabelsRenamesTheObjectsWithOneUndoPerEditingRun()
     {
         if (Isolated()) return;
-        Scene();
-        var both = new List<GameObject> { Find("Anatomy/Bundle/Skull"), Find("Anatomy/Bundle/Jaw") };
+        Scene(true);
+        var both = new List<GameObject> { Find(Skull), Find(Jaw) };
         int undos = UndoManager.use.undoCount;
 
         LabelController.Instance.EditLabel(both, "B");
@@ -46,7 +24,7 @@ public class LabelsTests : PlayerTest
         Assert.Equal("Bones", LabelOf("Skull"));
         Assert.Equal("Bones", LabelOf("Jaw"));
         Assert.Equal(undos + 1, UndoManager.use.undoCount);
-        Assert.False(Get<Label>("Anatomy/Bundle/Jaw").isDefault);
+        Assert.False(Get<Label>(Jaw).isDefault);
 
         LabelController.Instance.ResetUndoCheck();
         LabelController.Instance.EditLabel(new List<GameObject> { both[1] }, "Mandible");
@@ -56,31 +34,31 @@ public class LabelsTests : PlayerTest
         Run("send _ControllerRoot Undo");
         Assert.Equal("Bones", LabelOf("Jaw"));
         Run("send _ControllerRoot Undo");
-        Assert.Equal("Skull", LabelOf("Skull"));
-        Assert.Equal("Jaw", LabelOf("Jaw"));
-        Assert.True(Get<Label>("Anatomy/Bundle/Jaw").isDefault);
+        Assert.Equal("Skull bone", LabelOf("Skull"));
+        Assert.Equal("Mandible", LabelOf("Jaw"));
+        Assert.True(Get<Label>(Jaw).isDefault);
     }
 
     [Fact]
     public void GoingToASlideSetsItsLabelsResetsTheOthersAndHidesLabelsWhenTheSlideSaysSo()
     {
         if (Isolated()) return;
-        Scene();
-        LabelController.Instance.EditLabel(new List<GameObject> { Find("Anatomy/Bundle/Jaw") }, "Mandible");
-        Run("add Slides/One PresenterSlide", "add Slides/One PresenterSlide_ScoreKeeper");
-        var slide = Get<PresenterSlide>("Slides/One");
+        Scene(true);
+        LabelController.Instance.EditLabel(new List<GameObject> { Find(Jaw) }, "Lower jaw");
+        // the presenter's starting slide, its card in the slide strip
+        var slide = Get<PresenterSlide>("UI Root/Slides/Slide(Clone)");
         slide.myState = new AnatomyState();
-        slide.myState.labels.Add(new LabelData("Skull", "Cranium", "Skull"));
+        slide.myState.labels.Add(new LabelData(SkullID, "Cranium", "Skull bone"));
         slide.labelsAreEnabled = false;
         Run("frames 2");
         Assert.True(LabelController.Instance.allowLabels);
 
         UICamera.currentTouchID = -1;
-        Run("send Slides/One OnClick", "frames 2");
+        Run("send \"UI Root/Slides/Slide(Clone)\" OnClick", "frames 2");
 
         Assert.Equal("Cranium", LabelOf("Skull"));
-        Assert.Equal("Jaw", LabelOf("Jaw"));
+        Assert.Equal("Mandible", LabelOf("Jaw"));
         Assert.False(LabelController.Instance.allowLabels);
-        Assert.Contains(LabelController.Instance.GetAllNonDefaultLabels(), l => l.objectID == "Skull" && l.label == "Cranium");
+        Assert.Contains(LabelController.Instance.GetAllNonDefaultLabels(), l => l.objectID == SkullID && l.label == "Cranium");
     }
 }

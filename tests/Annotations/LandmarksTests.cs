@@ -4,18 +4,11 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public class LandmarksTests : PlayerTest
+public class LandmarksTests : AnnotationScene
 {
-    void Scene()
-    {
-        Run(AnnotationScene.All(AnnotationScene.Start, AnnotationScene.Camera, AnnotationScene.Appearance,
-            AnnotationScene.Landmarks, AnnotationScene.Anatomy("Skull", "Skull bone")));
-        Run("frames 2");
-    }
-
     static List<Landmark> Pins()
     {
-        return new List<Landmark>(Find("Anatomy/Bundle/Skull").GetComponentsInChildren<Landmark>());
+        return new List<Landmark>(Find(Skull).GetComponentsInChildren<Landmark>());
     }
 
     [Fact]
@@ -23,7 +16,7 @@ public class LandmarksTests : PlayerTest
     {
         if (Isolated()) return;
         Scene();
-        Run(AnnotationScene.Tool("Landmark"));
+        Tool("Landmark");
 
         Run("mouse 960 540", "frames 2", "mouse 960 540 0 down", "frames 2");
         GameObject ghost = GameObject.Find("Ghost(Clone)");
@@ -50,17 +43,12 @@ public class LandmarksTests : PlayerTest
     static LandmarkData Data(int frame, string label, Color color)
     {
         var data = new LandmarkData();
-        data.parentObjectID = "Skull";
+        data.parentObjectID = SkullID;
         data.frame = frame;
         data.label = label;
         data.color = color;
         data.localPosition = new Vector3(frame * 0.3f, 1, -1);
         return data;
-    }
-
-    static void Post(string name, object data)
-    {
-        NotificationCenter.DefaultCenter().PostNotification(null, name, data);
     }
 
     static Landmark Pin(int frame)
@@ -86,7 +74,7 @@ public class LandmarksTests : PlayerTest
         Assert.Equal(Color.white, Pin(1).head.GetComponent<Renderer>().material.GetColor("_SpecColor"));
         Assert.Equal(0.9f, Pin(1).shaft.GetComponent<Renderer>().material.GetFloat("_Shininess"));
 
-        Run("send Anatomy/Bundle/Skull/Pin(Clone) OnClick", "frames 2");
+        Run("send " + Skull + "/Pin(Clone) OnClick", "frames 2");
         Assert.Equal(CASelection.SelectionType.landmark, CASelection.use.selectionType);
         Landmark selected = (Landmark)CASelection.use.selection[0].GetComponent<Landmark>();
         Landmark other = selected.frame == 1 ? Pin(2) : Pin(1);
@@ -117,7 +105,7 @@ public class LandmarksTests : PlayerTest
     {
         if (Isolated()) return;
         Scene();
-        GameObject skull = Find("Anatomy/Bundle/Skull");
+        GameObject skull = Find(Skull);
         Post("RestoreLandmarks", new List<LandmarkData> { Data(1, "Nasion", Color.red), Data(2, "Bregma", Color.blue) });
         Run("wait 1.2");
         var one = new List<GameObject> { Pin(1).gameObject };

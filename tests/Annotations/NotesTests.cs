@@ -4,33 +4,8 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public class NotesTests : PlayerTest
+public class NotesTests : AnnotationScene
 {
-    // The scene's part: the controller root, the note controller with its note prefab, and the note root.
-    void Scene()
-    {
-        Run("new _ControllerRoot",
-            "set _ControllerRoot Transform.tag ControllerRoot",
-            "new \"UI Root/NoteRoot\"",
-            "set \"UI Root/NoteRoot\" Transform.tag NoteRoot",
-            "new Note/Background",
-            "new Note/Input",
-            "add Note UIPanel",
-            "add Note/Background UISprite",
-            "add Note/Input BoxCollider",
-            "add Note/Input UILabel",
-            "add Note/Input UIInput",
-            "add Note/Input UI_ExpandTextUntil",
-            "add Note NoteTransition",
-            "add Note Note",
-            "set Note Note.myBackground #Note/Background:UISprite",
-            "set Note Note.textClamper #Note/Input:UI_ExpandTextUntil",
-            "prefab Note Notes/Note",
-            "add Notes NoteController",
-            "set Notes NoteController.notePrefab #Note",
-            "frames 2");
-    }
-
     static NoteData Data(string text)
     {
         var data = new NoteData();
@@ -40,11 +15,6 @@ public class NotesTests : PlayerTest
         data.fontSize = 24;
         data.backgroundColor = new Color(1, 1, 0, 0.5f);
         return data;
-    }
-
-    static void Post(string name, object data)
-    {
-        NotificationCenter.DefaultCenter().PostNotification(null, name, data);
     }
 
     static List<Note> Notes()
@@ -202,7 +172,9 @@ public class NotesTests : PlayerTest
         Note empty = Notes().Find(n => n.text == "");
 
         UICamera.selectedObject = kept.GetComponentInChildren<UIInput>().gameObject;
+        Run("frames 1");
         UICamera.selectedObject = empty.GetComponentInChildren<UIInput>().gameObject;
+        Run("frames 1");
         UICamera.selectedObject = null;
         Run("wait 1");
 
@@ -215,7 +187,6 @@ public class NotesTests : PlayerTest
     {
         if (Isolated()) return;
         Scene();
-        Run("add SimState ObvoRaSimState", "set SimState ObvoRaSimState.isAuthoring true", "add _ControllerRoot CASelection");
         Post("MakeNote", Data(""));
         Run("frames 2");
         Note note = Notes()[0];

@@ -4,27 +4,19 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public class TagsTests : PlayerTest
+public class TagsTests : AnnotationScene
 {
-    // The scene's part: two tagged anatomy objects, "Skull" and "Jaw".
-    void Scene()
-    {
-        Run(AnnotationScene.All(AnnotationScene.Start, AnnotationScene.Appearance,
-            AnnotationScene.Anatomy("Skull", "Skull bone"), AnnotationScene.Anatomy("Jaw", "Mandible")));
-        Run("frames 2");
-    }
-
     List<string> TagsOf(string name)
     {
-        return Get<Tags>("Anatomy/Bundle/" + name).myTags;
+        return Get<Tags>("AnatomyRoot/Head/" + name).myTags;
     }
 
     [Fact]
     public void AGroupMadeFromTheSelectionIsRenamedRecolouredClearedAndEachStepUndone()
     {
         if (Isolated()) return;
-        Scene();
-        var both = new List<GameObject> { Find("Anatomy/Bundle/Skull"), Find("Anatomy/Bundle/Jaw") };
+        Scene(true);
+        var both = new List<GameObject> { Find(Skull), Find(Jaw) };
 
         string group = TagsController.Instance.MakeNewGroup();
         TagsController.Instance.AddTagToGOs(group, both);
@@ -54,13 +46,13 @@ public class TagsTests : PlayerTest
     public void MembersAreAddedRemovedAndQueriedAndADeletedGroupComesBackOnUndo()
     {
         if (Isolated()) return;
-        Scene();
-        GameObject skull = Find("Anatomy/Bundle/Skull"), jaw = Find("Anatomy/Bundle/Jaw");
+        Scene(true);
+        GameObject skull = Find(Skull), jaw = Find(Jaw);
         TagsController.Instance.AddTagToGOs("Head", new List<GameObject> { skull, jaw });
         TagsController.Instance.AddTagToGOs("Cranium", new List<GameObject> { skull });
 
-        Assert.Equal(new List<string> { "Head", "Cranium" }, TagsController.Instance.GetTagsByID("Skull"));
-        Assert.Equal(new List<string> { "Skull", "Jaw" }, TagsController.Instance.GetTaggedObjectsIDs("Head"));
+        Assert.Equal(new List<string> { "Head", "Cranium" }, TagsController.Instance.GetTagsByID(SkullID));
+        Assert.Equal(new List<string> { SkullID, JawID }, TagsController.Instance.GetTaggedObjectsIDs("Head"));
         List<TagData> common = TagsController.Instance.GetTagsFor(new List<GameObject> { skull, jaw });
         Assert.Equal("Head", Assert.Single(common).tagName);
 
@@ -78,8 +70,8 @@ public class TagsTests : PlayerTest
     public void TheTagPopupListsTheTagsOfTheSelection()
     {
         if (Isolated()) return;
-        Scene();
-        GameObject skull = Find("Anatomy/Bundle/Skull");
+        Scene(true);
+        GameObject skull = Find(Skull);
         TagsController.Instance.AddTagToGOs("Head", new List<GameObject> { skull });
         TagsController.Instance.AddTagToGOs("Cranium", new List<GameObject> { skull });
         CASelection.use.Set(skull, CASelection.SelectionType.anatomy);

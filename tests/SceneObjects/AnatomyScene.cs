@@ -22,10 +22,4 @@ public abstract class AnatomyScene : SceneTest
     {
         Run("wait 3");
     }
-
-    /// <summary>Chooses a tool of the author tool bar (Pan, Orbit, Zoom, Move, Mark, Landmark) by clicking it.</summary>
-    protected void Tool(string name)
-    {
-        Run("send " + Tools + name + " OnClick", "frames 1");
-    }
 }
