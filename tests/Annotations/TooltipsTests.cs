@@ -17,7 +17,6 @@ public class TooltipsTests : AnnotationScene
     {
         if (Isolated()) return;
         Scene();
-        Tooltips2D();
 
         Run("mouse 960 540", "wait 1.5");
         Assert.Equal(new List<string> { "Skull bone" }, Shown("UI Root/Tooltips"));
@@ -41,7 +40,6 @@ public class TooltipsTests : AnnotationScene
     {
         if (Isolated()) return;
         Scene();
-        Tooltips2D();
         var data = new LandmarkData { parentObjectID = SkullID, frame = 1, label = "Nasion" };
         NotificationCenter.DefaultCenter().PostNotification(null, "RestoreLandmarks", new List<LandmarkData> { data });
         Run("wait 1");
@@ -57,8 +55,7 @@ public class TooltipsTests : AnnotationScene
     {
         if (Isolated()) return;
         Scene();
-        Tooltips2D();
-        Tooltips3D();
+        Stylus();
 
         Run("mouse 960 540", "wait 1.5", "mouse 1900 1000", "frames 2");
         Assert.Empty(Shown("Stylus"));
