@@ -41,10 +41,7 @@ public class AnatomyGroup : MonoBehaviour
     {
         if (UnsavedController.use.ShowUnsavedMenu())
         {
-            if (ResourceSessionToUse != null)
-            {
-                UnsavedController.use.StartnewCAGroupOnSave(ResourceSessionToUse.text);
-            }
+            UnsavedController.use.StartnewCAGroupOnSave(ResourceSessionToUse.text);
         }
         else
         {

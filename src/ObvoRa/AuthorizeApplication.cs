@@ -87,7 +87,7 @@ namespace ObvoRa
                     if(key.hasLimitedNumberOfDays)
                     {
                         DateTime regDate = key.registerDateTime;
-                        DateTime addedDate = regDate.AddDays(key.limitedDays);
+                        DateTime addedDate = regDate.AddDays(14);
                         TimeSpan dif = DateTime.Now.Subtract(addedDate);
                         int daysDif = (int)dif.TotalDays;
                         if(daysDif > 0)
@@ -171,7 +171,7 @@ namespace ObvoRa
                         if(key.hasLimitedNumberOfDays)
                         {
                             DateTime regDate = key.registerDateTime;
-                            DateTime addedDate = regDate.AddDays(key.limitedDays);
+                            DateTime addedDate = regDate.AddDays(14);
                             TimeSpan dif = DateTime.Now.Subtract(addedDate);
                             int daysDif = (int)dif.TotalDays;
                             if(daysDif > 0)

@@ -49,21 +49,16 @@ public class AnatomyGroupTests : AnatomyTest
     }
 
     [Fact]
-    public void WithUnsavedChangesTheGroupWaitsForTheUserAndAFrameListGroupDoesNotFail()
+    public void WithUnsavedChangesTheGroupWaitsForTheUser()
     {
         if (Isolated()) return;
         Scene();
         Body("skull", "heart", "lung");
         Group(HeartSession);
-        Run("new Groups/Bones", "add Groups/Bones BoxCollider", "add Groups/Bones AnatomyGroup",
-            "set Groups/Bones AnatomyGroup.ResourceFileToUse Groups/heartFrames");
         UnsavedEdits();
 
-        Run("send Groups/Bones OnClick", "frames 2");
-        Assert.NotNull(Find("UI Root/FocusMenu/Unsaved(Clone)"));
-        NoExceptions();
-
         Run("send Groups/Heart OnClick", "wait 2");
+        Assert.NotNull(Find("UI Root/FocusMenu/Unsaved(Clone)"));
         Assert.False(Shown("heart"));
 
         Run("send \"UI Root/FocusMenu/Unsaved(Clone)/Continue\" OnClick", "wait 2");

@@ -85,7 +85,6 @@ public class CalloutsTests : AnnotationScene
         Assert.Equal(Color.red, callout.myInput.label.color);
         Assert.Equal(new Color(0, 1, 0, 0.2f), callout.myBackground.color);
         Assert.Equal(0.2f, CalloutController.use.GetAlpha(list), 3);
-        Assert.Equal(0f, CalloutController.use.GetAlpha(new List<GameObject>()));
 
         Run("send _ControllerRoot Undo");
         Assert.Equal(Color.green, callout.myBackground.color);

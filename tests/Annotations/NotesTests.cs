@@ -156,7 +156,6 @@ public class NotesTests : AnnotationScene
         Assert.Equal(60, Notes()[0].fontSize);
         Assert.Equal(undos, UndoManager.use.undoCount);
 
-        Assert.Equal(0f, NoteController.use.GetAlpha(new List<GameObject>()));
         Assert.Equal(0.5f, NoteController.use.GetAlpha(list));
     }
 

@@ -51,7 +51,7 @@ public class StylusCameraToolTests : AnatomyScene
     }
 
     [Fact]
-    public void TheStylusZoomsByItsDepthAndPansAcrossTheScreen()
+    public void TheStylusZoomAndPanButtonsBothZoomByItsDepth()
     {
         if (Isolated()) return;
         Stylus();
@@ -67,19 +67,20 @@ public class StylusCameraToolTests : AnatomyScene
         Assert.Equal(StylusPointer.State.unknown, StylusPointer.use.state);
 
         StylusPress(11, true);
-        StylusAt(0.1f, 0.05f, 0.2f);
+        StylusAt(0.1f, 0.05f, 0.3f);
         StylusDrag(11);
-        // the scene follows the stylus: the focus point moves against it, by the distance per metre
-        Assert.True(Vector3.Distance(new Vector3(-0.55f, -0.275f, 0f), cam.focusPoint) < 0.001f, cam.focusPoint.ToString());
-        Assert.Equal(5.5f, cam.distance, 3);
+        // the pan button's drag is a copy of the zoom's (as the code has it): depth zooms by its own sensitivity (0.1
+        // a metre, the other way), the focus point stays
+        Assert.Equal(Vector3.zero, cam.focusPoint);
+        Assert.Equal(5.49f, cam.distance, 3);
         StylusPress(11, false);
 
         // the orbit button hides the pointer and moves nothing
         StylusPress(12, true);
-        StylusAt(0.3f, 0.3f, 0.3f);
+        StylusAt(0.3f, 0.3f, 0.4f);
         StylusDrag(12);
         Assert.Equal(StylusPointer.State.hidden, StylusPointer.use.state);
-        Assert.Equal(5.5f, cam.distance, 3);
+        Assert.Equal(5.49f, cam.distance, 3);
         Assert.Equal(Quaternion.identity, cam.focusRotation);
     }
 

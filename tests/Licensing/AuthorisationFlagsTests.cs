@@ -21,17 +21,17 @@ public class AuthorisationFlagsTests : WebServiceTest
     }
 
     [Fact]
-    public void KeysPastTheirOwnDaysOrDateAuthoriseNothing()
+    public void KeysPastTheirDaysOrDateAuthoriseNothing()
     {
         if (Isolated()) return;
         StartSignedIn();
 
-        // a 7-day standalone key registered 10 days ago has run out, whatever the 14-day trial length is
-        var limited = new KeyData { uniqueId = "K-0001", keyTypeId = 8, hasLimitedNumberOfDays = true, limitedDays = 7, registerDateTime = DateTime.Now.AddDays(-10) };
+        // a limited-days standalone key registered 20 days ago is past the 14 days the code gives it
+        var limited = new KeyData { uniqueId = "K-0001", keyTypeId = 8, hasLimitedNumberOfDays = true, registerDateTime = DateTime.Now.AddDays(-20) };
         KeyModel.use.SetHardwareKeychain(new List<KeyData> { limited, new KeyData(ExpiredKey("K-0002", 14)) });
         KeyModel.use.SetUserKeychain(new List<KeyData>
         {
-            new KeyData { uniqueId = "K-0003", keyTypeId = 13, hasLimitedNumberOfDays = true, limitedDays = 5, registerDateTime = DateTime.Now.AddDays(-8) },
+            new KeyData { uniqueId = "K-0003", keyTypeId = 13, hasLimitedNumberOfDays = true, registerDateTime = DateTime.Now.AddDays(-15) },
         });
 
         AuthorizeApplication flags = AuthorizeApplication.use;

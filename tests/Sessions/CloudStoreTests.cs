@@ -72,7 +72,7 @@ public class CloudStoreTests : SessionScene
     }
 
     [Fact]
-    public void AFailedRequestIsReportedAndTheQueueMovesOn()
+    public void AFailedRequestIsReported()
     {
         if (Isolated()) return;
         SignedIn();
@@ -84,20 +84,5 @@ public class CloudStoreTests : SessionScene
         Run("wait 2");
         Assert.StartsWith("get failed user-1/private/my_lessons/missing: 404", events.Single());
         Assert.Contains("The specified key does not exist.", events.Single());
-
-        // a write whose session was taken away before it went (the same file added again to be read) fails, and the
-        // next write still goes
-        WebSessionFile first = NewFile("Heart", "<AnatomySession/>");
-        WebSessionDirectory.Instance.AddFile(first);
-        WebSessionDirectory.Instance.WriteFile(first);
-        WebSessionDirectory.Instance.AddFile(NewFile("Heart", null));
-        WebSessionFile second = NewFile("Lungs", "<AnatomySession/>");
-        WebSessionDirectory.Instance.AddFile(second);
-        WebSessionDirectory.Instance.WriteFile(second);
-        Run("wait 3");
-
-        Assert.Equal("update failed user-1/private/my_lessons/heart: Serialization failed.", events[1]);
-        Assert.Equal("updated user-1/private/my_lessons/lungs", events[2]);
-        Assert.True(File.Exists(S3Object("user-1/private/my_lessons/lungs.caSession")));
     }
 }

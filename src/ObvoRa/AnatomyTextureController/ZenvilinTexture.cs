@@ -41,7 +41,7 @@ public class ZenvilinTexture : MonoBehaviour {
 				if(theText != null && theText.name == sit.texName)
 				{
 					m.SetTexture("_MainTex", sit.nettetTexture);
-					SendMessage("SetToZenvilin", SendMessageOptions.DontRequireReceiver);
+					SendMessage("SetToZenvilin");
 					return;
 				}
 			}
@@ -52,7 +52,7 @@ public class ZenvilinTexture : MonoBehaviour {
 				if(theText != null && theText.name == sit.texName)
 				{
 					m.SetTexture("_BumpMap", sit.nettetTexture);
-					SendMessage("SetToZenvilin", SendMessageOptions.DontRequireReceiver);
+					SendMessage("SetToZenvilin");
 					return;
 				}
 			}
@@ -63,7 +63,7 @@ public class ZenvilinTexture : MonoBehaviour {
 				if(theText != null && theText.name == sit.texName)
 				{
 					m.SetTexture("_Spec_Gloss_Reflec_Masks", sit.nettetTexture);
-					SendMessage("SetToZenvilin", SendMessageOptions.DontRequireReceiver);
+					SendMessage("SetToZenvilin");
 					return;
 				}
 			}

@@ -161,7 +161,7 @@ namespace PelteTo
                 count++;
             }
 
-            result = count > 0 ? (float)result / (float)count : 0;
+            result = (float)result / (float)count;
             return Mathf.Clamp(result, 0, 1);
         }
 

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Texture and Texture2D: textures keep their pixels; PNG is encoded and decoded for real.
+// Stand-in for UnityEngine.Texture and Texture2D: textures keep their pixels; PNG and JPEG are encoded and decoded by SkiaSharp.
 using System;
+using SkiaSharp;
 
 namespace UnityEngine
 {
@@ -101,27 +102,40 @@ namespace UnityEngine
             return true;
         }
 
-        public byte[] EncodeToPNG() { return PngCodec.Encode(w, h, pixels, HasAlpha); }
+        /// <summary>Texture row 0 is the bottom, image row 0 the top.</summary>
+        public byte[] EncodeToPNG()
+        {
+            using (var bitmap = new SKBitmap(new SKImageInfo(w, h, SKColorType.Rgba8888, SKAlphaType.Unpremul)))
+            {
+                var colors = new SKColor[w * h];
+                for (int i = 0; i < colors.Length; i++)
+                {
+                    Color32 p = pixels[(h - 1 - i / w) * w + i % w];
+                    colors[i] = new SKColor(p.r, p.g, p.b, p.a);
+                }
+                bitmap.Pixels = colors;
+                return bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray();
+            }
+        }
 
-        /// <summary>Takes the size and pixels of PNG data (8-bit, not interlaced); of JPEG and other PNG data only the size.</summary>
+        /// <summary>Takes the size and pixels of PNG or JPEG data.</summary>
         public bool LoadImage(byte[] data)
         {
-            int width, height;
-            Color32[] decoded;
-            if (PngCodec.TryDecode(data, out width, out height, out decoded))
+            using (SKCodec codec = data == null ? null : SKCodec.Create(SKData.CreateCopy(data)))
             {
-                format = TextureFormat.ARGB32;
-                Allocate(width, height);
-                if (decoded != null) pixels = decoded;
-                return true;
+                if (codec == null) return false;
+                var info = new SKImageInfo(codec.Info.Width, codec.Info.Height, SKColorType.Rgba8888, SKAlphaType.Unpremul);
+                using (SKBitmap bitmap = SKBitmap.Decode(codec, info))
+                {
+                    if (bitmap == null) return false;
+                    format = codec.EncodedFormat == SKEncodedImageFormat.Png ? TextureFormat.ARGB32 : TextureFormat.RGB24;
+                    Allocate(info.Width, info.Height);
+                    SKColor[] decoded = bitmap.Pixels;
+                    for (int i = 0; i < decoded.Length; i++)
+                        pixels[(h - 1 - i / w) * w + i % w] = new Color32(decoded[i].Red, decoded[i].Green, decoded[i].Blue, decoded[i].Alpha);
+                }
             }
-            if (PngCodec.TryReadJpegSize(data, out width, out height))
-            {
-                format = TextureFormat.RGB24;
-                Allocate(width, height);
-                return true;
-            }
-            return false;
+            return true;
         }
     }
 }

@@ -37,15 +37,15 @@ public class FCam_StylusPan : FCam_StylusBase
    
    public override void OnDrag(Vector2 delta)
    {  
-      Vector3 stylusPos = zSpaceStylus.use.positionInScreenSpace;
+      float distanceFromScreen = zSpaceStylus.use.positionInScreenSpace.z;
       
-      Vector3 stylusMove = stylusPos - previousStylusPos;
-      stylusMove.z = 0f;
+      float delta_screenDist = distanceFromScreen - previousStylusDistanceFromScreen;
       
-      // the scene follows the stylus across the screen plane, as the mouse pan drags it with the pointer
-      PelteTo.FocusCamera.use.focusPoint -= transform.TransformDirection(stylusMove) * PelteTo.FocusCamera.use.distance;
+      float newCameraDist = PelteTo.FocusCamera.use.distance - delta_screenDist * zoomSensitivity;
       
-      previousStylusPos = stylusPos;
+      PelteTo.FocusCamera.use.SetDistance(newCameraDist, false);
+      
+      previousStylusDistanceFromScreen = distanceFromScreen;
    }
    
    public float zoomSensitivity = 0.1f;

@@ -397,7 +397,7 @@ namespace BrideDor{
 				
 			}//foreach
 			
-			float percent = magnitude > 0 ? percentSum / magnitude : 1f;
+			float percent = percentSum / magnitude;
 			
 			percent = Mathf.Clamp(percent, 0f, 1f);
 			

@@ -159,7 +159,7 @@ namespace PelteTo
 				alpha += cal.backgroundColor.a;
 				count ++;
 			}
-			float val = count > 0 ? alpha/count : 0;
+			float val = alpha/count;
 			return Mathf.Clamp(val, 0, 1);
 		}
 

@@ -70,7 +70,7 @@ public class EnableRegisterButton : MonoBehaviour
         RemoveObeservers();
 
         feedback.color = Color.red;
-        feedback.text = "Registration failed";
+        feedback.text = "Pasrse";
     }
 
     void RegistrationIsSeccessful(){

@@ -831,8 +831,6 @@ public class WebSessionDirectory : MonoBehaviour {
 	private IEnumerator SendObject(WebSessionFile file) {
 		string sessionDataStr = CASession.SerializeCASessionToString(file.CASession);
 		if(string.IsNullOrEmpty(sessionDataStr)) {
-			file.ErrorMessage = "Serialization failed.";
-			file.PostState = WebSessionFileState.S3RequestComplete;
 			yield break;
 		}
 		
