@@ -14,7 +14,6 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Timer> timers = new List<Timer>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-        static readonly List<Action> endOfFrame = new List<Action>();
 
         class Timer
         {
@@ -338,8 +337,6 @@ namespace UnityEngine
             Broadcast("OnGUI");
             GUI.EndPass();
             RunCoroutines(true);
-            foreach (Action a in endOfFrame.ToArray()) a();
-            endOfFrame.Clear();
             foreach (var pair in pendingDestroys.Where(p => p.Value <= Time.time + 1e-5f).ToList())
             {
                 pendingDestroys.Remove(pair);
@@ -354,8 +351,6 @@ namespace UnityEngine
         }
 
         public static void RunFor(float seconds) { Frames(Mathf.CeilToInt(seconds * 60f)); }
-
-        internal static void AtEndOfFrame(Action a) { endOfFrame.Add(a); }
 
         internal static void SendToAll(string message, object value, bool hasValue)
         {
@@ -383,7 +378,6 @@ namespace UnityEngine
             coroutines.Clear();
             timers.Clear();
             pendingDestroys.Clear();
-            endOfFrame.Clear();
             exceptions.Clear();
             held.Clear();
             holding = false;

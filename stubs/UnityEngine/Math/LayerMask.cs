@@ -54,16 +54,5 @@ namespace UnityEngine
             lock (gate) { return layerNames[layer] ?? ""; }
         }
 
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) return 0;
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

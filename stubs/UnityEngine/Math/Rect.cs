@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public static Rect zero => new Rect(0f, 0f, 0f, 0f);
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-
         public void Set(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
 
         public float x { get { return m_XMin; } set { m_XMin = value; } }
@@ -90,16 +88,6 @@ namespace UnityEngine
         {
             if (!allowInverse) return Overlaps(other);
             return Normalized(this).Overlaps(Normalized(other));
-        }
-
-        public static Vector2 NormalizedToPoint(Rect r, Vector2 n)
-        {
-            return new Vector2(Mathf.Lerp(r.x, r.xMax, n.x), Mathf.Lerp(r.y, r.yMax, n.y));
-        }
-
-        public static Vector2 PointToNormalized(Rect r, Vector2 p)
-        {
-            return new Vector2(Mathf.InverseLerp(r.x, r.xMax, p.x), Mathf.InverseLerp(r.y, r.yMax, p.y));
         }
 
         public static bool operator ==(Rect a, Rect b)

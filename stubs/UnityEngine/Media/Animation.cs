@@ -35,8 +35,6 @@ namespace UnityEngine
             set { timeAtStart = value; startClock = Time.time; }
         }
 
-        public float normalizedTime { get { return length > 0f ? time / length : 0f; } }
-
         internal void Start() { if (!enabled) { startClock = Time.time; enabled = true; } weight = 1f; }
 
         internal void Halt(bool rewind)

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
 
         /// <summary>The collider's shape as a box in its object's local space.</summary>
         internal virtual Bounds LocalBox { get { return new Bounds(); } }

@@ -8,7 +8,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         /// <summary>Every hit along the ray within maxDistance on the mask's layers, nearest first.</summary>
         static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
@@ -45,9 +44,5 @@ namespace UnityEngine
             return Raycast(new Ray(origin, direction), maxDistance, layerMask);
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Cast(ray, maxDistance, layerMask).ToArray();
-        }
     }
 }

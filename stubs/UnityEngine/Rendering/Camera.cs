@@ -41,8 +41,6 @@ namespace UnityEngine
             set { aspectSet = value; }
         }
 
-        public void ResetAspect() { aspectSet = null; }
-
         public Matrix4x4 projectionMatrix
         {
             get
@@ -54,8 +52,6 @@ namespace UnityEngine
             }
             set { projectionSet = value; }
         }
-
-        public void ResetProjectionMatrix() { projectionSet = null; }
 
         /// <summary>World to camera space; camera space looks down -z, as in OpenGL.</summary>
         public Matrix4x4 worldToCameraMatrix
@@ -126,12 +122,6 @@ namespace UnityEngine
         public static Camera main
         {
             get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
-        }
-
-        /// <summary>The enabled cameras of the scene, in drawing (depth) order.</summary>
-        public static Camera[] allCameras
-        {
-            get { return FindObjectsOfType<Camera>().Where(c => c.enabled).OrderBy(c => c.depth).ToArray(); }
         }
 
         /// <summary>The camera being drawn; nothing is drawn here, so none.</summary>

@@ -12,10 +12,6 @@ namespace UnityEngine
         WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
-    public enum SystemLanguage { English = 10, Unknown = 42 }
-
     public static class Application
     {
         /// <summary>The environment variable naming the folder that holds dataPath, persistentDataPath and the rest.</summary>
@@ -24,9 +20,6 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-
-        [Obsolete]
-        public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
@@ -39,16 +32,8 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         [Obsolete] public static bool isWebPlayer { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static bool isConsolePlatform { get { return false; } }
         public static string productName { get; set; } = "Program";
-        public static string companyName { get { return "VELLANEX"; } }
         public static string version { get { return "1.0"; } }
-        public static string unityVersion { get { return "5.6.0f3"; } }
-        public static string absoluteURL { get { return ""; } }
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         static string Folder(string sub)
         {
@@ -88,8 +73,6 @@ namespace UnityEngine
 
         [Obsolete] public static string loadedLevelName { get; private set; } = "";
         [Obsolete] public static int loadedLevel { get; private set; }
-        [Obsolete] public static int levelCount { get { return Math.Max(1, levels.Count); } }
-        [Obsolete] public static bool isLoadingLevel { get { return loads.Count > 0; } }
 
         static int IndexOf(string name)
         {
@@ -120,7 +103,6 @@ namespace UnityEngine
 
         [Obsolete] public static void LoadLevel(string name) { Queue(name, false); }
         [Obsolete] public static void LoadLevel(int index) { Queue(levels.Count > index ? levels[index] : index.ToString(), false); }
-        [Obsolete] public static AsyncOperation LoadLevelAsync(string name) { return Queue(name, false); }
         [Obsolete] public static void LoadLevelAdditive(string name) { Queue(name, true); }
         [Obsolete] public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Queue(name, true); }
         [Obsolete] public static bool CanStreamedLevelBeLoaded(string name) { return true; }

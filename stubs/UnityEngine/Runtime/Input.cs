@@ -16,12 +16,7 @@ namespace UnityEngine
         static float scroll;
 
         public static Vector3 mousePosition { get { return position; } }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return down.Count > 0; } }
         public static string inputString { get; private set; } = "";
-        public static int touchCount { get { return 0; } }
-        public static bool mousePresent { get { return true; } }
-        public static bool multiTouchEnabled { get; set; }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -33,7 +28,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
         public static bool GetButton(string name) { return false; }
-        public static bool GetButtonDown(string name) { return false; }
 
         public static float GetAxis(string name)
         {
@@ -43,8 +37,6 @@ namespace UnityEngine
             if (name == "Mouse ScrollWheel") return scroll;
             return axes.TryGetValue(name, out v) ? v : 0f;
         }
-
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
 
         /// <summary>A key name as Unity's string overloads take it ("e", "left shift", "escape", "f5").</summary>
         public static KeyCode KeyFromName(string name)
@@ -80,11 +72,6 @@ namespace UnityEngine
 
         /// <summary>Sets the scroll wheel for the next frame.</summary>
         public static void Scroll(float amount) { pending.Enqueue(() => scroll = amount); }
-
-        public static void SetAxis(string name, float value) { axes[name] = value; }
-
-        /// <summary>The number of frames whose input is still waiting.</summary>
-        public static int framesQueued { get { return pending.Count; } }
 
         internal static void BeginFrame()
         {

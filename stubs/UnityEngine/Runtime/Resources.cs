@@ -117,9 +117,6 @@ namespace UnityEngine
         public static Object[] LoadAll(string path) { return new Object[0]; }
         public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-
         internal static void Reset() { prefabs.Clear(); }
     }
 }

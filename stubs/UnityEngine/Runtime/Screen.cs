@@ -6,14 +6,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; }
-        public static float dpi { get { return 96f; } }
-        public static bool autorotateToPortrait { get; set; }
-        public static int sleepTimeout { get; set; }
-
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-        }
 
         public static Resolution[] resolutions
         {
@@ -43,8 +35,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
 }

@@ -18,13 +18,7 @@ namespace UnityEngine
             }
         }
 
-        public static string deviceModel { get { return "PC"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static string graphicsDeviceVersion { get { return "Stand-in (no renderer)"; } }
-        public static string graphicsDeviceName { get { return "Stand-in"; } }
-        public static int systemMemorySize { get { return 8192; } }
-        public static int graphicsMemorySize { get { return 1024; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
     }
 
     public static class QualitySettings
@@ -35,7 +29,5 @@ namespace UnityEngine
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = Mathf.Clamp(index, 0, names.Length - 1); }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { SetQualityLevel(index); }
-        public static int antiAliasing { get; set; }
-        public static int vSyncCount { get; set; }
     }
 }

@@ -7,13 +7,9 @@ namespace UnityEngine
 
         public static float deltaTime { get { return frameLength * timeScale; } }
         public static float unscaledDeltaTime { get { return frameLength; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time { get; private set; }
-        public static float unscaledTime { get { return frameCount * frameLength; } }
         public static float realtimeSinceStartup { get { return frameCount * frameLength; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
 
         static float levelLoadTime;
