@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class AnimationDebugGuiTests : PlayerTest
+public class AnimationDebugGuiTests : SceneTest
 {
     void Clip(string name, string clip, float duration, bool triggerable)
     {
@@ -17,8 +17,9 @@ public class AnimationDebugGuiTests : PlayerTest
     public void PlayRunsTheModelsAnimationsAndAClipButtonPlaysThatClip()
     {
         if (Isolated()) return;
-        // the rigged cell model with its clips, the lesson controls' panel it adds its menu to, and the debug GUI
-        Run("new Lessons", "add Lessons ContentInterfaceManager");
+        // the rigged cell model with its clips in the CA scene (whose lesson controls' panel it adds its menu to), and
+        // the debug GUI
+        CAScene(false);
         Clip("Idle", "idle", 3, false);
         Clip("Divide", "divide", 2, true);
         Run("add Cell Animation");

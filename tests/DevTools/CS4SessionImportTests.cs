@@ -14,13 +14,7 @@ public class CS4SessionImportTests : PlayerTest
     {
         if (Isolated()) return;
         StartPlayer();
-        Run("new FocusRoot/FocusCamera",
-            "add FocusRoot/FocusCamera Camera",
-            "add FocusRoot/FocusCamera PelteTo.FocusCamera",
-            "set FocusRoot/FocusCamera Transform.localPosition 0,0,-5",
-            "new Lessons",
-            "add Lessons ContentInterfaceManager",
-            "frames 2");
+        Run("frames 2");
         string path = DataFile("HeartValves.csSession");
 
         // what the open-session browser does with the chosen file

@@ -72,7 +72,7 @@ public class GaugeTests : MechanismTest
         Run("wait 2");
 
         NotificationCenter.DefaultCenter().PostNotification(null, "SubmitVariablesForPresentationSlide");
-        Run("get _ControllerRoot PresenterController.interactiveVaraibleString");
+        Run("get Presenter PresenterController.interactiveVaraibleString");
         string stored = log.Split('\n').Last(l => l.Contains("interactiveVaraibleString")).Split('"')[1];
         string[] values = stored.Split('\t');
         Near(75f, float.Parse(values[0]), 0.1f);   // engaged x 100, then rpm

@@ -1,6 +1,5 @@
-// The scene a mechanism lesson runs in, built as the Unity editor holds it: the lesson-control panel
-// ("ContentInterface" with its ContentInterfaceManager under the NGUI root), the DHMechanism prefab, and the
-// model under the anatomy root (AssetName "Model") whose part holds the mechanism's _c and _v scripts and
+// The scene a mechanism lesson runs in: the CA scene (its lesson-control panel "UI Root/ContentInterface" with the
+// gauge, button, text-box and animation prefabs), the DHMechanism prefab, and the model under the anatomy root (AssetName "Model") whose part holds the mechanism's _c and _v scripts and
 // the mechanism XML (a small one written here, as whoever runs a lesson supplies it).
 using System.IO;
 using System.Linq;
@@ -8,14 +7,16 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-public abstract class MechanismTest : PlayerTest
+public abstract class MechanismTest : SceneTest
 {
     protected const string Part = "AnatomyRoot/Model/Part";
 
-    /// <summary>The lesson-control panel under the NGUI root.</summary>
+    /// <summary>The CA scene, with its lesson-control panel under the NGUI root, past its start-up (the presenter's
+    /// starting slide).</summary>
     protected void ContentInterface()
     {
-        Run("new \"UI Root/ContentInterface\"", "add \"UI Root/ContentInterface\" ContentInterfaceManager");
+        CAScene(false);
+        Run("wait 3");
     }
 
     /// <summary>Mechanism XML (List of DHMechanismData). Each mechanism is "Name:Link,Link,…"; a link

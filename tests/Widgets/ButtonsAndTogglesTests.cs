@@ -44,7 +44,7 @@ public class ButtonsAndTogglesTests : PlayerTest
         Assert.False(Get<BoxCollider>("UI/CA").enabled);
         Assert.False(Get<UI_CAButton>("UI/CA").isActive);
 
-        // a lesson text button (as ContentInterfaceManager builds it)
+        // a lesson text button (as the lesson controls' button prefab holds it)
         Run("new Lesson/Gear/Border",
             "add Lesson/Gear/Border UISprite",
             "new Lesson/Gear/Label",
