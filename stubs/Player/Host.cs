@@ -34,6 +34,13 @@ namespace Player
             Engine.holdAwake = false;
         }
 
+        /// <summary>Starts with a level other than the launch (the TOC, the CAVE): it loads as the player's first scene.</summary>
+        public void StartLevel(string level)
+        {
+            Application.LoadLevel(level);
+            Engine.Step();
+        }
+
         public void RunFile(string path)
         {
             foreach (string line in File.ReadAllLines(path))

@@ -10,7 +10,10 @@ namespace Player
         public static int Main(string[] args)
         {
             var host = new Host(Console.Out);
-            host.RunFile(Path.Combine(AppContext.BaseDirectory, "StartScene.txt"));
+            // --level LEVEL starts with that level (Scenes/LEVEL.txt) instead of the launch scene.
+            int level = Array.IndexOf(args, "--level");
+            if (level >= 0 && level + 1 < args.Length) host.StartLevel(args[level + 1]);
+            else host.RunFile(Path.Combine(AppContext.BaseDirectory, "StartScene.txt"));
             // .txt arguments are files of commands; the others (a session file, -popupwindow) are the program's own.
             string[] files = args.Where(a => a.EndsWith(".txt", StringComparison.OrdinalIgnoreCase)).ToArray();
             if (files.Length == 0)
