@@ -259,8 +259,9 @@ namespace Player
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, a;b;c for lists,
-        /// time:value;time:value for a curve, 16 numbers row by row for a matrix, a shader name for a new material.</summary>
+        /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, @file.obj for a mesh,
+        /// name:length for an animation clip, a;b;c for lists, time:value;time:value for a curve, 16 numbers row by row for a
+        /// matrix, a shader name for a new material.</summary>
         public static object Parse(string text, Type type)
         {
             if (text == "null" && !type.IsValueType) return null;
@@ -292,6 +293,17 @@ namespace Player
             if (type == typeof(Material)) return new Material(Shader.Find(text)) { name = text };
             if (type == typeof(TextAsset) && text.StartsWith("@"))
                 return new TextAsset(File.ReadAllText(text.Substring(1))) { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
+            if (type == typeof(Mesh) && text.StartsWith("@"))
+            {
+                string[][] lines = File.ReadAllLines(text.Substring(1)).Select(l => l.Split(new char[0], StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 2).ToArray();
+                var mesh = new Mesh { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
+                mesh.vertices = lines.Where(w => w[0] == "v").Select(w => new Vector3(F(w[1]), F(w[2]), F(w[3]))).ToArray();
+                mesh.uv = lines.Where(w => w[0] == "vt").Select(w => new Vector2(F(w[1]), F(w[2]))).ToArray();
+                mesh.triangles = lines.Where(w => w[0] == "f").SelectMany(w => Enumerable.Range(2, w.Length - 3).SelectMany(i => new[] { w[1], w[i], w[i + 1] }))
+                    .Select(v => int.Parse(v.Split('/')[0], CultureInfo.InvariantCulture) - 1).ToArray();
+                return mesh;
+            }
+            if (type == typeof(AnimationClip)) return new AnimationClip { name = text.Split(':')[0], length = F(text.Split(':')[1]) };
             if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("#"))
             {
                 string[] p = text.Substring(1).Split(':');

@@ -51,6 +51,9 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
 
+        /// <summary>The inspector's Animations list: a state for each clip, by the clip's name.</summary>
+        AnimationClip[] animations { set { states = value.Select(c => new AnimationState(c.name, c)).ToList(); } }
+
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 
         public void AddClip(AnimationClip clip, string newName)
