@@ -22,10 +22,8 @@ public class AnimationDebugGuiTests : SceneTest
         CAScene(false);
         Clip("Idle", "idle", 3, false);
         Clip("Divide", "divide", 2, true);
-        Run("add Cell Animation");
+        Run("add Cell Animation", "set Cell Animation.animations idle:3;divide:2");
         Animation animation = Get<Animation>("Cell");
-        animation.AddClip(new AnimationClip { length = 3 }, "idle");
-        animation.AddClip(new AnimationClip { length = 2 }, "divide");
         Run("add Cell CSAnimationManager_Rigged",
             "set Cell CSAnimationManager_Rigged.animations #Cell/Clips/Idle:CSModelAnimation;#Cell/Clips/Divide:CSModelAnimation",
             "new Debug",

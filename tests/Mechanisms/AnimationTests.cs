@@ -16,6 +16,7 @@ public class AnimationTests : MechanismTest
             "add " + Frog + " AssetName",
             "set " + Frog + " AssetName.assetName Frog",
             "add " + Frog + " Animation",
+            "set " + Frog + " Animation.animations idle:1;hop:1",
             "add " + Frog + "/Body SkinnedMeshRenderer");
         foreach (string clip in new[] { "Idle", "Hop" })
             Run("new " + Frog + "/Animations/" + clip,
@@ -26,8 +27,6 @@ public class AnimationTests : MechanismTest
                 "set " + Frog + "/Animations/" + clip + " CSModelAnimation.triggerable true");
         Run("add " + Frog + " CSAnimationManager_Rigged",
             "set " + Frog + " CSAnimationManager_Rigged.animations #" + Frog + "/Animations/Idle:CSModelAnimation;#" + Frog + "/Animations/Hop:CSModelAnimation");
-        foreach (string clip in new[] { "idle", "hop" })
-            Get<Animation>(Frog).AddClip(new AnimationClip { name = clip }, clip);
         Run("frames 2");
     }
 
@@ -106,16 +105,6 @@ public class AnimationTests : MechanismTest
         Assert.False(Get<MeshCollider>("Horse/Leg").enabled);
     }
 
-    static Mesh Quad(float height)
-    {
-        return new Mesh
-        {
-            vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, height, 0) },
-            uv = new[] { Vector2.zero, Vector2.right, Vector2.up },
-            triangles = new[] { 0, 1, 2 }
-        };
-    }
-
     [Fact]
     public void TheMeshMorphHidesTheModelAndBlendsItsMeshesByTheSlider()
     {
@@ -125,7 +114,9 @@ public class AnimationTests : MechanismTest
             "add Cell/Nucleus OriginalPosition",
             "add Cell CSAnimationManager_MeshMorph",
             "set Cell CSAnimationManager_MeshMorph.scale 1,1,1");
-        Get<CSAnimationManager_MeshMorph>("Cell").meshTargets = new[] { Quad(1f), Quad(2f), Quad(4f) }.ToList();
+        foreach (int height in new[] { 1, 2, 4 })
+            File.WriteAllText(Path.Combine(dataFolder, height + ".obj"), "v 0 0 0\nv 1 0 0\nv 0 " + height + " 0\nvt 0 0\nvt 1 0\nvt 0 1\nf 1 2 3\n");
+        Run("set Cell CSAnimationManager_MeshMorph.meshTargets @" + string.Join(";@", new[] { 1, 2, 4 }.Select(h => Path.Combine(dataFolder, h + ".obj"))));
         Run("add Morph MeshMorphGUI", "frames 2");
         Assert.True(Find("Cell/Nucleus").activeSelf);
         Assert.False(Find("Morph Mesh").activeSelf);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ObvoRa;
 using PelteTo;
@@ -10,25 +11,15 @@ using Xunit;
 // assembly slides, the stick-target ghosts show where a peeled part belongs.
 public class AssemblyTests : PresenterScene
 {
-    /// <summary>A unit cube, the mesh the model gives both anatomy objects.</summary>
-    static Mesh Cube()
-    {
-        var mesh = new Mesh();
-        var v = new List<Vector3>();
-        foreach (float x in new[] { -0.5f, 0.5f }) foreach (float y in new[] { -0.5f, 0.5f }) foreach (float z in new[] { -0.5f, 0.5f }) v.Add(new Vector3(x, y, z));
-        mesh.vertices = v.ToArray();
-        return mesh;
-    }
-
-    /// <summary>The model's mesh filters, for the scene's Zoom tool that peels objects off and its stick targets.</summary>
-    void MeshFilters()
-    {
-        foreach (string bone in new[] { "Bone1", "Bone2" }) Run("add AnatomyRoot/Skull/" + bone + " MeshFilter");
-    }
-
+    /// <summary>The model's meshes, a unit cube from an .obj file for both anatomy objects, for the scene's Zoom tool that
+    /// peels objects off and its stick targets.</summary>
     void Meshes()
     {
-        foreach (string id in new[] { Bone1, Bone2 }) Anatomy(id).GetComponent<MeshFilter>().sharedMesh = Cube();
+        string box = Path.Combine(dataFolder, "box.obj");
+        File.WriteAllText(box, "v -.5 -.5 -.5\nv -.5 -.5 .5\nv -.5 .5 -.5\nv -.5 .5 .5\nv .5 -.5 -.5\nv .5 -.5 .5\nv .5 .5 -.5\nv .5 .5 .5\n"
+            + "f 1 2 4 3\nf 5 7 8 6\nf 1 5 6 2\nf 3 4 8 7\nf 1 3 7 5\nf 2 6 8 4\n");
+        foreach (string bone in new[] { "Bone1", "Bone2" })
+            Run("add AnatomyRoot/Skull/" + bone + " MeshFilter", "set AnatomyRoot/Skull/" + bone + " MeshFilter.sharedMesh @" + box);
     }
 
     /// <summary>Presses on an object with the Zoom tool, drags up by 40 pixels and lets go there.</summary>
@@ -61,9 +52,8 @@ public class AssemblyTests : PresenterScene
     {
         if (Isolated()) return;
         Scene(editor: false);
-        MeshFilters();
-        Load();
         Meshes();
+        Load();
         Post("SetSlideList", new List<PresenterSlideData_v1> { AssemblySlide(), SessionSlide(1) });
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
@@ -99,9 +89,8 @@ public class AssemblyTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        MeshFilters();
-        Load();
         Meshes();
+        Load();
         Run("send " + Tools + "Zoom OnClick", "frames 1");
         Vector3 home = OnScreen(Anatomy(Bone1).transform.position);
         MeshRenderer ghost = null;
