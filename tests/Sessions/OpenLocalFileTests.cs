@@ -18,10 +18,9 @@ public class OpenLocalFileTests : SessionScene
         MakeLesson();
         var slides = PresenterController.use.GetAllSlideData().Select(d => d.guid).ToList();
         Assert.Equal(2, slides.Count);
-        string file = Path.Combine(Folder(), "skull.cas");
 
-        // what the Save-As window's local panel does with the name typed, then a new empty session
-        SessionManager.use.SaveSession_local(file);
+        // saved under the name typed, then a new empty session
+        SaveToFile("skull");
         SessionManager.use.ClearSession();
         // all gone once the note has faded (the new session's first slide, taken 0.1 s in while the note was still
         // fading, brings it back at its start-over 0.6 s in)
@@ -31,15 +30,15 @@ public class OpenLocalFileTests : SessionScene
 
         Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
-        Run("send " + FileRow("skull.cas") + " OnClick", "frames 2");
+        ClickUI(FileRows()["skull.cas"]);
         // clearing deleted callouts and slides: the guard asks first
         Run("send \"" + UnsavedWindow + "/Continue\" OnClick", "wait 2");
 
         AssertLessonShown(slides);
-        Assert.Equal(file, SessionManager.use.lastPath);
+        Assert.Equal(Path.Combine(Documents, "skull.cas"), SessionManager.use.lastPath);
         Assert.True(SessionManager.use.hasBeenSaved);
         Assert.True(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
-        Assert.Equal(Folder(), PlayerPrefs.GetString("lastOpenedDirectory"));
+        Assert.Equal(Documents, PlayerPrefs.GetString("lastOpenedDirectory"));
         Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
     }
 

@@ -3,11 +3,14 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J53 Save to a local file: SessionManager.SaveSession_local(path) and the tool bar's Save ("ClickOnSaveSession").
+// J53 Save to a local file: the Save-As window's local browser (SaveSessionBrowser_Local) ending in
+// SessionManager.SaveSession_local(path), and the tool bar's Save ("ClickOnSaveSession").
 public class SaveLocalTests : SessionScene
 {
+    const string Popup = SaveAs + "/Local/Browser/Popup";
+
     [Fact]
-    public void SavingWritesTheSessionAndItsSlideAudioAndRemembersTheFolder()
+    public void SavingUnderATypedNameWritesTheSessionAndItsSlideAudioAndRemembersTheFolder()
     {
         if (Isolated()) return;
         FullScene();
@@ -18,38 +21,45 @@ public class SaveLocalTests : SessionScene
         PresenterController.use.focusedSlide.slideMediaData.audioClips.Add(clip);   // what the slide's audio button adds
         Assert.True(UnsavedController.use.UnsavedChangesExist);
 
-        string file = Path.Combine(Folder(), "skull.cas");
-        SessionManager.use.SaveSession_local(file);
+        SaveToFile("skull");
 
+        string file = Path.Combine(Documents, "skull.cas");
         AnatomySession saved = Utilities.Deserialize<AnatomySession>(File.ReadAllText(file));
         Assert.Equal("Skull lesson", saved.sessionName);
         Assert.Equal(2, saved.currentState.appearances.Count);
         Assert.Equal(2, saved.slides.Count);
-        Assert.Equal("RIFF", File.ReadAllText(Path.Combine(Folder(), clip.guid + ".wav")));
+        Assert.Equal("RIFF", File.ReadAllText(Path.Combine(Documents, clip.guid + ".wav")));
         Assert.True(clip.hasBeenSaved);
-        Assert.Equal(Folder(), PlayerPrefs.GetString("lastSavedDirectory"));
+        Assert.Equal(Documents, PlayerPrefs.GetString("lastSavedDirectory"));
         Assert.Equal(file, SessionManager.use.lastPath);
         Assert.True(SessionManager.use.hasBeenSaved);
         Assert.False(SessionManager.use.isWebSaved);
         Assert.False(UnsavedController.use.UnsavedChangesExist);
+        Assert.False(Exists(SaveAs));
     }
 
     [Fact]
-    public void TheSaveButtonAsksWhereTheFirstTimeThenSavesOverTheSameFile()
+    public void TheSaveButtonAsksWhereTheFirstTimeAndAFileClickedIsReplacedOnlyWhenConfirmed()
     {
         if (Isolated()) return;
         FullScene();
         MakeLesson();
-        string file = Path.Combine(Folder(), "skull.cas");
+        string file = Path.Combine(Documents, "skull.cas");
+        File.WriteAllText(file, "old");
 
         Run("send \"UI Root/Toolbar/Save\" OnClick", "wait 1");
-        Assert.True(Exists(SaveAs));
-        Assert.False(File.Exists(file));
+        GameObject row = FileRows()["skull.cas"];
+        ClickUI(row);
+        Assert.Equal("Save", row.GetComponent<OpenSessionDirectoryItem>().OpenButton.GetComponentInChildren<UILabel>().text);
+        Assert.Contains("already exists", Get<UILabel>(Popup + "/Message").text);
+        ClickUI(Find(Popup + "/Cancel"));
+        Assert.Equal("old", File.ReadAllText(file));
 
-        // the Save-As window's local panel saves under the name chosen, and the window closes
-        SessionManager.use.SaveSession_local(file);
-        Run("send \"" + SaveAs + "/Close\" OnClick", "wait 1");
+        ClickUI(row);
+        ClickUI(Find(Popup + "/WarningOK"));
+        Run("wait 1");
         Assert.False(Exists(SaveAs));
+        Assert.Equal("Skull lesson", Utilities.Deserialize<AnatomySession>(File.ReadAllText(file)).sessionName);
 
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -2f, 0f), Quaternion.identity));
         Run("wait 1", "send \"UI Root/Toolbar/Save\" OnClick", "wait 1");

@@ -58,6 +58,17 @@ public abstract class SessionScene : WebServiceTest
         Run("send \"" + SaveAs + "/Web/Save\" OnClick", "wait 3");
     }
 
+    /// <summary>The user's documents, where the local file browsers start.</summary>
+    protected string Documents { get { return Path.Combine(dataFolder, "home", "Documents"); } }
+
+    /// <summary>Save As, the file name typed in the Local tab's browser (in the folder it starts in), Save.</summary>
+    protected void SaveToFile(string name)
+    {
+        Run("send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
+        Get<UIInput>(SaveAs + "/Local/Browser/FileName").value = name;
+        Run("send \"" + SaveAs + "/Local/Browser/Save\" OnClick", "wait 1");
+    }
+
     /// <summary>The rows of the cloud list of the open-session window, by title.</summary>
     protected Dictionary<string, GameObject> WebRows(string list = Window + "/User/List/Table")
     {
@@ -69,11 +80,11 @@ public abstract class SessionScene : WebServiceTest
 
     protected string WebRow(string title) { return "\"" + Window + "/User/List/Table/" + WebRows()[title].name + "\""; }
 
-    /// <summary>The rows of the local file list, by the name they show.</summary>
+    /// <summary>The rows of the local file list on show (the open-session or the Save-As window's), by the name they show.</summary>
     protected Dictionary<string, GameObject> FileRows()
     {
         var rows = new Dictionary<string, GameObject>();
-        foreach (Transform t in Find(LocalList).transform)
+        foreach (Transform t in Find("UI Root/FocusMenu").GetComponentInChildren<OpenSession_UpdateDirectoryDisplay>().GetComponentInChildren<UITable>().transform)
             if (t.gameObject.activeSelf) rows[t.GetComponent<OpenSessionDirectoryItem>().label.text] = t.gameObject;
         return rows;
     }
