@@ -510,13 +510,11 @@ public class UniFileBrowserModelLogic : SpawnedSingleton
         messageWindowDelay = false;
     }
 
-    //  the accept button (or a double click): a selected folder or drive is opened, a file is handed to the caller
+    //  the accept button (or a double click): a selected folder or drive is opened, a file is handed to the caller; a row
+    //  on show is taken even after the browser was closed (by a file that failed to open, or by a window that went away
+    //  after the one on show opened it again)
     public void triggerSelectFile()
     {
-        if (!windowOpen)
-        {
-            return;
-        }
         pathToConfirm = null;
 
         if (useSelectedFile && IsFolderOrDrive(selectedFileNumber))

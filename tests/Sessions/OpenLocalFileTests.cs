@@ -43,30 +43,41 @@ public class OpenLocalFileTests : SessionScene
     }
 
     [Fact]
-    public void AFileThatIsNotASessionShowsTheErrorAndTheSessionStays()
+    public void AfterAFileThatFailsToOpenTheNextOneClickedOpensAndOneWindowIsOnShow()
     {
         if (Isolated()) return;
         Scene();
         Bones();
-        File.WriteAllText(Path.Combine(Folder(), "broken.cas"), "<AnatomySession><currentState><activeObjects>");
-        File.WriteAllText(Path.Combine(Folder(), "empty.cas"), "");
-        File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
-        PlayerPrefs.SetString("lastOpenedDirectory", Folder());
+        File.WriteAllText(Path.Combine(Documents, "broken.cas"), "<AnatomySession><currentState><activeObjects>");
+        File.WriteAllText(Path.Combine(Documents, "empty.cas"), "");
+        File.WriteAllText(Path.Combine(Documents, "heart.cas"), SessionXml("Heart", "", Bone2));
+        File.WriteAllText(Path.Combine(Documents, "both.cas"), SessionXml("Both", "", Bone1, Bone2));
         Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
-        Run("send " + FileRow("heart.cas") + " OnClick", "wait 2");
+        ClickUI(FileRows()["heart.cas"]);
+        Run("wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
 
-        Run("send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
-        Run("send " + FileRow("broken.cas") + " OnClick", "wait 2");
+        // Open again: a file that is not a session is refused and the session stays
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        ClickUI(FileRows()["broken.cas"]);
+        Run("wait 2");
         Assert.Contains("[Error] Failed to get session", log);
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
         Assert.True(Anatomy(Bone2).activeSelf);
         Assert.False(Anatomy(Bone1).activeSelf);
 
-        Run("send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
-        Run("send " + FileRow("empty.cas") + " OnClick", "wait 1");
+        // an empty file leaves the window on show, where the next file clicked opens
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        ClickUI(FileRows()["empty.cas"]);
+        Run("wait 1");
         Assert.Contains("[Warning] File is empty", log);
-        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+        Assert.Equal(FocusPanelLogic.FocusMenuManager.State.shown, FocusPanelLogic.FocusMenuManager.use.state);
+        Assert.Single(Find("UI Root/FocusMenu").GetComponentsInChildren<OpenSessionBrowser_LocalTOC>());
+        ClickUI(FileRows()["both.cas"]);
+        Run("wait 2");
+        Assert.Equal("Both", SessionManager.use.currentSessionTitle);
+        Assert.True(Anatomy(Bone1).activeSelf);
+        Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
     }
 
     [Fact]
