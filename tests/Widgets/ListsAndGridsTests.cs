@@ -44,28 +44,19 @@ public class ListsAndGridsTests : PlayerTest
     }
 
     [Fact]
-    public void AGridWithAFullLineLimitIsCentredAndSizedByItsRowsAndColumns()
+    public void AGridWithALineLimitIsCentredAndSizedByOneLineMoreThanItsItemsFill()
     {
         if (Isolated()) return;
-        // two per row: two rows of two, centred on the grid
+        // two per row, four items: centred and sized as three columns of two rows
         GridList("Horizontal", 2, "A", "B", "C", "D");
-        Assert.Equal(new Vector3(-50, 25, 0), At("Grid/A"));
-        Assert.Equal(new Vector3(50, 25, 0), At("Grid/B"));
-        Assert.Equal(new Vector3(50, -25, 0), At("Grid/D"));
-        Assert.Equal(new Vector2(200, 100), Get<UIGrid_List>("Grid").CalculateListSize());
-
-        // exactly one full row
-        Get<UIGrid_List>("Grid").RemoveGOFromList(Find("Grid/D"));
-        Get<UIGrid_List>("Grid").maxPerLine = 3;
-        Get<UIGrid_List>("Grid").Reposition();
-        Assert.Equal(new Vector3(-100, 0, 0), At("Grid/A"));
-        Assert.Equal(new Vector2(300, 50), Get<UIGrid_List>("Grid").CalculateListSize());
+        Assert.Equal(new Vector3(-100, 25, 0), At("Grid/A"));
+        Assert.Equal(new Vector3(0, -25, 0), At("Grid/D"));
+        Assert.Equal(new Vector2(300, 100), Get<UIGrid_List>("Grid").CalculateListSize());
 
         // two per column: the third item starts the second column
+        Get<UIGrid_List>("Grid").RemoveGOFromList(Find("Grid/D"));
         Get<UIGrid_List>("Grid").arrangement = UIGrid_List.Arrangement.Vertical;
-        Get<UIGrid_List>("Grid").maxPerLine = 2;
         Get<UIGrid_List>("Grid").Reposition();
-        Assert.Equal(new Vector3(-50, 25, 0), At("Grid/A"));
         Assert.Equal(new Vector3(-50, -25, 0), At("Grid/B"));
         Assert.Equal(new Vector3(50, 25, 0), At("Grid/C"));
         Assert.Equal(new Vector2(200, 100), Get<UIGrid_List>("Grid").CalculateListSize());

@@ -30,10 +30,10 @@ public class RadioButtonTests : PlayerTest
         Assert.Equal("Orbit", UI_RadioButton.GetToggledButtonName("Tools"));
     }
 
-    // The scene's buttons: object "ActionPanel/<name>Button", buttonName <name>, a sprite coloured by UI_RadioButton_Color.
+    // The scene's buttons: object "ActionPanel/<name>" (named as its buttonName), a sprite coloured by UI_RadioButton_Color.
     void ActionButton(string name, bool isDefault = false)
     {
-        string path = "ActionPanel/" + name + "Button";
+        string path = "ActionPanel/" + name;
         Run("new " + path,
             "add " + path + " BoxCollider",
             "add " + path + " UISprite",
@@ -50,10 +50,10 @@ public class RadioButtonTests : PlayerTest
             "set " + path + " UI_RadioButton_Color.disabledColor 0,0,0");
     }
 
-    Color Shown(string name) { return Get<UISprite>("ActionPanel/" + name + "Button").color; }
+    Color Shown(string name) { return Get<UISprite>("ActionPanel/" + name).color; }
 
     [Fact]
-    public void TheStaticCallsNameButtonsByTheirButtonNameAndTheSpriteShowsTheState()
+    public void TheStaticCallsNameButtonsByTheirObjectNameAndTheSpriteShowsTheState()
     {
         if (Isolated()) return;
         ActionButton("Pan", true);
@@ -68,16 +68,16 @@ public class RadioButtonTests : PlayerTest
         Assert.Equal(new Color(0, 1, 0), Shown("Move"));
         Assert.Equal(new Color(0.5f, 0.5f, 0.5f), Shown("Pan"));
 
-        Run("send ActionPanel/MarkButton OnHover true");
+        Run("send ActionPanel/Mark OnHover true");
         Assert.Equal(Color.white, Shown("Mark"));
-        Run("send ActionPanel/MoveButton OnHover true");
+        Run("send ActionPanel/Move OnHover true");
         Assert.Equal(new Color(0, 0, 1), Shown("Move"));
 
         // a disabled toggled button hands the group back to its default
         UI_RadioButton.GetRadioButton("Move").SetEnabledState(false);
         Assert.Equal("Pan", UI_RadioButton.GetToggledButtonName("ActionPanel"));
         Assert.Equal(Color.black, Shown("Move"));
-        Run("send ActionPanel/MoveButton OnClick");
+        Run("send ActionPanel/Move OnClick");
         Assert.Equal("Pan", UI_RadioButton.GetToggledButtonName("ActionPanel"));
     }
 }

@@ -180,12 +180,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        x = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
+        y = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
 
-        if (x > 1)
-          y = (int)maxPerLine;
+        if (y > 1)
+          x = (int)maxPerLine;
         else
-          y = (int)objectList.Count;
+          x = (int)objectList.Count % maxPerLine;
       }
     }
     else
@@ -197,12 +197,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        y = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
+        x = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
         
-        if (y > 1)
-          x = (int)maxPerLine;
+        if (x > 1)
+          y = (int)maxPerLine;
         else
-          x = (int)objectList.Count;
+          y = (int)objectList.Count % maxPerLine;
       }
     }
 
@@ -225,12 +225,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        x = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
+        y = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
         
-        if (x > 1)
-          y = (int)maxPerLine;
+        if (y > 1)
+          x = (int)maxPerLine;
         else
-          y = (int)objectList.Count;
+          x = (int)objectList.Count % maxPerLine;
       }
     }
     else
@@ -242,12 +242,12 @@ public class UIGrid_List: MonoBehaviour
       }
       else
       {
-        y = 1 + Mathf.FloorToInt((objectList.Count - 1) / (int)maxPerLine);
+        x = 1 + Mathf.FloorToInt((objectList.Count) / (int)maxPerLine);
         
-        if (y > 1)
-          x = (int)maxPerLine;
+        if (x > 1)
+          y = (int)maxPerLine;
         else
-          x = (int)objectList.Count;
+          y = (int)objectList.Count % maxPerLine;
       }
     }
 

@@ -71,7 +71,7 @@ public class UI_RadioButton : MonoBehaviour
 		if( radioGroups.TryGetValue( groupName, out radioButtons ) ) {
 			
 			foreach( UI_RadioButton rb in radioButtons ){
-				if( rb.buttonName == buttonName ){
+				if( rb.name == buttonName ){
 					ButtonHasBeenClicked( groupName, rb );
 					return;
 				}	
@@ -120,7 +120,7 @@ public class UI_RadioButton : MonoBehaviour
 		if (radioGroups.TryGetValue (groupName, out radioButtons)) {
 			foreach (UI_RadioButton rb in radioButtons) {
 				if (rb.isToggled) {
-					return rb.buttonName;		
+					return rb.name;		
 				}
 			}
 		}
