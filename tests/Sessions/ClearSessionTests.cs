@@ -14,7 +14,7 @@ public class ClearSessionTests : SessionScene
         if (Isolated()) return;
         FullScene();
         MakeLesson();
-        SessionManager.use.SaveSession_local(System.IO.Path.Combine(Folder(), "skull.cas"));
+        SaveToFile("skull");
         CASelection.use.Set(Anatomy(Bone2), CASelection.SelectionType.anatomy);
         Post("SetRootPosition", new Vector3(0, 5, 0));
         Run("wait 1");

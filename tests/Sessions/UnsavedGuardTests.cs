@@ -21,11 +21,9 @@ public class UnsavedGuardTests : SessionScene
     {
         FullScene();
         MakeLesson();
-        string file = Path.Combine(Folder(), "skull.cas");
-        SessionManager.use.SaveSession_local(file);
-        File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
-        PlayerPrefs.SetString("lastOpenedDirectory", Folder());
-        return file;
+        SaveToFile("skull");
+        File.WriteAllText(Path.Combine(Documents, "heart.cas"), SessionXml("Heart", "", Bone2));
+        return Path.Combine(Documents, "skull.cas");
     }
 
     [Fact]
@@ -60,7 +58,7 @@ public class UnsavedGuardTests : SessionScene
         Assert.True(Exists(Unsaved));
 
         Run("send \"" + Unsaved + "/Cancel\" OnClick", "frames 1");
-        SessionManager.use.SaveSession_local(Path.Combine(Folder(), "other.cas"));
+        SessionManager.use.SaveSession_local(Path.Combine(Documents, "other.cas"));
         Run("wait 2");
         Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
 
