@@ -18,10 +18,9 @@ public class OpenLocalFileTests : SessionScene
         MakeLesson();
         var slides = PresenterController.use.GetAllSlideData().Select(d => d.guid).ToList();
         Assert.Equal(2, slides.Count);
-        string file = Path.Combine(Folder(), "skull.cas");
 
-        // what the Save-As window's local panel does with the name typed, then a new empty session
-        SessionManager.use.SaveSession_local(file);
+        // saved under the name typed, then a new empty session
+        SaveToFile("skull");
         SessionManager.use.ClearSession();
         // all gone once the note has faded (the new session's first slide, taken 0.1 s in while the note was still
         // fading, brings it back at its start-over 0.6 s in)
@@ -31,43 +30,54 @@ public class OpenLocalFileTests : SessionScene
 
         Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
-        Run("send " + FileRow("skull.cas") + " OnClick", "frames 2");
+        ClickUI(FileRows()["skull.cas"]);
         // clearing deleted callouts and slides: the guard asks first
         Run("send \"" + UnsavedWindow + "/Continue\" OnClick", "wait 2");
 
         AssertLessonShown(slides);
-        Assert.Equal(file, SessionManager.use.lastPath);
+        Assert.Equal(Path.Combine(Documents, "skull.cas"), SessionManager.use.lastPath);
         Assert.True(SessionManager.use.hasBeenSaved);
         Assert.True(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
-        Assert.Equal(Folder(), PlayerPrefs.GetString("lastOpenedDirectory"));
+        Assert.Equal(Documents, PlayerPrefs.GetString("lastOpenedDirectory"));
         Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
     }
 
     [Fact]
-    public void AFileThatIsNotASessionShowsTheErrorAndTheSessionStays()
+    public void AfterAFileThatFailsToOpenTheNextOneClickedOpensAndOneWindowIsOnShow()
     {
         if (Isolated()) return;
         Scene();
         Bones();
-        File.WriteAllText(Path.Combine(Folder(), "broken.cas"), "<AnatomySession><currentState><activeObjects>");
-        File.WriteAllText(Path.Combine(Folder(), "empty.cas"), "");
-        File.WriteAllText(Path.Combine(Folder(), "heart.cas"), SessionXml("Heart", "", Bone2));
-        PlayerPrefs.SetString("lastOpenedDirectory", Folder());
+        File.WriteAllText(Path.Combine(Documents, "broken.cas"), "<AnatomySession><currentState><activeObjects>");
+        File.WriteAllText(Path.Combine(Documents, "empty.cas"), "");
+        File.WriteAllText(Path.Combine(Documents, "heart.cas"), SessionXml("Heart", "", Bone2));
+        File.WriteAllText(Path.Combine(Documents, "both.cas"), SessionXml("Both", "", Bone1, Bone2));
         Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
-        Run("send " + FileRow("heart.cas") + " OnClick", "wait 2");
+        ClickUI(FileRows()["heart.cas"]);
+        Run("wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
 
-        Run("send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
-        Run("send " + FileRow("broken.cas") + " OnClick", "wait 2");
+        // Open again: a file that is not a session is refused and the session stays
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        ClickUI(FileRows()["broken.cas"]);
+        Run("wait 2");
         Assert.Contains("[Error] Failed to get session", log);
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
         Assert.True(Anatomy(Bone2).activeSelf);
         Assert.False(Anatomy(Bone1).activeSelf);
 
-        Run("send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
-        Run("send " + FileRow("empty.cas") + " OnClick", "wait 1");
+        // an empty file leaves the window on show, where the next file clicked opens
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        ClickUI(FileRows()["empty.cas"]);
+        Run("wait 1");
         Assert.Contains("[Warning] File is empty", log);
-        Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
+        Assert.Equal(FocusPanelLogic.FocusMenuManager.State.shown, FocusPanelLogic.FocusMenuManager.use.state);
+        Assert.Single(Find("UI Root/FocusMenu").GetComponentsInChildren<OpenSessionBrowser_LocalTOC>());
+        ClickUI(FileRows()["both.cas"]);
+        Run("wait 2");
+        Assert.Equal("Both", SessionManager.use.currentSessionTitle);
+        Assert.True(Anatomy(Bone1).activeSelf);
+        Assert.Equal(FocusPanelLogic.FocusMenuManager.State.hidden, FocusPanelLogic.FocusMenuManager.use.state);
     }
 
     [Fact]
