@@ -12,16 +12,16 @@ public class InputNotificationTests : AnatomyScene
     {
         if (Isolated()) return;
         Scene();
-        Run("set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.5", "frames 40");
+        Run("frames 40");
         Tool("Orbit");
 
         // "ClickOnAnatomy" selects, "ScrollOnAnatomy" zooms, "PressOnBackground" clears
         Click(OnScreen(Bone1));
         Assert.Equal(new[] { Find(Bone1) }, CASelection.use.selection);
         Run("send AnatomyRoot/Skull/Bone1 OnScroll 0.1", "frames 1");
-        Assert.Equal(3f, cam.distance, 3);
-        Run("send Background OnScroll -0.1", "frames 1");
         Assert.Equal(4f, cam.distance, 3);
+        Run("send Background OnScroll -0.1", "frames 1");
+        Assert.Equal(4.75f, cam.distance, 3);
         Click(new Vector3(960f, 950f));
         Assert.Empty(CASelection.use.selection);
 

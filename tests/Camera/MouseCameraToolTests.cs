@@ -11,7 +11,6 @@ public class MouseCameraToolTests : AnatomyScene
     {
         Scene();
         Run("set CameraTools/Zoom FCam_MouseZoom.sensitivity 0.01",
-            "set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.25",
             "frames 40");
         Tool(selected);
     }

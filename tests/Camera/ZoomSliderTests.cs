@@ -15,24 +15,18 @@ public class ZoomSliderTests : AnatomyScene
     public void TheVerticalSliderAndTheCameraDistanceFollowEachOther()
     {
         if (Isolated()) return;
+        const string thumb = "UI Root/ZoomSlider/Thumb";
         CAScene();
         Settle();
-        Run("new ZoomSlider/Thumb",
-            "add ZoomSlider/Thumb BoxCollider",
-            "add ZoomSlider UI_VerticalSlider",
-            "set ZoomSlider UI_VerticalSlider.sliderThumb #ZoomSlider/Thumb",
-            "set ZoomSlider UI_VerticalSlider.minPosition -100",
-            "set ZoomSlider UI_VerticalSlider.maxPosition 100",
-            "add ZoomSlider ManageZoomSlider",
-            "wait 0.6");
-        Assert.Equal(-100f + 200f * Percent(5f), ThumbY("ZoomSlider/Thumb"), 3);
+        Assert.Equal(-100f + 200f * Percent(5f), ThumbY(thumb), 3);
 
-        Run("send ZoomSlider/Thumb OnDrag 0,100", "frames 30");
+        Drag(OnScreen(Find(thumb).transform.position, UICam), 0f, 100f);
+        Run("frames 30");
         Assert.Equal(1f + 39f * (Percent(5f) + 0.5f), cam.distance, 3);
-        Assert.Equal(-100f + 200f * (Percent(5f) + 0.5f), ThumbY("ZoomSlider/Thumb"), 3);
+        Assert.Equal(-100f + 200f * (Percent(5f) + 0.5f), ThumbY(thumb), 3);
 
         cam.SetDistance(40f, false);
-        Assert.Equal(100f, ThumbY("ZoomSlider/Thumb"), 3);
+        Assert.Equal(100f, ThumbY(thumb), 3);
     }
 
     [Fact]
