@@ -66,7 +66,7 @@ namespace Player
             }
         }
 
-        static readonly string[] editorCommands = { "new", "add", "set", "get", "prefab", "tree" };
+        static readonly string[] editorCommands = { "new", "add", "set", "get", "prefab", "bundle", "tree" };
 
         void Do(string command, List<string> a)
         {
@@ -98,6 +98,7 @@ namespace Player
                         break;
                     }
                 case "prefab": Resources.RegisterPrefab(a[1], Find(a[0])); break;
+                case "bundle": Bundle(a[0], a[1]); break;
                 case "send": Send(Find(a[0]), a[1], a.Count > 2 ? string.Join(" ", a.Skip(2)) : null); break;
                 case "key":
                     {
@@ -115,7 +116,7 @@ namespace Player
                     Application.Quit();
                     finished = Engine.quitRequested;
                     break;
-                default: throw new ArgumentException("unknown command (new, add, set, get, prefab, send, key, mouse, gui, frames, wait, tree, quit)");
+                default: throw new ArgumentException("unknown command (new, add, set, get, prefab, bundle, send, key, mouse, gui, frames, wait, tree, quit)");
             }
             if (Engine.quitRequested) finished = true;
         }
@@ -253,6 +254,24 @@ namespace Player
         {
             if (m is FieldInfo) ((FieldInfo)m).SetValue(target, value);
             else ((PropertyInfo)m).SetValue(target, value);
+        }
+
+        // ---- asset bundles ----
+
+        readonly Dictionary<string, List<Object>> bundles = new Dictionary<string, List<Object>>();
+
+        /// <summary>The object at PATH becomes an asset, by its name, of the bundle that URL serves (its bytes fetched as
+        /// the program fetches them); more objects for one URL join the same bundle.</summary>
+        void Bundle(string path, string url)
+        {
+            GameObject go = Find(path);
+            var www = new WWW(url);
+            for (int waited = 0; !www.isDone && waited < 10000; waited += 5) System.Threading.Thread.Sleep(5);
+            if (!www.isDone || !string.IsNullOrEmpty(www.error)) throw new ArgumentException(url + ": " + (www.error ?? "no answer"));
+            List<Object> assets;
+            if (!bundles.TryGetValue(url, out assets)) bundles[url] = assets = new List<Object>();
+            assets.Add(go);
+            AssetBundle.Register(www.bytes, assets.ToArray());
         }
 
         // ---- values ----

@@ -122,13 +122,6 @@ namespace PelteTo {
 
 		void Awake() {
 			_use = this;
-            _anatomyRoot = GameObject.FindGameObjectWithTag("AnatomyRoot");
-
-            if (_anatomyRoot == null) {
-                _anatomyRoot = new GameObject("_AnatomyRoot");
-				_anatomyRoot.tag = "AnatomyRoot";
-			}
-
             NotificationCenter.DefaultCenter().AddObserver(this, "LoadEntireCollection");
 		}
 
@@ -190,6 +183,11 @@ namespace PelteTo {
             streamLODLevel = 0;
             GameObject newHandler = new GameObject("DownloadHandler_"+collection.collectionName);
             collection.state = CACollection.State.streaming;
+            _anatomyRoot = GameObject.FindGameObjectWithTag("AnatomyRoot");
+            if (_anatomyRoot == null) {
+                _anatomyRoot = new GameObject("_AnatomyRoot");
+				_anatomyRoot.tag = "AnatomyRoot";
+			}
             newHandler.transform.parent = _anatomyRoot.transform;
             StreamAssetHandler newCollectionContainer = newHandler.AddComponent<StreamAssetHandler>();
             
