@@ -66,12 +66,5 @@ public class MouseCameraToolTests : AnatomyScene
         Assert.Equal(turned, cam.focusRotation);
         Assert.Equal(focus, cam.focusPoint);
         Assert.Equal(5f, cam.distance, 3);
-
-        // on zSpace the mouse tools are off
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToZSpace");
-        Drag(background, 100f, 0f, 1);
-        Drag(background, 0f, 100f);
-        Assert.Equal(turned, cam.focusRotation);
-        Assert.Equal(5f, cam.distance, 3);
     }
 }

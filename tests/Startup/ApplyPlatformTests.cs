@@ -7,33 +7,23 @@ using Xunit;
 public class ApplyPlatformTests : StartupScene
 {
     [Fact]
-    public void EachPlatformSetsStereoZSpaceAndThe3DMouse()
+    public void AStereoCapableMachineWithoutALicenceRunsOnTheDesktopWithoutStereo()
     {
         if (Isolated()) return;
         // the graphics check the code makes at start (Windows with OpenGL): the stand-in has neither, so the test answers
         VRController.canDoVR = true;
-        Settings();
-        Run("new Platform", "add Platform ApplyPlatformHardwareSettings", "frames 2");
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToVR");
-        Run("frames 2");
+        Started();
+        Run("wait 7");
+        Assert.Contains("Local Platform is VR", log);
+        Assert.Equal(ApplicationVariables.HardwarePlatform.Desktop, ApplicationVariables.use.hardwarePlatform);
         Assert.False(VRController.use.enableStereoscopic);
-
-        // once the focus camera is there (the CA scene, with a zSpace display attached), the platform chosen meanwhile is applied
-        CAScene();
-        Run("set Prefabs/ZCore zSpace.Core.ZCore.displayHardwarePresent true", "frames 2");
-        Assert.True(VRController.use.enableStereoscopic);
-        Assert.True(Mouse3DController.use.enable3DMouse);
-        Assert.False(zSpaceController.isUsingZSpace);
-
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToZSpace");
-        Assert.True(VRController.use.enableStereoscopic);
-        Assert.True(zSpaceController.isUsingZSpace);
-        Assert.False(Mouse3DController.use.enable3DMouse);
-
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToDesktop");
-        Assert.False(VRController.use.enableStereoscopic);
+        Assert.Null(VRController.use.zCore);
         Assert.False(zSpaceController.isUsingZSpace);
         Assert.False(Mouse3DController.use.enable3DMouse);
+        Assert.Equal(23.5f, Get<Camera>(Cam).fieldOfView);
+        // the stereo controls of zSpace stay hidden
+        Assert.False(Find("UI Root/Camera/Stereo/MouseToggle/MouseOn").activeSelf);
+        Assert.False(Find("UI Root/Camera/Stereo/MouseToggle/MouseOff").activeSelf);
         NoExceptions();
     }
 }

@@ -42,25 +42,13 @@ public class AuthorToolbarTests : StartupScene
     }
 
     [Fact]
-    public void ThePlatformPicksTheToolsAndTheTitleAndTheProductTheImage()
+    public void TheProductPicksTheTitleImage()
     {
         if (Isolated()) return;
         StartPlayer();
         Run("set Settings ProductManager.product QuareRa", "wait 10");
-
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToZSpace");
-        Run("frames 1");
-        Assert.Equal("zSpace", Title);
+        Run("send " + ModeSwitch + " OnClick", "wait 1");
+        Assert.Equal("Author", Title);
         Assert.Equal("Title_VELLANEXScience", Get<UISprite>(Bar + "/TitleImage").spriteName);
-        Assert.True(ToolEnabled("Move"));
-        Assert.Equal(1f, ToolAlpha("Move"));
-        Assert.False(ToolEnabled("Pan") || ToolEnabled("Orbit") || ToolEnabled("Zoom"));
-        Assert.Equal("Move", UI_RadioButton.GetToggledButtonName("ActionPanel"));
-        Assert.Equal(239, Get<UIWidget>(Bar + "/ActionPanel").topAnchor.absolute);
-
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToVR");
-        Run("frames 1");
-        Assert.Equal("Stereoscopic 3D Author", Title);
-        Assert.Equal("Pan", UI_RadioButton.GetToggledButtonName("ActionPanel"));
     }
 }

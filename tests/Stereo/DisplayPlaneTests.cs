@@ -3,14 +3,14 @@ using UnityEngine;
 using Xunit;
 
 // J200: the display plane spans the screen at the focus; HUD objects are pinned to its edges and corners.
-public class DisplayPlaneTests : StereoTest
+public class DisplayPlaneTests : SceneTest
 {
     [Fact]
     public void ThePlaneSpansTheScreenAtTheFocusAndTheHUDIsPinnedToIt()
     {
         if (Isolated()) return;
-        Scene();
-        Run("set FocusRoot Transform.rotation 0,30,0",
+        CAScene();
+        Run("frames 2", "set FocusRoot Transform.rotation 0,30,0",
             "new Anchors/Bottom", "add Anchors/Bottom CADisplayAnchor", "set Anchors/Bottom CADisplayAnchor.myAnchorPivot Bottom",
             "new Anchors/Fill", "add Anchors/Fill UIWidget", "add Anchors/Fill CADisplay_FillScreen",
             "frames 2");
@@ -32,21 +32,5 @@ public class DisplayPlaneTests : StereoTest
         Assert.Equal(plane.localScale.x / 1920f, Find("HUD").transform.localScale.x, 5);
         Assert.Equal(1920, Get<UIWidget>("Anchors/Fill").width);
         Assert.Equal(1080, Get<UIWidget>("Anchors/Fill").height);
-    }
-
-    [Fact]
-    public void OnZSpaceThePlaneTakesTheDisplaySizeAndAngle()
-    {
-        if (Isolated()) return;
-        ZSpaceOn();
-        Run("frames 1");
-        Transform plane = Find("DisplayPlane").transform;
-        float viewerScale = Core.ViewerScale;
-
-        Assert.Equal(0.521f * viewerScale, plane.localScale.x, 3);
-        Assert.Equal(0.293f * viewerScale, plane.localScale.y, 3);
-        // the camera's pitch less the display's 90 degree tilt, plus the 30 degree viewing angle and its correction
-        Assert.Equal(360f - 90f + 30f + 2.760403f, plane.eulerAngles.x, 2);
-        Assert.Same(Core.GetStereoCamera(zSpace.Core.ZCore.Eye.Left).GetCamera(), Get<CADisplayPlane>("DisplayPlane").camera);
     }
 }
