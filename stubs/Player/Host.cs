@@ -41,12 +41,24 @@ namespace Player
             Engine.Step();
         }
 
+        /// <summary>The folder of the command file running, where a relative @file is looked for first.</summary>
+        static string folder;
+
         public void RunFile(string path)
         {
-            foreach (string line in File.ReadAllLines(path))
+            string outer = folder;
+            folder = Path.GetDirectoryName(Path.GetFullPath(path));
+            try
             {
-                if (finished) return;
-                Run(line);
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    if (finished) return;
+                    Run(line);
+                }
+            }
+            finally
+            {
+                folder = outer;
             }
         }
 
@@ -310,7 +322,11 @@ namespace Player
             }
             if (type == typeof(Material)) return new Material(Shader.Find(text)) { name = text };
             if (type == typeof(TextAsset) && text.StartsWith("@"))
-                return new TextAsset(File.ReadAllText(text.Substring(1))) { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
+            {
+                string file = text.Substring(1);
+                if (folder != null && File.Exists(Path.Combine(folder, file))) file = Path.Combine(folder, file);
+                return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
+            }
             if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("#"))
             {
                 string[] p = text.Substring(1).Split(':');

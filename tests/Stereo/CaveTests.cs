@@ -1,35 +1,19 @@
-using System.IO;
 using PelteTo;
 using UnityEngine;
 using Xunit;
 
 // J206: the CAVE wall: the scene loads its session; the fake wand input walks and homes; the wand presses, drags and moves the model.
-public class CaveTests : StereoTest
+public class CaveTests : SceneTest
 {
-    /// <summary>The CAVE scene: the anatomy root with a femur, the focus camera, the walking rig with the wand and its beam,
-    /// the fake input, and the scene initialiser with its session. The wand is at the origin pointing along +z.</summary>
+    /// <summary>The CAVE level started, with a femur (content) under its anatomy root, 5 in front of the wand at the
+    /// origin pointing along +z.</summary>
     void Cave()
     {
-        File.WriteAllText(Path.Combine(dataFolder, "cave.xml"), "<AnatomySession />");
-        Scene();
-        Run("new Analytics", "add Analytics AnalyticsData",
-            "new AnatomyRoot/Femur", "add AnatomyRoot/Femur BoxCollider",
+        host.StartLevel("CAVE");
+        Run("new AnatomyRoot/Femur", "add AnatomyRoot/Femur BoxCollider",
             "add AnatomyRoot/Femur PostInputNotification",
             "set AnatomyRoot/Femur PostInputNotification.appendMessageWith OnAnatomy",
-            "set AnatomyRoot/Femur Transform.position 0,0,5");
-        Find("AnatomyRoot").tag = "AnatomyRoot";
-        Run("new CAVE/Rig/Wand/Beam/Mesh", "add CAVE/Rig CAVE_Walk",
-            "set CAVE/Rig CAVE_Walk.speed 0.1", "set CAVE/Rig CAVE_Walk.homeSpeed 1",
-            "add CAVE/Rig/Wand CAVE_Wand",
-            "add CAVE/Rig/Wand/Beam CAVE_ManageWandBeam",
-            "set CAVE/Rig/Wand/Beam CAVE_ManageWandBeam.beam #CAVE/Rig/Wand/Beam/Mesh",
-            "set CAVE/Rig/Wand/Beam CAVE_ManageWandBeam.intersectColor 0,1,0",
-            "set CAVE/Rig/Wand/Beam CAVE_ManageWandBeam.triggerColor 1,0,0",
-            "add CAVE/Rig/Wand/Beam/Mesh MeshRenderer",
-            "new CAVE/Input", "add CAVE/Input CAVE_FakeInput",
-            "add CAVE/Input CAVE_CustomInput", "set CAVE/Input CAVE_CustomInput.myUICamera #FocusRoot/FocusCamera",
-            "add CAVE/Input CAVE_PeelWithWand",
-            "add CAVE InitializeCAVEScene", "set CAVE InitializeCAVEScene.initialScene @" + Path.Combine(dataFolder, "cave.xml"),
+            "set AnatomyRoot/Femur Transform.position 0,0,5",
             "frames 1");
     }
 
