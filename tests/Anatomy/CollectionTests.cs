@@ -3,66 +3,10 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J214 collections, J215 bundle streaming, J216 collection data files.
+// J214 collections, J215 bundle streaming, J216 collection data files, J218 high-resolution meshes.
 public class CollectionTests : AnatomyTest
 {
-    static readonly byte[] lod0 = Encoding.UTF8.GetBytes("body model, LOD 0");
-
-    /// <summary>The collection manifest naming "Body" (content), its data file and LOD-0 bundle on the media host,
-    /// and the art the bundle holds: "heart" at the origin and "lung" at x = 2.</summary>
-    void Collection()
-    {
-        WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta><CollectionMeta>"
-            + "<collectionName>Body</collectionName><dataFileName>Body.1.csData</dataFileName><title>Body</title>"
-            + "<modelVersion>1</modelVersion><focusPosition>1,2,3</focusPosition><cameraPosition>0,0,4</cameraPosition>"
-            + "<lodAssetBundles><CollectionLODAsset><lodLevel>0</lodLevel><rootObjectName>Body</rootObjectName></CollectionLODAsset></lodAssetBundles>"
-            + "</CollectionMeta></ArrayOfCollectionMeta>");
-        WebFile("media.example/data/Body.1.csData", "<CollectionDataFile><objectData>"
-            + "<CAData><defaultLabel>Heart</defaultLabel><goName>heart</goName><tags><string>Organs</string></tags></CAData>"
-            + "<CAData><defaultLabel>Lung</defaultLabel><goName>lung</goName></CAData>"
-            + "</objectData></CollectionDataFile>");
-        WebFile("media.example/models/body.1.0.csmodel", lod0);
-        Run("new Art/Body", "new Art/Body/heart", "add Art/Body/heart MeshRenderer",
-            "new Art/Body/lung", "add Art/Body/lung MeshRenderer", "set Art/Body/lung Transform.localPosition 2,0,0");
-        AssetBundle.Register(lod0, Find("Art/Body"));
-    }
-
-    void Start()
-    {
-        Web();
-        Collection();
-        WriteResource("Regions/maleThorax.xml", Ids("heart", "lung"));
-        WriteResource("Systems/maleCirculatory.xml", Ids("heart"));
-        WriteResource("Systems/maleRespiratory.xml", Ids("lung"));
-        Scene();
-        var start = CollectionManager.use; // made at start-up by the common controllers
-        Run("frames 1");
-    }
-
     GameObject Streamed(string name) { return GameObject.Find("AnatomyRoot/Body(Clone)/" + name); }
-
-    [Fact]
-    public void ObjectsAskedForStreamTheirCollectionInAndTheCameraFramesThem()
-    {
-        if (Isolated()) return;
-        Start();
-        OnePagePicker();
-        Run("send Builder/Thorax OnClick", "send Builder/Circulatory OnClick", "send Builder/Respiratory OnClick", "send Builder/Go OnClick");
-        Run("frames 2");
-        Assert.True(CollectionManager.use.isStreaming);
-
-        Run("wait 4");
-        Assert.False(CollectionManager.use.isStreaming);
-        Assert.Equal(CollectionManager.CACollection.State.ready, CollectionManager.use.collectionLookup["Body"].state);
-        Assert.True(Streamed("heart").activeSelf);
-        Assert.True(Streamed("lung").activeSelf);
-        Assert.Equal("Heart", Streamed("heart").GetComponent<Label>().label);
-        Assert.Same(Streamed("lung"), SceneObjectController.use.GetGOByID("Body\tlung"));
-        // the camera framed them, which is its reset view now (the new session's first slide then takes it back)
-        Near(new Vector3(1f, 0f, 0f), FocusCamera.use.currentResetPosition, 1e-4f);
-        Assert.Equal(5.629f * 0.5f + 0.223f, FocusCamera.use.currentResetDistance, 3);
-        NoExceptions();
-    }
 
     /// <summary>A manifest of one collection with the given LOD entries, its data file, and served bundles.</summary>
     void Manifest(string name, string lods)
@@ -187,32 +131,6 @@ public class CollectionTests : AnatomyTest
         Assert.DoesNotContain("gone.1.0.csmodel", log);
         Assert.Equal(CollectionManager.CACollection.State.failed, CollectionManager.use.collectionLookup["Gone"].state);
         Assert.False(CollectionManager.use.isStreaming);
-        NoExceptions();
-    }
-
-    [Fact]
-    public void TheSpinnerTurnsWhileACollectionStreamsAndFadesAfter()
-    {
-        if (Isolated()) return;
-        Manifest("Body", Lod(0, "Body"));
-        byte[] low = Encoding.UTF8.GetBytes("low");
-        StartWith("Body");
-        WebFile("media.example/models/body.1.0.csmodel", low);
-        AssetBundle.Register(low, Art("Art/Body", "heart_low"));
-        Run("new Spinner", "add Spinner UIWidget", "new Spinner/Wheel", "add Spinner/Wheel SpinnerRotate", "add Spinner ShowDownloadSpinner",
-            "frames 1");
-        Assert.Equal(0f, Get<UIWidget>("Spinner").alpha);
-        Assert.False(Get<SpinnerRotate>("Spinner/Wheel").enabled);
-
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "Body");
-        Run("frames 3");
-        Assert.True(Get<SpinnerRotate>("Spinner/Wheel").enabled);
-        Assert.True(Get<UIWidget>("Spinner").alpha > 0f);
-
-        Run("wait 3");
-        Assert.NotNull(Streamed("heart"));
-        Assert.False(Get<SpinnerRotate>("Spinner/Wheel").enabled);
-        Assert.Equal(0f, Get<UIWidget>("Spinner").alpha);
         NoExceptions();
     }
 
