@@ -41,12 +41,24 @@ namespace Player
             Engine.Step();
         }
 
+        /// <summary>The folder of the command file running, where a relative @file is looked for first.</summary>
+        static string folder;
+
         public void RunFile(string path)
         {
-            foreach (string line in File.ReadAllLines(path))
+            string outer = folder;
+            folder = Path.GetDirectoryName(Path.GetFullPath(path));
+            try
             {
-                if (finished) return;
-                Run(line);
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    if (finished) return;
+                    Run(line);
+                }
+            }
+            finally
+            {
+                folder = outer;
             }
         }
 
@@ -66,7 +78,7 @@ namespace Player
             }
         }
 
-        static readonly string[] editorCommands = { "new", "add", "set", "get", "prefab", "tree" };
+        static readonly string[] editorCommands = { "new", "add", "set", "get", "prefab", "bundle", "tree" };
 
         void Do(string command, List<string> a)
         {
@@ -98,6 +110,7 @@ namespace Player
                         break;
                     }
                 case "prefab": Resources.RegisterPrefab(a[1], Find(a[0])); break;
+                case "bundle": Bundle(a[0], a[1]); break;
                 case "send": Send(Find(a[0]), a[1], a.Count > 2 ? string.Join(" ", a.Skip(2)) : null); break;
                 case "key":
                     {
@@ -115,7 +128,7 @@ namespace Player
                     Application.Quit();
                     finished = Engine.quitRequested;
                     break;
-                default: throw new ArgumentException("unknown command (new, add, set, get, prefab, send, key, mouse, gui, frames, wait, tree, quit)");
+                default: throw new ArgumentException("unknown command (new, add, set, get, prefab, bundle, send, key, mouse, gui, frames, wait, tree, quit)");
             }
             if (Engine.quitRequested) finished = true;
         }
@@ -255,6 +268,24 @@ namespace Player
             else ((PropertyInfo)m).SetValue(target, value);
         }
 
+        // ---- asset bundles ----
+
+        readonly Dictionary<string, List<Object>> bundles = new Dictionary<string, List<Object>>();
+
+        /// <summary>The object at PATH becomes an asset, by its name, of the bundle that URL serves (its bytes fetched as
+        /// the program fetches them); more objects for one URL join the same bundle.</summary>
+        void Bundle(string path, string url)
+        {
+            GameObject go = Find(path);
+            var www = new WWW(url);
+            for (int waited = 0; !www.isDone && waited < 10000; waited += 5) System.Threading.Thread.Sleep(5);
+            if (!www.isDone || !string.IsNullOrEmpty(www.error)) throw new ArgumentException(url + ": " + (www.error ?? "no answer"));
+            List<Object> assets;
+            if (!bundles.TryGetValue(url, out assets)) bundles[url] = assets = new List<Object>();
+            assets.Add(go);
+            AssetBundle.Register(www.bytes, assets.ToArray());
+        }
+
         // ---- values ----
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -292,7 +323,11 @@ namespace Player
             }
             if (type == typeof(Material)) return new Material(Shader.Find(text)) { name = text };
             if (type == typeof(TextAsset) && text.StartsWith("@"))
-                return new TextAsset(File.ReadAllText(text.Substring(1))) { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
+            {
+                string file = text.Substring(1);
+                if (folder != null && File.Exists(Path.Combine(folder, file))) file = Path.Combine(folder, file);
+                return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
+            }
             if (type == typeof(Mesh) && text.StartsWith("@"))
             {
                 string[][] lines = File.ReadAllLines(text.Substring(1)).Select(l => l.Split(new char[0], StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 2).ToArray();

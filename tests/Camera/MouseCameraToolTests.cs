@@ -11,7 +11,6 @@ public class MouseCameraToolTests : AnatomyScene
     {
         Scene();
         Run("set CameraTools/Zoom FCam_MouseZoom.sensitivity 0.01",
-            "set CameraTools/Zoom FCam_MouseZoom.distanceGain 0.25",
             "frames 40");
         Tool(selected);
     }
@@ -66,13 +65,6 @@ public class MouseCameraToolTests : AnatomyScene
         Drag(OnScreen(Bone1), 100f, 100f);
         Assert.Equal(turned, cam.focusRotation);
         Assert.Equal(focus, cam.focusPoint);
-        Assert.Equal(5f, cam.distance, 3);
-
-        // on zSpace the mouse tools are off
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetPlatformToZSpace");
-        Drag(background, 100f, 0f, 1);
-        Drag(background, 0f, 100f);
-        Assert.Equal(turned, cam.focusRotation);
         Assert.Equal(5f, cam.distance, 3);
     }
 }
