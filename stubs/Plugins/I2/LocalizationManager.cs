@@ -1,4 +1,5 @@
-// Stand-in for I2 Localization's LocalizationManager: the current language and term lookups over the loaded language sources.
+// Stand-in for I2 Localization's LocalizationManager: the current language (remembered in PlayerPrefs as I2 does) and term
+// lookups over the loaded language sources.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,8 +26,10 @@ namespace I2.Loc
             {
                 if (currentLanguage == null)
                 {
+                    // the language chosen in an earlier run, kept in PlayerPrefs as "I2 Language", else the first
                     List<string> all = GetAllLanguages();
-                    currentLanguage = all.Count > 0 ? all[0] : "English";
+                    string saved = PlayerPrefs.GetString("I2 Language", string.Empty);
+                    currentLanguage = all.Contains(saved) ? saved : all.Count > 0 ? all[0] : "English";
                 }
                 return currentLanguage;
             }
@@ -39,6 +42,7 @@ namespace I2.Loc
                     return;
                 }
                 currentLanguage = value;
+                PlayerPrefs.SetString("I2 Language", value);
                 LocalizeAll();
             }
         }
