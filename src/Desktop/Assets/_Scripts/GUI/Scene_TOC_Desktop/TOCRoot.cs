@@ -4,6 +4,7 @@ public class TOCRoot : MonoBehaviour {
 	//------------------------------------------------------------
 	void Start()
 	{
+		ObvoRa.SceneManager.use.InitScenes();
 		if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
 		{
 			if (PlayerPrefs.GetInt("ObvoRa_VREnable") == 1)
