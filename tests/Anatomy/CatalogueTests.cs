@@ -4,7 +4,7 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J223 content catalogue.
+// J223 content catalogue: an item clicked loads its collection into the CA scene (the listing: TOCPanelsTests).
 public class CatalogueTests : AnatomyTest
 {
     static string Item(string name, string title, string category, string tags, bool isPublic = true)
@@ -45,33 +45,6 @@ public class CatalogueTests : AnatomyTest
                 "add Categories/" + c + " BoxCollider", "add Categories/" + c + " UIButtonMessage",
                 "set Categories/" + c + " UIButtonMessage.target #Categories", "set Categories/" + c + " UIButtonMessage.functionName ClickOn" + c);
         Run("set Categories/Paleongtology UIButtonMessage.functionName ClickOnPaleontology", "frames 5");
-    }
-
-    string[] Titles()
-    {
-        return Find("TOC/Scroll/Grid").GetComponentsInChildren<CSListItem>().Select(i => i.Title.text).ToArray();
-    }
-
-    [Fact]
-    public void TheCatalogueListsPublicItemsBySearchAndCategory()
-    {
-        if (Isolated()) return;
-        Catalogue();
-        Assert.Equal(new[] { "Frog", "Human Heart" }, Titles().OrderBy(t => t));
-        Assert.Equal("About Human Heart", Find("TOC/Scroll/Grid").GetComponentsInChildren<CSListItem>().Single(i => i.Title.text == "Human Heart").Description.text);
-
-        Run("set TOC/Search UIInput.value cardio", "send TOC/Search OnSubmit", "frames 5");
-        Assert.Equal(new[] { "Human Heart" }, Titles());
-
-        Run("set TOC/Search UIInput.value lizard", "send TOC/Search OnSubmit", "frames 5");
-        Assert.Empty(Titles());
-        Assert.True(Find("TOC/NoResults").activeSelf);
-
-        Run("set TOC/Search UIInput.value \"\"", "frames 5", "send Categories/Zoology OnClick", "frames 5");
-        Assert.Equal(new[] { "Frog" }, Titles());
-        Assert.Equal(Color.white, Get<UISprite>("Categories/Zoology").color);
-        Assert.Equal(Color.clear, Get<UISprite>("Categories/All").color);
-        NoExceptions();
     }
 
     [Fact]

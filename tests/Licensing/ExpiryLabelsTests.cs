@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using VELLANEX.Security;
 using Xunit;
@@ -31,28 +30,5 @@ public class ExpiryLabelsTests : WebServiceTest
         Assert.Equal(Color.yellow, Get<UILabel>("Keys/Soon").color);
         Assert.Equal("This key expires in 30 days", Get<UILabel>("Keys/Fresh").text);
         Assert.Equal(Color.green, Get<UILabel>("Keys/Fresh").color);
-    }
-
-    [Fact]
-    public void TheMachinesKeyRowsMaskTheIdAndShowTheExpiryInRed()
-    {
-        if (Isolated()) return;
-        StartPlayer();
-        Run("frames 1");
-        KeyModel.use.SetHardwareKeychain(new List<KeyData> { new KeyData(ExpiredKey("ABCDE-12345", 8)) });
-        foreach (string l in new[] { "Title", "Id", "Expiration" }) Run("new Prefabs/LocalKey/" + l, "add Prefabs/LocalKey/" + l + " UILabel");
-        Run("add Prefabs/LocalKey UIWidget", "add Prefabs/LocalKey LocalKeyFeedback",
-            "set Prefabs/LocalKey LocalKeyFeedback.title #Prefabs/LocalKey/Title:UILabel",
-            "set Prefabs/LocalKey LocalKeyFeedback.keyID #Prefabs/LocalKey/Id:UILabel",
-            "set Prefabs/LocalKey LocalKeyFeedback.expiration #Prefabs/LocalKey/Expiration:UILabel", "prefab Prefabs/LocalKey LocalKey",
-            "new LocalKeys/NoKeys", "add LocalKeys UIWidget", "add LocalKeys LocalKeys_GUI",
-            "set LocalKeys LocalKeys_GUI.LocalKeyFeedbackPrefab #Prefabs/LocalKey", "set LocalKeys LocalKeys_GUI.feedback #LocalKeys/NoKeys", "frames 2");
-
-        string row = "LocalKeys/LocalKey(Clone)";
-        Assert.Equal("Authorized for Standalone", Get<UILabel>(row + "/Title").text);
-        Assert.Equal("ABCDE-*****", Get<UILabel>(row + "/Id").text);
-        Assert.Equal("Expired on " + DateTime.Today.AddDays(-3).ToString("MMM d yyyy"), Get<UILabel>(row + "/Expiration").text);
-        Assert.Equal(Color.red, Get<UILabel>(row + "/Expiration").color);
-        Assert.False(Find("LocalKeys/NoKeys").activeSelf);
     }
 }

@@ -11,62 +11,49 @@ public class FocusMenuTests : SettingsTest
     public void HideFadesTheMenuAndDocksItsPanelShowBringsThemBack()
     {
         if (Isolated()) return;
-        Started();
-        Add("UI Root/Buttons/Hide", "BoxCollider");
-        Add("UI Root/Buttons/Hide", "HideFocusMenuOnClick");
-        Add("UI Root/Buttons/Show", "BoxCollider");
-        Add("UI Root/Buttons/Show", "ShowFocusMenuOnClick");
-        Add("UI Root/BlurCamera", "Camera");
-        Add("UI Root/BlurCamera", "BlurEffect");
-        Add("UI Root/BlurCamera", "FocusMenuBlur");
-        Add("UI Root/InputMask", "BoxCollider");
-        Add("UI Root/InputMask", "FocusMenuMask");
-        Run("frames 1");
-        string login = Menu + "/LoginPanel(Clone)";
+        StartSignedIn();
         Assert.Equal(FocusMenuManager.State.shown, FocusMenuManager.use.state);
 
-        Run("send \"UI Root/Buttons/Hide\" OnClick", "frames 1");
+        // the dock's back button hides the menu; the tool bar's menu button shows it again
+        Press(Dock + "/Back");
         Assert.Equal(FocusMenuManager.State.fadingToHidden, FocusMenuManager.use.state);
         Run("wait 1");
         Assert.Equal(FocusMenuManager.State.hidden, FocusMenuManager.use.state);
         Assert.Equal(0f, Get<UIPanel>(Menu).alpha);
         Assert.False(Get<Camera>("UI Root/BlurCamera").enabled);
         Assert.False(Get<BoxCollider>("UI Root/InputMask").enabled);
-        Assert.False(Find(login).activeSelf);
-        Assert.Equal(new Vector3(0, 400, 0), Find(login).transform.localPosition);
+        Assert.False(Find(Home).activeSelf);
+        Assert.Equal(new Vector3(0, 400, 0), Find(Home).transform.localPosition);
 
-        Run("send \"UI Root/Buttons/Show\" OnClick", "wait 0.25");
+        Press("UI Root/Toolbar/Menu", "wait 0.25");
         Assert.True(Get<UIPanel>(Menu).alpha > 0f && Get<UIPanel>(Menu).alpha < 1f);
         Assert.True(Get<Camera>("UI Root/BlurCamera").enabled);
         Assert.True(Get<BoxCollider>("UI Root/InputMask").enabled);
         Run("wait 1");
         Assert.Equal(1f, Get<UIPanel>(Menu).alpha);
         Assert.Equal(2, Get<BlurEffect>("UI Root/BlurCamera").iterations);
-        Assert.True(Find(login).activeSelf);
-        Assert.Equal(Vector3.zero, Find(login).transform.localPosition);
+        Assert.True(Find(Home).activeSelf);
+        Assert.Equal(Vector3.zero, Find(Home).transform.localPosition);
     }
 
     [Fact]
     public void ANewPanelSlidesInTheOldOneIsDestroyedAndSignOutReturnsToTheSignInPage()
     {
         if (Isolated()) return;
-        Started();
-        Add("UI Root/Buttons/Home", "BoxCollider");
-        Add("UI Root/Buttons/Home", "GoToNewPanel", "goToPanel=#Prefabs/HomePanel", "fadeDirection=right");
-        Run("frames 1");
+        StartSignedIn();
 
-        Run("send \"UI Root/Buttons/Home\" OnClick", "frames 2");
-        Assert.Equal(Find(Menu + "/HomePanel(Clone)"), FocusMenuManager.use.currentPanel);
-        Assert.Equal(new Vector3(-400, 0, 0), Find(Menu + "/HomePanel(Clone)").transform.localPosition, new Vector3Comparer());
+        Press(Dock + "/Settings", "frames 2");
+        Assert.Equal(Find(Panel), FocusMenuManager.use.currentPanel);
+        Assert.Equal(new Vector3(400, 0, 0), Find(Panel).transform.localPosition, new Vector3Comparer());
         Run("wait 1");
-        Assert.Null(GameObject.Find(Menu + "/LoginPanel(Clone)"));
-        Assert.Equal(Vector3.zero, Find(Menu + "/HomePanel(Clone)").transform.localPosition);
-        Assert.Equal(1f, Get<UIPanel>(Menu + "/HomePanel(Clone)").alpha);
+        Assert.Null(GameObject.Find(Home));
+        Assert.Equal(Vector3.zero, Find(Panel).transform.localPosition);
+        Assert.Equal(1f, Get<UIPanel>(Panel).alpha);
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "ClickLogout");
-        Run("wait 1");
+        OpenUserPanel();
+        Press(UserPanel + "/Logout", "wait 1");
         Assert.NotNull(Find(Menu).GetComponentInChildren<LoginUserPanel>());
-        Assert.Null(GameObject.Find(Menu + "/HomePanel(Clone)"));
+        Assert.Null(GameObject.Find(Panel));
 
         // hiding and destroying the window leaves the menu without a panel; showing it again opens home
         NotificationCenter.DefaultCenter().PostNotification(null, "HideFocusPanelAndDestroyWindow");
@@ -75,7 +62,7 @@ public class FocusMenuTests : SettingsTest
         NotificationCenter.DefaultCenter().PostNotification(null, "ToggleFocusPanel");
         Run("wait 1");
         Assert.Equal(FocusMenuManager.State.shown, FocusMenuManager.use.state);
-        Assert.NotNull(GameObject.Find(Menu + "/HomePanel(Clone)"));
+        Assert.NotNull(GameObject.Find(Home));
     }
 
     class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>

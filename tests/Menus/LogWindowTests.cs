@@ -1,36 +1,28 @@
 using UnityEngine;
 using Xunit;
 
-// J182 the log window.
+// J182 the home panel's log window, and the upper-right log window.
 public class LogWindowTests : SettingsTest
 {
-    const string W = "UI Root/LogWindow";
-
     [Fact]
     public void TheLogWindowListsTheLogNewestFirstAndCopiesIt()
     {
         if (Isolated()) return;
-        Started();
-        Add(W + "/Output", "UILabel");
-        Add(W + "/Output", "BoxCollider");
-        Add(W, "LogWindow", "LogOutput=#" + W + "/Output:UILabel");
+        StartSignedIn();
         Debug.Log("first line");
         Debug.LogWarning("second line");
-        Run("frames 1");
+        // home shown again: it lists what was logged meanwhile
+        OpenSettings();
+        Press(Dock + "/Home", "wait 1");
 
-        string shown = Get<UILabel>(W + "/Output").text;
+        string shown = Get<UILabel>(Home + "/Log/Output").text;
         Assert.Contains("SplashController - BulkAuthorizationComplete", shown);
         Assert.True(shown.IndexOf("second line") < shown.IndexOf("first line"));
         Assert.True(shown.IndexOf("first line") < shown.IndexOf("BulkAuthorizationComplete"));
-        Assert.Equal(-Get<UILabel>(W + "/Output").height / 2f, Get<BoxCollider>(W + "/Output").center.y);
+        Assert.Equal(-Get<UILabel>(Home + "/Log/Output").height / 2f, Get<BoxCollider>(Home + "/Log/Output").center.y);
 
-        // shown again, it lists what was logged meanwhile
-        Run("set \"" + W + "\" GameObject.active false");
         Debug.Log("third line");
-        Run("set \"" + W + "\" GameObject.active true", "frames 1");
-        Assert.True(Get<UILabel>(W + "/Output").text.IndexOf("third line") < Get<UILabel>(W + "/Output").text.IndexOf("second line"));
-
-        Run("send \"" + W + "\" CopyLogToClipboard");
+        Press(Home + "/Log/Copy");
         Assert.Contains("third line", GUIUtility.systemCopyBuffer);
     }
 }

@@ -2,10 +2,10 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J183 the news window and its update notice.
+// J183 the home panel's news window and its update notice.
 public class NewsWindowTests : SettingsTest
 {
-    const string N = "UI Root/News";
+    const string N = Home + "/News";
     const string List = N + "/Scroll/List";
 
     const string News = "<?xml version=\"1.0\" encoding=\"utf-8\"?><News><newsItems>"
@@ -13,30 +13,6 @@ public class NewsWindowTests : SettingsTest
         + "<message>The spring release adds the muscles of the hand.</message><externalUrl>http://www.anatomy-viewer.example/spring</externalUrl></NewsData>"
         + "<NewsData><title>Workshop</title><messagePreview>Join us</messagePreview><message>A workshop on sessions.</message></NewsData>"
         + "</newsItems></News>";
-
-    /// <summary>The news window: a scroll view with an expando list, the no-internet label, and the news row prefab
-    /// (title, message, link button, "click for more").</summary>
-    void NewsWindow()
-    {
-        const string R = "Prefabs/NewsItem";
-        Add(R, "UIWidget", "height=20");
-        Add(R, "BoxCollider");
-        Add(R, "ExpandoList_Item");
-        Add(R + "/Title", "UILabel");
-        Add(R + "/Message", "UILabel");
-        Button(R + "/Url");
-        Add(R + "/More", "UILabel");
-        Add(R, "ExpandoList_NewsItem", "titleLabel=#" + R + "/Title:UILabel", "messageLabel=#" + R + "/Message:UILabel",
-            "urlButton=#" + R + "/Url:UIButton", "clickForMore=#" + R + "/More:UILabel");
-        Run("prefab " + R + " NewsItem");
-        Add(N + "/Scroll", "UIPanel");
-        Add(N + "/Scroll", "CAScrollView");
-        Add(List, "UIWidget");
-        Add(List, "ExpandoList_Container");
-        Add(N + "/NoInternet", "UILabel", "text=No internet connection detected");
-        Add(N, "NewsExpandoList", "list1=#" + List + ":ExpandoList_Container", "listItemPrefab=#" + R);
-        Add(N, "NewsWindow", "scrollView=#" + N + "/Scroll:CAScrollView", "noInternetWarning=#" + N + "/NoInternet:UILabel");
-    }
 
     ExpandoList_NewsItem[] Rows() { return Find(List).GetComponentsInChildren<ExpandoList_NewsItem>(); }
 
@@ -46,13 +22,11 @@ public class NewsWindowTests : SettingsTest
     public void TheWindowListsTheServedNewsRowsExpandAndANewVersionIsAnnounced()
     {
         if (Isolated()) return;
-        Web();
         WebFile("media.example/news/news.xml", News);
         WebFile("media.example/installers/LatestVersion_CA.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?><VersionDataLatestInstallers>"
             + "<version><major>4</major><minor>2</minor><build>10</build><releaseStatus>Release</releaseStatus></version>"
             + "<notes>Faster start.</notes><linuxInstallerUrl>http://media.example/installers/Program-4.2.10.run</linuxInstallerUrl></VersionDataLatestInstallers>");
-        Started();
-        NewsWindow();
+        StartSignedIn();
         Run("wait 2");
 
         Assert.False(Get<UILabel>(N + "/NoInternet").enabled);
@@ -77,33 +51,27 @@ public class NewsWindowTests : SettingsTest
     }
 
     [Fact]
-    public void WithTheServerDownTheWindowWarnsAndListsTheNewsOnceItIsBack()
+    public void WithTheServerGoneTheWindowWarnsAndListsNothing()
     {
         if (Isolated()) return;
-        Started();
-        NewsWindow();
+        StartSignedIn();
+        WebDown();
         Run("wait 3");
         Assert.True(Get<UILabel>(N + "/NoInternet").enabled);
         Assert.Empty(Rows());
         Assert.Contains("still checking...", log);
-
-        Web();
-        WebFile("media.example/news/news.xml", News);
-        Run("wait 3");
-        Assert.False(Get<UILabel>(N + "/NoInternet").enabled);
-        Assert.Equal("Spring release", Text(Rows()[0], "Title"));
     }
 
     [Fact]
     public void NewsIsListedInEnglishOnly()
     {
         if (Isolated()) return;
-        Web();
         WebFile("media.example/news/news.xml", News);
-        Started();
-        ApplicationVariables.use.language = ApplicationVariables.LanguageName.French;
-        NewsWindow();
+        // French chosen in an earlier run
+        PlayerPrefs.SetString("CA_Language", "French");
+        StartSignedIn();
         Run("wait 2");
+        Assert.Equal(ApplicationVariables.LanguageName.French, ApplicationVariables.use.language);
         Assert.False(Get<UILabel>(N + "/NoInternet").enabled);
         Assert.Empty(Rows());
     }

@@ -6,28 +6,23 @@ using Xunit;
 // J176 open or copy the log from the settings.
 public class LogSettingsTests : SettingsTest
 {
-    const string L = "UI Root/Settings/Log";
+    const string L = Panel + "/Log";
 
     [Fact]
     public void OpenLogWritesTheLogFileAndCopyLogShowsItsFeedbackForFiveSeconds()
     {
         if (Isolated()) return;
-        Started();
-        Button(L + "/Copy");
-        Add(L + "/Copy", "SetAllButtonsEnabledState");
-        Add(L + "/Copied", "UILabel");
-        Run("set \"" + L + "/Copied\" GameObject.active false");
-        Add(L, "Settings_UpdateLogUI", "copyButtonGO=#" + L + "/Copy", "copyFeedbackLabel=#" + L + "/Copied");
-        Run("frames 1");
+        StartSignedIn();
+        OpenSettings();
 
-        Run("send \"" + L + "\" ClickOnOpenLog", "frames 1");
+        Press(L + "/Open");
         string file = Path.Combine(dataFolder, "config", "VELLANEX", "Program", "Log.txt");
         Assert.Equal(Log.use.GetLogOutputPath(), file);
         Assert.Contains("SplashController - BulkAuthorizationComplete", File.ReadAllText(file));
         // handed to the desktop to open, not run as a program
         Assert.DoesNotContain("Permission denied", log);
 
-        Run("send \"" + L + "\" ClickOnCopyLog", "frames 1");
+        Press(L + "/Copy");
         Assert.Contains("Log written to " + file, GUIUtility.systemCopyBuffer);
         Assert.True(Find(L + "/Copied").activeSelf);
         Assert.False(Find(L + "/Copy").activeSelf);

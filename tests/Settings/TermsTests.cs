@@ -12,16 +12,11 @@ public class TermsTests : SettingsTest
     public void TheTermsButtonOpensTheEulaAndShowsItsFeedbackForFiveSeconds()
     {
         if (Isolated()) return;
-        Started();
-        const string T = "UI Root/Settings/Terms";
-        Add(T + "/Label", "UILabel");
-        Add(T + "/Opening", "UILabel");
-        Run("set \"" + T + "/Opening\" GameObject.active false");
-        Button(T);
-        Add(T, "Settings_UpdateTermsAndConditions", "mainLabel=#" + T + "/Label", "feedbackLabel=#" + T + "/Opening");
-        Run("frames 1");
+        StartSignedIn();
+        OpenSettings();
+        const string T = Panel + "/Terms";
 
-        Run("send \"" + T + "\" OnClick", "frames 1");
+        Press(T);
         Assert.Contains("OpenURL: http://docs.example/EULA.pdf", log);
         Assert.True(Find(T + "/Opening").activeSelf);
         Assert.False(Find(T + "/Label").activeSelf);
@@ -43,7 +38,6 @@ public class TermsTests : SettingsTest
     {
         if (Isolated()) return;
         WriteResource("ObvoRa_EULA.txt", "END USER LICENSE AGREEMENT\nUse of the software is licensed, not sold.");
-        Web();
         WebFile("media.example/EULA.pdf", "%PDF-1.4 the agreement");
         Started();
         OpenDownloadPage();
@@ -69,7 +63,6 @@ public class TermsTests : SettingsTest
     public void WithoutTheEulaTextOrThePdfThePagesSayWhatIsMissing()
     {
         if (Isolated()) return;
-        Web();
         Started();
         OpenDownloadPage();
 
