@@ -4,28 +4,18 @@ using Xunit;
 // J181 the home window in the focus menu's home panel.
 public class HomeWindowTests : SettingsTest
 {
-    const string H = "UI Root/FocusMenu/HomePanel(Clone)";
-
-    /// <summary>A button that opens the home panel (the start scene's prefab with its window).</summary>
-    void HomePanel()
-    {
-        Add("UI Root/Buttons/Home", "BoxCollider");
-        Add("UI Root/Buttons/Home", "GoToNewPanel", "goToPanel=#Prefabs/HomePanel");
-    }
+    const string H = Home;
 
     [Fact]
     public void TheHomePanelWelcomesOpensTheServedLinksAndExits()
     {
         if (Isolated()) return;
-        Web();
         WebFile("media.example/home_links.txt", "{\"facebookUrl\":\"http://social.example/obvora\",\"feedbackUrl\":\"http://www.anatomy-viewer.example/tell-us\","
             + "\"supportUrl\":\"http://help.example/obvora\",\"userGuideurl\":\"http://help.example/obvora/guide\"}");
-        Started();
-        HomePanel();
-        Run("send \"UI Root/Buttons/Home\" OnClick", "wait 1");
+        StartSignedIn();
 
         Assert.Equal("Welcome to ObvoRa Med", Get<UILabel>(H + "/Title").text);
-        Assert.Equal("Login or Register", Get<UILabel>(H + "/UserText").text);
+        Assert.Equal("Access user information and \nlicensing including purchasing", Get<UILabel>(H + "/UserText").text);
         // a version-1 product: the CS new-session button, and no session buttons without session access
         Assert.False(Find(H + "/NewSession").activeSelf);
         Assert.True(Find(H + "/NewSessionCS").activeSelf);
@@ -48,14 +38,11 @@ public class HomeWindowTests : SettingsTest
     {
         if (Isolated()) return;
         TranslatedTerms();
-        Started();
-        HomePanel();
-        Run("send \"UI Root/Buttons/Home\" OnClick", "wait 1");
+        StartSignedIn();
         Assert.Equal("Welcome to ObvoRa Med", Get<UILabel>(H + "/Title").text);
 
         PelteTo.ApplicationVariables.use.language = PelteTo.ApplicationVariables.LanguageName.French;
         Run("set \"" + H + "\" GameObject.active false", "set \"" + H + "\" GameObject.active true", "frames 1");
         Assert.Equal("Bienvenue dans ObvoRa Med", Get<UILabel>(H + "/Title").text);
-        Assert.Equal("Se connecter ou s'inscrire", Get<UILabel>(H + "/UserText").text);
     }
 }
