@@ -105,9 +105,32 @@ public abstract class MechanismTest : SceneTest
         Drag(gaugeName, (value - g.minVal) / (g.maxVal - g.minVal) * 116f);
     }
 
+    /// <summary>Clicks a button the view added, with the mouse where it shows.</summary>
     protected void Click(string label)
     {
-        Button(label).gameObject.SendMessage("OnClick");
+        Click(Reach(Button(label)));
+    }
+
+    /// <summary>Moves the mouse onto a control of the panel where it shows: it is on the screen, and it is what the mouse
+    /// is over (not the slide strip, not another control).</summary>
+    protected Vector3 Reach(Component control)
+    {
+        Vector3 at = OnScreen(control.transform.position, UICam);
+        Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, control.name + " is off the screen at " + at);
+        Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
+        Assert.Same(control.gameObject, UICamera.hoveredObject);
+        return at;
+    }
+
+    /// <summary>Every gauge of the panel is where the mouse reaches it, and every button is clicked where it shows.</summary>
+    protected void ClickEveryButton()
+    {
+        foreach (CSGauge g in Find("UI Root/ContentInterface").GetComponentsInChildren<CSGauge>()) Reach(g);
+        foreach (CSTextButton_Toggle b in Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>())
+        {
+            Click(Reach(b));
+            Run("wait 0.5");
+        }
     }
 
     /// <summary>The joint value of a link of the mechanism(s) built under the part.</summary>

@@ -17,6 +17,7 @@ public class TransmissionTests : MechanismTest
         c.shifterDisplacement = new AnimationCurve(new Keyframe(0f, 0.1f), new Keyframe(0.65f, 0.1f), new Keyframe(1f, -0.1f));
         Run("wait 4");
         Assert.Equal(7, Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>().Length);
+        ClickEveryButton();
 
         DragTo("ManualTrans-Input", 30f);
         Click("Fourth");
@@ -194,6 +195,7 @@ public class TransmissionTests : MechanismTest
         c.fork56 = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(360f, 0f));
         Run("wait 4");
         Assert.Equal(8, Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>().Length);
+        ClickEveryButton();
 
         DragTo("AutoTrans-Input", 20f);
         Click("Fourth");
@@ -228,6 +230,7 @@ public class TransmissionTests : MechanismTest
             + "SelectorRotation,LittleGearRotation,OutputShaft,BigGearRotation"));
         Get<TwoSpeedShifter_c>(Part).shifterRotation = new AnimationCurve(new Keyframe(-0.2f, -20f), new Keyframe(0.2f, 20f));
         Run("wait 4");
+        ClickEveryButton();
         DragTo("TwoSpeedShifter-Input", 10f);
         Run("frames 1");
         Assert.Equal(6f, Gauge("TwoSpeedShifter-Input").value);   // the shifter runs at most 6 rpm

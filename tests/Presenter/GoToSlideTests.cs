@@ -43,18 +43,16 @@ public class GoToSlideTests : PresenterScene
         FocusCamera.use.focusRotation = Quaternion.Euler(0f, 90f, 0f);
         Post("SetRootPosition", new Vector3(0f, 0f, 2f));
         gear.value = "Gear\t60";
-        Post("ClickOnMakeNewSlide", 1);
-        Run("wait 1");
+        AddSlide();
         // the third: Bone2 lowered, Bone1 blue (the root and camera as in the second)
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -3f, 0f), Quaternion.identity));
         AppearanceController.use.SetColor(Color.blue, new List<GameObject> { Anatomy(Bone1) });
-        Post("ClickOnMakeNewSlide", 2);
-        Run("wait 1");
+        AddSlide();
         List<PresenterSlide> slides = SlidesInOrder();
         Assert.Equal(3, slides.Count);
         Assert.Same(slides[2], PresenterController.use.focusedSlide);
 
-        ClickUI(slides[0].gameObject);
+        Tap(slides[0]);
         Assert.Same(slides[0], PresenterController.use.focusedSlide);
         Run("wait 0.5");
         float y = Anatomy(Bone1).transform.localPosition.y;
@@ -68,7 +66,7 @@ public class GoToSlideTests : PresenterScene
         Near(Vector3.zero, AnatomyRoot.use.transform.position);
         Assert.Equal("Gear\t30", gear.applied.Last());
 
-        ClickUI(slides[1].gameObject);
+        Tap(slides[1]);
         Run("wait 3");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
         Near(new Vector3(-1f, 2f, 0f), Anatomy(Bone1).transform.localPosition);
@@ -78,7 +76,7 @@ public class GoToSlideTests : PresenterScene
         Near(new Vector3(0f, 0f, 2f), AnatomyRoot.use.transform.position);
         Assert.Equal("Gear\t60", gear.applied.Last());
 
-        ClickUI(slides[2].gameObject);
+        Tap(slides[2]);
         Run("wait 3");
         Near(new Vector3(-1f, 2f, 0f), Anatomy(Bone1).transform.localPosition);
         Near(new Vector3(1f, -3f, 0f), Anatomy(Bone2).transform.localPosition);

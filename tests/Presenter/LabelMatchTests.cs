@@ -11,7 +11,7 @@ using Xunit;
 //     false answers; labels can be renamed and closed.
 public class LabelMatchTests : PresenterScene
 {
-    const string Card = Strip + "/Slide(Clone)";
+    const string Pick = "Details/Modes/LabelMatch/Pick";
 
     static List<DropLabel> Labels() { return DropLabelGrid.use.dropLabels.Select(g => g.GetComponent<DropLabel>()).ToList(); }
 
@@ -80,31 +80,25 @@ public class LabelMatchTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Run("add Prefabs/Slide/LabelMatch UIWidget");
-        Button("Prefabs/Slide/LabelMatch/Pick", "Prefabs/Slide/LabelMatch", "TogglePickObjectBTN");
-        Button("Prefabs/Slide/LabelMatch/False", "Prefabs/Slide/LabelMatch", "AddFalseAnswer");
-        Run("add Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode",
-            "set Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode.myMode labelMatch",
-            "set Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode.pickObjectBTN #Prefabs/Slide/LabelMatch/Pick",
-            "set Prefabs/Slide/LabelMatch SlideUI_LabelMatchMode.toggledColor 1,1,0");
         Load();
         OrbitTool();
         Post("RestoreLandmarks", new List<LandmarkData> { Nasion() });
         LinkedObjectController.use.LinkGOs(new List<GameObject> { Anatomy(Bone1), Anatomy(Bone2) });
         Run("wait 1.2");
         PresenterSlide slide = PresenterController.use.focusedSlide;
-        slide.GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.labelMatch;   // the card's mode button
-        Run("frames 1");
+        Details(slide);
+        Tap(slide, "Details/Mode/LabelMatch");
+        Run("wait 1");
 
         ClickAnatomy(Bone1);   // pick is off
         Assert.Empty(slide.labelMatchModeData.data);
-        Run("send \"" + Card + "/LabelMatch/Pick\" OnClick", "frames 1");
+        Tap(slide, Pick);
         Assert.True(UI_RadioButton.GetButtonState("Pan"));
-        Assert.Equal(new Color(1f, 1f, 0f), Get<UIButton>(Card + "/LabelMatch/Pick").defaultColor);
+        Assert.Equal(new Color(1f, 1f, 0f), Part(slide, Pick).GetComponent<UIButton>().defaultColor);
         ClickAnatomy(Bone1);
         Click3D(Pin(1).gameObject);
         ClickAnatomy(Bone1);   // the same label again: not added
-        Run("send \"" + Card + "/LabelMatch/False\" OnClick", "frames 2");
+        Tap(slide, "Details/Modes/LabelMatch/False");
 
         Assert.Equal(new[] { "Bone1", "Nasion", "False Answer" }, slide.labelMatchModeData.data.Select(d => d.label));
         Assert.Equal(new[] { Bone1, Bone2 }, slide.labelMatchModeData.data[0].correctObjectIDs.OrderBy(id => id));

@@ -9,7 +9,7 @@ using Xunit;
 // one costs a star. On the card, the author ticks the right answer and types the answers.
 public class MultipleChoiceTests : PresenterScene
 {
-    const string Card = Strip + "/Slide(Clone)";
+    const string Panel = "Details/Modes/MultipleChoice/";
 
     static GameObject Answer(int i) { return Find("UI Root/Answers/Answer" + i); }
 
@@ -32,7 +32,7 @@ public class MultipleChoiceTests : PresenterScene
         PresenterSlide_ScoreKeeper score = slides[1].GetComponent<PresenterSlide_ScoreKeeper>();
         Assert.False(Answer(1).GetComponent<Collider>().enabled);
 
-        ClickUI(slides[1].gameObject);
+        Tap(slides[1]);
         Run("wait 2.5");
         Assert.Equal(new[] { "Femur", "Mandible", "Ulna" }, new[] { 1, 2, 3 }.Select(i => Answer(i).GetComponentInChildren<UILabel>().text));
         Assert.Equal(1f, Answer(2).GetComponent<UIWidget>().alpha);
@@ -61,35 +61,19 @@ public class MultipleChoiceTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Run("add Prefabs/Slide/MultiChoice UIWidget");
-        for (int i = 1; i <= 3; i++)
-        {
-            Button("Prefabs/Slide/MultiChoice/Check" + i, "Prefabs/Slide/MultiChoice", "ClickCheckbox" + i);
-            Run("add Prefabs/Slide/MultiChoice/Input" + i + " UILabel", "add Prefabs/Slide/MultiChoice/Input" + i + " UIInput",
-                "add Prefabs/Slide/MultiChoice/Hint" + i + " UILabel", "add Prefabs/Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint",
-                "set Prefabs/Slide/MultiChoice/Hint" + i + " UI_HideTextboxHint.input #Prefabs/Slide/MultiChoice/Input" + i);
-        }
-        Run("add Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode",
-            "set Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode.checkedSprite Checked",
-            "set Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode.uncheckedSprite Unchecked");
-        foreach (string part in new[] { "checkbox", "input", "hint" })
-            for (int i = 1; i <= 3; i++)
-            {
-                string name = part == "checkbox" ? "Check" : part == "input" ? "Input" : "Hint";
-                Run("set Prefabs/Slide/MultiChoice SlideUI_MultiChoiceMode." + part + i + " #Prefabs/Slide/MultiChoice/" + name + i);
-            }
         Load();
         PresenterSlide slide = PresenterController.use.focusedSlide;
-        slide.GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.multipleChoice;
+        Details(slide);
+        Tap(slide, "Details/Mode/MultipleChoice");
         Run("wait 1");
-        Assert.Equal("Checked", Get<UIButton>(Card + "/MultiChoice/Check1").normalSprite);
+        Assert.Equal("Checked", Part(slide, Panel + "Check1").GetComponent<UIButton>().normalSprite);
 
-        Run("send \"" + Card + "/MultiChoice/Check3\" OnClick", "frames 1");
+        Tap(slide, Panel + "Check3");
         Assert.Equal(2, slide.multiChoiceModeData.correctAnswerIndex);
-        Assert.Equal(new[] { "Unchecked", "Unchecked", "Checked" }, new[] { 1, 2, 3 }.Select(i => Get<UIButton>(Card + "/MultiChoice/Check" + i).normalSprite));
+        Assert.Equal(new[] { "Unchecked", "Unchecked", "Checked" }, new[] { 1, 2, 3 }.Select(i => Part(slide, Panel + "Check" + i).GetComponent<UIButton>().normalSprite));
 
-        Run("set \"" + Card + "/MultiChoice/Input1\" UIInput.value Femur", "send \"" + Card + "/MultiChoice/Input1\" OnSubmit",
-            "set \"" + Card + "/MultiChoice/Input3\" UIInput.value Mandible", "send \"" + Card + "/MultiChoice/Input3\" OnSubmit", "frames 1");
+        Type(Part(slide, Panel + "Answer1"), "Femur");
+        Type(Part(slide, Panel + "Answer3"), "Mandible");
         Assert.Equal("Femur", slide.multiChoiceModeData.answer1);
         Assert.Equal("Mandible", slide.multiChoiceModeData.answer3);
         Assert.Equal("Mandible", Answer(3).GetComponentInChildren<UILabel>().text);   // the answers under the scene follow
@@ -98,7 +82,7 @@ public class MultipleChoiceTests : PresenterScene
         ClickUI(Answer(2));
         Run("set \"UI Root/Answers/Answer2/Label\" UIInput.value Ulna", "key Return", "frames 2");
         Assert.Equal("Ulna", slide.multiChoiceModeData.answer2);
-        Assert.Equal("Ulna", Get<UIInput>(Card + "/MultiChoice/Input2").value);
+        Assert.Equal("Ulna", Part(slide, Panel + "Answer2").GetComponent<UIInput>().value);
         Assert.Equal(3, slide.GetComponent<PresenterSlide_ScoreKeeper>().stars);   // not taken for a (wrong) answer
         NoExceptions();
     }

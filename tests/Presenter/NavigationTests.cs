@@ -11,14 +11,6 @@ public class NavigationTests : PresenterScene
 {
     const string Nav = "UI Root/Nav";
 
-    void NavigationBar()
-    {
-        Run("new \"" + Nav + "/Next\"", "add \"" + Nav + "/Next\" BoxCollider", "add \"" + Nav + "/Next\" UIButton", "add \"" + Nav + "/Next\" Presenter_NextSlide",
-            "new \"" + Nav + "/Previous\"", "add \"" + Nav + "/Previous\" BoxCollider", "add \"" + Nav + "/Previous\" UIButton", "add \"" + Nav + "/Previous\" Presenter_PreviousSlide",
-            "add \"" + Nav + "/Count\" UILabel", "add \"" + Nav + "/Count\" Presenter_SlideCount", "add \"" + Nav + "/Count\" Presenter_DimOnNoSlides",
-            "add \"" + Nav + "/Current\" UILabel", "add \"" + Nav + "/Current\" Presenter_DisplayCurrentSlide");
-    }
-
     string Shown(string label) { return Get<UILabel>(Nav + "/" + label).text; }
 
     bool Enabled(string button) { return Get<UIButton>(Nav + "/" + button).isEnabled; }
@@ -28,27 +20,28 @@ public class NavigationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        NavigationBar();
         Load();
-        Post("ClickOnMakeNewSlide", 1);
-        Post("ClickOnMakeNewSlide", 2);
-        Run("wait 1");
+        AddSlide();
+        AddSlide();
         List<PresenterSlide> slides = SlidesInOrder();
-        ClickUI(slides[0].gameObject);
+        Tap(slides[0]);
         Run("wait 3");
         Assert.Equal("3", Shown("Count"));
         Assert.Equal("1", Shown("Current"));
         Assert.False(Enabled("Previous"));
         Assert.True(Enabled("Next"));
 
-        Run("send \"" + Nav + "/Next\" OnClick", "wait 3");
+        Tap(Nav + "/Next");
+        Run("wait 3");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
         Assert.Equal("2", Shown("Current"));
         Assert.True(Enabled("Previous"));
-        Run("send \"" + Nav + "/Next\" OnClick", "wait 3");
+        Tap(Nav + "/Next");
+        Run("wait 3");
         Assert.Equal("3", Shown("Current"));
         Assert.False(Enabled("Next"));
-        Run("send \"" + Nav + "/Previous\" OnClick", "wait 3");
+        Tap(Nav + "/Previous");
+        Run("wait 3");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
 
         // F9 goes on at once, then after each transition (2 s) and a pause (2 s), round to the first slide
@@ -63,10 +56,10 @@ public class NavigationTests : PresenterScene
         NoExceptions();
     }
 
-    /// <summary>Moves the mouse onto an NGUI object and rests it there.</summary>
-    void Rest(GameObject go)
+    /// <summary>Moves the mouse onto a slide card and rests it there.</summary>
+    void Rest(PresenterSlide slide)
     {
-        Vector3 p = OnScreen(go.transform.position, UICam);
+        Vector3 p = OnScreen(slide.GetComponent<Collider>().bounds.center, UICam);
         Run("mouse 100 100", "frames 1", "mouse " + F(p.x) + " " + F(p.y), "wait 1.5");
     }
 
@@ -75,35 +68,28 @@ public class NavigationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        NavigationBar();
-        Run("new Prefabs/Tooltip/Label", "add Prefabs/Tooltip/Label UILabel", "add Prefabs/Tooltip UIPanel", "add Prefabs/Tooltip ManageSimpleTooltip",
-            "prefab Prefabs/Tooltip Prefabs/Tooltip",
-            "add Prefabs/Slide Presenter_SlideTooltip", "set Prefabs/Slide Presenter_SlideTooltip.simpleTooltip #Prefabs/Tooltip",
-            "add Prefabs/Slide/Dial UISprite", "new Prefabs/Slide/Icon", "add Prefabs/Slide/Icon UISprite",
-            "add Prefabs/Slide Presenter_TransitionFeedback", "set Prefabs/Slide Presenter_TransitionFeedback.myDial #Prefabs/Slide/Dial",
-            "set Prefabs/Slide Presenter_TransitionFeedback.icons #Prefabs/Slide/Icon");
         Load();
-        Post("ClickOnMakeNewSlide", 1);
+        AddSlide();
         Run("wait 3");
         List<PresenterSlide> slides = SlidesInOrder();
         slides[1].GetComponent<SlideUI_ManageUI>().title = "Jaw";
 
         // the transition dial fills while the slide's scene comes in; its icons fade meanwhile
-        ClickUI(slides[0].gameObject);
+        Tap(slides[0]);
         Run("wait 1");
         float fill = slides[0].transform.Find("Dial").GetComponent<UISprite>().fillAmount;
         Assert.True(fill > 0.4f && fill < 0.6f, "half the 2 s transition, at " + fill);
         Assert.False(slides[0].GetComponent<Collider>().enabled);
-        Assert.Equal(0f, slides[0].transform.Find("Icon").GetComponent<UISprite>().alpha);
+        Assert.Equal(0f, Part(slides[0], "Icon").GetComponent<UIWidget>().alpha);
         Run("wait 1.5");
         Assert.Equal(0f, slides[0].transform.Find("Dial").GetComponent<UISprite>().fillAmount);
         Assert.True(slides[0].GetComponent<Collider>().enabled);
-        Assert.Equal(1f, slides[0].transform.Find("Icon").GetComponent<UISprite>().alpha);
+        Assert.Equal(1f, Part(slides[0], "Icon").GetComponent<UIWidget>().alpha);
 
         // resting the mouse on a card shows its title, or its number when it has none
-        Rest(slides[0].gameObject);
+        Rest(slides[0]);
         Assert.Equal("Slide 1", slides[0].GetComponentInChildren<ManageSimpleTooltip>().GetComponentInChildren<UILabel>().text);
-        Rest(slides[1].gameObject);
+        Rest(slides[1]);
         Assert.Equal("Jaw", slides[1].GetComponentInChildren<ManageSimpleTooltip>().GetComponentInChildren<UILabel>().text);
 
         PresenterController.use.ClearSlides(false, false);

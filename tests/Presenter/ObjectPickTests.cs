@@ -9,7 +9,7 @@ using Xunit;
 // wrong. On the card the author presses the objects and landmarks that are right.
 public class ObjectPickTests : PresenterScene
 {
-    const string Card = Strip + "/Slide(Clone)";
+    const string Panel = "Details/Modes/ObjectPick/";
 
     [Fact]
     public void AClickOnTheListedObjectScoresAndAnotherCostsAStar()
@@ -58,45 +58,34 @@ public class ObjectPickTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        Run("add Prefabs/PickRow UIWidget", "add Prefabs/PickRow NestedExpando", "add Prefabs/PickRow BoxCollider",
-            "add Prefabs/PickRow/Label UILabel", "add Prefabs/PickRow SlideUI_PickObjectLabel", "prefab Prefabs/PickRow Prefabs/PickRow",
-            "add Prefabs/Slide/Pick UIWidget", "add Prefabs/Slide/Pick NestedExpando", "new Prefabs/Slide/Pick/None");
-        Button("Prefabs/Slide/Pick/PickButton", "Prefabs/Slide/Pick", "TogglePickObjectBTN");
-        Run("add Prefabs/Slide/Pick/PickButton UIWidget", "add Prefabs/Slide/Pick/PickButton NestedExpando",
-            "add Prefabs/Slide/Pick SlideUI_ObjectPickMode",
-            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.myMode objectPick",
-            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.pickObjectBTN #Prefabs/Slide/Pick/PickButton",
-            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.toggledColor 1,1,0",
-            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.pickedObjectLabelPrefab #Prefabs/PickRow",
-            "set Prefabs/Slide/Pick SlideUI_ObjectPickMode.noObjectFeedback #Prefabs/Slide/Pick/None");
         Load();
         OrbitTool();
         Post("RestoreLandmarks", new List<LandmarkData> { Nasion() });
         Run("wait 1.2");
         PresenterSlide slide = PresenterController.use.focusedSlide;
-        Assert.False(Find(Card + "/Pick").activeSelf);
-        slide.GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.objectPick;   // the card's mode button
-        Run("frames 1");
-        Assert.True(Find(Card + "/Pick/None").activeSelf);
+        Details(slide);
+        Assert.False(Part(slide, Panel + "None").activeInHierarchy);
+        Tap(slide, "Details/Mode/ObjectPick");
+        Run("wait 1");
+        Assert.True(Part(slide, Panel + "None").activeInHierarchy);
 
-        Run("send \"" + Card + "/Pick/PickButton\" OnClick", "frames 1");
+        Tap(slide, Panel + "PickButton");
         Assert.True(UI_RadioButton.GetButtonState("Pan"));
-        Assert.Equal(new Color(1f, 1f, 0f), Get<UIButton>(Card + "/Pick/PickButton").defaultColor);
+        Assert.Equal(new Color(1f, 1f, 0f), Part(slide, Panel + "PickButton").GetComponent<UIButton>().defaultColor);
         ClickAnatomy(Bone2);
         Click3D(Pin(1).gameObject);
         ClickAnatomy(Bone2);   // once only
         Assert.Equal(new[] { Bone2 }, slide.pickModeData.correctObjectIDs);
         Assert.Equal("Nasion", Assert.Single(slide.pickModeData.correctLandmarks).label);
-        List<SlideUI_PickObjectLabel> rows = Find(Card + "/Pick").GetComponentsInChildren<SlideUI_PickObjectLabel>().ToList();
+        List<SlideUI_PickObjectLabel> rows = Part(slide, "Details/Modes/ObjectPick").GetComponentsInChildren<SlideUI_PickObjectLabel>().ToList();
         Assert.Equal(new[] { "Bone2", "Nasion" }, rows.Select(r => r.GetComponentInChildren<UILabel>().text));
-        Assert.False(Find(Card + "/Pick/None").activeSelf);
+        Assert.False(Part(slide, Panel + "None").activeSelf);
 
-        rows[0].gameObject.SendMessage("OnClick");   // a row's click takes it out
-        Run("frames 2");
+        Tap(rows[0].gameObject);   // a row's click takes it out
         Assert.Empty(slide.pickModeData.correctObjectIDs);
-        Assert.Single(Find(Card + "/Pick").GetComponentsInChildren<SlideUI_PickObjectLabel>());
+        Assert.Single(Part(slide, "Details/Modes/ObjectPick").GetComponentsInChildren<SlideUI_PickObjectLabel>());
 
-        Run("send \"" + Card + "/Pick/PickButton\" OnClick", "frames 1");   // pick off: presses add nothing
+        Tap(slide, Panel + "PickButton");   // pick off: presses add nothing
         ClickAnatomy(Bone1);
         Assert.Empty(slide.pickModeData.correctObjectIDs);
         NoExceptions();

@@ -9,34 +9,7 @@ using Xunit;
 // after another, pausing on quiz slides.
 public class PlayPresentationTests : PresenterScene
 {
-    const string V = "Prefabs/ViewerInterface";
     const string Viewer = "HUD/ViewerInterface(Clone)";
-
-    /// <summary>The viewer prefab (Resources "ViewerInterface"): its bars, labels, feedbacks and buttons; and the
-    /// presenter tab's Play button.</summary>
-    void ViewerPrefab()
-    {
-        Run("add " + V + "/Lower UIWidget", "add " + V + "/Upper UILabel", "add " + V + "/Lower/Spinner UISprite",
-            "add " + V + "/Lower/Index UILabel", "add " + V + "/Upper/Title UILabel", "add " + V + "/Score/Score UILabel",
-            "add " + V + "/Score/Time UILabel", "add " + V + "/Score/Correct UILabel", "add " + V + "/Score/Incorrect UILabel",
-            "add " + V + "/Score UIWidget", "add " + V + "/LowerRight UIWidget", "add " + V + "/LowerRight/Assembly UIWidget",
-            "add " + V + "/LowerRight/Quiz UIWidget", "add " + V + "/LowerRight/Completed UIWidget",
-            "add " + V + " PlayPresentationViewController");
-        var sets = new List<string>
-        {
-            "lowerContainer=Lower", "upperLabel=Upper", "spinnerInlay=Lower/Spinner", "slideIndex=Lower/Index", "titleBar=Upper/Title",
-            "scoreLbl=Score/Score", "timeLbl=Score/Time", "correctLbl=Score/Correct", "incorrectLbl=Score/Incorrect", "scoreContainer=Score",
-            "lowerRightContainer=LowerRight", "assemblyFeedback=LowerRight/Assembly", "quizFeedback=LowerRight/Quiz",
-            "completedFeedback=LowerRight/Completed",
-        };
-        foreach (string b in new[] { "Loop", "StartOver", "Next", "Previous", "PlayPause", "Close" }) Button(V + "/Lower/" + b, V, "ClickOn" + b);
-        sets.AddRange(new[] { "loopBtn=Lower/Loop", "startOverBtn=Lower/StartOver", "nextBtn=Lower/Next", "prevBtn=Lower/Previous", "playBtn=Lower/PlayPause" });
-        foreach (string s in sets)
-            Run("set " + V + " PlayPresentationViewController." + s.Split('=')[0] + " #" + V + "/" + s.Split('=')[1]);
-        Run("prefab " + V + " ViewerInterface");
-        Run("add \"UI Root/PresenterTab\" PresenterTab_ViewController");
-        Button("UI Root/PresenterTab/Play", "UI Root/PresenterTab", "ClickOnPlayViewer");
-    }
 
     string Label(string path) { return Get<UILabel>(Viewer + "/" + path).text; }
 
@@ -45,17 +18,15 @@ public class PlayPresentationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        ViewerPrefab();
         Load();
         OrbitTool();
-        for (int i = 1; i < 4; i++) Post("ClickOnMakeNewSlide", i);
-        Run("wait 1");
+        for (int i = 1; i < 4; i++) AddSlide();
         List<PresenterSlide> slides = SlidesInOrder();
         for (int i = 0; i < 4; i++) slides[i].GetComponent<SlideUI_ManageUI>().title = "Part " + (i + 1);
         slides[3].GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.labelMatch;
         Assert.True(PresenterController.use.isEditing);
 
-        Run("send \"UI Root/PresenterTab/Play\" OnClick", "frames 1");
+        Tap("UI Root/PresenterTab/Play");
         Assert.True(ViewerEditorController.use.isInViewerMode);
         Assert.False(PresenterController.use.isEditing);
         Post("PlayPresenterMode");   // what the viewer's button would post: nothing in the code posts it
@@ -91,12 +62,10 @@ public class PlayPresentationTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        ViewerPrefab();
         Load();
-        Post("ClickOnMakeNewSlide", 1);
-        Run("wait 1");
+        AddSlide();
         List<PresenterSlide> slides = SlidesInOrder();
-        Run("send \"UI Root/PresenterTab/Play\" OnClick", "frames 1");
+        Tap("UI Root/PresenterTab/Play");
         Post("PlayPresenterMode");
         Run("frames 2");
         Assert.False(Get<UIButton>(Viewer + "/Lower/Previous").isEnabled);

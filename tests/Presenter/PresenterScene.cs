@@ -1,6 +1,6 @@
 // The CA scene the presenter tests share, in editor or viewer mode, with two anatomy objects of the model "Skull". The
-// presenter, its slide strip and slide card prefab (Prefabs/Slide), the label-match grid, the quiz HUD, the landmark
-// pins and the tool buttons are the scene's; a test adds to the card prefab the editing parts it needs.
+// presenter, its slide strip with Add, the slide card prefab (Prefabs/Slide) with its editing parts, the label-match
+// grid, the quiz HUD, the presenter's buttons, the landmark pins and the tool buttons are the scene's.
 using System.Collections.Generic;
 using System.Linq;
 using ObvoRa;
@@ -62,17 +62,49 @@ public abstract class PresenterScene : SceneTest
         return data;
     }
 
-    /// <summary>A button of the slide card prefab (or any NGUI button): a click sends the function to the target, as
-    /// the prefab's button does.</summary>
-    protected void Button(string path, string target, string function)
+    /// <summary>Clicks an NGUI object (a slide card, a part of one, a button) in the middle of its collider, which must
+    /// be on the screen.</summary>
+    protected void Tap(GameObject go)
     {
-        string q = "\"" + path + "\"";
-        Run("new " + q,
-            "add " + q + " BoxCollider",
-            "add " + q + " UIButton",
-            "add " + q + " UIButtonMessage",
-            "set " + q + " UIButtonMessage.target \"#" + target + "\"",
-            "set " + q + " UIButtonMessage.functionName " + function);
+        Vector3 at = OnScreen(go.GetComponent<Collider>().bounds.center, UICam);
+        Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, go.name + " is off the screen at " + at);
+        Click(at);
+    }
+
+    protected void Tap(PresenterSlide slide, string part = null) { Tap(part == null ? slide.gameObject : Part(slide, part)); }
+
+    protected void Tap(string path) { Tap(Find(path)); }
+
+    protected static GameObject Part(PresenterSlide slide, string path) { return slide.transform.Find(path).gameObject; }
+
+    /// <summary>The strip's Add: a new slide of the scene as it is, at the end.</summary>
+    protected void AddSlide()
+    {
+        Tap(Strip + "/Add");
+        Run("wait 1");
+    }
+
+    /// <summary>The card's arrow opens (or closes) its details.</summary>
+    protected void Details(PresenterSlide slide)
+    {
+        Tap(slide, "Down");
+        Run("wait 1");
+    }
+
+    /// <summary>Clicks into an input (or what selects it), types the text over what it holds and presses a key.</summary>
+    protected void Type(GameObject input, string text, string key = "Return")
+    {
+        Tap(input);
+        Run("wait 0.3");
+        input.GetComponentInChildren<UIInput>().value = text;
+        Run("key " + key, "frames 2");
+    }
+
+    /// <summary>The tool bar's Undo.</summary>
+    protected void Undo()
+    {
+        Tap("UI Root/Toolbar/Undo");
+        Run("frames 1");
     }
 
     /// <summary>The user turns the action panel's Orbit tool on (the scene starts on Pan), so that a switch to Pan

@@ -7,18 +7,11 @@ using Xunit;
 // J70 Restore the scene: with no slides, the restore button puts the scene back as it was built.
 public class RestoreTests : PresenterScene
 {
-    void RestoreButton()
-    {
-        Run("new \"UI Root/Restore\"", "add \"UI Root/Restore\" BoxCollider", "add \"UI Root/Restore\" UIButton",
-            "add \"UI Root/Restore\" Presenter_RestoreButton", "set \"UI Root/Restore\" Presenter_RestoreButton.PanButton #" + Tools + "Pan");
-    }
-
     [Fact]
     public void WithoutSlidesRestorePutsObjectsColoursLinksCameraAndRootBack()
     {
         if (Isolated()) return;
         Scene();
-        RestoreButton();
         Load();
         OrbitTool();
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
@@ -32,7 +25,8 @@ public class RestoreTests : PresenterScene
         // the slides cleared while a collection streams in (the presenter makes no first slide meanwhile)
         CollectionManager.use.isStreaming = true;
         PresenterController.use.ClearSlides(false, false);
-        Run("frames 2", "send \"UI Root/Restore\" OnClick", "frames 1");
+        Run("frames 2");
+        Tap("UI Root/Restore");
         Assert.False(Get<UIButton>("UI Root/Restore").isEnabled);
         Run("wait 3");
 
@@ -52,10 +46,11 @@ public class RestoreTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        RestoreButton();
         Load();
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
-        Run("frames 2", "send \"UI Root/Restore\" OnClick", "wait 1.9");
+        Run("frames 2");
+        Tap("UI Root/Restore");
+        Run("wait 1.85");
         Assert.False(Get<UIButton>("UI Root/Restore").isEnabled);
         Run("wait 0.2");
         Assert.True(Get<UIButton>("UI Root/Restore").isEnabled);

@@ -8,24 +8,7 @@ using Xunit;
 // J69 Slide list rolodex: a tilted list of the slides (title, stars, mode) that goes to the slide clicked.
 public class RolodexTests : PresenterScene
 {
-    const string Rolodex = "UI Root/Rolodex";
-
-    void RolodexList()
-    {
-        Run("new Prefabs/ListItem/Label", "add Prefabs/ListItem BoxCollider", "add Prefabs/ListItem UIWidget", "add Prefabs/ListItem UIButton",
-            "add Prefabs/ListItem/Label UILabel", "add Prefabs/ListItem/Type UISprite");
-        foreach (string star in new[] { "Hollow1", "Hollow2", "Hollow3", "Star1", "Star2", "Star3" }) Run("add Prefabs/ListItem/" + star + " UISprite");
-        Run("add Prefabs/ListItem SlideListUI_ListItem",
-            "set Prefabs/ListItem SlideListUI_ListItem.myLabel #Prefabs/ListItem/Label",
-            "set Prefabs/ListItem SlideListUI_ListItem.typeSprite #Prefabs/ListItem/Type",
-            "set Prefabs/ListItem SlideListUI_ListItem.hollowStars #Prefabs/ListItem/Hollow1;#Prefabs/ListItem/Hollow2;#Prefabs/ListItem/Hollow3",
-            "set Prefabs/ListItem SlideListUI_ListItem.filledStars #Prefabs/ListItem/Star1;#Prefabs/ListItem/Star2;#Prefabs/ListItem/Star3",
-            "prefab Prefabs/ListItem Prefabs/ListItem",
-            "add \"" + Rolodex + "\" UIWidget",
-            "add \"" + Rolodex + "\" SlideListUI_Manage",
-            "set \"" + Rolodex + "\" SlideListUI_Manage.listItemPrefab #Prefabs/ListItem",
-            "set \"" + Rolodex + "\" SlideListUI_Manage.transitionCurve -3:-1;-1:-0.5;0:0;1:0.5;3:1");
-    }
+    const string Rolodex = "UI Root/SlideList";
 
     static List<SlideListUI_ListItem> Items()
     {
@@ -37,14 +20,12 @@ public class RolodexTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        RolodexList();
         Load();
-        for (int i = 1; i < 4; i++) Post("ClickOnMakeNewSlide", i);
-        Run("wait 1");
+        for (int i = 1; i < 4; i++) AddSlide();
         List<PresenterSlide> slides = SlidesInOrder();
         slides[1].GetComponent<SlideUI_ManageUI>().title = "Jaw";
         slides[2].GetComponent<SlideUI_ManageUI>().mode = PresenterSlide.Mode.multipleChoice;
-        ClickUI(slides[0].gameObject);
+        Tap(slides[0]);
         Run("wait 3");
 
         List<SlideListUI_ListItem> items = Items();
@@ -57,7 +38,7 @@ public class RolodexTests : PresenterScene
         Assert.Equal(Quaternion.identity, items[0].transform.localRotation);   // the focused one faces the user
         Assert.True(Quaternion.Angle(Quaternion.identity, items[3].transform.localRotation) > 30f);
 
-        items[2].gameObject.SendMessage("OnClick");   // as NGUI delivers the click
+        Tap(items[2].gameObject);
         Run("wait 3");
         Assert.Same(slides[2], PresenterController.use.focusedSlide);
         Assert.Equal(0.75f, items[2].GetComponent<UIButton>().defaultColor.a);

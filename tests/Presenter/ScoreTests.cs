@@ -79,7 +79,7 @@ public class ScoreTests : PresenterScene
         List<PresenterSlide> slides = SlidesInOrder();
         foreach (int i in new[] { 3, 2, 0, 1 })
         {
-            ClickUI(slides[i].gameObject);
+            Tap(slides[i]);
             Run("wait 2.5");
         }
         Assert.True(new[] { 0, 2, 3 }.All(i => slides[i].GetComponent<PresenterSlide_ScoreKeeper>().completed));

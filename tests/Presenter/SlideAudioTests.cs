@@ -8,22 +8,7 @@ using Xunit;
 // J67 Slide audio: a .wav picked in the file dialog goes with the slide, plays, and is saved beside the session.
 public class SlideAudioTests : PresenterScene
 {
-    const string Card = Strip + "/Slide(Clone)";
-
-    /// <summary>The card's audio row: the clip's name, Add (the label's button), Play and Delete.</summary>
-    void AudioRow()
-    {
-        Run("add Prefabs/Slide/Audio UIWidget",
-            "add Prefabs/Slide/Audio/Row UIWidget",
-            "add Prefabs/Slide/Audio/Row/Label UILabel",
-            "add Prefabs/Slide/Audio SlideUI_AudioInput",
-            "set Prefabs/Slide/Audio SlideUI_AudioInput.audioLabel #Prefabs/Slide/Audio/Row/Label");
-        Button("Prefabs/Slide/Audio/Row/Label", "Prefabs/Slide/Audio", "ClickOnAddAudio");
-        Button("Prefabs/Slide/Audio/Row/Play", "Prefabs/Slide/Audio", "ClickOnPlayAudio");
-        Button("Prefabs/Slide/Audio/Row/Delete", "Prefabs/Slide/Audio", "ClickOnDeleteAudio");
-        Run("set Prefabs/Slide/Audio SlideUI_AudioInput.audioPlayButton #Prefabs/Slide/Audio/Row/Play",
-            "set Prefabs/Slide/Audio SlideUI_AudioInput.audioDeleteButton #Prefabs/Slide/Audio/Row/Delete");
-    }
+    const string Row = "Details/Audio/Row/";
 
     /// <summary>A short mono 8 kHz 16-bit WAV file of the given number of samples.</summary>
     string Wav(string name, int samples)
@@ -54,24 +39,29 @@ public class SlideAudioTests : PresenterScene
         if (Isolated()) return;
         AudioOn();
         Scene();
-        AudioRow();
         Load();
         PresenterSlide slide = PresenterController.use.firstSlide;
-        Assert.Equal("Add Audio Clip", Get<UILabel>(Card + "/Audio/Row/Label").text);
-        Assert.False(Find(Card + "/Audio/Row/Play").activeSelf);
+        Details(slide);
+        Assert.Equal("Add Audio Clip", Part(slide, Row + "Label").GetComponent<UILabel>().text);
+        Assert.False(Part(slide, Row + "Play").activeSelf);
 
+        Tap(slide, Row + "Label");   // the dialog closed without a file
+        Assert.Empty(slide.slideMediaData.audioClips);
         string wav = Wav("heart.wav", 800);
-        Run("gui \"Add audio file\" " + wav, "send \"" + Card + "/Audio/Row/Label\" OnClick", "frames 2");
+        Run("gui \"Add audio file\" " + wav);
+        Tap(slide, Row + "Label");
         SlideMediaData.AudioMedia clip = Assert.Single(slide.slideMediaData.audioClips);
         Assert.Equal(wav, clip.originalFilePath);
-        Assert.Equal("heart.wav", Get<UILabel>(Card + "/Audio/Row/Label").text);
-        Assert.True(Find(Card + "/Audio/Row/Play").activeSelf);
+        Assert.Equal("heart.wav", Part(slide, Row + "Label").GetComponent<UILabel>().text);
+        Assert.True(Part(slide, Row + "Play").activeSelf);
 
-        Run("send \"" + Card + "/Audio/Row/Play\" OnClick", "wait 0.5");
-        AudioSource source = Get<AudioSource>(Card + "/Audio");
+        Tap(slide, Row + "Play");
+        Run("wait 0.5");
+        AudioSource source = Part(slide, "Details/Audio").GetComponent<AudioSource>();
         Assert.True(source.isPlaying);
         Assert.Equal(800, source.clip.samples);
-        Run("send \"" + Card + "/Audio/Row/Play\" OnClick", "wait 0.5");
+        Tap(slide, Row + "Play");
+        Run("wait 0.5");
         Assert.False(source.isPlaying);
 
         // saving the session copies the clip beside it, under the clip's guid; it then plays from there
@@ -80,28 +70,26 @@ public class SlideAudioTests : PresenterScene
         Assert.True(File.Exists(Path.Combine(folder, clip.GetGuidFilename())));
         Assert.True(clip.hasBeenSaved);
         File.Delete(wav);
-        Run("send \"" + Card + "/Audio/Row/Play\" OnClick", "wait 0.5");
+        Tap(slide, Row + "Play");
+        Run("wait 0.5");
         Assert.True(source.isPlaying);
         Assert.Equal(800, source.clip.samples);
 
-        Run("send \"" + Card + "/Audio/Row/Delete\" OnClick", "frames 1");
+        Tap(slide, Row + "Delete");
         Assert.Empty(slide.slideMediaData.audioClips);
-        Assert.Equal("Add Audio Clip", Get<UILabel>(Card + "/Audio/Row/Label").text);
+        Assert.Equal("Add Audio Clip", Part(slide, Row + "Label").GetComponent<UILabel>().text);
         NoExceptions("PelteTo.User.Start");   // saving asks the account, which needs the start scene's licence controller
     }
 
     [Fact]
-    public void WithoutItsFlagTheAudioRowIsHiddenAndACancelledDialogAddsNothing()
+    public void WithoutItsFlagTheAudioRowIsHidden()
     {
         if (Isolated()) return;
         Scene();
-        AudioRow();
         Load();
-        Assert.False(Find(Card + "/Audio").activeSelf);
-
-        Get<SlideUI_AudioInput>(Card + "/Audio").ClickOnAddAudio();   // the dialog closed without a file
-        Run("frames 2");
-        Assert.Empty(PresenterController.use.firstSlide.slideMediaData.audioClips);
+        PresenterSlide slide = PresenterController.use.firstSlide;
+        Details(slide);
+        Assert.False(Part(slide, "Details/Audio").activeSelf);
         NoExceptions();
     }
 }

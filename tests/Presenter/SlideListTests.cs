@@ -5,7 +5,8 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J61 Slide list: the presenter makes the first slide itself, a new slide from the current scene, and the slides of a list.
+// J61 Slide list: the presenter makes the first slide itself, the strip's Add a new slide from the current scene, and
+// the slides of a list; a long press drags a card to a new place (J237).
 public class SlideListTests : PresenterScene
 {
     // Stands where a mechanism goes: asked for its variables, it hands them to the presenter.
@@ -31,8 +32,7 @@ public class SlideListTests : PresenterScene
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone1, new Vector3(-1f, 2f, 0f), Quaternion.identity));
         AppearanceController.use.SetColor(Color.red, new List<GameObject> { Anatomy(Bone2) });
         Run("frames 2");
-        Post("ClickOnMakeNewSlide", 1);
-        Run("wait 1");
+        AddSlide();
 
         PresenterSlide slide = PresenterController.use.focusedSlide;
         Assert.NotSame(first, slide);
@@ -78,6 +78,28 @@ public class SlideListTests : PresenterScene
         Assert.Equal(3, Assert.Single(match.correctLandmarks).frame);
         Assert.Empty(slides[1].myState.quizData);
         Assert.False(slides[1].labelsAreEnabled);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ALongPressDragsACardDownPastTheNextAndItsSlideTakesThatPlace()
+    {
+        if (Isolated()) return;
+        Scene();
+        Load();
+        AddSlide();
+        AddSlide();
+        List<PresenterSlide> slides = SlidesInOrder();
+        Vector3 at = OnScreen(slides[0].GetComponent<Collider>().bounds.center, UICam);
+        Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down", "wait 0.5");
+        Assert.True(Exists(Strip + "/SlideDrag(Clone)"));
+        for (int dy = 10; dy <= 110; dy += 10) Run("mouse " + F(at.x) + " " + F(at.y - dy));
+        Run("mouse " + F(at.x) + " " + F(at.y - 110) + " 0 up", "wait 1");
+
+        Assert.Equal(new[] { slides[1], slides[0], slides[2] }, SlidesInOrder());
+        Assert.Equal(1, slides[0].myData.index);
+        Assert.False(Exists(Strip + "/SlideDrag(Clone)"));
+        Assert.Same(slides[2], PresenterController.use.focusedSlide);   // a drag is no click
         NoExceptions();
     }
 }

@@ -8,12 +8,7 @@ using Xunit;
 // J64 Edit slide title, text, URL: the card's inputs and the slide text shown under the scene.
 public class SlideTextTests : PresenterScene
 {
-    const string Card = Strip + "/Slide(Clone)";
     const string Description = "UI Root/Description";
-
-    /// <summary>A new slide card's title input selects itself when it is enabled, and NGUI tells it so before its Start
-    /// has found its input.</summary>
-    const string TitleSelectsItself = "SlideUI_TitleInput.OnSelect";
 
     // Records what the inputs post.
     class Listener : MonoBehaviour
@@ -29,81 +24,46 @@ public class SlideTextTests : PresenterScene
         void NewSessionDescriptionSubmitted(Notification n) { heard.Add("description '" + n.data + "'"); }
     }
 
-    // An input field with its hint, at a place of its own right of the card (in front of it).
-    void Field(string path, float y)
+    /// <summary>Slides show their URL with the StreamingAssets flag SlideURL_on.</summary>
+    static void UrlOn()
     {
-        string q = "\"" + path + "\"";
-        Run("new " + q,
-            "set " + q + " Transform.localPosition 300," + F(y) + ",-1",
-            "add " + q + " BoxCollider",
-            "set " + q + " BoxCollider.size 150,30,1",
-            "add " + q + " UILabel",
-            "add " + q + " UIInput",
-            "add \"" + path + "/Hint\" UILabel",
-            "add \"" + path + "/Hint\" UI_HideTextboxHint",
-            "set \"" + path + "/Hint\" UI_HideTextboxHint.input \"#" + path + "\"");
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "SlideURL_on"), "");
     }
 
-    /// <summary>The card's title, text and URL inputs, and the slide text shown under the scene.</summary>
-    void TextParts(bool showUrl)
-    {
-        Field("Prefabs/Slide/TitleInput", 30f);
-        Field("Prefabs/Slide/TextInput", 0f);
-        Field("Prefabs/Slide/UrlInput", -30f);
-        Run("add Prefabs/Slide/TitleInput SlideUI_TitleInput", "set Prefabs/Slide/TitleInput SlideUI_TitleInput.slideTextUI #Prefabs/Slide/TextInput",
-            "add Prefabs/Slide/TextInput SlideUI_SlideTextInput", "add Prefabs/Slide/UrlInput SlideUI_UrlInput");
-        Field(Description + "/Label", 0f);
-        Run("set \"" + Description + "\" Transform.localPosition 0,-400,0",
-            "add \"" + Description + "\" BoxCollider",
-            "add \"" + Description + "\" UIButton",
-            "add \"" + Description + "\" DisplaySlideDiscription",
-            "set \"" + Description + "\" DisplaySlideDiscription.myLabel \"#" + Description + "/Label:UILabel\"",
-            "set \"" + Description + "\" DisplaySlideDiscription.myHint \"#" + Description + "/Label/Hint:UI_HideTextboxHint\"");
-        if (showUrl)
-        {
-            Directory.CreateDirectory(Application.streamingAssetsPath);
-            File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "SlideURL_on"), "");
-        }
-    }
-
-    /// <summary>Clicks into an input, types the text over what it holds and presses a key.</summary>
-    void Type(string path, string text, string key = "Return")
-    {
-        ClickUI(Find(path));
-        Run("wait 0.3", "set \"" + path + "\" UIInput.value \"" + text + "\"", "key " + key, "frames 2");
-    }
+    static GameObject Input(PresenterSlide slide, string name) { return Part(slide, "Details/Text/" + name); }
 
     [Fact]
     public void TitleTextAndUrlTypedOnTheCardGoIntoTheSlideWithUndo()
     {
         if (Isolated()) return;
+        UrlOn();
         Scene();
-        TextParts(true);
         Run("new Listener");
         Listener listener = Find("Listener").AddComponent<Listener>();
         Load();
         PresenterSlide slide = PresenterController.use.firstSlide;
-        ClickUI(slide.gameObject);
+        Tap(slide);
         Run("wait 3");
+        Details(slide);
 
-        Type(Card + "/TitleInput", "Skull");
-        Type(Card + "/TextInput", "Look at the jaw");
-        Type(Card + "/UrlInput", "http://example.com/skull");
+        Type(Input(slide, "TitleInput"), "Skull");
+        Type(Input(slide, "TextInput"), "Look at the jaw");
+        Type(Input(slide, "UrlInput"), "http://example.com/skull");
         Run("wait 1");
 
         Assert.Equal("Skull", slide.title);
-        Assert.Equal("Skull", Get<UILabel>(Card + "/Title").text);
+        Assert.Equal("Skull", Part(slide, "Title").GetComponent<UILabel>().text);
         Assert.Equal("Look at the jaw", slide.text);
         Assert.Equal("http://example.com/skull", slide.url);
         Assert.Equal("Look at the jaw", Get<UILabel>(Description + "/Label").text);
         Assert.Equal(new[] { "title was ''", "url was ''" }, listener.heard);
         Assert.Equal(3, UndoManager.use.undoCount);
 
-        UndoManager.use.Undo();
-        Run("frames 1");
+        Undo();
         Assert.Equal(string.Empty, slide.url);
         Assert.Equal("Look at the jaw", slide.text);
-        NoExceptions(TitleSelectsItself);
+        NoExceptions();
     }
 
     [Fact]
@@ -111,25 +71,25 @@ public class SlideTextTests : PresenterScene
     {
         if (Isolated()) return;
         Scene();
-        TextParts(false);
         Run("new Listener");
         Listener listener = Find("Listener").AddComponent<Listener>();
         Load();
         PresenterSlide slide = PresenterController.use.firstSlide;
-        ClickUI(slide.gameObject);
+        Tap(slide);
         Run("wait 3");
-        Assert.False(Find(Card + "/UrlInput").activeSelf);
+        Details(slide);
+        Assert.False(Input(slide, "UrlInput").activeSelf);
 
-        Type(Card + "/TitleInput", "Skull");
-        Type(Card + "/TitleInput", "Jaw", "Escape");
-        Assert.Equal("Skull", Get<UIInput>(Card + "/TitleInput").value);
+        Type(Input(slide, "TitleInput"), "Skull");
+        Type(Input(slide, "TitleInput"), "Jaw", "Escape");
+        Assert.Equal("Skull", Input(slide, "TitleInput").GetComponent<UIInput>().value);
         Assert.Equal("Skull", slide.title);
 
         Run("mouse 100 100 0", "frames 4");   // a click on the background ends the title's editing
-        Type(Description + "/Label", "Under the scene");
+        Type(Find(Description), "Under the scene");
         Assert.Equal("Under the scene", slide.text);
-        Assert.Equal("Under the scene", Get<UIInput>(Card + "/TextInput").value);
+        Assert.Equal("Under the scene", Input(slide, "TextInput").GetComponent<UIInput>().value);
         Assert.Contains("description 'Under the scene'", listener.heard);
-        NoExceptions(TitleSelectsItself);
+        NoExceptions();
     }
 }

@@ -1,46 +1,46 @@
 using System.Collections.Generic;
 using System.Linq;
+using BrideDor;
 using ObvoRa;
 using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J66 Slide undo: clearing the slides and editing a slide register undo actions that bring the slides back.
+// J66 Slide undo: clearing the slides and editing a slide register undo actions that the tool bar's Undo runs.
 public class SlideUndoTests : PresenterScene
 {
     [Fact]
-    public void ClearingTheOtherSlidesAndUndoBringsThemBack()
+    public void ClearingTheOtherSlidesAndUndoBringsThemBackAndThenTheTitleBefore()
     {
         if (Isolated()) return;
         Scene();
         Load();
-        Post("ClickOnMakeNewSlide", 1);
-        Post("ClickOnMakeNewSlide", 2);
-        Run("wait 1");
+        AddSlide();
+        AddSlide();
         List<PresenterSlide> slides = SlidesInOrder();
-        for (int i = 0; i < 3; i++) slides[i].GetComponent<SlideUI_ManageUI>().title = "Slide " + (char)('A' + i);
         System.Guid[] guids = slides.Select(s => s.guid).ToArray();
-        ClickUI(slides[1].gameObject);
+        Tap(slides[1]);
         Run("wait 3");
+        Details(slides[1]);
+        Type(Part(slides[1], "Details/Text/TitleInput"), "Jaw");
 
-        // what the general inspector's "Clear Presenter Slides" does
-        PresenterController.use.ClearSlides(true, true);
+        // the general inspector's Clear Presenter Slides (a click on the background shows it) keeps the focused slide
+        Run("mouse 50 50 0", "wait 2");
+        Tap(Find("UI Root/Inspector/Content").GetComponentsInChildren<ActionButton>().Single(b => b.name == "ClearSlides").gameObject);
         Run("wait 1");
         Assert.Same(slides[1], Assert.Single(PresenterController.use.slides));
 
-        UndoManager.use.Undo();
+        Undo();
         Run("wait 1");
         List<PresenterSlide> back = SlidesInOrder();
         Assert.Equal(guids, back.Select(s => s.guid));
-        Assert.Equal(new[] { "Slide A", "Slide B", "Slide C" }, back.Select(s => s.title));
-        Assert.Equal(new[] { "Slide A", "Slide B", "Slide C" }, back.Select(s => s.GetComponent<SlideUI_ManageUI>().titleBarLbl.text));
+        Assert.Equal(new[] { "", "Jaw", "" }, back.Select(s => s.title));
+        Assert.Equal("Jaw", back[1].GetComponent<SlideUI_ManageUI>().titleBarLbl.text);
 
-        // the title edits before it undo one by one
-        UndoManager.use.Undo();
-        Run("frames 1");
-        Assert.Equal(string.Empty, SlidesInOrder()[2].title);
-        Assert.Equal(string.Empty, SlidesInOrder()[2].GetComponent<SlideUI_ManageUI>().titleBarLbl.text);
-        Assert.Equal("Slide B", SlidesInOrder()[1].title);
+        // the title edit before it undoes next
+        Undo();
+        Assert.Equal(string.Empty, SlidesInOrder()[1].title);
+        Assert.Equal(string.Empty, SlidesInOrder()[1].GetComponent<SlideUI_ManageUI>().titleBarLbl.text);
         NoExceptions();
     }
 }

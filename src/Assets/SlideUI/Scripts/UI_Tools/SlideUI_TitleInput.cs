@@ -11,6 +11,11 @@ public class SlideUI_TitleInput : MonoBehaviour
     SlideUI_ManageUI _myManager;
     string _clickedObjName;
 
+    void Awake()
+    {
+        _myInput = GetComponent<UIInput>();
+    }
+
     void Start()
     {
         _myManager = NGUITools.FindInParents<SlideUI_ManageUI>(gameObject);
