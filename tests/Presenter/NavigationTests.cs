@@ -19,11 +19,7 @@ public class NavigationTests : PresenterScene
     public void NextAndPreviousStepThroughTheSlidesAndF9PlaysThemByItself()
     {
         if (Isolated()) return;
-        Scene();
-        Load();
-        AddSlide();
-        AddSlide();
-        List<PresenterSlide> slides = SlidesInOrder();
+        List<PresenterSlide> slides = ThreeSlides();
         Tap(slides[0]);
         Run("wait 3");
         Assert.Equal("3", Shown("Count"));

@@ -84,6 +84,16 @@ public abstract class PresenterScene : SceneTest
         Run("wait 1");
     }
 
+    /// <summary>The scene in editor mode, loaded, with two more slides made with Add: the three slides in order.</summary>
+    protected List<PresenterSlide> ThreeSlides()
+    {
+        Scene();
+        Load();
+        AddSlide();
+        AddSlide();
+        return SlidesInOrder();
+    }
+
     /// <summary>The card's arrow opens (or closes) its details.</summary>
     protected void Details(PresenterSlide slide)
     {

@@ -85,11 +85,7 @@ public class SlideListTests : PresenterScene
     public void ALongPressDragsACardDownPastTheNextAndItsSlideTakesThatPlace()
     {
         if (Isolated()) return;
-        Scene();
-        Load();
-        AddSlide();
-        AddSlide();
-        List<PresenterSlide> slides = SlidesInOrder();
+        List<PresenterSlide> slides = ThreeSlides();
         Vector3 at = OnScreen(slides[0].GetComponent<Collider>().bounds.center, UICam);
         Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down", "wait 0.5");
         Assert.True(Exists(Strip + "/SlideDrag(Clone)"));

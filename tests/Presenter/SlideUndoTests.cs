@@ -13,11 +13,7 @@ public class SlideUndoTests : PresenterScene
     public void ClearingTheOtherSlidesAndUndoBringsThemBackAndThenTheTitleBefore()
     {
         if (Isolated()) return;
-        Scene();
-        Load();
-        AddSlide();
-        AddSlide();
-        List<PresenterSlide> slides = SlidesInOrder();
+        List<PresenterSlide> slides = ThreeSlides();
         System.Guid[] guids = slides.Select(s => s.guid).ToArray();
         Tap(slides[1]);
         Run("wait 3");
