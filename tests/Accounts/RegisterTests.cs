@@ -91,11 +91,8 @@ public class RegisterTests : WebServiceTest
     public void TheSecurityPanelsRegisterFormShowsTheServicesAnswer()
     {
         if (Isolated()) return;
-        Started();
-        BuildSecurityPanel();
-        SecurityController_SecurityPanel.use.ShowUserPanel();
-        Run("frames 1");
-        Get<SecurityView_UserPanel>(Security).ShowRegistrationPanel();
+        StartAtSecurityPanel();
+        Run("send " + Security + " ShowRegistrationPanel");
         string r = Security + "/Register";
 
         Run("set " + r + "/Form/Email InputField.text dan@school.example",

@@ -57,12 +57,7 @@ public class SignInTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        Started();
-        BuildSecurityPanel();
-        Run("new EventSystem", "add EventSystem EventSystem", "add EventSystem TabBehaviour",
-            "set " + Security + "/Login/Form/Password Transform.localPosition 0,-40,0");
-        SecurityController_SecurityPanel.use.ShowUserPanel();
-        Run("frames 1");
+        StartAtSecurityPanel();
         Assert.True(Find(Security + "/Login/Form").activeInHierarchy);
 
         // Tab goes from the e-mail field to the password field

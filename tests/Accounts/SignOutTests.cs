@@ -28,18 +28,12 @@ public class SignOutTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        Started();
-        BuildSecurityPanel();
-        SecurityController_SecurityPanel.use.ShowUserPanel();
-        Run("set " + Security + "/Login/Form/Email InputField.text ann@school.example",
-            "set " + Security + "/Login/Form/Password InputField.text secret123",
-            "set " + Security + "/Login/Form/RememberMe Toggle.isOn true",
-            "send " + Security + "/Login ClickOnSubmit", "wait 1");
+        StartAtSecurityPanel();
+        SecuritySignIn("ann@school.example", "secret123", true);
         string kept = Path.Combine(PathManager.use.userApplicationData, "userLSD.json");
         Assert.True(File.Exists(kept));
 
-        Run("add SecurityControllers UserController_Logout", "frames 1");
-        UserController_Logout.use.ClickLogout();
+        Run("send SecurityControllers ClickLogout");
         Assert.False(UserModel.use.userIsAuthorized);
         Assert.False(File.Exists(kept));
 

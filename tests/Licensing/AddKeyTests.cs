@@ -36,9 +36,7 @@ public class AddKeyTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        Started();
-        BuildSecurityPanel();
-        SecurityController_SecurityPanel.use.ShowUserPanel();
+        StartAtSecurityPanel();
         SecuritySignIn("ann@school.example", "secret123");
 
         Run("set " + Security + "/User/Input/Key InputField.text ABCD-1234", "send " + Security + "/User ClickOnSubmitKey", "wait 1");

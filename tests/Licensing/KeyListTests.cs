@@ -8,14 +8,17 @@ public class KeyListTests : WebServiceTest
     public void TheSignedInUsersKeyListsAreEmpty()
     {
         if (Isolated()) return;
+        WriteDeviceID();
         StartSignedIn();
         OpenUserPanel();
-        Run("new UserKeys/Empty", "add UserKeys KeyView_KeyList", "set UserKeys KeyView_KeyList.emptyListFeedback #UserKeys/Empty", "frames 1");
 
         Assert.True(Find(UserPanel + "/Keys/NoKeys").activeSelf);
         Assert.Equal(0, Find(UserPanel + "/Keys/List").transform.childCount);
         Assert.Contains("applicableKeys count: 0", log);
-        Assert.True(Find("UserKeys/Empty").activeSelf);
+        // the security panel's list too
+        SecuritySignIn("ann@school.example", "secret123");
+        Assert.True(Find(Security + "/User/Keys/Empty").activeSelf);
+        Assert.Equal(1, Find(Security + "/User/Keys").transform.childCount);
     }
 
     [Fact]

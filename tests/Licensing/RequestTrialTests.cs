@@ -2,6 +2,7 @@ using UnityEngine.UI;
 using VELLANEX.Security;
 using Xunit;
 
+// J30 the security panel's trial request, with the product and trial slugs of the start scene.
 public class RequestTrialTests : WebServiceTest
 {
     [Fact]
@@ -9,15 +10,13 @@ public class RequestTrialTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        Started();
-        BuildSecurityPanel();
-        SecurityController_SecurityPanel.use.ShowUserPanel();
+        StartAtSecurityPanel();
         SecuritySignIn("ann@school.example", "secret123");
-        Run("set Settings SecurityController_Desktop.productSlug obvora", "set Settings SecurityController_Desktop.trialSlug obvora-trial");
 
         Run("send " + Security + "/User ClickOnRequestTrial", "wait 1");
 
-        Assert.Matches("action=RequestTrial .*ProductSlug=obvora", requests);
+        Assert.Matches("action=RequestTrial .*ProductSlug=obvora ", requests);
+        Assert.Matches("action=RequestTrial .*TrialSlug=obvora-trial", requests);
         Assert.Equal("RequestTrial refused: this service grants no licence keys, seats or trials.", Get<Text>(Security + "/User/Fail/Text").text);
         Assert.False(Find(Security + "/User/Progress").activeSelf);
         Assert.DoesNotContain("GetUserKeys", requests);

@@ -10,12 +10,11 @@ public class ReturnSeatTests : WebServiceTest
     const string Refusal = "ReturnSeat refused: this service grants no licence keys, seats or trials.";
 
     /// <summary>A floating key held by the account and by this machine (activated in an earlier run), now expired.</summary>
-    KeyData HeldKey()
+    void HeldKey()
     {
-        var held = new KeyData(ExpiredKey("K-0001", 23)) { activationDateTime = "2020-01-01 10:00:00", returnToken = "token-1" };
+        var held = new KeyData(ExpiredKey("K-0001", 11)) { activationDateTime = "2020-01-01 10:00:00", returnToken = "token-1" };
         KeyModel.use.SetHardwareKeychain(new List<KeyData> { held });
-        KeyModel.use.SubmitUserKeysDataFromAPI(new[] { ExpiredKey("K-0001", 23) });
-        return held;
+        KeyModel.use.SubmitUserKeysDataFromAPI(new[] { ExpiredKey("K-0001", 11) });
     }
 
     [Fact]
@@ -39,19 +38,19 @@ public class ReturnSeatTests : WebServiceTest
     }
 
     [Fact]
-    public void TheSeatControllersDialogShowsTheRefusalWithOK()
+    public void TheSecurityPanelsKeyListReturnsTheSeatAndShowsTheRefusalWithOK()
     {
         if (Isolated()) return;
-        StartSignedIn();
-        Run("new KeyControllers", "add KeyControllers KeyController_ReturnSeat",
-            "set KeyControllers KeyController_ReturnSeat.dialogPrefab #Prefabs/ServiceDialog:APIView_ServiceDialog", "frames 1");
+        RegisterAccount("ann@school.example", "secret123");
+        StartAtSecurityPanel();
+        SecuritySignIn("ann@school.example", "secret123");
+        HeldKey();
+        Run("frames 1");
 
-        KeyController_ReturnSeat.use.ClickReturnSeat(HeldKey());
-        Run("wait 1");
+        Run("send " + Security + "/User/Keys/KeyRow(Clone)/Return OnPointerClick", "wait 1");
 
-        Transform dialog = Find("DialogManager").transform.GetChild(1);
-        Assert.Equal(Refusal, dialog.Find("Fail/Label").GetComponent<Text>().text);
-        Assert.Equal("OK", dialog.Find("Button1/Label").GetComponent<Text>().text);
+        Assert.Equal(Refusal, Get<Text>(Dialog + "/Fail/Label").text);
+        Assert.Equal("OK", Get<Text>(Dialog + "/Button1/Label").text);
         Assert.True(KeyModel.use.HasHardwareKey("K-0001"));
     }
 }

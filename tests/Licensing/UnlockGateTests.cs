@@ -3,21 +3,15 @@ using UnityEngine;
 using VELLANEX.Security;
 using Xunit;
 
+// J23 the unlock gate of the start scene: it filters keys to the CA product's standalone types; with none held, the
+// security panel shows and the lock screen stays over the program.
 public class UnlockGateTests : WebServiceTest
 {
-    void BuildGate(bool skipInEditor = false)
-    {
-        BuildSecurityPanel();
-        Run("new Gate", "add Gate SecurityController_AppStartup", "set Gate SecurityController_AppStartup.requiredKeyTypeID 8;11",
-            "set Gate SecurityController_AppStartup.skipSecurityInEditor " + skipInEditor,
-            "new Lock", "add Lock CanvasGroup", "add Lock SecurityView_LockScreen", "frames 2");
-    }
-
     void AssertLocked()
     {
         Assert.False(SecurityModel.use.applicationIsUnlocked);
-        Assert.Equal(1f, Get<CanvasGroup>("Lock").alpha);
-        Assert.True(Get<CanvasGroup>("Lock").blocksRaycasts);
+        Assert.Equal(1f, Get<CanvasGroup>("LockScreen").alpha);
+        Assert.True(Get<CanvasGroup>("LockScreen").blocksRaycasts);
     }
 
     [Fact]
@@ -25,10 +19,9 @@ public class UnlockGateTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        WriteDeviceID();
-        StartPlayer();
-        BuildGate();
+        StartAtSecurityPanel();
 
+        Assert.Equal(new List<int> { 8, 11 }, KeyModel.use.filterKeyID);
         Assert.True(SecurityModel.use.securityIsReady);
         Assert.True(Find("Security").activeSelf);
         AssertLocked();
@@ -41,12 +34,10 @@ public class UnlockGateTests : WebServiceTest
     }
 
     [Fact]
-    public void AnExpiredKeyOfTheRequiredTypeAndTheEditorSwitchDoNotUnlock()
+    public void AnExpiredKeyOfTheRequiredTypeDoesNotUnlock()
     {
         if (Isolated()) return;
-        WriteDeviceID();
-        StartPlayer();
-        BuildGate(true);
+        StartAtSecurityPanel();
 
         KeyModel.use.SetHardwareKeychain(new List<KeyData> { new KeyData(ExpiredKey("K-0001", 8)) });
         AssertLocked();

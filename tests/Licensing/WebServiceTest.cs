@@ -47,69 +47,15 @@ public abstract class WebServiceTest : SceneTest
         SignIn(email, password);
     }
 
+    /// <summary>The start scene's uGUI security panel, which the unlock gate shows once security is ready (a known device).</summary>
     protected const string Security = "Security/Panel";
 
-    void Field(string path, string component)
+    /// <summary>A known device (WriteDeviceID) started: the gate shows the security panel.</summary>
+    protected void StartAtSecurityPanel()
     {
-        Run("new " + path, "add " + path + " " + component);
-    }
-
-    void Button(string path)
-    {
-        Run("new " + path, "add " + path + " Button", "add " + path + " MaterialButton");
-    }
-
-    void Sets(string path, string component, params string[] members)
-    {
-        foreach (string m in members) Run("set " + path + " " + component + "." + m.Split('=')[0] + " #" + m.Split('=')[1]);
-    }
-
-    /// <summary>The uGUI security panel of the Vive desktop scenes (sign in, register, the signed-in user and their
-    /// key), hidden until the start-up or a caller shows it, as SecurityController_SecurityPanel does.</summary>
-    protected void BuildSecurityPanel()
-    {
-        string l = Security + "/Login", r = Security + "/Register", u = Security + "/User";
-        Field(l + "/Form/Email", "InputField");
-        Field(l + "/Form/Password", "InputField");
-        Field(l + "/Form/RememberMe", "Toggle");
-        Run("add " + l + "/Form/RememberMe MaterialCheckbox");
-        Button(l + "/Form/Submit");
-        Button(l + "/Form/Cancel");
-        Run("new " + l + "/Process");
-        Field(l + "/Fail/Text", "Text");
-        Run("add " + l + " SecurityView_UserPanel_Login");
-        Sets(l, "SecurityView_UserPanel_Login", "formPanel=" + l + "/Form", "processPanel=" + l + "/Process", "failPanel=" + l + "/Fail",
-            "emailInput=" + l + "/Form/Email:InputField", "passwordInput=" + l + "/Form/Password:InputField",
-            "rememberMe=" + l + "/Form/RememberMe:Toggle", "failText=" + l + "/Fail/Text:Text",
-            "submitButton=" + l + "/Form/Submit:MaterialButton", "cancelButton=" + l + "/Form/Cancel:MaterialButton");
-        foreach (string f in new[] { "Email", "Password", "FirstName", "LastName", "Phone" }) Field(r + "/Form/" + f, "InputField");
-        Button(r + "/Form/Submit");
-        Button(r + "/Form/Cancel");
-        Run("new " + r + "/Process");
-        Field(r + "/Success/Text", "Text");
-        Field(r + "/Fail/Text", "Text");
-        Run("add " + r + " SecurityView_UserPanel_Register");
-        Sets(r, "SecurityView_UserPanel_Register", "formPanel=" + r + "/Form", "processPanel=" + r + "/Process", "successPanel=" + r + "/Success",
-            "failPanel=" + r + "/Fail", "emailInput=" + r + "/Form/Email:InputField", "passwordInput=" + r + "/Form/Password:InputField",
-            "firstNameInput=" + r + "/Form/FirstName:InputField", "lastNameInput=" + r + "/Form/LastName:InputField",
-            "phoneNumberInput=" + r + "/Form/Phone:InputField", "successText=" + r + "/Success/Text:Text", "failText=" + r + "/Fail/Text:Text",
-            "submitButton=" + r + "/Form/Submit:MaterialButton", "cancelButton=" + r + "/Form/Cancel:MaterialButton");
-        Field(u + "/Email", "Text");
-        Field(u + "/Input/Key", "InputField");
-        Button(u + "/Input/Submit");
-        Button(u + "/Close");
-        Run("new " + u + "/Progress", "new " + u + "/Success");
-        Field(u + "/Fail/Text", "Text");
-        Run("add " + u + " SecurityView_UserView_User");
-        Sets(u, "SecurityView_UserView_User", "userEmailLBL=" + u + "/Email:Text", "keyField=" + u + "/Input/Key:InputField",
-            "submitKeyButton=" + u + "/Input/Submit:MaterialButton", "closeButton=" + u + "/Close:MaterialButton",
-            "inputPanel=" + u + "/Input", "progressPanel=" + u + "/Progress", "successPanel=" + u + "/Success",
-            "failPanel=" + u + "/Fail", "failText=" + u + "/Fail/Text:Text");
-        Run("add " + Security + " SecurityView_UserPanel");
-        Sets(Security, "SecurityView_UserPanel", "loginPanel=" + l + ":SecurityView_UserPanel_Login",
-            "registerPanel=" + r + ":SecurityView_UserPanel_Register", "userPanel=" + u);
-        Run("new SecurityControllers", "add SecurityControllers SecurityController_SecurityPanel",
-            "set SecurityControllers SecurityController_SecurityPanel.existingSecurityCanvas #Security", "frames 1");
+        WriteDeviceID();
+        StartPlayer();
+        Run("frames 2");
     }
 
     /// <summary>Signs in through the shown security panel's login form.</summary>
@@ -125,10 +71,10 @@ public abstract class WebServiceTest : SceneTest
     protected string deviceFolder { get { return Path.Combine(dataFolder, "config", "VELLANEX", "Program"); } }
 
     /// <summary>A machine initialised by an earlier run: the device ID the service gave it then.</summary>
-    protected void WriteDeviceID()
+    protected void WriteDeviceID(string id = "device-1")
     {
         Directory.CreateDirectory(deviceFolder);
-        File.WriteAllText(Path.Combine(deviceFolder, "deviceID.txt"), "device-1");
+        File.WriteAllText(Path.Combine(deviceFolder, "deviceID.txt"), id);
     }
 
     static string Date(int days) { return DateTime.Today.AddDays(days).ToString("yyyy-MM-dd HH:mm:ss"); }

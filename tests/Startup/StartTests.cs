@@ -31,6 +31,7 @@ public class StartTests : PlayerTest
         Assert.True(LaunchSequence.initialSceneIsReady);
         Assert.Contains("Level loaded additively: CA_Desktop", log);
         Assert.NotNull(GameObject.Find("Launch"));
+        Assert.Equal("Version 4.1.1492", Get<UILabel>("UI Root/Splash/Version").text);
 
         Run("wait 12");
 
