@@ -37,8 +37,8 @@ public class KeyListTests : WebServiceTest
         Assert.Equal(Color.red, Get<UILabel>(row + "/Days").color);
         Assert.Equal("NA", Get<UILabel>(row + "/Count").text);
         Assert.Equal("Key ID: K-0001", Get<UILabel>(row + "/More/KeyID").text);
-        Assert.EndsWith(" for Desktop", Get<UILabel>(row + "/More/KeyName").text);
-        Assert.DoesNotContain("for for", Get<UILabel>(row + "/More/KeyName").text);
+        // the brand in place of the product's name, "for" once
+        Assert.Equal("Key Name: ObvoRa Med for Desktop", Get<UILabel>(row + "/More/KeyName").text);
         Assert.False(Find(row + "/Action").activeSelf);
     }
 }

@@ -127,11 +127,12 @@ public class SettingsWindowTests : SettingsTest
         Assert.False(Find(M + "/Author").activeSelf);
         Assert.False(Find(M + "/BigUI").activeSelf);
 
+        // the player opened fullscreen
+        Run("send \"" + D + "\" ClickFullscreenToggle", "frames 1");
+        Assert.False(Screen.fullScreen);
         Run("send \"" + D + "\" ClickFullscreenToggle", "frames 1");
         Assert.True(Screen.fullScreen);
         Assert.Equal(1920, Screen.width);
-        Run("send \"" + D + "\" ClickFullscreenToggle", "frames 1");
-        Assert.False(Screen.fullScreen);
 
         Screen.SetResolution(800, 600, false);
         Run("send \"" + D + "\" ToggleForceFullscreen", "frames 1");

@@ -11,7 +11,7 @@ public class CommandLineTests : StartupScene
     string RunPlayer(params string[] arguments)
     {
         string commands = Path.Combine(dataFolder, "commands.txt");
-        File.WriteAllText(commands, "new Window\nadd Window ForceFullscreen\nwait 22\nget _ControllerRoot PelteTo.DisplayManager.isFullscreen\nquit\n");
+        File.WriteAllText(commands, "wait 22\nget _ControllerRoot PelteTo.DisplayManager.isFullscreen\nquit\n");
         var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = dataFolder };
         start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
         start.ArgumentList.Add(commands);

@@ -2,23 +2,12 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J16 window and fullscreen: ForceFullscreen opens the player fullscreen at the largest resolution; the toolbar's
-// FullscreenToggle (click, or Esc while fullscreen) switches between fullscreen and the window, with its icon and
-// tooltip following.
+// J16 window and fullscreen: the start scene's ForceFullscreen opens the player fullscreen at the largest resolution;
+// the tool bar's FullscreenToggle (click, or Esc while fullscreen) switches between fullscreen and the window, with its
+// icon and tooltip following.
 public class FullscreenTests : StartupScene
 {
     const string Toggle = "\"UI Root/Toolbar/Fullscreen\"";
-
-    void FullscreenButton()
-    {
-        Run("new \"UI Root/Toolbar/Fullscreen/Tooltip\"",
-            "add " + Toggle + " BoxCollider", "add " + Toggle + " UISprite", "add " + Toggle + " UIButton",
-            "add \"UI Root/Toolbar/Fullscreen/Tooltip\" UILabel",
-            "add " + Toggle + " FullscreenToggle",
-            "set " + Toggle + " FullscreenToggle.fullscreenSprite Icon_Fullscreen",
-            "set " + Toggle + " FullscreenToggle.windowedSprite Icon_Windowed",
-            "set " + Toggle + " FullscreenToggle.myTooltip \"#UI Root/Toolbar/Fullscreen/Tooltip:UILabel\"");
-    }
 
     string Icon { get { return Get<UIButton>("UI Root/Toolbar/Fullscreen").normalSprite; } }
     string Tooltip { get { return Get<UILabel>("UI Root/Toolbar/Fullscreen/Tooltip").text; } }
@@ -28,9 +17,6 @@ public class FullscreenTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        Run("new Window", "add Window ForceFullscreen");
-        FullscreenButton();
-        Run("frames 2");
         Assert.True(Screen.fullScreen);
         Assert.Equal(1920, Screen.width);
 
@@ -58,8 +44,6 @@ public class FullscreenTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        FullscreenButton();
-        Run("frames 2");
         // the user made the window smaller
         Screen.SetResolution(1280, 720, false);
 

@@ -3,28 +3,20 @@ using UnityEngine;
 using Xunit;
 
 // J18 the viewer/editor switch: the toolbar button (or the viewer's close button) toggles the mode and author state;
-// the icon and tooltip flip and the panels move to the mode's position; the mode follows the author state.
+// the icon and tooltip flip and the viewer's bar moves to the mode's position; the mode follows the author state.
 public class ViewerEditorTests : StartupScene
 {
-    void Panels()
-    {
-        Run("new \"UI Root/Tools\"", "add \"UI Root/Tools\" ViewerEditor_SetUIPosition",
-            "set \"UI Root/Tools\" ViewerEditor_SetUIPosition.editorPosition 0,100,0",
-            "set \"UI Root/Tools\" ViewerEditor_SetUIPosition.viewerPosition 0,-200,0", "frames 2");
-    }
-
-    Vector3 ToolsPosition { get { return Find("UI Root/Tools").transform.localPosition; } }
+    Vector3 ViewerBar { get { return Find("UI Root/Viewer").transform.localPosition; } }
 
     [Fact]
     public void TheSwitchButtonTogglesTheModeAndTheToolbarFollows()
     {
         if (Isolated()) return;
         Started();
-        Panels();
         Assert.True(ViewerEditorController.use.isInViewerMode);
         Assert.Equal("Icon_Viewer", ModeIcon);
         Assert.Equal("Switch to Editor", Get<UILabel>("UI Root/ModeSwitch/Tooltip").text);
-        Assert.Equal(new Vector3(0, -200, 0), ToolsPosition);
+        Assert.Equal(new Vector3(0, -480, 0), ViewerBar);
 
         Run("send " + ModeSwitch + " OnClick", "wait 1");
 
@@ -33,13 +25,13 @@ public class ViewerEditorTests : StartupScene
         Assert.Equal("Icon_Editor", ModeIcon);
         Assert.Equal("Icon_Editor", Get<UIButton>("UI Root/ModeSwitch").normalSprite);
         Assert.Equal("Switch to Viewer", Get<UILabel>("UI Root/ModeSwitch/Tooltip").text);
-        Assert.Equal(new Vector3(0, 100, 0), ToolsPosition);
+        Assert.Equal(new Vector3(0, -700, 0), ViewerBar);
         Assert.Equal(1f, Get<UIWidget>("UI Root/ModeSwitch").alpha);
 
         Run("send " + ModeSwitch + " OnClick", "wait 1");
         Assert.True(ViewerEditorController.use.isInViewerMode);
         Assert.Equal("Icon_Viewer", ModeIcon);
-        Assert.Equal(new Vector3(0, -200, 0), ToolsPosition);
+        Assert.Equal(new Vector3(0, -480, 0), ViewerBar);
     }
 
     [Fact]
@@ -47,9 +39,8 @@ public class ViewerEditorTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        Panels();
 
-        Run("send \"UI Root/Viewer\" ClickOnClose", "wait 1");
+        Run("send \"UI Root/Viewer/Close\" OnClick", "wait 1");
         Assert.True(ViewerEditorController.use.isInEditorMode);
         Assert.Equal("Icon_Editor", ModeIcon);
 
@@ -58,6 +49,6 @@ public class ViewerEditorTests : StartupScene
         Run("wait 1");
         Assert.True(ViewerEditorController.use.isInViewerMode);
         Assert.Equal("Icon_Viewer", ModeIcon);
-        Assert.Equal(new Vector3(0, -200, 0), ToolsPosition);
+        Assert.Equal(new Vector3(0, -480, 0), ViewerBar);
     }
 }
