@@ -17,6 +17,8 @@ public class ResetPasswordTests : WebServiceTest
         RegisterAccount("ann@school.example", "secret123");
         Started();
         Run("send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
+        // only the form shows
+        Assert.False(Find(Panel + "/Spinner").activeSelf || Find(Panel + "/Fail").activeSelf || Find(Panel + "/Success").activeSelf);
 
         Send("ann@school.example");
 
