@@ -7,7 +7,7 @@ using Xunit;
 public class SignOutTests : WebServiceTest
 {
     [Fact]
-    public void SigningOutFromTheUserPanelReturnsToTheSignInPage()
+    public void SigningOutFromTheUserPanelReturnsToTheSignInPageAndSigningInAgainReachesHome()
     {
         if (Isolated()) return;
         StartSignedIn();
@@ -21,6 +21,12 @@ public class SignOutTests : WebServiceTest
         Assert.Null(User.use.currentUser.Email);
         Assert.False(Find("UI Root/Dock/Dock(Clone)").activeSelf);
         Assert.False(PlayerPrefs.HasKey("RememberCAUser"));
+
+        // the user panel's key list went with it
+        SignIn("ann@school.example", "secret123");
+        Assert.NotNull(Find("UI Root/FocusMenu/HomePanel(Clone)"));
+        Assert.True(User.use.userIsAuthenticated);
+        NoExceptions();
     }
 
     [Fact]

@@ -42,6 +42,7 @@ public class ManageKeyList : MonoBehaviour {
 		NotificationCenter.DefaultCenter().RemoveObserver(this, "LoginIsSeccessful");
 		NotificationCenter.DefaultCenter().RemoveObserver(this, "SubmitKeyCodeSuccess");
 		NotificationCenter.DefaultCenter().RemoveObserver(this, "RefreshKeyList");
+		KeyModel.use.OnKeyListChange -= RefreshKeyList;
 	}
 
 	void HandleOnListChange ()
