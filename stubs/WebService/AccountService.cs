@@ -5,11 +5,11 @@
 //   ActivateSeat, ReturnSeat, RequestTrial, RegisterKey, UnregisterKey, CreateSubscription, DeleteSubscription,
 //   SubscribeUser) always refuse: a non-zero Status and a message, never a key, seat, device or trial.
 // - Sign-in actions know only the accounts registered here (RegisterAccount), kept in FOLDER/service-data/accounts.json.
-//   Registration has no e-mail step: nothing here sends e-mail, and the callers do not need one (the register form
-//   leads back to the sign-in page; "e-mail not verified", 32, is only a branch of LogginIn/HandleLoginFeedback), so an
-//   account is verified when it is made and 32 is never answered. ResendEmailVerification and RequestPasswordReset
-//   answer 0 for a registered address (there is nothing to send) and 30 ("Email address has not been registered")
-//   for any other, as ResendVerificationPanel and ResetPasswordPanel read it.
+//   A new account is unverified until its verification link is opened: the link goes to the server's log instead of
+//   an e-mail (at RegisterAccount and ResendEmailVerification), and a sign-in with the right password answers 32
+//   ("e-mail not verified", which LogginIn turns into the verify-e-mail panel) until then. ResendEmailVerification and
+//   RequestPasswordReset answer 0 for a registered address and 30 ("Email address has not been registered") for any
+//   other, as ResendVerificationPanel and ResetPasswordPanel read it.
 // - A sign-in (AuthenticateUser2, AuthenticateUser) opens a session (id, token, S3 access key, one hour) and carries
 //   no licence key: UserKeys is always []. Its Content lists the account's cloud folders and files.
 // - Cloud folder and file actions (CreateFileAndFolder, CreateFolder, DeleteFile, DeleteFolder) need a live session
@@ -52,6 +52,8 @@ namespace WebService
         {
             public int UserId;
             public string Email, Salt, PasswordHash, FirstName, LastName, PhoneNumber;
+            /// <summary>The code of the verification link; null once the link was opened.</summary>
+            public string VerificationCode;
             public List<Folder> Folders = new List<Folder>();
         }
 
@@ -88,18 +90,18 @@ namespace WebService
             data = File.Exists(dataFile) ? JsonSerializer.Deserialize<Data>(File.ReadAllText(dataFile), stored) : new Data();
         }
 
-        /// <summary>The JSON reply to one action with its form fields.</summary>
-        public string Handle(string action, Dictionary<string, string> form)
+        /// <summary>The JSON reply to one action with its form fields; mail(address, code) sends a verification link.</summary>
+        public string Handle(string action, Dictionary<string, string> form, Action<string, string> mail)
         {
             lock (sync)
             {
                 Func<string, string> field = k => form.ContainsKey(k) ? form[k] : string.Empty;
                 switch (action)
                 {
-                    case "RegisterAccount": return RegisterAccount(field("Email").Trim(), field("Password"), field("FirstName"), field("LastName"), field("PhoneNumber"));
+                    case "RegisterAccount": return RegisterAccount(field("Email").Trim(), field("Password"), field("FirstName"), field("LastName"), field("PhoneNumber"), mail);
                     case "AuthenticateUser2": return Authenticate(field("Email").Trim(), field("Password"));
                     case "AuthenticateUser": return Authenticate(field("UserName").Trim(), field("Password"));
-                    case "ResendEmailVerification": return ForRegisteredAddress(field("Email").Trim(), "Email address is already verified.");
+                    case "ResendEmailVerification": return ResendEmailVerification(field("Email").Trim(), mail);
                     case "RequestPasswordReset": return ForRegisteredAddress(field("Email").Trim(), "Password reset requested.");
                     case "CreateFileAndFolder":
                     case "CreateFolder":
@@ -147,7 +149,20 @@ namespace WebService
             File.WriteAllText(dataFile, JsonSerializer.Serialize(data, stored));
         }
 
-        string RegisterAccount(string email, string password, string firstName, string lastName, string phone)
+        /// <summary>Opens a verification link: true when its code was an unverified account's.</summary>
+        public bool Verify(string code)
+        {
+            lock (sync)
+            {
+                Account account = data.Accounts.FirstOrDefault(a => a.VerificationCode != null && a.VerificationCode == code);
+                if (account == null) return false;
+                account.VerificationCode = null;
+                Save();
+                return true;
+            }
+        }
+
+        string RegisterAccount(string email, string password, string firstName, string lastName, string phone, Action<string, string> mail)
         {
             if (email.Length == 0 || !email.Contains('@')) return Reply(36, "Email address is required.");
             if (password.Length < 8 || !password.Any(char.IsDigit) || password.Any(char.IsWhiteSpace))
@@ -156,11 +171,12 @@ namespace WebService
             var account = new Account
             {
                 UserId = data.NextUserId++, Email = email, Salt = Random(16),
-                FirstName = firstName, LastName = lastName, PhoneNumber = phone,
+                FirstName = firstName, LastName = lastName, PhoneNumber = phone, VerificationCode = Random(16),
             };
             account.PasswordHash = Hash(account.Salt, password);
             data.Accounts.Add(account);
             Save();
+            mail(email, account.VerificationCode);
             return Reply(0, "Account registered.");
         }
 
@@ -169,6 +185,7 @@ namespace WebService
             Account account = Find(email);
             if (account == null || account.PasswordHash != Hash(account.Salt, password))
                 return Reply(2, "Authentication Failed");
+            if (account.VerificationCode != null) return Reply(32, "Email address has not been verified.");
             var session = new Session
             {
                 account = account, id = Random(16), token = Random(32), accessKeyId = "AKIA" + Random(8),
@@ -228,6 +245,14 @@ namespace WebService
             if (email.Length == 0) return Reply(36, "Email address is required.");
             if (Find(email) == null) return Reply(30, "Email address has not been registered");
             return Reply(0, message);
+        }
+
+        string ResendEmailVerification(string email, Action<string, string> mail)
+        {
+            Account account = Find(email);
+            if (account == null || account.VerificationCode == null) return ForRegisteredAddress(email, "Email address is already verified.");
+            mail(account.Email, account.VerificationCode);
+            return Reply(0, "Verification e-mail sent.");
         }
 
         string Cloud(string action, Func<string, string> field)

@@ -1,8 +1,9 @@
 // Stand-in for the hosts the program reaches over HTTP: a small server on 127.0.0.1 that gets every request as
 // /<host>/<path>?<query> (the Player's PLAYER_WEB_SERVICE routing). A POST carrying an `action` form field goes to the
-// account service (AccountService); S3's browser-form upload and multi-object delete store under FOLDER/<host>/<bucket>/;
-// a GET serves the file FOLDER/<host>/<path> (maintenance status, manifests, session files, update feed, home links,
-// S3 objects). Anything else is 404.
+// account service (AccountService), whose e-mails (verification links) are log lines; S3's browser-form upload and
+// multi-object delete store under FOLDER/<host>/<bucket>/; a GET of a verification link (…?action=VerifyEmail&Code=…)
+// verifies its account, any other GET serves the file FOLDER/<host>/<path> (maintenance status, manifests, session
+// files, update feed, home links, S3 objects). Anything else is 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,7 +86,9 @@ namespace WebService
                 if (form.ContainsKey("action"))
                 {
                     string action = form["action"].text;
-                    string json = accounts.Handle(action, form.ToDictionary(p => p.Key, p => p.Value.text));
+                    string link = "http://127.0.0.1:" + port + request.Url.AbsolutePath + "?action=VerifyEmail&Code=";
+                    string json = accounts.Handle(action, form.ToDictionary(p => p.Key, p => p.Value.text),
+                        (email, code) => Log("e-mail to " + email + ": verify the address at " + link + code));
                     string fields = string.Join(" ", form.Where(p => p.Key != "action").Select(p => p.Key + "=" + (Regex.IsMatch(p.Key, "Password|Token|Secret") ? "***" : p.Value.text)));
                     Log("POST " + request.Url.AbsolutePath + " action=" + action + " " + fields + " -> " + json.Substring(0, json.IndexOf(",\"Message\"", StringComparison.Ordinal) + 1) + "…}");
                     Answer(context.Response, 200, "application/json", Encoding.UTF8.GetBytes(json));
@@ -102,6 +105,14 @@ namespace WebService
                     return;
                 }
                 NotFound(context, "POST");
+                return;
+            }
+            if (request.HttpMethod == "GET" && request.QueryString["action"] == "VerifyEmail")
+            {
+                bool verified = accounts.Verify(request.QueryString["Code"]);
+                Log("GET " + request.Url.AbsolutePath + " action=VerifyEmail -> " + (verified ? 200 : 404));
+                Answer(context.Response, verified ? 200 : 404, "text/plain; charset=utf-8",
+                    Encoding.UTF8.GetBytes(verified ? "Your e-mail address is verified: you can sign in." : "This verification link is not valid."));
                 return;
             }
             if (request.HttpMethod == "GET")

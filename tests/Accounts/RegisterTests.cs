@@ -29,6 +29,7 @@ public class RegisterTests : WebServiceTest
 
         Assert.Matches("action=RegisterAccount .*Email=bob@school.example", requests);
         Assert.NotNull(Find(LoginPanel));
+        OpenVerificationLink("bob@school.example");
         SignIn("bob@school.example", "secret123");
         Assert.True(User.use.userIsAuthenticated);
         Assert.Equal("bob@school.example", User.use.currentUser.Email);

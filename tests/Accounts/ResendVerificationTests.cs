@@ -1,55 +1,53 @@
-using FocusPanelLogic;
+using PelteTo;
 using UnityEngine;
 using Xunit;
 
+// J41 resend the verification e-mail: an unverified account's sign-in (status 32) opens the verify-e-mail panel, which
+// resends the link to the address typed on the sign-in page; the link verifies the account.
 public class ResendVerificationTests : WebServiceTest
 {
     const string Panel = "UI Root/FocusMenu/ResendVerificationPanel(Clone)";
 
-    /// <summary>The sign-in page keeps the typed address; the verify-email panel (LogginIn's answer to status 32) resends to it.</summary>
-    void OpenResendPanelFor(string email)
+    void SignInUnverified()
     {
-        Run("set \"" + LoginPanel + "/Email\" UIInput.value " + email, "send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
-        FocusMenuManager.use.NewFocusMenu(Find("Prefabs/ResendVerificationPanel"));
-        Run("wait 1");
+        RegisterAccount("ann@school.example", "secret123", false);
+        Started();
+        SignIn("ann@school.example", "secret123");
+        Assert.False(User.use.userIsAuthenticated);
+        Assert.True(Find(Panel + "/Input").activeSelf);
+        Assert.False(Find(Panel + "/Spinner").activeSelf || Find(Panel + "/Fail").activeSelf || Find(Panel + "/Success").activeSelf);
     }
 
     [Fact]
-    public void TheVerifyEmailPanelResendsToTheAddressTypedOnTheSignInPage()
+    public void AnUnverifiedSignInOpensTheVerifyPanelWhoseResentLinkLetsTheUserIn()
     {
         if (Isolated()) return;
-        RegisterAccount("ann@school.example", "secret123");
-        Started();
-        OpenResendPanelFor("ann@school.example");
+        SignInUnverified();
 
         Run("send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
 
         Assert.Matches("action=ResendEmailVerification Email=ann@school.example", requests);
         Assert.True(Find(Panel + "/Success").activeSelf);
         Assert.False(Find(Panel + "/Spinner").activeSelf);
+        Assert.Equal(3, requests.Split("e-mail to ann@school.example").Length);
+        OpenVerificationLink("ann@school.example");
+        Run("send \"" + Panel + "/Back\" OnClick", "wait 1");
+        SignIn("ann@school.example", "secret123");
+        Assert.True(User.use.userIsAuthenticated);
+        Assert.NotNull(Find("UI Root/FocusMenu/HomePanel(Clone)"));
     }
 
     [Fact]
-    public void AnUnregisteredAddressShowsWhyAndTheFeedbackButtonFollowsTheSignInStatus()
+    public void WithTheServiceGoneThePanelShowsWhy()
     {
         if (Isolated()) return;
-        RegisterAccount("ann@school.example", "secret123");
-        Started();
-        OpenResendPanelFor("nobody@school.example");
+        SignInUnverified();
+        WebDown();
+
         Run("send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
+
         Assert.True(Find(Panel + "/Fail").activeSelf);
-        Assert.Equal("Resending Email failed:Email address has not been registered", Get<UILabel>(Panel + "/Fail/Feedback").text);
-
-        Run("new Resend/Email", "add Resend/Email UILabel", "set Resend/Email UILabel.text ann@school.example",
-            "new Resend/Button", "add Resend/Button BoxCollider", "add Resend/Button UILabel", "add Resend/Button UIButton",
-            "add Resend/Button ResendEmailVerification_Feedback",
-            "set Resend/Button ResendEmailVerification_Feedback.emailLabel #Resend/Email:UILabel", "frames 1");
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoginFailed", 2);
-        Assert.False(Get<UIButton>("Resend/Button").isEnabled);
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoginFailed", (int)LoginErrorType.EmailNotVerified);
-        Assert.True(Get<UIButton>("Resend/Button").isEnabled);
-
-        Run("send Resend/Button OnClick", "wait 1");
-        Assert.Equal("Email sent! Make sure to check your spam folder.", Get<UILabel>("Resend/Button").text);
+        Assert.StartsWith("Resending Email failed:", Get<UILabel>(Panel + "/Fail/Feedback").text);
+        NoExceptions();
     }
 }

@@ -2,7 +2,9 @@
 // data folder (SceneTest.Web).
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public abstract class WebServiceTest : SceneTest
@@ -16,8 +18,9 @@ public abstract class WebServiceTest : SceneTest
         if (host != null) Web();
     }
 
-    /// <summary>An account made at the stand-in, as the register forms make it.</summary>
-    protected void RegisterAccount(string email, string password)
+    /// <summary>An account made at the stand-in, as the register forms make it, and verified as its owner does it
+    /// (unless told not to).</summary>
+    protected void RegisterAccount(string email, string password, bool verify = true)
     {
         using (var client = new HttpClient())
         using (var form = new MultipartFormDataContent())
@@ -28,6 +31,14 @@ public abstract class WebServiceTest : SceneTest
             string reply = client.PostAsync(webAddress + "/accounts.service-host.example/services/service.php", form).Result.Content.ReadAsStringAsync().Result;
             if (!reply.StartsWith("{\"Status\":0")) throw new InvalidOperationException(reply);
         }
+        if (verify) OpenVerificationLink(email);
+    }
+
+    /// <summary>Opens the last verification link the stand-in "mailed" to the address (its log).</summary>
+    protected void OpenVerificationLink(string email)
+    {
+        string link = Regex.Matches(requests, "e-mail to " + Regex.Escape(email) + ": verify the address at (\\S+)").Last().Groups[1].Value;
+        using (var client = new HttpClient()) client.GetAsync(link).Result.EnsureSuccessStatusCode();
     }
 
     /// <summary>Types into the sign-in page and presses Submit.</summary>
