@@ -37,10 +37,10 @@ public class SimplePanelsTests : WebServiceTest
     }
 
     [Fact]
-    public void TheSimpleRegisterSendsTheTypedUserAndShowsTheRefusal()
+    public void TheSimpleRegisterSendsTheSignedInUserAndShowsTheRefusal()
     {
         if (Isolated()) return;
-        Started();
+        StartSignedIn();
         Run("new Simple/Register", "add Simple/Register TweenPosition", "add Simple/Register UserRegisterView", "add Simple/Register UserRegisterController");
         View("Simple/Register", "UserRegisterView", "UsernameLabel", "PasswordLabel", "ConfirmPasswordLabel", "EmailLabel", "LicenseKeyLabel");
         Run("frames 1");
@@ -51,7 +51,8 @@ public class SimplePanelsTests : WebServiceTest
 
         register.SubmitClicked("eve@school.example", "secret123", "secret123", "eve@school.example", "KEY-1234");
         Run("wait 1");
-        Assert.Matches("action=RegisterKey .*UserName=eve@school.example", requests);
+        // the key goes to the stored (signed-in) user, not the one typed
+        Assert.Matches("action=RegisterKey .*UserName=ann@school.example", requests);
         Assert.Matches("action=RegisterKey .*LicenseKeyId=KEY-1234", requests);
         Assert.StartsWith("RegisterKey refused", Get<UILabel>("Simple/Register/Error").text);
     }

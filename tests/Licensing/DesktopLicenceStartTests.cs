@@ -17,6 +17,7 @@ public class DesktopLicenceStartTests : WebServiceTest
     /// <summary>The kept sign-in an earlier run wrote ("Keep Me Signed In").</summary>
     void WriteKeptSignIn(string email, string password)
     {
+        Directory.CreateDirectory(deviceFolder);
         LSDModel earlier = new GameObject("Earlier run").AddComponent<LSDModel>();
         earlier.pathToUserDataFiles = deviceFolder;
         earlier.WriteUserDataFile(email, password);
@@ -34,7 +35,7 @@ public class DesktopLicenceStartTests : WebServiceTest
         Assert.Equal("InitMachine refused: this service registers no devices.", Get<Text>(Dialog + "/Fail/Label").text);
         Assert.Equal("Try Again", Get<Text>(Dialog + "/Button1/Label").text);
         Assert.False(SecurityModel.use.securityIsReady);
-        Assert.False(File.Exists(Path.Combine(deviceFolder, "deviceID.txt")));
+        Assert.False(File.Exists(deviceIDFile));
 
         Run("send " + Dialog + "/Button1 OnPointerClick", "frames 2");
         Assert.Equal(3, requests.Split("action=InitMachine").Length);

@@ -78,14 +78,28 @@ public abstract class WebServiceTest : SceneTest
             "send " + Security + "/Login ClickOnSubmit", "wait 1");
     }
 
-    /// <summary>The folder of the device and user files (PathManager's application data folders on Linux).</summary>
+    /// <summary>The folder of the user files (PathManager's application data folders on Linux).</summary>
     protected string deviceFolder { get { return Path.Combine(dataFolder, "config", "VELLANEX", "Program"); } }
+
+    /// <summary>The device files' folder, shared by the machine's users (CommonApplicationData/VELLANEX): outside the
+    /// test's folder, so a test removes the device files when it ends.</summary>
+    static string machineFolder { get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "VELLANEX"); } }
+
+    protected static string deviceIDFile { get { return Path.Combine(machineFolder, "Common", "deviceID.txt"); } }
 
     /// <summary>A machine initialised by an earlier run: the device ID the service gave it then.</summary>
     protected void WriteDeviceID(string id = "device-1")
     {
-        Directory.CreateDirectory(deviceFolder);
-        File.WriteAllText(Path.Combine(deviceFolder, "deviceID.txt"), id);
+        Directory.CreateDirectory(Path.GetDirectoryName(deviceIDFile));
+        File.WriteAllText(deviceIDFile, id);
+    }
+
+    public override void Dispose()
+    {
+        if (host != null)
+            foreach (string file in new[] { deviceIDFile, Path.Combine(machineFolder, "Program", "deviceLSD.json") })
+                if (File.Exists(file)) File.Delete(file);
+        base.Dispose();
     }
 
     static string Date(int days) { return DateTime.Today.AddDays(days).ToString("yyyy-MM-dd HH:mm:ss"); }

@@ -522,9 +522,9 @@ namespace VELLANEX.Security
 
             LSDModel.use = this.gameObject.AddComponent<LSDModel>();
 
-            LSDModel.use.pathToUserDataFiles = PelteTo.PathManager.use.userApplicationData;
-            LSDModel.use.pathToDeviceDataFiles = PelteTo.PathManager.use.deviceApplicaitonData;
-            LSDModel.use.pathToDeviceIdFile = PelteTo.PathManager.use.commonApplicationData;
+            LSDModel.use.pathToUserDataFiles = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/VELLANEX/" + Application.productName;
+            LSDModel.use.pathToDeviceDataFiles = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/VELLANEX/" + Application.productName;
+            LSDModel.use.pathToDeviceIdFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/VELLANEX/Common";
 
             
             CheckForDir(LSDModel.use.pathToUserDataFiles);

@@ -54,7 +54,7 @@ public class UserRegisterController : MonoBehaviour
 
     IEnumerator Register(string username, string password, string email, string licenseKey, int seatsToConsume)
     {
-        DrariVo.RegisterKey reg = new DrariVo.RegisterKey(PelteTo.PathManager.use.awsServiceURL, licenseKey, username, password, email, seatsToConsume);
+        DrariVo.RegisterKey reg = new DrariVo.RegisterKey(licenseKey, seatsToConsume);
         StartCoroutine(reg.Post());
 
         yield return null;
