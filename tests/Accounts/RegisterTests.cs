@@ -29,6 +29,7 @@ public class RegisterTests : WebServiceTest
 
         Assert.Matches("action=RegisterAccount .*Email=bob@school.example", requests);
         Assert.NotNull(Find(LoginPanel));
+        OpenVerificationLink("bob@school.example");
         SignIn("bob@school.example", "secret123");
         Assert.True(User.use.userIsAuthenticated);
         Assert.Equal("bob@school.example", User.use.currentUser.Email);
@@ -91,11 +92,8 @@ public class RegisterTests : WebServiceTest
     public void TheSecurityPanelsRegisterFormShowsTheServicesAnswer()
     {
         if (Isolated()) return;
-        Started();
-        BuildSecurityPanel();
-        SecurityController_SecurityPanel.use.ShowUserPanel();
-        Run("frames 1");
-        Get<SecurityView_UserPanel>(Security).ShowRegistrationPanel();
+        StartAtSecurityPanel();
+        Run("send " + Security + " ShowRegistrationPanel");
         string r = Security + "/Register";
 
         Run("set " + r + "/Form/Email InputField.text dan@school.example",

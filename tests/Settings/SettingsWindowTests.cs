@@ -43,11 +43,12 @@ public class SettingsWindowTests : SettingsTest
 
         Assert.Equal("Windowed Resolution: 1024x768", Get<UILabel>(D + "/WindowedSize").text);
         Assert.Equal("Fullscreen Resolution: 1920x1080", Get<UILabel>(D + "/FullscreenSize").text);
+        // the player opened fullscreen
+        Press(D + "/Fullscreen");
+        Assert.False(Screen.fullScreen);
         Press(D + "/Fullscreen");
         Assert.True(Screen.fullScreen);
         Assert.Equal(1920, Screen.width);
-        Press(D + "/Fullscreen");
-        Assert.False(Screen.fullScreen);
 
         Screen.SetResolution(800, 600, false);
         Press(D + "/ForceFullscreen");
