@@ -292,7 +292,7 @@ namespace Player
 
         /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, @file.obj for a mesh,
         /// name:length for an animation clip, a;b;c for lists, time:value;time:value for a curve, 16 numbers row by row for a
-        /// matrix, a shader name for a new material.</summary>
+        /// matrix, a shader name for a new material, #PATH:Component.Method (a;b for several) for a UnityEvent's persistent calls.</summary>
         public static object Parse(string text, Type type)
         {
             if (text == "null" && !type.IsValueType) return null;
@@ -346,6 +346,13 @@ namespace Player
                 if (p.Length > 1) return GetComponent(go, p[1]);
                 if (type == typeof(GameObject) || type == typeof(Object)) return go;
                 return go.GetComponent(type);
+            }
+            if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type))
+            {
+                var calls = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(type);
+                foreach (string call in text.Split(';'))
+                    calls.AddPersistentListener((Object)Parse(call.Substring(0, call.LastIndexOf('.')), typeof(Object)), call.Substring(call.LastIndexOf('.') + 1));
+                return calls;
             }
             Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (element != null)

@@ -93,20 +93,26 @@ public class RegisterTests : WebServiceTest
     {
         if (Isolated()) return;
         StartAtSecurityPanel();
-        Run("send " + Security + " ShowRegistrationPanel");
+        Press("Login/Form/Register");
         string r = Security + "/Register";
 
-        Run("set " + r + "/Form/Email InputField.text dan@school.example",
-            "set " + r + "/Form/Password InputField.text secret",
-            "set " + r + "/Form/FirstName InputField.text Dan", "send " + r + " ClickOnSubmit", "wait 1");
+        Enter("Register/Form/Email", "dan@school.example");
+        Enter("Register/Form/Password", "secret");
+        Enter("Register/Form/FirstName", "Dan");
+        Press("Register/Form/Submit");
         Assert.True(Find(r + "/Fail").activeSelf);
         Assert.StartsWith("Passwords must be at least 8 characters", Get<UnityEngine.UI.Text>(r + "/Fail/Text").text);
 
-        Run("send " + r + " ShowForm", "set " + r + "/Form/Password InputField.text secret123", "send " + r + " ClickOnSubmit", "wait 1");
+        Press("Register/Fail/Back");
+        Enter("Register/Form/Password", "secret123");
+        Press("Register/Form/Submit");
         Assert.True(Find(r + "/Success").activeSelf);
         Assert.Matches("action=RegisterAccount .*FirstName=Dan", requests);
 
-        Run("send " + r + " ShowForm", "send " + r + " ClickOnSubmit", "wait 1");
+        // on to the login form, and back to the kept form
+        Press("Register/Success/Back");
+        Press("Login/Form/Register");
+        Press("Register/Form/Submit");
         Assert.Equal("Email address is in use by another user.", Get<UnityEngine.UI.Text>(r + "/Fail/Text").text);
     }
 }

@@ -64,16 +64,14 @@ public class SignInTests : WebServiceTest
         Run("send " + Security + "/Login/Form/Email OnPointerClick", "key Tab", "frames 1");
         Assert.Equal(Find(Security + "/Login/Form/Password"), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 
-        Run("set " + Security + "/Login/Form/Email InputField.text ann@school.example",
-            "set " + Security + "/Login/Form/Password InputField.text wrong1234",
-            "send " + Security + "/Login ClickOnSubmit", "wait 1");
+        Assert.False(Get<MaterialUI.MaterialButton>(Security + "/Login/Form/Submit").interactable);
+        SecuritySignIn("ann@school.example", "wrong1234");
         Assert.True(Find(Security + "/Login/Fail").activeSelf);
         Assert.Equal("Authentication Failed", Get<UnityEngine.UI.Text>(Security + "/Login/Fail/Text").text);
         Assert.False(UserModel.use.userIsAuthorized);
 
-        Run("set " + Security + "/Login/Form/Password InputField.text secret123",
-            "set " + Security + "/Login/Form/RememberMe Toggle.isOn true",
-            "send " + Security + "/Login ClickOnSubmit", "wait 1");
+        Press("Login/Fail/Back");
+        SecuritySignIn("ann@school.example", "secret123", true);
         Assert.True(UserModel.use.userIsAuthorized);
         Assert.True(Find(Security + "/User").activeSelf);
         Assert.Equal("ann@school.example", Get<UnityEngine.UI.Text>(Security + "/User/Email").text);

@@ -39,12 +39,9 @@ public class SignOutTests : WebServiceTest
         string kept = Path.Combine(PathManager.use.userApplicationData, "userLSD.json");
         Assert.True(File.Exists(kept));
 
-        Run("send SecurityControllers ClickLogout");
+        Press("User/Logout");
         Assert.False(UserModel.use.userIsAuthorized);
         Assert.False(File.Exists(kept));
-
-        // the user view's own sign-out goes back to the login form
-        Run("send " + Security + "/User ClickOnLogout", "frames 1");
         Assert.True(Find(Security + "/Login").activeSelf);
         Assert.False(Find(Security + "/User").activeSelf);
     }

@@ -39,7 +39,8 @@ public class AddKeyTests : WebServiceTest
         StartAtSecurityPanel();
         SecuritySignIn("ann@school.example", "secret123");
 
-        Run("set " + Security + "/User/Input/Key InputField.text ABCD-1234", "send " + Security + "/User ClickOnSubmitKey", "wait 1");
+        Enter("User/Input/Key", "ABCD-1234");
+        Press("User/Input/Submit");
 
         Assert.True(Find(Security + "/User/Fail").activeSelf);
         Assert.Equal(Refusal, Get<UnityEngine.UI.Text>(Security + "/User/Fail/Text").text);

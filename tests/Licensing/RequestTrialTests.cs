@@ -13,7 +13,7 @@ public class RequestTrialTests : WebServiceTest
         StartAtSecurityPanel();
         SecuritySignIn("ann@school.example", "secret123");
 
-        Run("send " + Security + "/User ClickOnRequestTrial", "wait 1");
+        Press("User/Input/Trial");
 
         Assert.Matches("action=RequestTrial .*ProductSlug=obvora ", requests);
         Assert.Matches("action=RequestTrial .*TrialSlug=obvora-trial", requests);

@@ -69,13 +69,19 @@ public abstract class WebServiceTest : SceneTest
         Run("frames 2");
     }
 
+    /// <summary>Clicks a control of the security panel (its path under the panel), and waits a second.</summary>
+    protected void Press(string control) { Run("send " + Security + "/" + control + " OnPointerClick", "wait 1"); }
+
+    /// <summary>Types into a field of the security panel.</summary>
+    protected void Enter(string field, string text) { Run("set " + Security + "/" + field + " InputField.text " + text); }
+
     /// <summary>Signs in through the shown security panel's login form.</summary>
     protected void SecuritySignIn(string email, string password, bool keepSignedIn = false)
     {
-        Run("set " + Security + "/Login/Form/Email InputField.text " + email,
-            "set " + Security + "/Login/Form/Password InputField.text " + password,
-            "set " + Security + "/Login/Form/RememberMe Toggle.isOn " + keepSignedIn,
-            "send " + Security + "/Login ClickOnSubmit", "wait 1");
+        Enter("Login/Form/Email", email);
+        Enter("Login/Form/Password", password);
+        if (keepSignedIn) Press("Login/Form/RememberMe");
+        Press("Login/Form/Submit");
     }
 
     /// <summary>The folder of the user files (PathManager's application data folders on Linux).</summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's Selectable, Button, Toggle, InputField and Text: they keep their state, and a pointer click (from the host's `send PATH OnPointerClick`) does what a click does.
+// Stand-in for UnityEngine.UI's Selectable, Button, Toggle, InputField and Text: they keep their state, a pointer click (from the host's `send PATH OnPointerClick`) does what a click does, and a field's new text calls its onValueChanged.
 using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -28,6 +28,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
@@ -50,7 +51,24 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text { get; set; } = "";
+        [System.Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        string current = "";
+
+        /// <summary>A new text (typed, or set by code) calls onValueChanged with it.</summary>
+        public string text
+        {
+            get { return current; }
+            set
+            {
+                if (current == value) return;
+                current = value ?? "";
+                onValueChanged.Invoke(current);
+            }
+        }
 
         /// <summary>A click puts the caret in the field: it becomes the event system's selected object.</summary>
         public void OnPointerClick(PointerEventData eventData)
