@@ -13,11 +13,7 @@ public class OpenSessionTabsTests : SessionScene
         return !Get<UIButton>(Window + "/Tabs/" + tab).enabled && Get<UISprite>(Window + "/Tabs/" + tab + "/Icon").color == new Color(0.5f, 0.5f, 0.5f, 0.25f);
     }
 
-    void Reopen()
-    {
-        UnityEngine.Object.Destroy(Find(Window));
-        Run("frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
-    }
+    void Reopen() { Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1"); }
 
     [Fact]
     public void TheLocalTabOpensFirstAndTheLastTabUsedIsRemembered()
@@ -70,36 +66,21 @@ public class OpenSessionTabsTests : SessionScene
     public void TheTOCPageSwitchesBetweenTheLocalAndWebBrowsersAndRemembersTheLastOne()
     {
         if (Isolated()) return;
-        Scene();
-        Run("new Prefabs/TOCLocal", "add Prefabs/TOCLocal TOCContentAnimations", "prefab Prefabs/TOCLocal Prefabs/TOCLocal",
-            "new Prefabs/TOCWeb", "add Prefabs/TOCWeb TOCContentAnimations", "prefab Prefabs/TOCWeb Prefabs/TOCWeb");
-        foreach (string tab in new[] { "LocalDir", "WebDir" })
-            Run("new TOC/Open/Tabs/" + tab, "add TOC/Open/Tabs/" + tab + " BoxCollider", "add TOC/Open/Tabs/" + tab + " UI_RadioButton",
-                "set TOC/Open/Tabs/" + tab + " UI_RadioButton.toggleGroupName OpenSessionTabs", "set TOC/Open/Tabs/" + tab + " UI_RadioButton.buttonName " + tab);
-        Run("add TOC/Open OpenSessionManager", "set TOC/Open OpenSessionManager.localBrowserPreface #Prefabs/TOCLocal",
-            "set TOC/Open OpenSessionManager.webBrowserPrefab #Prefabs/TOCWeb",
-            "add TOC/Open/Tabs OpenSessionTabState", "set TOC/Open/Tabs OpenSessionTabState.local #TOC/Open/Tabs/LocalDir:UI_RadioButton",
-            "set TOC/Open/Tabs OpenSessionTabState.web #TOC/Open/Tabs/WebDir:UI_RadioButton", "frames 2");
-
-        Assert.True(Exists("TOC/Open/TOCLocal(Clone)"));
+        const string O = "UI Root/Content/TOCOpenSession(Clone)";
+        host.StartLevel("TOC_Desktop");
+        Run("wait 1", "send \"UI Root/Tabs/OpenSession\" OnClick", "frames 2");
+        Assert.True(Exists(O + "/TOCLocal(Clone)"));
         Assert.True(UI_RadioButton.GetButtonState("LocalDir"));
 
-        Run("send TOC/Open/Tabs/WebDir OnClick", "frames 2");
-        Assert.True(Exists("TOC/Open/TOCWeb(Clone)"));
-        Assert.False(Exists("TOC/Open/TOCLocal(Clone)"));
+        Run("send \"" + O + "/Tabs/WebDir\" OnClick", "frames 2");
+        Assert.True(Exists(O + "/TOCWeb(Clone)"));
+        Assert.False(Exists(O + "/TOCLocal(Clone)"));
         Assert.Equal(OpenSessionManager.CurrentContent.web, OpenSessionManager.lastPicked);
 
-        // the page made again starts on the web browser, its tab toggled
-        UnityEngine.Object.Destroy(Find("TOC"));
-        Run("frames 1", "new TOC2/Open/Tabs/LocalDir", "add TOC2/Open/Tabs/LocalDir UI_RadioButton",
-            "set TOC2/Open/Tabs/LocalDir UI_RadioButton.toggleGroupName OpenSessionTabs2", "set TOC2/Open/Tabs/LocalDir UI_RadioButton.buttonName LocalDir2",
-            "new TOC2/Open/Tabs/WebDir", "add TOC2/Open/Tabs/WebDir UI_RadioButton",
-            "set TOC2/Open/Tabs/WebDir UI_RadioButton.toggleGroupName OpenSessionTabs2", "set TOC2/Open/Tabs/WebDir UI_RadioButton.buttonName WebDir2",
-            "add TOC2/Open OpenSessionManager", "set TOC2/Open OpenSessionManager.localBrowserPreface #Prefabs/TOCLocal",
-            "set TOC2/Open OpenSessionManager.webBrowserPrefab #Prefabs/TOCWeb",
-            "add TOC2/Open/Tabs OpenSessionTabState", "set TOC2/Open/Tabs OpenSessionTabState.local #TOC2/Open/Tabs/LocalDir:UI_RadioButton",
-            "set TOC2/Open/Tabs OpenSessionTabState.web #TOC2/Open/Tabs/WebDir:UI_RadioButton", "frames 2");
-        Assert.True(Exists("TOC2/Open/TOCWeb(Clone)"));
-        Assert.True(UI_RadioButton.GetButtonState("WebDir2"));
+        // the page shown again (from another tab) starts on the web browser, its tab toggled
+        Run("send \"UI Root/Tabs/Intro\" OnClick", "frames 2", "send \"UI Root/Tabs/OpenSession\" OnClick", "frames 2");
+        Assert.True(Exists(O + "/TOCWeb(Clone)"));
+        Assert.False(Exists(O + "/TOCLocal(Clone)"));
+        Assert.True(UI_RadioButton.GetButtonState("WebDir"));
     }
 }
