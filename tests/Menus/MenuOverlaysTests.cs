@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-// J188 the menu subtitle, J190 the (deprecated) fullscreen dim: nothing in src posts their notifications, so the
-// tests post them as their missing senders would.
+// J188 the focus menu's subtitle, J190 the (deprecated) fullscreen dim: nothing in src posts their notifications, so
+// the tests post them as their missing senders would.
 public class MenuOverlaysTests : SettingsTest
 {
     [Fact]
@@ -10,12 +10,8 @@ public class MenuOverlaysTests : SettingsTest
     {
         if (Isolated()) return;
         Started();
-        Add("UI Root/Menu/Subtitle", "UILabel");
-        Add("UI Root/Menu/Subtitle", "MenuSubtitle");
-        Run("frames 1");
-
-        NotificationCenter.DefaultCenter().PostNotification(null, "SetMenuSubtitle", "Open Session");
-        Assert.Equal("Open Session", Get<UILabel>("UI Root/Menu/Subtitle").text);
+        Post("SetMenuSubtitle", "Open Session");
+        Assert.Equal("Open Session", Get<UILabel>("UI Root/FocusMenu/Subtitle").text);
     }
 
     [Fact]
@@ -31,12 +27,12 @@ public class MenuOverlaysTests : SettingsTest
         Run("frames 1");
         Assert.False(Get<FullscreenFade>(D).enabled);
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "ShowFullscreenFade");
+        Post("ShowFullscreenFade");
         Run("wait 1");
         Assert.Equal(0.9f, Get<UISprite>(D).alpha, 3);
         Assert.True(Get<BoxCollider>(D).enabled);
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "HideFullscreenFade");
+        Post("HideFullscreenFade");
         Run("wait 1", "send \"" + D + "\" AlphaTweenFinished");   // the tween's On Finished, as the scene sets it
         Assert.Equal(0f, Get<UISprite>(D).alpha, 3);
         Assert.False(Get<BoxCollider>(D).enabled);

@@ -2,7 +2,8 @@ using System.IO;
 using PelteTo;
 using Xunit;
 
-// J184 model and data updates: the missing local data and model files of the manifest's collections, downloaded.
+// J184 model and data updates: the missing local data and model files of the manifest's collections, downloaded. The
+// settings panel's Updates section switches itself off as it opens, so the tests call the controller as its buttons would.
 public class UpdatesTests : SettingsTest
 {
     void Manifest()
@@ -22,10 +23,11 @@ public class UpdatesTests : SettingsTest
     {
         if (Isolated()) return;
         Manifest();
-        Web();
         WebFile("media.example/data/Body.1.csData", "<CollectionDataFile />");
         WebFile("media.example/models/body.1.0.csmodel", "body model, LOD 0");
-        Started();
+        StartSignedIn();
+        OpenSettings();
+        Assert.False(Find(Panel + "/Updates").activeSelf);
 
         UpdatesController.use.CheckForUpdates();
         Run("wait 1");
@@ -51,7 +53,6 @@ public class UpdatesTests : SettingsTest
     {
         if (Isolated()) return;
         Manifest();
-        Web();
         WebFile("media.example/data/Body.1.csData", "<CollectionDataFile />");
         Started();
 

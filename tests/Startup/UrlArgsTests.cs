@@ -2,8 +2,8 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J13 a session from the web page's URL: UrlArgsManager asks the page for its URL, downloads the session named by
-// "?session=" and applies it after the splash; off the web it removes itself.
+// J13 a session from the web page's URL: the start scene's UrlArgsManager asks the page for its URL, downloads the
+// session named by "?session=" and applies it after the splash; off the web it removes itself.
 public class UrlArgsTests : StartupScene
 {
     [Fact]
@@ -15,11 +15,11 @@ public class UrlArgsTests : StartupScene
             + "<activeObjects><string>Body\tarm</string></activeObjects></currentState><dataVersion>5</dataVersion></AnatomySession>" };
         WebFile("sessions.example/public/root/arm.casession", CASession.SerializeCASessionToString(lesson));
         StartPlayer();
-        Run("frames 1");
-        // the stand-in player is Linux: the test names the web player the code checks for
+        // the stand-in player is Linux: the test names the web player the code checks for, awake before the first frame
+        Run("frames 0");
         ApplicationVariables.use.osPlatform = ApplicationVariables.OSPlatform.Web;
+        Run("frames 1");
         Body("arm", "leg");
-        Run("new UrlArgs", "add UrlArgs ObvoRa.UrlArgsManager", "frames 1");
         Assert.Contains("ExternalCall: GetURLInfo", log);
 
         // the page's answer
@@ -41,7 +41,6 @@ public class UrlArgsTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        Run("new UrlArgs", "add UrlArgs ObvoRa.UrlArgsManager", "frames 2");
 
         Assert.Null(Find("UrlArgs").GetComponent<ObvoRa.UrlArgsManager>());
         Assert.DoesNotContain("ExternalCall", log);
