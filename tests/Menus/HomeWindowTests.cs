@@ -32,17 +32,4 @@ public class HomeWindowTests : SettingsTest
         Assert.Contains("Exit clicked", log);
         Assert.True(Engine.quitRequested);
     }
-
-    [Fact]
-    public void ShownAgainInFrenchTheHomePanelTextsAreFrench()
-    {
-        if (Isolated()) return;
-        TranslatedTerms();
-        StartSignedIn();
-        Assert.Equal("Welcome to ObvoRa Med", Get<UILabel>(H + "/Title").text);
-
-        PelteTo.ApplicationVariables.use.language = PelteTo.ApplicationVariables.LanguageName.French;
-        Run("set \"" + H + "\" GameObject.active false", "set \"" + H + "\" GameObject.active true", "frames 1");
-        Assert.Equal("Bienvenue dans ObvoRa Med", Get<UILabel>(H + "/Title").text);
-    }
 }

@@ -95,22 +95,19 @@ public class OpenLocalFileTests : SessionScene
         Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(Path.Combine(dataFolder, "home", "Documents") + "/", UniFileBrowserModelLogic.use.filePath);
         Assert.Contains("Sessions", FileRows().Keys);
-        UnityEngine.Object.Destroy(Find(Window));
 
         PlayerPrefs.SetString("lastSavedDirectory", saved);
-        Run("frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(new[] { "a.cas" }, FileRows().Keys);
-        UnityEngine.Object.Destroy(Find(Window));
 
         // the folder last opened from wins; a product other than ObvoRa opens CyberScience sessions
         PlayerPrefs.SetString("lastOpenedDirectory", opened);
-        Run("set Settings ProductManager.product QuareRa", "frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Run("set Settings ProductManager.product QuareRa", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Equal(new[] { "c.csSession" }, FileRows().Keys);
-        UnityEngine.Object.Destroy(Find(Window));
 
         // a folder that is gone: the documents again
         PlayerPrefs.SetString("lastOpenedDirectory", Path.Combine(dataFolder, "gone"));
-        Run("set Settings ProductManager.product ObvoRa", "frames 1", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Run("set Settings ProductManager.product ObvoRa", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
         Assert.Contains("Sessions", FileRows().Keys);
     }
 

@@ -3,21 +3,9 @@ using UnityEngine;
 using Xunit;
 
 // J15 quitting: Esc (EscapeToQuit), the close button (CloseApp) and closing the window tell the controllers
-// ("OnApplicationQuitNotification") and quit; with unsaved changes the unsaved-changes window asks first.
+// ("OnApplicationQuitNotification") and quit; with unsaved changes the CA scene's unsaved-changes window asks first.
 public class QuitTests : StartupScene
 {
-    /// <summary>The unsaved-changes window (a prefab with "Continue without saving" and "Cancel") and the scene's
-    /// UnsavedController that opens it.</summary>
-    void UnsavedWindow()
-    {
-        Run("new Prefabs/Unsaved/Continue", "add Prefabs/Unsaved UIPanel", "add Prefabs/Unsaved FocusMenuTransition",
-            "add Prefabs/Unsaved/Continue BoxCollider", "add Prefabs/Unsaved/Continue PostInputNotification",
-            "set Prefabs/Unsaved/Continue PostInputNotification.appendMessageWith ContinueWithoutSave",
-            "new Prefabs/Unsaved/Cancel", "add Prefabs/Unsaved/Cancel BoxCollider", "add Prefabs/Unsaved/Cancel PostInputNotification",
-            "set Prefabs/Unsaved/Cancel PostInputNotification.appendMessageWith UnsavedChangesCancel",
-            "new Unsaved", "add Unsaved UnsavedController", "set Unsaved UnsavedController.UnsavedChangesWindow #Prefabs/Unsaved");
-    }
-
     const string Window = "\"UI Root/FocusMenu/Unsaved(Clone)\"";
 
     [Fact]
@@ -40,22 +28,18 @@ public class QuitTests : StartupScene
     {
         if (Isolated()) return;
         Started();
-        UnsavedWindow();
         Run("new Quit", "add Quit EscapeToQuit", "frames 1");
-        // the session title was edited
-        NotificationCenter.DefaultCenter().PostNotification(null, "NewSessionTitleSubmitted");
+        // the session title typed
+        Run("set \"UI Root/SessionTitle\" UIInput.value Arm", "send \"UI Root/SessionTitle\" OnSubmit", "frames 1");
 
         Run("key Escape", "frames 3");
         Assert.False(Engine.quitRequested);
         Assert.NotNull(Find("UI Root/FocusMenu/Unsaved(Clone)"));
 
-        Run("send " + Window + "/Cancel OnClick", "frames 1");
-        NotificationCenter.DefaultCenter().PostNotification(null, "SessionSaved_Local");
-        Run("frames 2");
+        Run("send " + Window + "/Cancel OnClick", "frames 2");
         Assert.False(Engine.quitRequested);
 
-        // closing the window with changes: cancelled, the window asks
-        NotificationCenter.DefaultCenter().PostNotification(null, "CalloutTextChange");
+        // closing the window with the changes still there: cancelled, the window asks
         Run("quit");
         Assert.Contains("Application.Quit was cancelled", log);
         Assert.False(Engine.quitRequested);
@@ -70,7 +54,10 @@ public class QuitTests : StartupScene
         if (Isolated()) return;
         Started();
         Listener listener = Listen("OnApplicationQuitNotification");
-        Run("new Tags", "add Tags TagsController", "frames 1");
+        // an object with tags: the program starts its tags controller
+        Bone("Jaw");
+        Run("frames 1");
+        Assert.True(Exists("_TagsController"));
 
         Run("quit");
 
