@@ -2,7 +2,7 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J206: the CAVE wall: the scene loads its session; the fake wand input walks and homes; the wand presses, drags and moves the model.
+// J206: the CAVE wall: the scene loads its session (the presenter makes its first slide); the fake wand input walks and homes; the wand presses, drags and moves the model.
 public class CaveTests : SceneTest
 {
     /// <summary>The CAVE level started, with a femur (content) under its anatomy root, 5 in front of the wand at the
@@ -39,6 +39,7 @@ public class CaveTests : SceneTest
 
         Run("gui \"Home Button\"", "wait 1");
         Assert.True(rig.position.magnitude < 1e-3f);
+        NoExceptions();
     }
 
     [Fact]
