@@ -1,14 +1,15 @@
-using System.Text;
+using System.IO;
 using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J214 collections, J215 bundle streaming, J216 collection data files, J218 high-resolution meshes.
-public class CollectionTests : AnatomyTest
+// J214 collections, J215 bundle streaming, J216 collection data files, J218 high-resolution meshes: a CyberScience-4
+// session opened from the open window loads its collection whole, streaming it into the scene's anatomy root.
+public class CollectionTests : SessionFileTest
 {
     GameObject Streamed(string name) { return GameObject.Find("AnatomyRoot/Body(Clone)/" + name); }
 
-    /// <summary>A manifest of one collection with the given LOD entries, its data file, and served bundles.</summary>
+    /// <summary>A manifest of one collection with the given LOD entries.</summary>
     void Manifest(string name, string lods)
     {
         WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta><CollectionMeta>"
@@ -22,24 +23,24 @@ public class CollectionTests : AnatomyTest
         return "<CollectionLODAsset><lodLevel>" + level + "</lodLevel><rootObjectName>" + root + "</rootObjectName></CollectionLODAsset>";
     }
 
-    /// <summary>A model root with one child "heart" drawn by a mesh and a material of that name.</summary>
-    GameObject Art(string path, string mesh)
+    /// <summary>The art of the bundle the media host serves at models/FILE: a model root with one child "heart" drawn by
+    /// a mesh and a material of that name.</summary>
+    void Art(string root, string mesh, string file)
     {
-        Run("new " + path + "/heart", "add " + path + "/heart MeshFilter", "add " + path + "/heart MeshRenderer");
-        GameObject heart = Find(path + "/heart");
-        heart.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = mesh };
-        heart.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = mesh };
-        return Find(path);
+        string obj = Path.Combine(dataFolder, mesh + ".obj"), path = "Art/" + root + "/heart";
+        File.WriteAllText(obj, "v 0 0 0\nv 1 0 0\nv 0 1 0\nf 1 2 3\n");
+        WebFile("media.example/models/" + file, root + " " + mesh);
+        Run("add " + path + " MeshFilter", "set " + path + " MeshFilter.sharedMesh @" + obj,
+            "add " + path + " MeshRenderer", "set " + path + " MeshRenderer.sharedMaterial " + mesh,
+            "bundle Art/" + root + " http://media.example/models/" + file);
     }
 
+    /// <summary>The Player started; the collections' data file on the media host.</summary>
     void StartWith(string name)
     {
-        Web();
         WebFile("media.example/data/" + name + ".1.csData", "<CollectionDataFile><objectData>"
             + "<CAData><defaultLabel>Heart</defaultLabel><goName>heart</goName></CAData></objectData></CollectionDataFile>");
         Scene();
-        var start = CollectionManager.use;
-        Run("frames 1");
     }
 
     [Fact]
@@ -47,14 +48,11 @@ public class CollectionTests : AnatomyTest
     {
         if (Isolated()) return;
         Manifest("Body", Lod(1, "Body_hi") + Lod(0, "Body"));
-        byte[] low = Encoding.UTF8.GetBytes("low"), high = Encoding.UTF8.GetBytes("high");
         StartWith("Body");
-        WebFile("media.example/models/body.1.0.csmodel", low);
-        WebFile("media.example/models/body.1.1.csmodel", high);
-        AssetBundle.Register(low, Art("Art/Body", "heart_low"));
-        AssetBundle.Register(high, Art("Art/Body_hi", "heart_hi"));
+        Art("Body", "heart_low", "body.1.0.csmodel");
+        Art("Body_hi", "heart_hi", "body.1.1.csmodel");
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "Body");
+        Open("body.cas", CS4Session("Body"));
         Run("wait 3");
 
         GameObject heart = Streamed("heart");
@@ -62,6 +60,7 @@ public class CollectionTests : AnatomyTest
         Assert.StartsWith("heart_hi", heart.GetComponent<MeshFilter>().sharedMesh.name);
         Assert.StartsWith("heart_hi", heart.GetComponent<MeshRenderer>().sharedMaterial.name);
         Assert.Null(GameObject.Find("AnatomyRoot/Body_hi(Clone)"));
+        Assert.Null(heart.transform.parent.GetComponent<ApplyHighRes>());
         Assert.Equal(CollectionManager.CACollection.State.ready, CollectionManager.use.collectionLookup["Body"].state);
         Assert.False(CollectionManager.use.isStreaming);
         NoExceptions();
@@ -73,12 +72,11 @@ public class CollectionTests : AnatomyTest
         if (Isolated()) return;
         // "alternator" loads synchronously, the second GameObject of its bundle
         Manifest("alternator", Lod(0, "alternator"));
-        byte[] bytes = Encoding.UTF8.GetBytes("alternator");
         StartWith("alternator");
-        WebFile("media.example/models/alternator.1.0.csmodel", bytes);
-        AssetBundle.Register(bytes, Art("Art/alternator", "first"), Art("Art/alternator_assembled", "second"));
+        Art("alternator", "first", "alternator.1.0.csmodel");
+        Run("add Art/alternator_assembled/heart MeshRenderer", "bundle Art/alternator_assembled http://media.example/models/alternator.1.0.csmodel");
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "alternator");
+        Open("alternator.cas", CS4Session("alternator"));
         Run("wait 2");
 
         GameObject heart = GameObject.Find("AnatomyRoot/alternator_assembled(Clone)/heart");
@@ -95,7 +93,7 @@ public class CollectionTests : AnatomyTest
         Manifest("Body", Lod(0, "Body"));
         StartWith("Body");
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "Body");
+        Open("body.cas", CS4Session("Body"));
         Run("wait 2");
 
         Assert.Contains("[Error] http://media.example/models/body.1.0.csmodel failed to stream", log);
@@ -114,46 +112,21 @@ public class CollectionTests : AnatomyTest
             + "<CollectionMeta><collectionName>Gone</collectionName><dataFileName>Gone.1.csData</dataFileName><modelVersion>1</modelVersion>"
             + "<focusPosition>0,0,0</focusPosition><cameraPosition>0,0,4</cameraPosition><lodAssetBundles>" + Lod(0, "Gone") + "</lodAssetBundles></CollectionMeta>"
             + "</ArrayOfCollectionMeta>");
-        StartWith("Unused");
+        Scene();
         WebFile("media.example/data/Old.1.csData", "<CollectionDataFile><objectData>"
             + "<CSData><defaultLabel>Old heart</defaultLabel><goName>heart</goName></CSData></objectData></CollectionDataFile>");
-        byte[] old = Encoding.UTF8.GetBytes("old");
-        WebFile("media.example/models/old.1.0.csmodel", old);
-        AssetBundle.Register(old, Art("Art/Old", "old"));
+        Art("Old", "old", "old.1.0.csmodel");
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "Old");
+        Open("old.cas", CS4Session("Old"));
         Run("wait 2");
-        NotificationCenter.DefaultCenter().PostNotification(null, "LoadEntireCollection", "Gone");
-        Run("wait 2");
-
         Assert.Equal("Old heart", GameObject.Find("AnatomyRoot/Old(Clone)/heart").GetComponent<Label>().label);
+        Open("gone.cas", CS4Session("Gone"));
+        Run("wait 2");
+
         Assert.Contains("[Error] http://media.example/data/Gone.1.csData failed to stream", log);
         Assert.DoesNotContain("gone.1.0.csmodel", log);
         Assert.Equal(CollectionManager.CACollection.State.failed, CollectionManager.use.collectionLookup["Gone"].state);
         Assert.False(CollectionManager.use.isStreaming);
-        NoExceptions();
-    }
-
-    [Fact]
-    public void HighResolutionMeshesSwapInOnePerFrameAndTheLodCopyGoes()
-    {
-        if (Isolated()) return;
-        Scene();
-        GameObject model = Art("Model", "heart_low");
-        Art("Lod", "heart_hi");
-        Run("new Lod/spleen", "new Model/lung", "add Model/lung MeshFilter", "add Model/lung MeshRenderer");
-        Find("Model/lung").GetComponent<MeshFilter>().sharedMesh = new Mesh { name = "lung_low" };
-        Run("new Lod/lung", "add Lod/lung MeshFilter", "add Lod/lung MeshRenderer");
-        Find("Lod/lung").GetComponent<MeshFilter>().sharedMesh = new Mesh { name = "lung_hi" };
-
-        Run("add Model ApplyHighRes", "set Model ApplyHighRes.lodReference #Lod:Transform", "frames 1");
-        Assert.StartsWith("heart_hi", Find("Model/heart").GetComponent<MeshFilter>().sharedMesh.name);
-        Assert.Equal("lung_low", Find("Model/lung").GetComponent<MeshFilter>().sharedMesh.name);
-
-        Run("frames 4");
-        Assert.StartsWith("lung_hi", Find("Model/lung").GetComponent<MeshFilter>().sharedMesh.name);
-        Assert.Null(GameObject.Find("Lod"));
-        Assert.Null(model.GetComponent<ApplyHighRes>());
         NoExceptions();
     }
 

@@ -5,7 +5,8 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J220 load a CyberScience model, J221 data and model manifests, J222 download queue.
+// J220 load a CyberScience model (nothing in the program posts "LoadCSModelByDataName": the tests do), J221 data and
+// model manifests, J222 download queue (DownloadManager: the CyberScope mobile patch's, in no scene of this program).
 public class CyberScienceModelTests : AnatomyTest
 {
     static readonly byte[] model = Encoding.UTF8.GetBytes("heart model");
@@ -20,7 +21,8 @@ public class CyberScienceModelTests : AnatomyTest
     const string ModelManifest = "<models><csModel modelName=\"heart_model\"><majorVersion>1</majorVersion><minorVersion>0</minorVersion>"
         + "<filename>heart_model.1.0</filename></csModel></models>";
 
-    /// <summary>The manifests and the heart's data file in Resources (content), and the art its encrypted bundle holds.</summary>
+    /// <summary>The manifests and the heart's data file in Resources (content), which the scene's LoadCSModel reads at the
+    /// start, and the art its encrypted bundle holds.</summary>
     void Content()
     {
         WriteResource("csDataManifest.xml", "<ArrayOfCSData_ManifestItem>" + Item("heart", 1, 0) + "</ArrayOfCSData_ManifestItem>");
@@ -29,9 +31,10 @@ public class CyberScienceModelTests : AnatomyTest
             + "<CSObjectInfo><goName>atrium</goName><defaulLabel>Right atrium</defaulLabel><tags><string>Chambers</string></tags></CSObjectInfo>"
             + "<CSObjectInfo><goName>valve</goName><defaulLabel>Valve</defaulLabel></CSObjectInfo>"
             + "</csObjects></serialized_model_data>");
-        Run("new Art/heart_model", "new Art/heart_model/atrium", "add Art/heart_model/atrium MeshRenderer",
-            "new Art/heart_model/valve", "add Art/heart_model/valve MeshRenderer");
-        AssetBundle.Register(model, Find("Art/heart_model"));
+        // the bundle: its bytes before encryption
+        string bundle = Path.Combine(dataFolder, "heart_model.unity3d");
+        File.WriteAllBytes(bundle, model);
+        Run("add Art/heart_model/atrium MeshRenderer", "add Art/heart_model/valve MeshRenderer", "bundle Art/heart_model file://" + bundle);
     }
 
     static byte[] Encrypted()
@@ -48,7 +51,6 @@ public class CyberScienceModelTests : AnatomyTest
         Content();
         WriteResource("csModels/heart_model.1.0.bytes", Encrypted());
         Scene();
-        Run("new Loader", "add Loader LoadCSModel", "frames 1");
 
         NotificationCenter.DefaultCenter().PostNotification(null, "LoadCSModelByDataName", "heart");
         Run("wait 1");
@@ -69,7 +71,6 @@ public class CyberScienceModelTests : AnatomyTest
         Web();
         WebFile("media.example/models/heart_model.1.0.csModel", Encrypted());
         Scene();
-        Run("new Loader", "add Loader LoadCSModel", "frames 1");
 
         NotificationCenter.DefaultCenter().PostNotification(null, "LoadCSModelByDataName", "heart");
         Run("wait 1");
