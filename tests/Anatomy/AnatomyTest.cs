@@ -1,6 +1,5 @@
-// Shared build-up of the anatomy tests: the CA scene, a small anatomy model, and content (manifests, sessions) written to
-// the data path's Resources folder.
-using UnityEngine;
+// Shared build-up of the anatomy tests: the CA scene, with content (manifests, sessions) written to the data path's
+// Resources folder.
 
 public abstract class AnatomyTest : SceneTest
 {
@@ -11,13 +10,4 @@ public abstract class AnatomyTest : SceneTest
         Run("frames 1");
         ViewerEditorController.Init();
     }
-
-    /// <summary>The model "Body": one scene object per name.</summary>
-    protected void Body(params string[] names)
-    {
-        Run("new AnatomyRoot/Body", "add AnatomyRoot/Body AssetName", "set AnatomyRoot/Body AssetName.assetName Body");
-        foreach (string n in names) Run("new AnatomyRoot/Body/" + n, "add AnatomyRoot/Body/" + n + " SceneObject");
-    }
-
-    protected bool Shown(string name) { return Find("AnatomyRoot/Body/" + name).activeSelf; }
 }

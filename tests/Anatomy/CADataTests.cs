@@ -1,10 +1,10 @@
-using System.IO;
 using ObvoRa;
 using PelteTo;
 using Xunit;
 
-// J217 CA data and frame lookup.
-public class CADataTests : AnatomyTest
+// J217 CA data and frame lookup: an old session opened from the open window; the CA data by frame (CADataManager,
+// which no code of the program asks and no scene holds).
+public class CADataTests : SessionFileTest
 {
     [Fact]
     public void AnOldSessionNamingFramesOpensWithTheMappedObjectsOnly()
@@ -14,18 +14,15 @@ public class CADataTests : AnatomyTest
             + "<FrameNumberLookup><frameNumber>1</frameNumber><objectID>Body\theart</objectID></FrameNumberLookup>"
             + "<FrameNumberLookup><frameNumber>2</frameNumber><objectID>Body\tlung</objectID></FrameNumberLookup>"
             + "</ArrayOfFrameNumberLookup>");
-        string file = Path.Combine(dataFolder, "old.xml");
-        File.WriteAllText(file, "<AnatomySession><sessionName>Old</sessionName><currentState><frameNumbers>"
-            + "<int>1</int><int>2</int><int>99</int></frameNumbers></currentState><dataVersion>2</dataVersion></AnatomySession>");
         Scene();
-        Body("skull", "heart", "lung");
-        Run("new Groups/Old", "add Groups/Old AnatomyGroup", "set Groups/Old AnatomyGroup.ResourceSessionToUse @" + file, "frames 1");
+        foreach (string name in new[] { "skull", "heart", "lung" }) Bone(name, 0f, "Body", forceActive: false);
 
-        Run("send Groups/Old OnClick", "wait 2");
+        Open("old.cas", "<AnatomySession><sessionName>Old</sessionName><currentState><frameNumbers>"
+            + "<int>1</int><int>2</int><int>99</int></frameNumbers></currentState><dataVersion>2</dataVersion></AnatomySession>");
+        Run("wait 2");
 
-        Assert.True(Shown("heart"));
-        Assert.True(Shown("lung"));
-        Assert.False(Shown("skull"));
+        Assert.True(Find("AnatomyRoot/Body/heart").activeSelf && Find("AnatomyRoot/Body/lung").activeSelf);
+        Assert.False(Find("AnatomyRoot/Body/skull").activeSelf);
         Assert.Equal(new[] { "Body\theart", "Body\tlung" }, SceneObjectController.use.activeObjectIDs);
         Assert.Equal(string.Empty, CA_FrameNumberMapping.use.GetID(99));
         NoExceptions();

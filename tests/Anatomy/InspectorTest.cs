@@ -10,7 +10,7 @@ public abstract class InspectorTest : AnatomyTest
     protected const string Model = "AnatomyRoot/Body/";
 
     /// <summary>Editor mode (the CA scene with its inspector bar and annotation controllers), the model "Body" (heart
-    /// at x = -1, lung at x = 1) and an undo button.</summary>
+    /// at x = -1, lung at x = 1).</summary>
     protected void Editor()
     {
         CAScene();
@@ -18,8 +18,7 @@ public abstract class InspectorTest : AnatomyTest
         ViewerEditorController.Init();
         Bone("heart", -1f, "Body", "Heart");
         Bone("lung", 1f, "Body", "Lung");
-        Run("new UndoButton", "add UndoButton UIButtonMessage", "set UndoButton UIButtonMessage.target #_ControllerRoot",
-            "set UndoButton UIButtonMessage.functionName Undo", "frames 40");
+        Run("frames 40");
     }
 
     /// <summary>Clicks an object with the left mouse button where the focus camera shows it.</summary>

@@ -29,7 +29,7 @@ public class InspectorWidgetKitTests : InspectorTest
         thumb.SendMessage("OnPress", false);
         Assert.Equal(undos + 1, UndoManager.use.undoCount);
 
-        Run("send UndoButton OnClick", "frames 2");
+        Run("send \"UI Root/Toolbar/Undo\" OnClick", "frames 2");
         Assert.Equal(1f, Get<Appearance>(Model + "heart").myData.color.a, 3);
         NoExceptions();
     }
