@@ -5,7 +5,9 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public class CS4SessionImportTests : PlayerTest
+// A CyberScience-4 session opened from the open window (the format is told by its content) is converted to a version-5
+// session and loads its collection.
+public class CS4SessionImportTests : SessionFileTest
 {
     static string DataFile(string name, [CallerFilePath] string me = null) { return Path.Combine(Path.GetDirectoryName(me), "Data", name); }
 
@@ -13,12 +15,17 @@ public class CS4SessionImportTests : PlayerTest
     public void ACyberScience4SessionOpensConvertedToAVersion5Session()
     {
         if (Isolated()) return;
-        StartPlayer();
-        Run("frames 2");
-        string path = DataFile("HeartValves.csSession");
+        // content: the collection "Heart" the session names, its data file and bundle on the media host, the art
+        WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta><CollectionMeta><collectionName>Heart</collectionName>"
+            + "<dataFileName>Heart.1.csData</dataFileName><modelVersion>1</modelVersion><focusPosition>0,1,0</focusPosition><cameraPosition>0,0,4</cameraPosition>"
+            + "<lodAssetBundles><CollectionLODAsset><lodLevel>0</lodLevel><rootObjectName>Heart</rootObjectName></CollectionLODAsset></lodAssetBundles>"
+            + "</CollectionMeta></ArrayOfCollectionMeta>");
+        Scene();
+        WebFile("media.example/data/Heart.1.csData", "<CollectionDataFile><objectData><CAData><defaultLabel>Aorta</defaultLabel><goName>Aorta</goName></CAData></objectData></CollectionDataFile>");
+        WebFile("media.example/models/heart.1.0.csmodel", "heart");
+        Run("add Art/Heart/Aorta MeshRenderer", "set Art/Heart/Aorta Transform.position 0,0,3", "bundle Art/Heart http://media.example/models/heart.1.0.csmodel");
 
-        // what the open-session browser does with the chosen file
-        SessionManager.use.ApplySessionString(File.ReadAllText(path), true, false, path);
+        Open("HeartValves.cas", File.ReadAllText(DataFile("HeartValves.csSession")));
         Run("frames 5");
 
         SessionManager session = SessionManager.use;
@@ -39,16 +46,12 @@ public class CS4SessionImportTests : PlayerTest
         Assert.Equal("Heart\tAorta 0.25", slide.slideState.appearances.Select(a => a.objectID + " " + a.color.a).Single());
         Assert.Equal("Aortic arch", slide.slideState.callouts.Single().text);
 
-        // the camera goes where the CS4 session looked from, turned to the v5 convention
-        Assert.Equal(new Vector3(0, 1, 0), FocusCamera.use.focusPoint);
-        Assert.Equal(25f, FocusCamera.use.desiredDistance);
-
-        // as the CS model loads, each object gets its pose for the session and for each slide
-        GameObject aorta = new GameObject("Aorta");
-        aorta.transform.position = new Vector3(0, 0, 3);
-        aorta.AddComponent<MeshFilter>();
-        aorta.AddComponent<MeshRenderer>();
-        aorta.AddComponent<InitializeData>().SetToData(new CAData { defaultLabel = "Aorta" }, "Heart\tAorta");   // what LoadCSModel does
+        // as the collection streams in, each object gets its pose for the session and for each slide
+        Run("wait 3");
+        Assert.True(Find("AnatomyRoot/Heart(Clone)/Aorta").activeSelf);
+        // then the camera goes where the first slide looked from, turned to the v5 convention
+        Near(new Vector3(0, 2, 0), FocusCamera.use.focusPoint);
+        Assert.Equal(20f, FocusCamera.use.desiredDistance);
         Assert.Equal(new Vector3(0, 0, 3), state.positionAndOrientations.Single().position);
         Assert.Equal(new Vector3(0, 0.5f, 3), slide.slideState.positionAndOrientations.Single().position);
     }
@@ -57,18 +60,14 @@ public class CS4SessionImportTests : PlayerTest
     public void ACloseUpCameraStartsAtTheDefaultDistanceAndADamagedFileOpensNothing()
     {
         if (Isolated()) return;
-        StartPlayer();
-        Run("new FocusRoot/FocusCamera",
-            "add FocusRoot/FocusCamera Camera",
-            "add FocusRoot/FocusCamera PelteTo.FocusCamera",
-            "frames 2");
+        Scene();
 
-        SessionManager.use.ApplySessionString("<CSSession><dataFileName>Cell</dataFileName><cameraPosition>0,0,0.1</cameraPosition></CSSession>");
+        Open("cell.cas", "<CSSession><dataFileName>Cell</dataFileName><cameraPosition>0,0,0.1</cameraPosition></CSSession>");
         Run("frames 5");
         Assert.Equal(40f, FocusCamera.use.desiredDistance);
         Assert.True(SessionManager.use.initialSessionIsCS4);
 
-        SessionManager.use.ApplySessionString("<CSSession><isPublic>maybe</isPublic></CSSession>");
+        Open("damaged.cas", "<CSSession><isPublic>maybe</isPublic></CSSession>");
         Run("frames 5");
         Assert.Contains("Failed to get session", log);
         Assert.Equal("Cell", SessionManager.use.csSession.dataFileName);   // the session opened before stays

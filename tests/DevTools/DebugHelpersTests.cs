@@ -2,18 +2,17 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class DebugHelpersTests : PlayerTest
+// Debug tools no scene or code of the program names (the session probe, the fake cloud, the in-view probe, the list
+// test items): library parts, built here.
+public class DebugHelpersTests : SceneTest
 {
     [Fact]
     public void TheSessionToolCountsActiveAndVisibleObjectsPerAssetAndTheOtherProbesReport()
     {
         if (Isolated()) return;
-        Run("new FocusRoot/FocusCamera",
-            "add FocusRoot/FocusCamera Camera",
-            "add FocusRoot/FocusCamera PelteTo.FocusCamera",
-            "set FocusRoot/FocusCamera Transform.localPosition 0,0,-5",
-            "new AnatomyRoot/Heart/Aorta/Callout(Clone)",
-            "add AnatomyRoot ObvoRa.AnatomyRoot",
+        // the CA scene (its focus camera and anatomy root), a model (content) and the debug tools
+        CAScene();
+        Run("new AnatomyRoot/Heart/Aorta/Callout(Clone)",
             "add AnatomyRoot/Heart AssetName",
             "set AnatomyRoot/Heart AssetName.assetName Heart",
             "add AnatomyRoot/Heart/Aorta MeshRenderer",
