@@ -1,6 +1,8 @@
 // The scene a mechanism lesson runs in: the CA scene (its lesson-control panel "UI Root/ContentInterface" with the
-// gauge, button, text-box and animation prefabs), the DHMechanism prefab, and the model under the anatomy root (AssetName "Model") whose part holds the mechanism's _c and _v scripts and
-// the mechanism XML (a small one written here, as whoever runs a lesson supplies it).
+// gauge, button, text-box and animation prefabs), and the model under the anatomy root (AssetName "Model"), content,
+// whose part holds the mechanism's _c and _v scripts, the DHMechanism prefab asset the _c script builds from (the
+// model's, as no code of the program loads it) and the mechanism XML (a small one written here, as whoever runs a
+// lesson supplies it).
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -55,7 +57,7 @@ public abstract class MechanismTest : SceneTest
             + "</a><alpha>0</alpha><theta>0</theta><d>0</d>" + sub + "</DHLinkData>";
     }
 
-    /// <summary>The panel, the prefab, and the model part with its controller and view scripts reading the XML.</summary>
+    /// <summary>The panel; the model part with its controller and view scripts reading the XML, and its prefab.</summary>
     protected void Mechanism(string controller, string view, string xmlPath)
     {
         ContentInterface();
@@ -115,7 +117,7 @@ public abstract class MechanismTest : SceneTest
     /// is over (not the slide strip, not another control).</summary>
     protected Vector3 Reach(Component control)
     {
-        Vector3 at = OnScreen(control.transform.position, UICam);
+        Vector3 at = OnScreen(control.GetComponent<Collider>().bounds.center, UICam);
         Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, control.name + " is off the screen at " + at);
         Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
         Assert.Same(control.gameObject, UICamera.hoveredObject);

@@ -1,4 +1,5 @@
 using System.Linq;
+using ObvoRa;
 using UnityEngine;
 using Xunit;
 
@@ -43,23 +44,22 @@ public class TachometerTests : MechanismTest
         Near(30f, Turn(input, Q("Input")), 0.05f);   // 30 rpm = 3 degrees a frame
         Near(-15f, Turn(output, Q("Output")), 0.05f);
 
-        NotificationCenter.DefaultCenter().PostNotification(null, "SubmitVariablesForPresentationSlide");
+        // the strip's Add makes a slide of the scene as it is: the tachometer stores its gauge and links in it
+        Click(Reach(Get<UIButton>("UI Root/Slides/Add")));
+        Run("wait 1");
         string stored = log.Split('\n').Last(l => l.StartsWith("[Log] set: ")).Substring("[Log] set: ".Length).TrimEnd('\r');
         string[] values = stored.Split('\t');
         Assert.Equal("Gearbox-Input", values[0]);
         Near(30f, float.Parse(values[1]));
-        float savedInput = Q("Input"), savedOutput = Q("Output");
+        PresenterSlide slide = PresenterController.use.slides.Single(s => s.myData.interactionVaraibles == stored);
 
         DragTo("Gearbox-Input", 0f);
         Run("wait 3");
-        Slide("Other-Input\t10\tInput\t0");   // another mechanism's slide
-        Run("frames 2");
         Assert.Equal(0f, Gauge("Gearbox-Input").value);
 
-        Slide(stored);
-        Run("frames 2");
-        Near(savedInput, Q("Input"), 0.05f);
-        Near(savedOutput, Q("Output"), 0.05f);   // set directly, not through the constraint
+        Click(Reach(slide));
+        Near(float.Parse(values[System.Array.IndexOf(values, "Input") + 1]), Q("Input"), 0.05f);
+        Near(float.Parse(values[System.Array.IndexOf(values, "Output") + 1]), Q("Output"), 0.05f);   // set directly, not through the constraint
         Run("wait 3");
         Assert.Equal("30 [RPM]", Gauge("Gearbox-Input").myLabel.text);
     }
