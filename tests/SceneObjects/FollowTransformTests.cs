@@ -9,8 +9,8 @@ public class FollowTransformTests : AnatomyScene
     {
         if (Isolated()) return;
         Scene();
-        Run("new Mover", "add Mover FollowTransform_Anatomy", "frames 2");
-        var mover = Get<FollowTransform_Anatomy>("Mover");
+        // the scene's mover (the Zoom tool's peeling moves objects with it)
+        var mover = Get<FollowTransform_Anatomy>("CameraTools/Peel");
         mover.SetFollowerList(new List<GameObject> { Find(Bone1), Find(Bone2) });
         mover.InitializeAt(Vector3.zero, Quaternion.identity);
 

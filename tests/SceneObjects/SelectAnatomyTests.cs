@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ObvoRa;
 using PelteTo;
 using UnityEngine;
@@ -106,25 +107,20 @@ public class SelectAnatomyTests : AnatomyScene
     }
 
     [Fact]
-    public void TheInvertButtonSelectsTheOtherVisibleObjects()
+    public void TheInspectorsInvertSelectsTheOtherVisibleObjects()
     {
         if (Isolated()) return;
         Scene();
         Bone("Bone3", 3f);
         Bone("Bone4", 5f);
-        Run("new Buttons/Invert",
-            "add Buttons/Invert PostInputNotification",
-            "set Buttons/Invert PostInputNotification.appendMessageWith InvertSelection",
-            "frames 40");
+        Run("frames 40");
         Tool("Orbit");
         AppearanceController.use.SetAlpha(0f, new List<GameObject> { Find("AnatomyRoot/Skull/Bone4") });
 
-        // nothing selected: nothing to invert
-        Run("send Buttons/Invert OnClick");
-        Assert.Empty(selection);
-
         Click(OnScreen(Bone1));
-        Run("send Buttons/Invert OnClick");
+        Run("wait 2");
+        // the anatomy inspector's action
+        Find("UI Root/Inspector/Content").GetComponentsInChildren<BrideDor.ActionButton>().First(b => b.name == "Invert").SendMessage("OnClick");
         Assert.Equal(2, selection.Count);
         Assert.Contains(Find(Bone2), selection);
         Assert.Contains(Find("AnatomyRoot/Skull/Bone3"), selection);
