@@ -2,7 +2,8 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-// J200: the display plane spans the screen at the focus; HUD objects are pinned to its edges and corners.
+// J200: the display plane spans the screen at the focus; HUD objects (the author tool bar) are pinned to its edges and
+// corners, and a widget filling the screen (CADisplay_FillScreen, which no scene or code of the program names) spans it.
 public class DisplayPlaneTests : SceneTest
 {
     [Fact]
@@ -10,8 +11,11 @@ public class DisplayPlaneTests : SceneTest
     {
         if (Isolated()) return;
         CAScene();
-        Run("frames 2", "set FocusRoot Transform.rotation 0,30,0",
-            "new Anchors/Bottom", "add Anchors/Bottom CADisplayAnchor", "set Anchors/Bottom CADisplayAnchor.myAnchorPivot Bottom",
+        // the view orbited 30 degrees with the mouse
+        Run("wait 3");
+        Tool("Orbit");
+        Drag(new Vector3(960f, 950f), 300f, 0f);
+        Run("wait 2",
             "new Anchors/Fill", "add Anchors/Fill UIWidget", "add Anchors/Fill CADisplay_FillScreen",
             "frames 2");
         Transform corner = HUD.use.GetAnchorTransform(UIWidget.Pivot.TopLeft);
@@ -27,8 +31,9 @@ public class DisplayPlaneTests : SceneTest
 
         Quaternion turn = Quaternion.Euler(0f, 30f, 0f);
         Assert.True(Vector3.Distance(turn * new Vector3(-0.5f * plane.localScale.x, 0.5f * height, 0f), corner.position) < 1e-3f);
-        Assert.True(Vector3.Distance(turn * new Vector3(0f, -0.5f * height, 0f), Find("Anchors/Bottom").transform.position) < 1e-3f);
-        Assert.Equal(30f, Find("Anchors/Bottom").transform.eulerAngles.y, 3);
+        // the author tool bar, pinned to the bottom right
+        Assert.True(Vector3.Distance(turn * new Vector3(0.5f * plane.localScale.x, -0.5f * height, 0f), Find("AuthorToolbar").transform.position) < 1e-3f);
+        Assert.Equal(30f, Find("AuthorToolbar").transform.eulerAngles.y, 3);
         Assert.Equal(plane.localScale.x / 1920f, Find("HUD").transform.localScale.x, 5);
         Assert.Equal(1920, Get<UIWidget>("Anchors/Fill").width);
         Assert.Equal(1080, Get<UIWidget>("Anchors/Fill").height);
