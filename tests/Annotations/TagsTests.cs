@@ -4,6 +4,8 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
+// The tag controller's rules (the inspector's group controls that reach them: GroupEditingTests); the tag popup
+// (GenerateTagList, which no scene or code of the program opens) over the selection.
 public class TagsTests : AnnotationScene
 {
     List<string> TagsOf(string name)
@@ -74,7 +76,8 @@ public class TagsTests : AnnotationScene
         GameObject skull = Find(Skull);
         TagsController.Instance.AddTagToGOs("Head", new List<GameObject> { skull });
         TagsController.Instance.AddTagToGOs("Cranium", new List<GameObject> { skull });
-        CASelection.use.Set(skull, CASelection.SelectionType.anatomy);
+        Tool("Orbit");
+        Click3D(skull);
         Run("new TagButton/Label", "add TagButton/Label UILabel", "prefab TagButton Tags/TagButton");
 
         Run("new Popup/Background",
