@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // J10 the TOC start picks the scenes and loads the TOC, whose platforms offer the desktop and whose Launch loads the CA
-// scene; J189 its tabs swap the content panel, web links; J186 the release title.
+// scene; J189 its tabs swap the content panel, web links; J186 the release title; J211 its new session's two-step builder.
 public class TOCPanelsTests : SettingsTest
 {
     const string C = "UI Root/Content";
@@ -45,5 +45,58 @@ public class TOCPanelsTests : SettingsTest
         Press("UI Root/Launch");
         Assert.Contains("Level loaded: CA_Desktop", log);
         Assert.Equal("CA_Desktop", Application.loadedLevelName);
+    }
+
+    bool On(string path) { return Get<UIButton>(path).isEnabled; }
+
+    bool Toggled(string path) { return Get<UI_ToggleEvent>(path).isToggled; }
+
+    bool Shows(string path) { return Find(path).activeSelf; }
+
+    [Fact]
+    public void TheNewSessionTabPicksRegionsThenTheSystemsTheyHold()
+    {
+        if (Isolated()) return;
+        const string P = C + "/TOCNewSession(Clone)/Pages", R = P + "/Regions/", S = P + "/Systems/";
+        host.StartLevel("TOC");
+        Run("wait 1");
+        Press("UI Root/Tabs/NewSession", "frames 2");
+        Assert.True(Shows(R + "Crumbs1") && Shows(R + "Next") && Shows(R + "Back1"));
+        Assert.False(Shows(R + "Crumbs2") || Shows(R + "Go") || Shows(P + "/Systems"));
+        Assert.False(On(R + "Next") || On(R + "StartOver"));
+
+        Press(R + "Head");
+        Assert.True(Toggled(R + "Head") && On(R + "Next") && On(R + "StartOver"));
+        Press(R + "StartOver");
+        Assert.False(Toggled(R + "Head") || On(R + "Next"));
+        Press(R + "SelectAll");
+        Assert.True(Toggled(R + "Head") && Toggled(R + "RightLeg") && On(R + "Next"));
+        Press(R + "StartOver");
+        Press(R + "Head");
+
+        // the systems page, second in the trail, offers the systems the head holds
+        Press(R + "Next", "wait 1");
+        Assert.Equal(-1000f, Find(P).transform.localPosition.x);
+        Assert.True(Shows(S + "Crumbs2") && Shows(S + "Go") && Shows(S + "Back2"));
+        Assert.False(Shows(S + "Crumbs1") || Shows(S + "Next") || Shows(S + "Back1"));
+        Assert.False(On(S + "Urinary") || On(S + "Go"));
+        Press(S + "Respiratory");
+        Assert.True(Toggled(S + "Respiratory") && On(S + "Go"));
+        Press(S + "SelectAll");
+        Assert.True(Toggled(S + "Skeletal") && Toggled(S + "Skin"));
+        Press(S + "StartOver");
+        Assert.False(Toggled(S + "Respiratory") || Toggled(S + "Skeletal") || On(S + "Go"));
+        Press(S + "Respiratory");
+
+        // back on the regions page: the abdomen instead of the head turns the respiratory system off
+        Press(S + "Back2", "wait 1");
+        Assert.Equal(0f, Find(P).transform.localPosition.x);
+        Assert.True(Toggled(R + "Head"));
+        Press(R + "Head");
+        Press(R + "Abdomen");
+        Press(R + "Next", "wait 1");
+        Assert.True(On(S + "Urinary"));
+        Assert.False(On(S + "Respiratory") || Toggled(S + "Respiratory") || On(S + "Go"));
+        NoExceptions();
     }
 }
