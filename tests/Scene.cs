@@ -1,7 +1,8 @@
-// The base of the tests that need the CA scene or the web: the program started past its splash (Started), or the CA
-// scene alone (CAScene: stubs/Player/Scenes/CA_Desktop.txt over the few launch objects it hangs on), the anatomy objects
-// a user builds (Bone), the web-service stand-in (Web), content put where the code loads it, and the mouse on the scene.
+// The base of the tests that need the CA scene or the web: the program started past its splash (Started), in editor
+// mode for the CA scene's tools (CAScene), the anatomy objects a user builds (Bone), a lesson of them opened (OpenLesson),
+// the web-service stand-in (Web), content put where the code loads it, and the mouse on the scene.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -26,29 +27,12 @@ public abstract class SceneTest : PlayerTest
         Run("wait 8");
     }
 
-    /// <summary>The CA scene without the launch: the settings, the NGUI root with its camera and focus menu, and the
-    /// controller root the scene's controllers go on, then the scene itself; in editor mode unless told otherwise. It
-    /// wakes at the next command that is not an editor command.</summary>
+    /// <summary>The program started and past its splash, with the CA scene the launch loads; in editor mode (the mode
+    /// switch clicked) unless told otherwise. The focus menu still shows the sign-in page over the view's centre.</summary>
     protected void CAScene(bool editor = true)
     {
-        Settings();
-        Run("new Prefabs",
-            "set Prefabs GameObject.layer 9",
-            "new \"UI Root\"",
-            "set \"UI Root\" GameObject.layer 9",
-            "new \"" + UICam + "\"",
-            "add \"" + UICam + "\" Camera",
-            "set \"" + UICam + "\" Camera.orthographic true",
-            "set \"" + UICam + "\" Camera.orthographicSize 540",
-            "set \"" + UICam + "\" Camera.cullingMask 512",
-            "set \"" + UICam + "\" Camera.depth 2",
-            "set \"" + UICam + "\" Transform.localPosition 0,0,-100",
-            "add \"" + UICam + "\" UICamera",
-            "add \"UI Root/FocusMenu\" FocusMenuManager",
-            "new _ControllerRoot",
-            "set _ControllerRoot GameObject.tag ControllerRoot");
-        host.RunFile(Path.Combine(AppContext.BaseDirectory, "Scenes", "CA_Desktop.txt"));
-        if (editor) Run("set SimState ObvoRaSimState.isAuthoring true");
+        Started();
+        if (editor) Run("send \"UI Root/ModeSwitch\" OnClick");
     }
 
     /// <summary>Chooses a tool of the author tool bar (Pan, Orbit, Zoom, Move, Mark, Landmark) by clicking it.</summary>
@@ -57,14 +41,13 @@ public abstract class SceneTest : PlayerTest
         Run("send " + Tools + name + " OnClick", "frames 1");
     }
 
-    /// <summary>The product and player settings of the launch scene (once).</summary>
-    protected void Settings()
+    /// <summary>A lesson of the objects named (their IDs, none for an empty one) opened from the tool bar's Open, the
+    /// camera at its start, and the pointer back in the corner: the focus menu (the sign-in page) goes, the objects show,
+    /// and the presenter makes its first slide of them and starts over on it.</summary>
+    protected void OpenLesson(params string[] shown)
     {
-        if (Exists("Settings")) return;
-        Run("new Settings",
-            "add Settings ProductManager",
-            "set Settings ProductManager.product ObvoRa",
-            "add Settings AdditionalPlayerConfig");
+        Open("lesson.cas", SessionXml("Lesson", "<focusCamData><version>1</version><distance>5</distance></focusCamData>", shown));
+        Run("mouse 0 0", "wait 3.5");
     }
 
     /// <summary>An anatomy object of a model under the anatomy root, as a user builds one with the commands: a box
@@ -148,6 +131,35 @@ public abstract class SceneTest : PlayerTest
         string file = Path.Combine(dataFolder, "Data", "Resources", path);
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllBytes(file, bytes);
+    }
+
+    /// <summary>A small session file as the app writes one: its title and the objects shown, with any more XML of the
+    /// current state (poses, colours, notes…) inside currentState.</summary>
+    protected static string SessionXml(string title, string state, params string[] shown)
+    {
+        return "<?xml version=\"1.0\" encoding=\"utf-16\"?><AnatomySession><sessionName>" + title + "</sessionName><currentState><activeObjects>"
+            + string.Concat(shown.Select(id => "<string>" + id + "</string>")) + "</activeObjects>" + state
+            + "</currentState><dataVersion>5</dataVersion></AnatomySession>";
+    }
+
+    /// <summary>The user's documents, where the local file browsers start.</summary>
+    protected string Documents { get { return Path.Combine(dataFolder, "home", "Documents"); } }
+
+    /// <summary>The rows of the local file list on show (the open-session or the Save-As window's), by the name they show.</summary>
+    protected Dictionary<string, GameObject> FileRows()
+    {
+        var rows = new Dictionary<string, GameObject>();
+        foreach (Transform t in Find("UI Root/FocusMenu").GetComponentInChildren<OpenSession_UpdateDirectoryDisplay>().GetComponentInChildren<UITable>().transform)
+            if (t.gameObject.activeSelf) rows[t.GetComponent<OpenSessionDirectoryItem>().label.text] = t.gameObject;
+        return rows;
+    }
+
+    /// <summary>Writes the file, then the tool bar's Open and a click on the file's row.</summary>
+    protected void Open(string file, string text)
+    {
+        File.WriteAllText(Path.Combine(Documents, file), text);
+        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        ClickUI(FileRows()[file]);
     }
 
     protected WebService.Server service;

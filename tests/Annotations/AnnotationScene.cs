@@ -9,14 +9,14 @@ public abstract class AnnotationScene : SceneTest
     protected const string SkullID = "Head\tSkull", JawID = "Head\tJaw";
 
     /// <summary>The CA scene in editor mode with Skull ("Skull bone") at the origin and, if asked, Jaw ("Mandible") at
-    /// x = 4, awake and settled: the presenter has made its starting slide and started over on it, and the author tool
-    /// bar has set itself up (Pan).</summary>
+    /// x = 4, opened as a lesson and settled: the presenter has made its starting slide and started over on it, and the
+    /// author tool bar has set itself up (Pan).</summary>
     protected void Scene(bool jaw = false)
     {
         CAScene();
         Bone("Skull", 0f, "Head", "Skull bone", size: 2f);
         if (jaw) Bone("Jaw", 4f, "Head", "Mandible");
-        Run("wait 2");
+        OpenLesson(jaw ? new[] { SkullID, JawID } : new[] { SkullID });
     }
 
     /// <summary>The stylus (no device here: it stays where it is put), 5 units in front of the origin.</summary>

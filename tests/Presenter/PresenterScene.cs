@@ -22,14 +22,9 @@ public abstract class PresenterScene : SceneTest
         Bone("Bone2", 1f, forceActive: false);
     }
 
-    /// <summary>The scene loaded: everything wakes, the anatomy builder's Go shows both objects, the presenter makes
-    /// its first slide and starts over, going to it.</summary>
-    protected void Load()
-    {
-        Run("frames 1");
-        SceneObjectController.use.SetActiveObjectList(new List<string> { Bone1, Bone2 });
-        Run("wait 3");
-    }
+    /// <summary>The scene loaded: a lesson of both objects opened, the presenter makes its first slide and starts over,
+    /// going to it.</summary>
+    protected void Load() { OpenLesson(Bone1, Bone2); }
 
     /// <summary>A landmark on Bone1, in front of it.</summary>
     protected static LandmarkData Nasion()

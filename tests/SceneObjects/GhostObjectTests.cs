@@ -17,6 +17,7 @@ public class GhostObjectTests : AnatomyScene
     void Ghost()
     {
         CAScene();
+        OpenLesson();
         Run("new Ghost",
             "add Ghost MeshRenderer",
             "get Ghost MeshRenderer.material",

@@ -16,15 +16,6 @@ public abstract class SessionScene : WebServiceTest
     protected const string LocalList = Window + "/Local/List/Table";
     protected const string SaveAs = "UI Root/FocusMenu/SaveAs(Clone)";
 
-    /// <summary>A small session file as the app writes one: its title and the objects shown, with any more XML of the
-    /// current state (poses, colours, notes…) inside currentState.</summary>
-    protected static string SessionXml(string title, string state, params string[] shown)
-    {
-        return "<?xml version=\"1.0\" encoding=\"utf-16\"?><AnatomySession><sessionName>" + title + "</sessionName><currentState><activeObjects>"
-            + string.Concat(shown.Select(id => "<string>" + id + "</string>")) + "</activeObjects>" + state
-            + "</currentState><dataVersion>5</dataVersion></AnatomySession>";
-    }
-
     /// <summary>A folder of the test's own for session files.</summary>
     protected string Folder(string name = "Sessions")
     {
@@ -58,9 +49,6 @@ public abstract class SessionScene : WebServiceTest
         Run("send \"" + SaveAs + "/Web/Save\" OnClick", "wait 3");
     }
 
-    /// <summary>The user's documents, where the local file browsers start.</summary>
-    protected string Documents { get { return Path.Combine(dataFolder, "home", "Documents"); } }
-
     /// <summary>Save As, the file name typed in the Local tab's browser (in the folder it starts in), Save.</summary>
     protected void SaveToFile(string name)
     {
@@ -79,15 +67,6 @@ public abstract class SessionScene : WebServiceTest
     }
 
     protected string WebRow(string title) { return "\"" + Window + "/User/List/Table/" + WebRows()[title].name + "\""; }
-
-    /// <summary>The rows of the local file list on show (the open-session or the Save-As window's), by the name they show.</summary>
-    protected Dictionary<string, GameObject> FileRows()
-    {
-        var rows = new Dictionary<string, GameObject>();
-        foreach (Transform t in Find("UI Root/FocusMenu").GetComponentInChildren<OpenSession_UpdateDirectoryDisplay>().GetComponentInChildren<UITable>().transform)
-            if (t.gameObject.activeSelf) rows[t.GetComponent<OpenSessionDirectoryItem>().label.text] = t.gameObject;
-        return rows;
-    }
 
     /// <summary>The host path of the local file list's row showing that name.</summary>
     protected string FileRow(string name) { return "\"" + LocalList + "/" + FileRows()[name].name + "\""; }

@@ -10,11 +10,11 @@ public class DisplayPlaneTests : SceneTest
     public void ThePlaneSpansTheScreenAtTheFocusAndTheHUDIsPinnedToIt()
     {
         if (Isolated()) return;
-        CAScene();
-        // the view orbited 30 degrees with the mouse
+        // in viewer mode, where the author tool bar is parked at the bottom right; the view orbited 30 degrees with the
+        // mouse's right button
+        CAScene(editor: false);
         Run("wait 3");
-        Tool("Orbit");
-        Drag(new Vector3(960f, 950f), 300f, 0f);
+        Drag(new Vector3(960f, 950f), 300f, 0f, 1);
         Run("wait 2",
             "new Anchors/Fill", "add Anchors/Fill UIWidget", "add Anchors/Fill CADisplay_FillScreen",
             "frames 2");
@@ -31,7 +31,7 @@ public class DisplayPlaneTests : SceneTest
 
         Quaternion turn = Quaternion.Euler(0f, 30f, 0f);
         Assert.True(Vector3.Distance(turn * new Vector3(-0.5f * plane.localScale.x, 0.5f * height, 0f), corner.position) < 1e-3f);
-        // the author tool bar, pinned to the bottom right
+        // the author tool bar, parked at the bottom right
         Assert.True(Vector3.Distance(turn * new Vector3(0.5f * plane.localScale.x, -0.5f * height, 0f), Find("AuthorToolbar").transform.position) < 1e-3f);
         Assert.Equal(30f, Find("AuthorToolbar").transform.eulerAngles.y, 3);
         Assert.Equal(plane.localScale.x / 1920f, Find("HUD").transform.localScale.x, 5);
