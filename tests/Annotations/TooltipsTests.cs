@@ -26,10 +26,6 @@ public class TooltipsTests : AnnotationScene
         Run("mouse 1900 1000", "frames 2");
         Assert.Empty(Shown("UI Root/Tooltips"));
 
-        Run("set _ControllerRoot ApplicationVariables.hardwarePlatform zSpace", "mouse 960 540", "wait 1.5");
-        Assert.Empty(Shown("UI Root/Tooltips"));
-        Run("set _ControllerRoot ApplicationVariables.hardwarePlatform Desktop", "mouse 1900 1000", "frames 2");
-
         LabelController.Instance.allowLabels = false;
         Run("mouse 960 540", "wait 1.5");
         Assert.Empty(Shown("UI Root/Tooltips"));

@@ -69,8 +69,7 @@ public class SelectAnatomyTests : AnatomyScene
         Click(OnScreen(Bone1));
         Assert.Empty(selection);
 
-        ObvoRaSimState.use.isAuthoring = true;
-        Run("frames 1");
+        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
         Click(OnScreen(Bone1), 1);
         Assert.Empty(selection);
 
@@ -82,8 +81,7 @@ public class SelectAnatomyTests : AnatomyScene
         Click(OnScreen(Bone1));
         Assert.Single(selection);
         // back in viewer mode the selection goes
-        ObvoRaSimState.use.isAuthoring = false;
-        Run("frames 1");
+        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
         Assert.Empty(selection);
     }
 

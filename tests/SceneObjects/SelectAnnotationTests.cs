@@ -41,8 +41,7 @@ public class SelectAnnotationTests : AnatomyScene
         Assert.Equal(CASelection.SelectionType.callout, CASelection.use.selectionType);
 
         // in viewer mode clicks select nothing
-        ObvoRaSimState.use.isAuthoring = false;
-        Run("frames 1");
+        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
         note.transform.Find("Input").SendMessage("OnClick");
         Assert.Empty(CASelection.use.selection);
     }

@@ -75,7 +75,7 @@ public abstract class SessionScene : WebServiceTest
     protected void Scene()
     {
         Started();
-        Run("set SimState ObvoRaSimState.isAuthoring true");
+        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
     }
 
     /// <summary>The scene with both objects shown, as a new session shows them.</summary>
