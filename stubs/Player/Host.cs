@@ -322,16 +322,14 @@ namespace Player
                 return curve;
             }
             if (type == typeof(Material)) return new Material(Shader.Find(text)) { name = text };
-            if (type == typeof(TextAsset) && text.StartsWith("@"))
-            {
-                string file = text.Substring(1);
-                if (folder != null && File.Exists(Path.Combine(folder, file))) file = Path.Combine(folder, file);
+            string file = text.StartsWith("@") ? text.Substring(1) : null;
+            if (file != null && folder != null && File.Exists(Path.Combine(folder, file))) file = Path.Combine(folder, file);
+            if (type == typeof(TextAsset) && file != null)
                 return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
-            }
-            if (type == typeof(Mesh) && text.StartsWith("@"))
+            if (type == typeof(Mesh) && file != null)
             {
-                string[][] lines = File.ReadAllLines(text.Substring(1)).Select(l => l.Split(new char[0], StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 2).ToArray();
-                var mesh = new Mesh { name = Path.GetFileNameWithoutExtension(text.Substring(1)) };
+                string[][] lines = File.ReadAllLines(file).Select(l => l.Split(new char[0], StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 2).ToArray();
+                var mesh = new Mesh { name = Path.GetFileNameWithoutExtension(file) };
                 mesh.vertices = lines.Where(w => w[0] == "v").Select(w => new Vector3(F(w[1]), F(w[2]), F(w[3]))).ToArray();
                 mesh.uv = lines.Where(w => w[0] == "vt").Select(w => new Vector2(F(w[1]), F(w[2]))).ToArray();
                 mesh.triangles = lines.Where(w => w[0] == "f").SelectMany(w => Enumerable.Range(2, w.Length - 3).SelectMany(i => new[] { w[1], w[i], w[i + 1] }))
