@@ -24,13 +24,24 @@ namespace Player
             Application.buildLevel = BuildLevel;
         }
 
+        /// <summary>Whether the level being built was loaded by itself, not additively (its `alone` lines run).</summary>
+        bool alone;
+
         /// <summary>A level that loads is built from Scenes/LEVEL.txt beside the host, when there is one; its objects wake
         /// as the load ends.</summary>
-        void BuildLevel(string level)
+        void BuildLevel(string level, bool additive)
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Scenes", level + ".txt");
             if (!File.Exists(file)) return;
-            RunFile(file);
+            alone = !additive;
+            try
+            {
+                RunFile(file);
+            }
+            finally
+            {
+                alone = false;
+            }
             Engine.holdAwake = false;
         }
 
@@ -82,6 +93,17 @@ namespace Player
 
         void Do(string command, List<string> a)
         {
+            // a scene file's parts: another command file (beside this one), and lines only a level loaded by itself runs
+            if (command == "include")
+            {
+                RunFile(Path.Combine(folder, a[0]));
+                return;
+            }
+            if (command == "alone")
+            {
+                if (alone) Do(a[0], a.Skip(1).ToList());
+                return;
+            }
             Engine.holdAwake = Array.IndexOf(editorCommands, command) >= 0;
             switch (command)
             {
@@ -120,6 +142,7 @@ namespace Player
                         break;
                     }
                 case "mouse": Mouse(a); break;
+                case "type": Input.Type(string.Join(" ", a)); break;
                 case "gui": GUI.Enter(a[0], a.Count > 1 ? string.Join(" ", a.Skip(1)) : null); break;
                 case "frames": Engine.Frames(int.Parse(a[0], CultureInfo.InvariantCulture)); break;
                 case "wait": Engine.RunFor(float.Parse(a[0], CultureInfo.InvariantCulture)); break;
@@ -128,7 +151,7 @@ namespace Player
                     Application.Quit();
                     finished = Engine.quitRequested;
                     break;
-                default: throw new ArgumentException("unknown command (new, add, set, get, prefab, bundle, send, key, mouse, gui, frames, wait, tree, quit)");
+                default: throw new ArgumentException("unknown command (new, add, set, get, prefab, bundle, include, alone, send, key, mouse, type, gui, frames, wait, tree, quit)");
             }
             if (Engine.quitRequested) finished = true;
         }
@@ -290,7 +313,7 @@ namespace Player
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-        /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, @file.obj for a mesh,
+        /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, @file.obj for a mesh, @file.png for a texture,
         /// name:length for an animation clip, a;b;c for lists, time:value;time:value for a curve, 16 numbers row by row for a
         /// matrix, a shader name for a new material, #PATH:Component.Method (a;b for several) for a UnityEvent's persistent calls.</summary>
         public static object Parse(string text, Type type)
@@ -335,6 +358,12 @@ namespace Player
                 mesh.triangles = lines.Where(w => w[0] == "f").SelectMany(w => Enumerable.Range(2, w.Length - 3).SelectMany(i => new[] { w[1], w[i], w[i + 1] }))
                     .Select(v => int.Parse(v.Split('/')[0], CultureInfo.InvariantCulture) - 1).ToArray();
                 return mesh;
+            }
+            if (typeof(Texture).IsAssignableFrom(type) && file != null)
+            {
+                var texture = new Texture2D(2, 2) { name = Path.GetFileNameWithoutExtension(file) };
+                texture.LoadImage(File.ReadAllBytes(file));
+                return texture;
             }
             if (type == typeof(AnimationClip)) return new AnimationClip { name = text.Split(':')[0], length = F(text.Split(':')[1]) };
             if (typeof(Object).IsAssignableFrom(type) && text.StartsWith("#"))
@@ -427,6 +456,11 @@ namespace Player
         {
             Input.MoveMouse(new Vector3(F(a[0]), F(a[1]), 0f));
             if (a.Count < 3) return;
+            if (a[2] == "scroll")
+            {
+                Input.Scroll(F(a[3]));
+                return;
+            }
             KeyCode button = KeyCode.Mouse0 + int.Parse(a[2], CultureInfo.InvariantCulture);
             if (a.Count > 3) Input.Hold(button, a[3] == "down");
             else Input.Press(button);

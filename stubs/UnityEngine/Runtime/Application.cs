@@ -68,8 +68,9 @@ namespace UnityEngine
         static readonly List<string> levels = new List<string>();
         static readonly List<KeyValuePair<AsyncOperation, Action>> loads = new List<KeyValuePair<AsyncOperation, Action>>();
 
-        /// <summary>The host's part of a level load: it builds the level's objects (there are no scene files).</summary>
-        public static Action<string> buildLevel;
+        /// <summary>The host's part of a level load: it builds the level's objects (there are no scene files); the flag
+        /// tells a level loaded additively from one loaded by itself.</summary>
+        public static Action<string, bool> buildLevel;
 
         [Obsolete] public static string loadedLevelName { get; private set; } = "";
         [Obsolete] public static int loadedLevel { get; private set; }
@@ -95,7 +96,7 @@ namespace UnityEngine
                     loadedLevel = index;
                     Time.LevelLoaded();
                 }
-                if (buildLevel != null) buildLevel(name);
+                if (buildLevel != null) buildLevel(name, additive);
                 Engine.SendToAll("OnLevelWasLoaded", index, true);
             }));
             return op;

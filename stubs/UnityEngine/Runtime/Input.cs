@@ -14,6 +14,7 @@ namespace UnityEngine
         static Vector3 position;
         static Vector3 lastPosition;
         static float scroll;
+        static string typed = "";
 
         public static Vector3 mousePosition { get { return position; } }
         public static string inputString { get; private set; } = "";
@@ -73,11 +74,15 @@ namespace UnityEngine
         /// <summary>Sets the scroll wheel for the next frame.</summary>
         public static void Scroll(float amount) { pending.Enqueue(() => scroll = amount); }
 
+        /// <summary>Types the text in the next frame, as a keyboard delivers it (inputString).</summary>
+        public static void Type(string text) { pending.Enqueue(() => typed = text); }
+
         internal static void BeginFrame()
         {
             var before = new HashSet<KeyCode>(held);
             lastPosition = position;
             scroll = 0f;
+            typed = "";
             if (pending.Count > 0) pending.Dequeue()();
             down = new HashSet<KeyCode>(held);
             down.ExceptWith(before);
@@ -86,7 +91,7 @@ namespace UnityEngine
             var chars = new System.Text.StringBuilder();
             foreach (KeyCode k in down)
                 if (k >= KeyCode.A && k <= KeyCode.Z || k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9 || k == KeyCode.Space) chars.Append((char)k);
-            inputString = chars.ToString();
+            inputString = typed + chars;
         }
 
         internal static void Reset()
@@ -98,7 +103,7 @@ namespace UnityEngine
             axes.Clear();
             position = lastPosition = Vector3.zero;
             scroll = 0f;
-            inputString = "";
+            typed = inputString = "";
         }
     }
 }
