@@ -112,6 +112,39 @@ public abstract class SceneTest : PlayerTest
     /// <summary>Clicks an NGUI object where the NGUI camera shows it.</summary>
     protected void ClickUI(GameObject go) { Click(OnScreen(go.transform.position, UICam)); }
 
+    /// <summary>Clicks a control of the scenes as a user does: the mouse at its collider's centre, where the first UI
+    /// camera that sees its layer shows it; fails when the mouse there reaches another object.</summary>
+    protected void Click(string path, int button = 0)
+    {
+        GameObject go = Find(path);
+        Vector3 at = Place(go);
+        Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
+        GameObject reached = UICamera.hoveredObject;
+        Assert.True(reached == go, path + " at " + at + ": the mouse reaches " + (reached == null ? "nothing" : reached.name));
+        Click(at, button);
+    }
+
+    /// <summary>Clicks a field, then types the text into it.</summary>
+    protected void Type(string field, string text)
+    {
+        Click(field);
+        Run("type " + text, "frames 2");
+    }
+
+    /// <summary>Where the mouse finds an object: its collider's centre through the first UI camera that sees its layer.</summary>
+    protected static Vector3 Place(GameObject go)
+    {
+        Collider collider = go.GetComponent<Collider>();
+        Vector3 centre = collider != null ? collider.bounds.center : go.transform.position;
+        for (int i = 0; i < UICamera.list.size; i++)
+        {
+            UICamera ui = UICamera.list[i];
+            if (ui.enabled && ui.gameObject.activeInHierarchy && (ui.cachedCamera.cullingMask & ui.eventReceiverMask & (1 << go.layer)) != 0)
+                return ui.cachedCamera.WorldToScreenPoint(centre);
+        }
+        throw new ArgumentException("no UI camera sees " + go.name);
+    }
+
     /// <summary>Presses at one point, drags by (dx, dy) pixels, lets go there.</summary>
     protected void Drag(Vector3 from, float dx, float dy, int button = 0)
     {
