@@ -9,20 +9,6 @@ public class CollectionTests : SessionFileTest
 {
     GameObject Streamed(string name) { return GameObject.Find("AnatomyRoot/Body(Clone)/" + name); }
 
-    /// <summary>A manifest of one collection with the given LOD entries.</summary>
-    void Manifest(string name, string lods)
-    {
-        WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta><CollectionMeta>"
-            + "<collectionName>" + name + "</collectionName><dataFileName>" + name + ".1.csData</dataFileName><modelVersion>1</modelVersion>"
-            + "<focusPosition>0,0,0</focusPosition><cameraPosition>0,0,4</cameraPosition>"
-            + "<lodAssetBundles>" + lods + "</lodAssetBundles></CollectionMeta></ArrayOfCollectionMeta>");
-    }
-
-    static string Lod(int level, string root)
-    {
-        return "<CollectionLODAsset><lodLevel>" + level + "</lodLevel><rootObjectName>" + root + "</rootObjectName></CollectionLODAsset>";
-    }
-
     /// <summary>The art of the bundle the media host serves at models/FILE: a model root with one child "heart" drawn by
     /// a mesh and a material of that name.</summary>
     void Art(string root, string mesh, string file)
@@ -33,14 +19,6 @@ public class CollectionTests : SessionFileTest
         Run("add " + path + " MeshFilter", "set " + path + " MeshFilter.sharedMesh @" + obj,
             "add " + path + " MeshRenderer", "set " + path + " MeshRenderer.sharedMaterial " + mesh,
             "bundle Art/" + root + " http://media.example/models/" + file);
-    }
-
-    /// <summary>The Player started; the collections' data file on the media host.</summary>
-    void StartWith(string name)
-    {
-        WebFile("media.example/data/" + name + ".1.csData", "<CollectionDataFile><objectData>"
-            + "<CAData><defaultLabel>Heart</defaultLabel><goName>heart</goName></CAData></objectData></CollectionDataFile>");
-        Scene();
     }
 
     [Fact]

@@ -7,4 +7,26 @@ public abstract class SessionFileTest : SessionScene
     {
         return "<CSSession><dataFileName>" + collection + "</dataFileName></CSSession>";
     }
+
+    /// <summary>A manifest of one collection with the given LOD entries.</summary>
+    protected void Manifest(string name, string lods)
+    {
+        WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta><CollectionMeta>"
+            + "<collectionName>" + name + "</collectionName><dataFileName>" + name + ".1.csData</dataFileName><modelVersion>1</modelVersion>"
+            + "<focusPosition>0,0,0</focusPosition><cameraPosition>0,0,4</cameraPosition>"
+            + "<lodAssetBundles>" + lods + "</lodAssetBundles></CollectionMeta></ArrayOfCollectionMeta>");
+    }
+
+    protected static string Lod(int level, string root)
+    {
+        return "<CollectionLODAsset><lodLevel>" + level + "</lodLevel><rootObjectName>" + root + "</rootObjectName></CollectionLODAsset>";
+    }
+
+    /// <summary>The Player started; the collections' data file on the media host.</summary>
+    protected void StartWith(string name)
+    {
+        WebFile("media.example/data/" + name + ".1.csData", "<CollectionDataFile><objectData>"
+            + "<CAData><defaultLabel>Heart</defaultLabel><goName>heart</goName></CAData></objectData></CollectionDataFile>");
+        Scene();
+    }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // J219 Zenvilin textures.
-public class ZenvilinTests : AnatomyTest
+public class ZenvilinTests : SessionFileTest
 {
     static byte[] Png(int width, int height, Color color)
     {
@@ -13,15 +13,23 @@ public class ZenvilinTests : AnatomyTest
         return t.EncodeToPNG();
     }
 
-    /// <summary>The lookup (content) of the replacement textures, and an object whose material uses the named textures.</summary>
-    void Model(string main, string bump)
+    /// <summary>The lookup (content) of the replacement textures: heart_diff and skin by their diffuse ones, heart_norm by
+    /// a normal map.</summary>
+    void Lookup()
     {
         WriteResource("zenvilinTextureLookup.xml", "<ArrayOfZenvilinLookupData>"
             + "<ZenvilinLookupData><textureName>heart_diff.png</textureName><zenvilinTextureName>heart_z.png</zenvilinTextureName><localPath>Diffuse</localPath></ZenvilinLookupData>"
             + "<ZenvilinLookupData><textureName>heart_norm.png</textureName><zenvilinTextureName>heart_zn.png</zenvilinTextureName><localPath>Normal</localPath></ZenvilinLookupData>"
+            + "<ZenvilinLookupData><textureName>skin.png</textureName><zenvilinTextureName>skin_z.png</zenvilinTextureName><localPath>Diffuse</localPath></ZenvilinLookupData>"
             + "</ArrayOfZenvilinLookupData>");
+    }
+
+    /// <summary>The lookup, and an object whose material uses the named textures.</summary>
+    void Model(string main, string bump)
+    {
+        Lookup();
         Web();
-        Scene();
+        StartWith("Body");
         Run("new Body/heart", "add Body/heart MeshRenderer");
         var material = new Material(Shader.Find("Standard"));
         material.SetTexture("_MainTex", new Texture2D(4, 4) { name = main });
@@ -32,25 +40,27 @@ public class ZenvilinTests : AnatomyTest
     Texture Texture(string property) { return Find("Body/heart").GetComponent<MeshRenderer>().sharedMaterial.GetTexture(property); }
 
     [Fact]
-    public void ListedTexturesAreDownloadedAndSwappedIn()
+    public void AStreamedModelsListedTextureIsDownloadedAndSwappedIn()
     {
         if (Isolated()) return;
-        Model("heart_diff", "heart_norm");
-        WebFile("media.example/Zenvilin/Diffuse/heart_z.png", Png(3, 2, Color.red));
-        WebFile("media.example/Zenvilin/Normal/heart_zn.png", Png(5, 1, new Color(0.2f, 0.6f, 0f, 1f)));
+        Lookup();
+        Manifest("Body", Lod(0, "Body"));
+        StartWith("Body");
+        // the model's art: its heart drawn with the texture skin.png, swapped for Zenvilin's where the lookup lists it
+        string skin = System.IO.Path.Combine(dataFolder, "skin.png");
+        System.IO.File.WriteAllBytes(skin, Png(4, 4, Color.white));
+        WebFile("media.example/models/body.1.0.csmodel", "Body");
+        WebFile("media.example/Zenvilin/Diffuse/skin_z.png", Png(3, 2, Color.red));
+        Run("add Art/Body/heart MeshRenderer", "set Art/Body/heart MeshRenderer.material.mainTexture @" + skin,
+            "add Art/Body/heart ZenvilinTexture", "bundle Art/Body http://media.example/models/body.1.0.csmodel");
 
-        Run("add Body/heart ZenvilinTexture", "wait 1");
+        Open("body.cas", CS4Session("Body"));
+        Run("wait 3");
 
-        Texture2D diffuse = (Texture2D)Texture("_MainTex");
+        Texture2D diffuse = (Texture2D)GameObject.Find("AnatomyRoot/Body(Clone)/heart").GetComponent<MeshRenderer>().material.mainTexture;
         Assert.Equal(3, diffuse.width);
         Assert.Equal(Color.red, diffuse.GetPixel(0, 0));
-        Texture2D normal = (Texture2D)Texture("_BumpMap");
-        Assert.Equal(5, normal.width);
-        Color n = normal.GetPixel(0, 0);
-        Assert.Equal(0.6f, n.r, 2);
-        Assert.Equal(0.6f, n.b, 2);
-        Assert.Equal(0.2f, n.a, 2);
-        Assert.Contains(Log.use.logItems, i => i.feedback == "http://media.example/Zenvilin/Diffuse/heart_z.png completed!");
+        Assert.Contains(Log.use.logItems, i => i.feedback == "http://media.example/Zenvilin/Diffuse/skin_z.png completed!");
         NoExceptions();
     }
 
