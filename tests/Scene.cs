@@ -114,14 +114,25 @@ public abstract class SceneTest : PlayerTest
 
     /// <summary>Clicks a control of the scenes as a user does: the mouse at its collider's centre, where the first UI
     /// camera that sees its layer shows it; fails when the mouse there reaches another object.</summary>
-    protected void Click(string path, int button = 0)
+    protected void Click(string path, int button = 0) { Click(Reach(path), button); }
+
+    /// <summary>Turns the mouse wheel over a control (as Click finds it) or at a screen point, by notches of 0.1.</summary>
+    protected void Wheel(string path, float amount) { Wheel(Reach(path), amount); }
+
+    protected void Wheel(Vector3 at, float amount)
+    {
+        Run("mouse " + F(at.x) + " " + F(at.y) + " scroll " + F(amount), "frames 2");
+    }
+
+    /// <summary>The mouse moved to a control's collider centre; fails when it reaches another object there.</summary>
+    Vector3 Reach(string path)
     {
         GameObject go = Find(path);
         Vector3 at = Place(go);
         Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
         GameObject reached = UICamera.hoveredObject;
         Assert.True(reached == go, path + " at " + at + ": the mouse reaches " + (reached == null ? "nothing" : reached.name));
-        Click(at, button);
+        return at;
     }
 
     /// <summary>Clicks a field, then types the text into it.</summary>

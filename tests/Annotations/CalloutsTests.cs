@@ -209,7 +209,7 @@ public class CalloutsTests : AnnotationScene
         Assert.True(dragged.x < start.x - 0.25f, dragged.ToString());
         Assert.Equal(start.z, dragged.z, 2);
 
-        Run("send " + Skull + "/Callout(Clone)/Label/Input OnScroll 5", "frames 1");
+        Wheel(Skull + "/Callout(Clone)/Label/Input", 5f);
         Assert.True(callout.labelPosition_world.z < dragged.z, callout.labelPosition_world.ToString());
 
         Run("send _ControllerRoot Undo", "frames 1");

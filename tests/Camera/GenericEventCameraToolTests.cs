@@ -68,10 +68,10 @@ public class GenericEventCameraToolTests : AnatomyScene
         Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 10f, 0f), cam.focusRotation) < 0.01f);
         Assert.Equal(Vector3.zero, cam.focusPoint);
 
-        Run("send GenericEventHandler OnScroll -20");
+        Wheel(background, -20f);
         Run("frames 120");
         Assert.Equal(40f, cam.distance, 3);
-        Run("send GenericEventHandler OnScroll 0.5");
+        Wheel(background, 0.5f);
         Run("frames 120");
         Assert.Equal(40f - 0.5f * 3.9f, cam.distance, 3);
     }

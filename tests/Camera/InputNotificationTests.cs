@@ -18,9 +18,9 @@ public class InputNotificationTests : AnatomyScene
         // "ClickOnAnatomy" selects, "ScrollOnAnatomy" zooms, "PressOnBackground" clears
         Click(OnScreen(Bone1));
         Assert.Equal(new[] { Find(Bone1) }, CASelection.use.selection);
-        Run("send AnatomyRoot/Skull/Bone1 OnScroll 0.1", "frames 1");
+        Wheel(Bone1, 0.1f);
         Assert.Equal(4f, cam.distance, 3);
-        Run("send Background OnScroll -0.1", "frames 1");
+        Wheel(new Vector3(960f, 950f), -0.1f);
         Assert.Equal(4.75f, cam.distance, 3);
         Click(new Vector3(960f, 950f));
         Assert.Empty(CASelection.use.selection);

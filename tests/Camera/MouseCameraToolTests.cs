@@ -41,9 +41,9 @@ public class MouseCameraToolTests : AnatomyScene
         Drag(background, 0f, 100f);
         Assert.Equal(6f, cam.distance, 3);
         // a scroll step zooms by a quarter of the way to the nearest distance
-        Run("send Background OnScroll 0.1", "frames 1");
+        Wheel(background, 0.1f);
         Assert.Equal(4.75f, cam.distance, 3);
-        Run("send Background OnScroll -0.1", "frames 1");
+        Wheel(background, -0.1f);
         Assert.Equal(5.6875f, cam.distance, 3);
     }
 

@@ -2,8 +2,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// While selected it takes the typed characters (through onValidate), Backspace and Return; selecting it selects all of its
-// text, so the first key typed replaces it. Return sends OnSubmit to its object, and OnSubmit runs the onSubmit list. A changed value runs onChange. UIInput.current is set while the lists run.
+// While selected it takes the typed characters (through onValidate), Backspace and Return; Return sends OnSubmit to its
+// object, and OnSubmit runs the onSubmit list. A changed value runs onChange. UIInput.current is set while the lists run.
 public class UIInput : MonoBehaviour
 {
     public delegate char OnValidate(string text, int charIndex, char addedChar);
@@ -22,7 +22,6 @@ public class UIInput : MonoBehaviour
     string mDefaultText = "";
     Color mDefaultColor = Color.white;
     bool mInitDone;
-    bool mAllSelected;
 
     public string value
     {
@@ -88,7 +87,6 @@ public class UIInput : MonoBehaviour
         if (selected)
         {
             selection = this;
-            mAllSelected = true;
             if (label != null) label.color = activeTextColor;
         }
         else if (selection == this)
@@ -102,11 +100,7 @@ public class UIInput : MonoBehaviour
     void Update()
     {
         if (!isSelected) return;
-        if (Input.GetKeyDown(KeyCode.Backspace) && mValue.Length > 0)
-        {
-            value = mAllSelected ? "" : mValue.Substring(0, mValue.Length - 1);
-            mAllSelected = false;
-        }
+        if (Input.GetKeyDown(KeyCode.Backspace) && mValue.Length > 0) value = mValue.Substring(0, mValue.Length - 1);
         string typed = Input.inputString;
         if (!string.IsNullOrEmpty(typed)) Insert(typed);
         if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
@@ -116,7 +110,7 @@ public class UIInput : MonoBehaviour
     // Appends typed characters, each passed through onValidate (a zero char is dropped) and the character limit.
     void Insert(string typed)
     {
-        string s = mAllSelected ? "" : mValue;
+        string s = mValue;
         foreach (char ch in typed)
         {
             if (ch < ' ' || ch == (char)127) continue;
@@ -124,7 +118,6 @@ public class UIInput : MonoBehaviour
             char c = onValidate != null ? onValidate(s, s.Length, ch) : ch;
             if (c != 0) s += c;
         }
-        mAllSelected = false;
         value = s;
     }
 
