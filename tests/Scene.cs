@@ -32,13 +32,13 @@ public abstract class SceneTest : PlayerTest
     protected void CAScene(bool editor = true)
     {
         Started();
-        if (editor) Run("send \"UI Root/ModeSwitch\" OnClick");
+        if (editor) Click("UI Root/ModeSwitch");
     }
 
     /// <summary>Chooses a tool of the author tool bar (Pan, Orbit, Zoom, Move, Mark, Landmark) by clicking it.</summary>
     protected void Tool(string name)
     {
-        Run("send " + Tools + name + " OnClick", "frames 1");
+        Click(Tools + name);
     }
 
     /// <summary>A lesson of the objects named (their IDs, none for an empty one) opened from the tool bar's Open, the
@@ -114,10 +114,12 @@ public abstract class SceneTest : PlayerTest
 
     /// <summary>Clicks a control of the scenes as a user does: the mouse at its collider's centre, where the first UI
     /// camera that sees its layer shows it; fails when the mouse there reaches another object.</summary>
-    protected void Click(string path, int button = 0) { Click(Reach(path), button); }
+    protected void Click(string path, int button = 0) { Click(Find(path), button); }
+
+    protected void Click(GameObject go, int button = 0) { Click(Reach(go), button); }
 
     /// <summary>Turns the mouse wheel over a control (as Click finds it) or at a screen point, by notches of 0.1.</summary>
-    protected void Wheel(string path, float amount) { Wheel(Reach(path), amount); }
+    protected void Wheel(string path, float amount) { Wheel(Reach(Find(path)), amount); }
 
     protected void Wheel(Vector3 at, float amount)
     {
@@ -125,13 +127,12 @@ public abstract class SceneTest : PlayerTest
     }
 
     /// <summary>The mouse moved to a control's collider centre; fails when it reaches another object there.</summary>
-    Vector3 Reach(string path)
+    Vector3 Reach(GameObject go)
     {
-        GameObject go = Find(path);
         Vector3 at = Place(go);
         Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
         GameObject reached = UICamera.hoveredObject;
-        Assert.True(reached == go, path + " at " + at + ": the mouse reaches " + (reached == null ? "nothing" : reached.name));
+        Assert.True(reached == go, go.name + " at " + at + ": the mouse reaches " + (reached == null ? "nothing" : reached.name));
         return at;
     }
 
@@ -202,8 +203,9 @@ public abstract class SceneTest : PlayerTest
     protected void Open(string file, string text)
     {
         File.WriteAllText(Path.Combine(Documents, file), text);
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
-        ClickUI(FileRows()[file]);
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(FileRows()[file]);
     }
 
     protected WebService.Server service;
