@@ -42,9 +42,23 @@ public class TOCPanelsTests : SettingsTest
         Press("UI Root/Tabs/OpenSession", "frames 2");
         Assert.Equal(new[] { "TOCOpenSession(Clone)" }, Shown());
 
-        Press("UI Root/Launch");
+        Click("UI Root/Launch");
         Assert.Contains("Level loaded: CA_Desktop", log);
         Assert.Equal("CA_Desktop", Application.loadedLevelName);
+
+        // the CA scene loaded by itself holds its menus: a lesson opened with the tool bar's Open, the editor through the
+        // mode switch, a bone clicked and selected, and Save As in the focus menu
+        Run("wait 2");
+        Bone("Bone1", -1f);
+        OpenLesson("Skull\tBone1");
+        Click("UI Root/ModeSwitch");
+        Run("wait 2");
+        Click("AnatomyRoot/Skull/Bone1");
+        Assert.Equal(new[] { Find("AnatomyRoot/Skull/Bone1") }, ObvoRa.CASelection.use.selection);
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
+        Assert.True(Find("UI Root/FocusMenu/SaveAs(Clone)").activeInHierarchy);
+        Assert.DoesNotContain("error:", log);
     }
 
     bool On(string path) { return Get<UIButton>(path).isEnabled; }
