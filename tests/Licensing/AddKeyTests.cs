@@ -16,10 +16,13 @@ public class AddKeyTests : WebServiceTest
         OpenUserPanel();
         string code = UserPanel + "/Code";
 
-        Run("send \"" + code + "/Submit\" OnClick", "frames 1");
+        Click(code + "/Submit");
+        Run("frames 1");
         Assert.Equal("Enter a valid code", Get<UILabel>(code + "/Feedback").text);
 
-        Run("set \"" + code + "/Input\" UIInput.value ABCD-1234", "send \"" + code + "/Submit\" OnClick", "wait 1");
+        Type(code + "/Input", "ABCD-1234");
+        Click(code + "/Submit");
+        Run("wait 1");
 
         Assert.Matches("action=AssignUserKey .*UserKeyId=ABCD-1234", requests);
         Assert.DoesNotContain("GetUserKeys", requests);

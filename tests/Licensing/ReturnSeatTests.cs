@@ -28,7 +28,8 @@ public class ReturnSeatTests : WebServiceTest
         string row = UserPanel + "/Keys/List/GeneralUserKey(Clone)";
         Assert.Equal("Return", Get<UILabel>(row + "/Action/Label").text);
 
-        Run("send \"" + row + "/Action\" OnClick", "wait 1");
+        Click(row + "/Action");
+        Run("wait 1");
 
         Assert.Matches("action=ReturnSeat .*UserKeyId=K-0001", requests);
         Assert.Equal(Refusal, Get<UILabel>(UserPanel + "/Code/Feedback").text);

@@ -44,10 +44,20 @@ public abstract class WebServiceTest : SceneTest
     /// <summary>Types into the sign-in page and presses Submit.</summary>
     protected void SignIn(string email, string password, bool rememberMe = false)
     {
-        Run("set \"" + LoginPanel + "/Email\" UIInput.value " + email,
-            "set \"" + LoginPanel + "/Password\" UIInput.value " + password);
-        if (rememberMe) Run("send \"" + LoginPanel + "/RememberMe\" OnClick");
-        Run("send \"" + LoginPanel + "/Submit\" OnClick", "wait 2");
+        Retype(LoginPanel + "/Email", email);
+        Retype(LoginPanel + "/Password", password);
+        if (rememberMe) Click(LoginPanel + "/RememberMe");
+        Click(LoginPanel + "/Submit");
+        Run("wait 2");
+    }
+
+    /// <summary>Types into a field of the scenes, first deleting with Backspace what it holds.</summary>
+    protected void Retype(string field, string text)
+    {
+        int held = Get<UIInput>(field).value.Length;
+        if (held > 0) Click(field);
+        for (; held > 0; held--) Run("key Backspace", "frames 2");
+        Type(field, text);
     }
 
     /// <summary>Registers an account, starts the Player and signs in with it.</summary>
@@ -127,6 +137,7 @@ public abstract class WebServiceTest : SceneTest
 
     protected void OpenUserPanel()
     {
-        Run("send \"UI Root/Dock/Dock(Clone)/User\" OnClick", "wait 1");
+        Click("UI Root/Dock/Dock(Clone)/User");
+        Run("wait 1");
     }
 }
