@@ -43,7 +43,9 @@ public class ProfilePanelTests : WebServiceTest
         // a session given at start (the command line, which a start in the test's process can't take): home and the dock
         // while signed out, the menu hidden
         ObvoRa.CommandLineArgsManager.loadingSessionAtStartup = true;
-        Run("wait 8", "send \"UI Root/Toolbar/Menu\" OnClick", "wait 1");
+        Run("wait 8");
+        Click("UI Root/Toolbar/Menu");
+        Run("wait 1");
 
         OpenUserPanel();
         Run("wait 1");

@@ -10,10 +10,12 @@ public class RegisterTests : WebServiceTest
     void Fill(string email, string password, string confirm)
     {
         // a refused field hides Submit for the 3 s its message shows
-        Run("wait 3.5", "set \"" + Form + "/Email\" UIInput.value " + email,
-            "set \"" + Form + "/Password\" UIInput.value " + password,
-            "set \"" + Form + "/ConfirmPassword\" UIInput.value " + confirm,
-            "send \"" + Form + "/Submit\" OnClick", "wait 2");
+        Run("wait 3.5");
+        Retype(Form + "/Email", email);
+        Retype(Form + "/Password", password);
+        Retype(Form + "/ConfirmPassword", confirm);
+        Click(Form + "/Submit");
+        Run("wait 2");
     }
 
     string Feedback { get { return Get<UILabel>(Form + "/Feedback").text; } }
@@ -23,7 +25,8 @@ public class RegisterTests : WebServiceTest
     {
         if (Isolated()) return;
         Started();
-        Run("send \"" + LoginPanel + "/Register\" OnClick", "wait 1");
+        Click(LoginPanel + "/Register");
+        Run("wait 1");
 
         Fill("bob@school.example", "secret123", "secret123");
 
@@ -41,7 +44,8 @@ public class RegisterTests : WebServiceTest
         if (Isolated()) return;
         RegisterAccount("bob@school.example", "secret123");
         Started();
-        Run("send \"" + LoginPanel + "/Register\" OnClick", "wait 1");
+        Click(LoginPanel + "/Register");
+        Run("wait 1");
 
         Fill("bob", "secret123", "secret123");
         Assert.Equal("Email is invalid", Feedback);
@@ -63,7 +67,8 @@ public class RegisterTests : WebServiceTest
     {
         if (Isolated()) return;
         Started();
-        Run("send \"" + LoginPanel + "/Register\" OnClick", "wait 1");
+        Click(LoginPanel + "/Register");
+        Run("wait 1");
         foreach (string f in new[] { "Email", "Password", "Confirm" }) Run("new Keyboard/" + f, "add Keyboard/" + f + " UIInput");
         Run("new Keyboard/Feedback", "add Keyboard/Feedback UILabel", "new Keyboard/Spinner",
             "new Keyboard/Register", "add Keyboard/Register BoxCollider", "add Keyboard/Register UIButton", "add Keyboard/Register EnableRegisterButton",

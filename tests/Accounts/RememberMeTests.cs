@@ -29,14 +29,14 @@ public class RememberMeTests : WebServiceTest
     {
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
-        RunPlayer("wait 15",
-            "set \"" + LoginPanel + "/Email\" UIInput.value ann@school.example",
-            "set \"" + LoginPanel + "/Password\" UIInput.value secret123",
-            "send \"" + LoginPanel + "/RememberMe\" OnClick",
-            "send \"" + LoginPanel + "/Submit\" OnClick", "wait 2", "quit");
+        // the first run in the test's process, signed in with Remember Me; the dock's user icon where the mouse finds it
+        Started();
+        SignIn("ann@school.example", "secret123", true);
+        Vector3 user = Place(Find("UI Root/Dock/Dock(Clone)/User"));
+        Run("quit");
 
         string second = RunPlayer("wait 15", "get _ControllerRoot User.userIsAuthenticated",
-            "send \"UI Root/Dock/Dock(Clone)/User\" OnClick", "wait 1", "get \"" + UserPanel + "/Title\" UILabel.text", "quit");
+            "mouse " + F(user.x) + " " + F(user.y) + " 0", "wait 1", "get \"" + UserPanel + "/Title\" UILabel.text", "quit");
 
         Assert.Contains("_ControllerRoot User.userIsAuthenticated = True", second);
         Assert.Contains("UILabel.text = \"Hello ann@school.example\"", second);
@@ -51,12 +51,14 @@ public class RememberMeTests : WebServiceTest
         Assert.False(PlayerPrefs.HasKey("CAUserToRemember"));
         OpenUserPanel();
 
-        Run("send \"" + UserPanel + "/RememberMe\" OnClick", "frames 1");
+        Click(UserPanel + "/RememberMe");
+        Run("frames 1");
         Assert.True(User.use.rememberMe);
         Assert.Equal(1, PlayerPrefs.GetInt("RememberCAUser", 0));
         Assert.DoesNotContain("secret123", PlayerPrefs.GetString("CAUserToRemember"));
 
-        Run("send \"" + UserPanel + "/RememberMe\" OnClick", "frames 1");
+        Click(UserPanel + "/RememberMe");
+        Run("frames 1");
         Assert.False(User.use.rememberMe);
         Assert.False(PlayerPrefs.HasKey("CAUserToRemember"));
     }

@@ -24,14 +24,16 @@ public class ResendVerificationTests : WebServiceTest
         if (Isolated()) return;
         SignInUnverified();
 
-        Run("send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
+        Click(Panel + "/Input/Send");
+        Run("wait 1");
 
         Assert.Matches("action=ResendEmailVerification Email=ann@school.example", requests);
         Assert.True(Find(Panel + "/Success").activeSelf);
         Assert.False(Find(Panel + "/Spinner").activeSelf);
         Assert.Equal(3, requests.Split("e-mail to ann@school.example").Length);
         OpenVerificationLink("ann@school.example");
-        Run("send \"" + Panel + "/Back\" OnClick", "wait 1");
+        Click(Panel + "/Back");
+        Run("wait 1");
         SignIn("ann@school.example", "secret123");
         Assert.True(User.use.userIsAuthenticated);
         Assert.NotNull(Find("UI Root/FocusMenu/HomePanel(Clone)"));
@@ -44,7 +46,8 @@ public class ResendVerificationTests : WebServiceTest
         SignInUnverified();
         WebDown();
 
-        Run("send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
+        Click(Panel + "/Input/Send");
+        Run("wait 1");
 
         Assert.True(Find(Panel + "/Fail").activeSelf);
         Assert.StartsWith("Resending Email failed:", Get<UILabel>(Panel + "/Fail/Feedback").text);

@@ -7,7 +7,9 @@ public class ResetPasswordTests : WebServiceTest
 
     void Send(string email)
     {
-        Run("set \"" + Panel + "/Input/Email\" UIInput.value " + email, "send \"" + Panel + "/Input/Send\" OnClick", "wait 1");
+        Type(Panel + "/Input/Email", email);
+        Click(Panel + "/Input/Send");
+        Run("wait 1");
     }
 
     [Fact]
@@ -16,7 +18,8 @@ public class ResetPasswordTests : WebServiceTest
         if (Isolated()) return;
         RegisterAccount("ann@school.example", "secret123");
         Started();
-        Run("send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
+        Click(LoginPanel + "/ResetPassword");
+        Run("wait 1");
         // only the form shows
         Assert.False(Find(Panel + "/Spinner").activeSelf || Find(Panel + "/Fail").activeSelf || Find(Panel + "/Success").activeSelf);
 
@@ -24,7 +27,8 @@ public class ResetPasswordTests : WebServiceTest
 
         Assert.Contains("action=RequestPasswordReset Email=ann@school.example", requests);
         Assert.True(Find(Panel + "/Success").activeSelf);
-        Run("send \"" + Panel + "/Back\" OnClick", "wait 1");
+        Click(Panel + "/Back");
+        Run("wait 1");
         Assert.NotNull(Find(LoginPanel));
     }
 
@@ -33,11 +37,15 @@ public class ResetPasswordTests : WebServiceTest
     {
         if (Isolated()) return;
         Started();
-        Run("send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
+        Click(LoginPanel + "/ResetPassword");
+        Run("wait 1");
         Send("nobody");
         Assert.Equal("Email is invalid", Get<UILabel>(Panel + "/Fail/Feedback").text);
         Assert.DoesNotContain("RequestPasswordReset", requests);
-        Run("send \"" + Panel + "/Back\" OnClick", "wait 1", "send \"" + LoginPanel + "/ResetPassword\" OnClick", "wait 1");
+        Click(Panel + "/Back");
+        Run("wait 1");
+        Click(LoginPanel + "/ResetPassword");
+        Run("wait 1");
         Send("nobody@school.example");
         Assert.Equal("Resetting password failed: Email address has not been registered", Get<UILabel>(Panel + "/Fail/Feedback").text);
 

@@ -13,7 +13,8 @@ public class SignOutTests : WebServiceTest
         StartSignedIn();
         OpenUserPanel();
 
-        Run("send \"" + UserPanel + "/Logout\" OnClick", "wait 2");
+        Click(UserPanel + "/Logout");
+        Run("wait 2");
 
         Assert.NotNull(Find(LoginPanel));
         Assert.Null(Find("UI Root/FocusMenu").transform.Find("UserPanel(Clone)"));

@@ -8,7 +8,7 @@ public class SimplePanelsTests : WebServiceTest
 {
     const string W = "UI Root/Camera/UserWindow(Clone)";
 
-    void OpenUserWindow() { Run("send \"UI Root/UpperRight/User\" OnClick", "frames 1"); }
+    void OpenUserWindow() { Click("UI Root/UpperRight/User"); Run("frames 1"); }
 
     [Fact]
     public void TheSimpleLoginSignsInAndHidesItsWindow()
