@@ -14,8 +14,8 @@ public abstract class SettingsTest : WebServiceTest
 
     static string Me([CallerFilePath] string me = null) { return me; }
 
-    /// <summary>Clicks an object (as NGUI delivers a click to it) and lets the frames run.</summary>
-    protected void Press(string path, string then = "frames 1") { Run("send \"" + path + "\" OnClick", then); }
+    /// <summary>Clicks a control where the mouse finds it (Click) and lets the frames run.</summary>
+    protected void Press(string path, string then = "frames 1") { Click(path); Run(then); }
 
     /// <summary>The signed-in user clicks the dock's settings icon.</summary>
     protected void OpenSettings() { Press(Dock + "/Settings", "wait 1"); }

@@ -55,7 +55,8 @@ public class SettingsWindowTests : SettingsTest
         Assert.True(Screen.fullScreen);
         Assert.Equal("Windowed Resolution: 800x600", Get<UILabel>(D + "/WindowedSize").text);
         Press(D + "/WindowedSize", "frames 0");
-        Assert.Equal(Color.green, Get<UILabel>(D + "/WindowedSize").color);
+        // green, fading to white from the click's frame on
+        NearColor(Color.green, Get<UILabel>(D + "/WindowedSize").color, 0.05f);
         Assert.Equal("Windowed Resolution: 1024x768", Get<UILabel>(D + "/WindowedSize").text);
         Run("wait 1.5");
         Assert.Equal(Color.white, Get<UILabel>(D + "/WindowedSize").color);

@@ -29,8 +29,8 @@ public class TermsTests : SettingsTest
 
     void OpenDownloadPage()
     {
-        Run("send \"" + Menu + "LoginPanel(Clone)/Register\" OnClick", "wait 1",
-            "send \"" + Menu + "RegisterPanel(Clone)/Legal\" OnClick", "wait 1");
+        Press(Menu + "LoginPanel(Clone)/Register", "wait 1");
+        Press(Menu + "RegisterPanel(Clone)/Legal", "wait 1");
     }
 
     [Fact]
@@ -43,10 +43,10 @@ public class TermsTests : SettingsTest
         OpenDownloadPage();
 
         Assert.StartsWith("END USER LICENSE AGREEMENT", Get<UILabel>(Menu + "LegalPanel(Clone)/Text").text);
-        Run("send \"" + Menu + "LegalPanel(Clone)/Download\" OnClick");
+        Press(Menu + "LegalPanel(Clone)/Download");
         Assert.Contains("OpenURL: http://play.example/EULA.pdf", log);
 
-        Run("send \"" + Menu + "LegalPanel(Clone)/Save\" OnClick", "wait 1");
+        Press(Menu + "LegalPanel(Clone)/Save", "wait 1");
         string saved = Path.Combine(dataFolder, "config", "VELLANEX", "Program", "EULA.pdf");
         Assert.Equal("End User License Agreement downloaded to:\n\n" + saved, Get<UILabel>(Menu + "LegalDownloadPanel(Clone)/Label").text);
         Assert.Equal("%PDF-1.4 the agreement", File.ReadAllText(saved));
@@ -54,7 +54,7 @@ public class TermsTests : SettingsTest
         Assert.DoesNotContain("Permission denied", log);
 
         // nobody is signed in: back leads to the sign-in page
-        Run("send \"" + Menu + "LegalDownloadPanel(Clone)/Back\" OnClick", "wait 1");
+        Press(Menu + "LegalDownloadPanel(Clone)/Back", "wait 1");
         Assert.NotNull(Find("UI Root/FocusMenu").GetComponentInChildren<LoginUserPanel>());
         Assert.Null(Find("UI Root/FocusMenu").GetComponentInChildren<LegalDownloadPanel>());
     }
@@ -69,7 +69,7 @@ public class TermsTests : SettingsTest
         Assert.Contains("No ObvoRa_EULA.txt found in the Resources", log);
         Assert.Equal("", Get<UILabel>(Menu + "LegalPanel(Clone)/Text").text);
 
-        Run("send \"" + Menu + "LegalPanel(Clone)/Save\" OnClick", "wait 1");
+        Press(Menu + "LegalPanel(Clone)/Save", "wait 1");
         Assert.Equal("Error:\n404 Not Found", Get<UILabel>(Menu + "LegalDownloadPanel(Clone)/Label").text);
         Assert.False(File.Exists(Path.Combine(dataFolder, "config", "VELLANEX", "Program", "EULA.pdf")));
     }
