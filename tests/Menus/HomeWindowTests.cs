@@ -22,13 +22,13 @@ public class HomeWindowTests : SettingsTest
         Assert.False(Get<BoxCollider>(H + "/OpenSession").enabled);
         Assert.False(Get<BoxCollider>(H + "/NewSessionCS").enabled);
 
-        foreach (string b in new[] { "Support", "Guide", "Feedback", "Facebook" }) Run("send \"" + H + "/" + b + "\" OnClick");
+        foreach (string b in new[] { "Support", "Guide", "Feedback", "Facebook" }) Press(H + "/" + b);
         Assert.Contains("OpenURL: http://help.example/obvora\n", log.Replace("\r", ""));
         Assert.Contains("OpenURL: http://help.example/obvora/guide", log);
         Assert.Contains("OpenURL: http://www.anatomy-viewer.example/tell-us", log);
         Assert.Contains("OpenURL: http://social.example/obvora", log);
 
-        Run("send \"" + H + "/Exit\" OnClick", "frames 3");
+        Press(H + "/Exit", "frames 3");
         Assert.Contains("Exit clicked", log);
         Assert.True(Engine.quitRequested);
     }

@@ -39,14 +39,14 @@ public class NewsWindowTests : SettingsTest
         Assert.Equal("4.2.10 is now available.", Text(rows[2], "Message"));
 
         // a click on a row expands it (the rows share the prefab's name, so they are clicked as objects)
-        rows[0].SendMessage("OnClick");
+        Click(rows[0].gameObject);
         Assert.Equal("New muscles\n\nThe spring release adds the muscles of the hand.", Text(rows[0], "Message"));
         Assert.True(rows[0].transform.Find("Url").gameObject.activeSelf);
         Assert.False(rows[0].transform.Find("More").gameObject.activeSelf);
-        UIEventListener.Get(rows[0].transform.Find("Url").gameObject).onClick(rows[0].transform.Find("Url").gameObject);
+        Click(rows[0].transform.Find("Url").gameObject);
         Assert.Contains("OpenURL: http://www.anatomy-viewer.example/spring", log);
 
-        rows[2].SendMessage("OnClick");
+        Click(rows[2].gameObject);
         Assert.StartsWith("4.2.10 is now available.\n\nFaster start.\n\nClick the button below to begin download.", Text(rows[2], "Message"));
     }
 
