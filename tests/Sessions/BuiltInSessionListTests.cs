@@ -19,7 +19,10 @@ public class BuiltInSessionListTests : SessionScene
         WriteResource("DefaultSessions/skull.xml", SessionXml("Skull", "", Bone1, Bone2));
         Scene();
         Bones();
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/Default\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(Window + "/Tabs/Default");
+        Run("wait 1");
     }
 
     [Fact]
@@ -32,7 +35,8 @@ public class BuiltInSessionListTests : SessionScene
         Assert.Equal(new[] { "Heart: The heart alone", "Skull: Both bones" }, rows.Select(r => r.title + ": " + r.discription));
         Assert.False(Find(Window + "/Default/List/NoContent").activeSelf);
 
-        Run("send \"" + List + "/systemListItem_1\" OnClick", "wait 2");
+        Click(List + "/systemListItem_1");
+        Run("wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
         Assert.True(Anatomy(Bone2).activeSelf);
         Assert.False(Anatomy(Bone1).activeSelf);
@@ -47,7 +51,8 @@ public class BuiltInSessionListTests : SessionScene
     {
         if (Isolated()) return;
         BuiltIn("lungs");
-        Run("send \"" + List + "/systemListItem_1\" OnClick", "wait 1");
+        Click(List + "/systemListItem_1");
+        Run("wait 1");
         Assert.Equal(OpenSession_PanelManager.State.fail, OpenSession_PanelManager.use.state);
         Assert.True(Find(Window + "/Fail").activeSelf);
         Assert.False(Find(Window + "/Default").activeSelf);

@@ -51,7 +51,10 @@ public class CloudDirectoryTableTests : SessionScene
         Post("RefreshLogin");
         Run("wait 2");
 
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(Window + "/Tabs/User");
+        Run("wait 1");
         Assert.Equal(new[] { "Heart", "Heart", "Skull" }, Titles(Window + "/User/List/Table"));
         Assert.Equal(new[] { "From home", "From the lab" }, WebRows().Where(r => r.Key.StartsWith("Heart"))
             .Select(r => r.Value.GetComponent<DirectoryItem_Web>().discription).OrderBy(d => d));
@@ -59,7 +62,10 @@ public class CloudDirectoryTableTests : SessionScene
         Assert.False(Find(Window + "/User/List/NoContent").activeSelf);
 
         // the Save-As window's list offers no trash
-        Run("send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1", "send \"" + SaveAs + "/Tabs/Web\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
+        Click(SaveAs + "/Tabs/Web");
+        Run("wait 1");
         Assert.Equal(new[] { "Heart", "Heart", "Skull" }, Titles(SaveAs + "/Web/List/Table"));
         Assert.All(WebRows(SaveAs + "/Web/List/Table").Values, r => Assert.False(r.GetComponent<DirectoryItem_Web>().trashcan.isEnabled));
     }
@@ -71,7 +77,11 @@ public class CloudDirectoryTableTests : SessionScene
         SignedIn();
         Cloud("CreateFolder", "Name=Root", "IsPublic=1");
         Post("RefreshLogin");
-        Run("wait 2", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
+        Run("wait 2");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(Window + "/Tabs/User");
+        Run("wait 1");
 
         Assert.True(Find(Window + "/User/List/NoContent").activeSelf);
         Assert.True(Find(Window + "/User/List/Table").activeSelf);

@@ -17,7 +17,10 @@ public class CloudOpenDeleteTests : SessionScene
 
     void UserTab()
     {
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(Window + "/Tabs/User");
+        Run("wait 1");
     }
 
     [Fact]
@@ -36,7 +39,7 @@ public class CloudOpenDeleteTests : SessionScene
         Assert.True(Find(Window + "/User").activeSelf);
         DirectoryItem_Web row = WebRows()["Skull lesson"].GetComponent<DirectoryItem_Web>();
         Assert.Equal("Bones of the skull", row.discription);
-        Run("send " + WebRow("Skull lesson") + " OnClick", "frames 1");
+        Click(WebRows()["Skull lesson"]);
         Assert.Equal(OpenSession_PanelManager.State.spinner, OpenSession_PanelManager.use.state);
         Run("wait 3");
 
@@ -59,17 +62,18 @@ public class CloudOpenDeleteTests : SessionScene
         UserTab();
         string heart = WebRow("Heart").Trim('"');
 
-        Run("send \"" + heart + "/Link\" OnClick", "frames 1");
+        Click(heart + "/Link");
         Assert.Equal("http://player.example/Web/4.1b.1492/Player.htm?session=http://sessions.example/user-1/public/root/heart.casession", GUIUtility.systemCopyBuffer);
 
-        Run("send \"" + heart + "/Trash\" OnClick", "frames 1");
+        Click(heart + "/Trash");
         Assert.True(Find(heart + "/ConfirmDelete").activeSelf);
         Assert.False(Find(heart + "/Title").activeSelf);
-        Run("send \"" + heart + "/CancelDelete\" OnClick", "frames 1");
+        Click(heart + "/CancelDelete");
         Assert.True(Find(heart + "/Title").activeSelf);
         Assert.True(File.Exists(S3Object("user-1/public/root/heart.caSession")));
 
-        Run("send \"" + heart + "/Trash\" OnClick", "frames 1", "send \"" + heart + "/ConfirmDelete\" OnClick", "frames 1");
+        Click(heart + "/Trash");
+        Click(heart + "/ConfirmDelete");
         Assert.True(Find(heart + "/Spinner").activeSelf);
         Run("wait 4");
 

@@ -49,9 +49,10 @@ public class CloudSaveTests : SessionScene
         SaveToCloud("", "");
         Assert.Equal("Uh oh, Session title cannot be empty", Get<UILabel>(SaveAs + "/Error/Label").text);
         Assert.True(Find(SaveAs + "/Error").activeSelf);
-        Run("send \"" + SaveAs + "/Error/OK\" OnClick", "frames 1");
+        Click(SaveAs + "/Error/OK");
         Assert.True(Find(SaveAs + "/Web").activeSelf);
-        Run("send \"" + SaveAs + "/Close\" OnClick", "wait 1");
+        Click(SaveAs + "/Close");
+        Run("wait 1");
         SaveToCloud("Skull lesson", "First");
 
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -2f, 0f), Quaternion.identity));
@@ -59,11 +60,13 @@ public class CloudSaveTests : SessionScene
         SaveToCloud("Skull lesson", "Second");
         Assert.Equal("Overwrite File?", Get<UILabel>(SaveAs + "/Confirm/Message").text);
         Assert.False(Find(SaveAs + "/LowerContainer").activeSelf);
-        Run("send \"" + SaveAs + "/Confirm/Cancel\" OnClick", "frames 1");
+        Click(SaveAs + "/Confirm/Cancel");
         Assert.True(Find(SaveAs + "/LowerContainer").activeSelf);
         Assert.DoesNotContain("1,-2,0", File.ReadAllText(S3Object(Key)));
 
-        Run("send \"" + SaveAs + "/Web/Save\" OnClick", "frames 1", "send \"" + SaveAs + "/Confirm/OK\" OnClick", "wait 4");
+        Click(SaveAs + "/Web/Save");
+        Click(SaveAs + "/Confirm/OK");
+        Run("wait 4");
         Assert.Contains("1,-2,0", File.ReadAllText(S3Object(Key)));
         Assert.Equal("Second", WebSessionDirectory.Instance.AWSSession.Content.Folders.Single().Files.Single().Description);
         Assert.Contains("action=DeleteFile", requests);
@@ -75,12 +78,18 @@ public class CloudSaveTests : SessionScene
         if (Isolated()) return;
         SignedInLesson();
         SaveToCloud("Skull lesson", "Bones of the skull");
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1", "send \"" + Window + "/Tabs/User\" OnClick", "wait 1");
-        Run("send " + WebRow("Skull lesson") + " OnClick", "wait 3");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(Window + "/Tabs/User");
+        Run("wait 1");
+        Click(WebRows()["Skull lesson"]);
+        Run("wait 3");
         Assert.True(SessionManager.use.isWebSaved);
 
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -2f, 0f), Quaternion.identity));
-        Run("wait 1", "send \"UI Root/Toolbar/Save\" OnClick", "wait 4");
+        Run("wait 1");
+        Click("UI Root/Toolbar/Save");
+        Run("wait 4");
 
         Assert.False(Exists(SaveAs));
         Assert.Contains("1,-2,0", File.ReadAllText(S3Object(Key)));

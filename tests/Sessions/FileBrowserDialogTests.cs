@@ -19,16 +19,17 @@ public class FileBrowserDialogTests : SessionScene
         File.WriteAllText(Path.Combine(folder, "a.cas"), "");
         PlayerPrefs.SetString("lastSavedDirectory", folder);
         host.StartLevel("TOC_Desktop");
-        Run("wait 1", "send \"UI Root/Tabs/OpenSession\" OnClick", "wait 1");
+        Run("wait 1");
+        Click("UI Root/Tabs/OpenSession");
+        Run("wait 1");
         return folder;
     }
 
     /// <summary>The rows the dialog shows, by name.</summary>
-    static string Row(string name)
+    static GameObject Row(string name)
     {
-        Transform row = Find(W + "/List/Table").transform.Cast<Transform>()
-            .First(t => t.gameObject.activeSelf && t.GetComponent<DirectoryDisplayListItemInfo>().label.text == name);
-        return "\"" + W + "/List/Table/" + row.name + "\"";
+        return Find(W + "/List/Table").transform.Cast<Transform>()
+            .First(t => t.gameObject.activeSelf && t.GetComponent<DirectoryDisplayListItemInfo>().label.text == name).gameObject;
     }
 
     static string[] Rows()
@@ -49,10 +50,10 @@ public class FileBrowserDialogTests : SessionScene
         Assert.Equal("Sessions", Get<UIPopupListSN>(W + "/Path").items[0]);
         Assert.Equal(new[] { "Anatomy", "a.cas" }, Rows());
 
-        Run("send " + Row("a.cas") + " OnClick", "frames 1");
+        Click(Row("a.cas"));
         Assert.Equal("a.cas", Get<UILabel>(W + "/FileName").text);
         Assert.Equal("Open", Get<UILabel>(W + "/Accept/Label").text);
-        Run("send \"" + W + "/Accept\" OnClick", "frames 2");
+        Click(W + "/Accept");
 
         Assert.False(Find(W).activeSelf);
         Assert.Contains("You selected file: a.cas", GUI.shownTexts);
@@ -69,20 +70,21 @@ public class FileBrowserDialogTests : SessionScene
         Run("frames 1", "send Menu/onUIMainMenu_Button_2_SaveClick OnClick", "frames 2");
         Assert.Equal("Save as:", Get<UILabel>(W + "/InputHeader").text);
 
-        Get<UIInput>(W + "/FileNameInput").value = "a.cas";
-        Run("send \"" + W + "/Accept\" OnClick", "frames 1");
+        Type(W + "/FileNameInput", "a.cas");
+        Click(W + "/Accept");
         Assert.True(Find(B + "/Message").activeSelf);
         Assert.Equal("Replace file?", Get<UILabel>(B + "/Message/Header").text);
         Assert.Equal("Replace", Get<UILabel>(B + "/Message/B2/Label").text);
-        Run("send \"" + B + "/Message/B2\" OnClick", "frames 2");
+        Click(B + "/Message/B2");
         Assert.Contains("You're saving file: a.cas", GUI.shownTexts);
 
         // Open folder: a double click goes into a folder, Accept picks the folder shown
         Run("send Menu/onMainMenu_Button_3_OpenFolderClick OnClick", "frames 2");
         Assert.Equal("Select", Get<UILabel>(W + "/Accept/Label").text);
-        Run("send " + Row("Anatomy") + " OnDoubleClick", "frames 2");
+        Click(Row("Anatomy"));
+        Click(Row("Anatomy"));
         Assert.Equal(new[] { "inner.cas" }, Rows());
-        Run("send \"" + W + "/Accept\" OnClick", "frames 2");
+        Click(W + "/Accept");
         Assert.Contains("You selected folder: " + Path.Combine(folder, "Anatomy"), GUI.shownTexts);
     }
 }

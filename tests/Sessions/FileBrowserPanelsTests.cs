@@ -23,7 +23,8 @@ public class FileBrowserPanelsTests : SessionScene
         File.WriteAllText(Path.Combine(sessions, "notes.txt"), "");
         PlayerPrefs.SetString("lastOpenedDirectory", sessions);
 
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
 
         Assert.Equal(new[] { "a.cas", "Anatomy" }, FileRows().Keys);
         OpenSessionDirectoryItem file = FileRows()["a.cas"].GetComponent<OpenSessionDirectoryItem>();
@@ -34,7 +35,9 @@ public class FileBrowserPanelsTests : SessionScene
         Assert.Equal("Sessions", Get<UILabel>(Local + "/Path/Label").text);
 
         // a double click opens a folder
-        Run("send \"" + LocalList + "/" + FileRows()["Anatomy"].name + "\" OnDoubleClick", "wait 0.5");
+        Click(FileRows()["Anatomy"]);
+        Click(FileRows()["Anatomy"]);
+        Run("wait 0.5");
         Assert.Equal(new[] { "inner.cas" }, FileRows().Keys);
         Assert.Equal("Anatomy", PathShown()[0]);
         Assert.Equal("Reading folder...", Get<UILabel>(Local + "/Spinner/Label").text);
@@ -56,11 +59,14 @@ public class FileBrowserPanelsTests : SessionScene
         Directory.CreateDirectory(Path.Combine(sessions, "Old"));
         File.WriteAllText(Path.Combine(sessions, "a.cas"), "");
         PlayerPrefs.SetString("lastOpenedDirectory", sessions);
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         Assert.Equal(0f, Get<UIPanel>(Local + "/Popup").alpha);
 
         Directory.Delete(Path.Combine(sessions, "Old"));
-        Run("send \"" + LocalList + "/" + FileRows()["Old"].name + "\" OnDoubleClick", "wait 1");
+        Click(FileRows()["Old"]);
+        Click(FileRows()["Old"]);
+        Run("wait 1");
 
         Assert.Contains("Old", Get<UILabel>(Local + "/Popup/Message").text);
         Assert.Equal(Color.red, Get<UISprite>(Local + "/Popup/Icon").color);
@@ -69,7 +75,8 @@ public class FileBrowserPanelsTests : SessionScene
         Assert.Equal(1f, Get<UIPanel>(Local + "/Popup").alpha);
         Assert.Empty(FileRows());
 
-        Run("send \"" + Local + "/Popup/ErrorOK\" OnClick", "wait 1");
+        Click(Local + "/Popup/ErrorOK");
+        Run("wait 1");
         Assert.Equal(0f, Get<UIPanel>(Local + "/Popup").alpha);
         Assert.Equal(new[] { "a.cas" }, FileRows().Keys);
         Assert.Equal("Sessions", PathShown()[0]);

@@ -28,11 +28,14 @@ public class OpenLocalFileTests : SessionScene
         Assert.False(Anatomy(Bone1).activeSelf);
         Assert.Empty(ShownNotes());
 
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
         ClickUI(FileRows()["skull.cas"]);
-        // clearing deleted callouts and slides: the guard asks first
-        Run("send \"" + UnsavedWindow + "/Continue\" OnClick", "wait 2");
+        // clearing deleted callouts and slides: the guard asks first (its window slides in)
+        Run("wait 1");
+        Click(UnsavedWindow + "/Continue");
+        Run("wait 2");
 
         AssertLessonShown(slides);
         Assert.Equal(Path.Combine(Documents, "skull.cas"), SessionManager.use.lastPath);
@@ -52,13 +55,15 @@ public class OpenLocalFileTests : SessionScene
         File.WriteAllText(Path.Combine(Documents, "empty.cas"), "");
         File.WriteAllText(Path.Combine(Documents, "heart.cas"), SessionXml("Heart", "", Bone2));
         File.WriteAllText(Path.Combine(Documents, "both.cas"), SessionXml("Both", "", Bone1, Bone2));
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         ClickUI(FileRows()["heart.cas"]);
         Run("wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
 
         // Open again: a file that is not a session is refused and the session stays
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         ClickUI(FileRows()["broken.cas"]);
         Run("wait 2");
         Assert.Contains("[Error] Failed to get session", log);
@@ -67,7 +72,8 @@ public class OpenLocalFileTests : SessionScene
         Assert.False(Anatomy(Bone1).activeSelf);
 
         // an empty file leaves the window on show, where the next file clicked opens
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         ClickUI(FileRows()["empty.cas"]);
         Run("wait 1");
         Assert.Contains("[Warning] File is empty", log);
@@ -92,22 +98,28 @@ public class OpenLocalFileTests : SessionScene
         File.WriteAllText(Path.Combine(Folder(), "d.cas"), "");
 
         // nothing stored: the user's documents
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         Assert.Equal(Path.Combine(dataFolder, "home", "Documents") + "/", UniFileBrowserModelLogic.use.filePath);
         Assert.Contains("Sessions", FileRows().Keys);
 
         PlayerPrefs.SetString("lastSavedDirectory", saved);
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         Assert.Equal(new[] { "a.cas" }, FileRows().Keys);
 
         // the folder last opened from wins; a product other than ObvoRa opens CyberScience sessions
         PlayerPrefs.SetString("lastOpenedDirectory", opened);
-        Run("set Settings ProductManager.product QuareRa", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Run("set Settings ProductManager.product QuareRa");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         Assert.Equal(new[] { "c.csSession" }, FileRows().Keys);
 
         // a folder that is gone: the documents again
         PlayerPrefs.SetString("lastOpenedDirectory", Path.Combine(dataFolder, "gone"));
-        Run("set Settings ProductManager.product ObvoRa", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Run("set Settings ProductManager.product ObvoRa");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
         Assert.Contains("Sessions", FileRows().Keys);
     }
 

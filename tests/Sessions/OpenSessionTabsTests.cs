@@ -13,14 +13,19 @@ public class OpenSessionTabsTests : SessionScene
         return !Get<UIButton>(Window + "/Tabs/" + tab).enabled && Get<UISprite>(Window + "/Tabs/" + tab + "/Icon").color == new Color(0.5f, 0.5f, 0.5f, 0.25f);
     }
 
-    void Reopen() { Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1"); }
+    void Reopen()
+    {
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+    }
 
     [Fact]
     public void TheLocalTabOpensFirstAndTheLastTabUsedIsRemembered()
     {
         if (Isolated()) return;
         Scene();
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
 
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
         Assert.True(Shown("Local"));
@@ -31,7 +36,7 @@ public class OpenSessionTabsTests : SessionScene
         Assert.Equal(Color.white, Get<UIButton>(Window + "/Tabs/Local").defaultColor);
         Assert.Equal(Color.clear, Get<UIButton>(Window + "/Tabs/Zenvilin").defaultColor);
 
-        Run("send \"" + Window + "/Tabs/Zenvilin\" OnClick", "frames 1");
+        Click(Window + "/Tabs/Zenvilin");
         Assert.True(Shown("Zenvilin"));
         Assert.False(Shown("Local"));
         Assert.Equal(Color.white, Get<UIButton>(Window + "/Tabs/Zenvilin").defaultColor);
@@ -51,13 +56,14 @@ public class OpenSessionTabsTests : SessionScene
             "<ArrayOfSessionListItem><SessionListItem><title>Heart</title><discription>The heart</discription><sessionFile>heart</sessionFile></SessionListItem></ArrayOfSessionListItem>");
         Scene();
         SignIn("ann@school.example", "secret123");
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
 
         // signed in, but the account has no cloud-session key: the user tab stays grey
         Assert.True(User.use.userIsAuthenticated);
         Assert.True(Greyed("User"));
         Assert.True(Shown("Tabs/Default"));
-        Run("send \"" + Window + "/Tabs/Default\" OnClick", "frames 2");
+        Click(Window + "/Tabs/Default");
         Assert.True(Shown("Default"));
         Assert.False(Shown("Local"));
     }
@@ -68,17 +74,19 @@ public class OpenSessionTabsTests : SessionScene
         if (Isolated()) return;
         const string O = "UI Root/Content/TOCOpenSession(Clone)";
         host.StartLevel("TOC_Desktop");
-        Run("wait 1", "send \"UI Root/Tabs/OpenSession\" OnClick", "frames 2");
+        Run("wait 1");
+        Click("UI Root/Tabs/OpenSession");
         Assert.True(Exists(O + "/TOCLocal(Clone)"));
         Assert.True(UI_RadioButton.GetButtonState("LocalDir"));
 
-        Run("send \"" + O + "/Tabs/WebDir\" OnClick", "frames 2");
+        Click(O + "/Tabs/WebDir");
         Assert.True(Exists(O + "/TOCWeb(Clone)"));
         Assert.False(Exists(O + "/TOCLocal(Clone)"));
         Assert.Equal(OpenSessionManager.CurrentContent.web, OpenSessionManager.lastPicked);
 
         // the page shown again (from another tab) starts on the web browser, its tab toggled
-        Run("send \"UI Root/Tabs/Intro\" OnClick", "frames 2", "send \"UI Root/Tabs/OpenSession\" OnClick", "frames 2");
+        Click("UI Root/Tabs/Intro");
+        Click("UI Root/Tabs/OpenSession");
         Assert.True(Exists(O + "/TOCWeb(Clone)"));
         Assert.False(Exists(O + "/TOCLocal(Clone)"));
         Assert.True(UI_RadioButton.GetButtonState("WebDir"));

@@ -14,7 +14,8 @@ public class SaveAsWindowTests : SessionScene
         FullScene();
         MakeLesson();
 
-        Run("send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
 
         Assert.True(Shown("Local"));
         Assert.False(Shown("Web"));
@@ -24,13 +25,13 @@ public class SaveAsWindowTests : SessionScene
         Assert.Equal("Skull lesson", title.value);
         Assert.Equal("Bones of the skull", Get<UIInput>(SaveAs + "/Local/Description").value);
 
-        title.value = "Skull, revised";
-        Get<UIInput>(SaveAs + "/Local/Description").value = "With the jaw";
+        Retype(SaveAs + "/Local/Title", "Skull, revised");
+        Retype(SaveAs + "/Local/Description", "With the jaw");
         Assert.Equal("Skull, revised", SessionManager.use.currentSessionTitle);
         Assert.Equal("With the jaw", SessionManager.use.currentSessionDiscription);
 
         // the old description field tells everyone and shows what others set
-        Get<UIInput>(SaveAs + "/Local/OldDescription").value = "Old field";
+        Retype(SaveAs + "/Local/OldDescription", "Old field");
         Assert.Equal("Old field", SessionManager.use.currentSessionDiscription);
         Post("SetSessionDisc", "From elsewhere");
         Assert.Equal("From elsewhere", Get<UIInput>(SaveAs + "/Local/OldDescription").value);
@@ -46,15 +47,20 @@ public class SaveAsWindowTests : SessionScene
 
         // a session opened from the cloud is saved back there
         SessionManager.use.ApplySessionString(SessionXml("Heart", "", Bone2), true, true, "user-1/private/root/heart");
-        Run("wait 2", "send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
+        Run("wait 2");
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
         Assert.True(Shown("Tabs/Web"));
         Assert.True(Shown("Web"));
         Assert.False(Shown("Local"));
 
         // the tab the user picks is where the next Save-As opens
-        Run("send \"" + SaveAs + "/Tabs/Local\" OnClick", "frames 1");
+        Click(SaveAs + "/Tabs/Local");
         Assert.True(Shown("Local"));
-        Run("send \"" + SaveAs + "/Close\" OnClick", "wait 1", "send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
+        Click(SaveAs + "/Close");
+        Run("wait 1");
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
         Assert.True(Shown("Local"));
     }
 
@@ -62,7 +68,7 @@ public class SaveAsWindowTests : SessionScene
     public void TheSaveButtonsFollowWhetherTheSessionMayBeSaved()
     {
         if (Isolated()) return;
-        FullScene();
+        Scene();
         Assert.False(Get<UIButton>("UI Root/Toolbar/Save").isEnabled);
         Assert.False(Get<UIButton>("UI Root/Toolbar/SaveAs").isEnabled);
 

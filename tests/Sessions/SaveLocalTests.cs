@@ -47,7 +47,8 @@ public class SaveLocalTests : SessionScene
         string file = Path.Combine(Documents, "skull.cas");
         File.WriteAllText(file, "old");
 
-        Run("send \"UI Root/Toolbar/Save\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/Save");
+        Run("wait 1");
         GameObject row = FileRows()["skull.cas"];
         ClickUI(row);
         Assert.Equal("Save", row.GetComponent<OpenSessionDirectoryItem>().OpenButton.GetComponentInChildren<UILabel>().text);
@@ -62,7 +63,9 @@ public class SaveLocalTests : SessionScene
         Assert.Equal("Skull lesson", Utilities.Deserialize<AnatomySession>(File.ReadAllText(file)).sessionName);
 
         Post("SetPositionAndOrientation", new PositionAndOrientationData(Bone2, new Vector3(1f, -2f, 0f), Quaternion.identity));
-        Run("wait 1", "send \"UI Root/Toolbar/Save\" OnClick", "wait 1");
+        Run("wait 1");
+        Click("UI Root/Toolbar/Save");
+        Run("wait 1");
 
         Assert.False(Exists(SaveAs));
         AnatomySession saved = Utilities.Deserialize<AnatomySession>(File.ReadAllText(file));

@@ -13,7 +13,6 @@ public abstract class SessionScene : WebServiceTest
 {
     protected const string Bone1 = "Skull\tBone1", Bone2 = "Skull\tBone2";
     protected const string Window = "UI Root/FocusMenu/OpenSession(Clone)";
-    protected const string LocalList = Window + "/Local/List/Table";
     protected const string SaveAs = "UI Root/FocusMenu/SaveAs(Clone)";
 
     /// <summary>A folder of the test's own for session files.</summary>
@@ -25,12 +24,13 @@ public abstract class SessionScene : WebServiceTest
     }
 
     /// <summary>The anatomy objects Bone1 (at x = -1) and Bone2 (at x = 1), shown as a new session shows them (what the
-    /// anatomy builder's Go does).</summary>
+    /// anatomy builder's Go does, which lets the session be saved).</summary>
     protected void Bones()
     {
         Bone("Bone1", -1f, forceActive: false);
         Bone("Bone2", 1f, forceActive: false);
         Run("frames 1");
+        SessionManager.use.sessionCanBeSaved = SessionManager.use.sessionCanBeSavedAs = true;
         SceneObjectController.use.SetActiveObjectList(new List<string> { Bone1, Bone2 });
     }
 
@@ -43,18 +43,31 @@ public abstract class SessionScene : WebServiceTest
     /// <summary>Save As, the Web tab, the title and description typed, Save.</summary>
     protected void SaveToCloud(string title, string description)
     {
-        Run("send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1", "send \"" + SaveAs + "/Tabs/Web\" OnClick", "frames 1");
-        Get<UIInput>(SaveAs + "/Web/Title").value = title;
-        Get<UIInput>(SaveAs + "/Web/Description").value = description;
-        Run("send \"" + SaveAs + "/Web/Save\" OnClick", "wait 3");
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
+        Click(SaveAs + "/Tabs/Web");
+        Type(SaveAs + "/Web/Title", title);
+        Type(SaveAs + "/Web/Description", description);
+        Click(SaveAs + "/Web/Save");
+        Run("wait 3");
     }
 
     /// <summary>Save As, the file name typed in the Local tab's browser (in the folder it starts in), Save.</summary>
     protected void SaveToFile(string name)
     {
-        Run("send \"UI Root/Toolbar/SaveAs\" OnClick", "wait 1");
-        Get<UIInput>(SaveAs + "/Local/Browser/FileName").value = name;
-        Run("send \"" + SaveAs + "/Local/Browser/Save\" OnClick", "wait 1");
+        Click("UI Root/Toolbar/SaveAs");
+        Run("wait 1");
+        Type(SaveAs + "/Local/Browser/FileName", name);
+        Click(SaveAs + "/Local/Browser/Save");
+        Run("wait 1");
+    }
+
+    /// <summary>Replaces what a field holds as a user does: clicks it, presses Backspace once a character, types the text.</summary>
+    protected void Retype(string field, string text)
+    {
+        int length = Get<UIInput>(field).value.Length;
+        Click(field);
+        Run(Enumerable.Repeat("key Backspace", length).Concat(new[] { "frames " + 2 * length, "type " + text, "frames 2" }).ToArray());
     }
 
     /// <summary>The rows of the cloud list of the open-session window, by title.</summary>
@@ -68,14 +81,11 @@ public abstract class SessionScene : WebServiceTest
 
     protected string WebRow(string title) { return "\"" + Window + "/User/List/Table/" + WebRows()[title].name + "\""; }
 
-    /// <summary>The host path of the local file list's row showing that name.</summary>
-    protected string FileRow(string name) { return "\"" + LocalList + "/" + FileRows()[name].name + "\""; }
 
     /// <summary>The Player started (with the web-service stand-in) and past its splash, in editor mode.</summary>
     protected void Scene()
     {
-        Started();
-        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
+        CAScene();
     }
 
     /// <summary>The scene with both objects shown, as a new session shows them.</summary>

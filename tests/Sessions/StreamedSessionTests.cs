@@ -30,8 +30,10 @@ public class StreamedSessionTests : SessionScene
         File.WriteAllText(Path.Combine(Folder(), "body.cas"), SessionXml("Body", "", "Body\theart", "Body\tlung"));
         PlayerPrefs.SetString("lastOpenedDirectory", Folder());
 
-        Run("send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
-        Run("send " + FileRow("body.cas") + " OnClick", "frames 3");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(FileRows()["body.cas"]);
+        Run("frames 2");
         Assert.True(CollectionManager.use.isStreaming);
         // the spinner fades in
         Assert.True(Get<UIWidget>("UI Root/DownloadSpinner").alpha > 0f);

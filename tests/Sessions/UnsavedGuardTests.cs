@@ -12,8 +12,11 @@ public class UnsavedGuardTests : SessionScene
 
     void OpenFromBrowser(string name)
     {
-        Run("send \"UI Root/Toolbar/Menu\" OnClick", "send \"UI Root/Toolbar/Open\" OnClick", "wait 1");
-        Run("send " + FileRow(name) + " OnClick", "wait 2");
+        Click("UI Root/Toolbar/Menu");
+        Click("UI Root/Toolbar/Open");
+        Run("wait 1");
+        Click(FileRows()[name]);
+        Run("wait 2");
     }
 
     /// <summary>The lesson saved to skull.cas, and heart.cas beside it.</summary>
@@ -41,7 +44,8 @@ public class UnsavedGuardTests : SessionScene
         Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
         Assert.True(Anatomy(Bone1).activeSelf);
 
-        Run("send \"" + Unsaved + "/Save\" OnClick", "wait 2");
+        Click(Unsaved + "/Save");
+        Run("wait 2");
         Assert.Contains("<color>1,0.92156863,0.015686275,1</color>", File.ReadAllText(file));
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
         Assert.False(Anatomy(Bone1).activeSelf);
@@ -57,7 +61,7 @@ public class UnsavedGuardTests : SessionScene
         OpenFromBrowser("heart.cas");
         Assert.True(Exists(Unsaved));
 
-        Run("send \"" + Unsaved + "/Cancel\" OnClick", "frames 1");
+        Click(Unsaved + "/Cancel");
         SessionManager.use.SaveSession_local(Path.Combine(Documents, "other.cas"));
         Run("wait 2");
         Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);
