@@ -33,7 +33,7 @@ public class AnatomyInspectorTests : InspectorTest
         Assert.Equal(InspectorController.ShownPanel.general, InspectorController.use.shownPanel);
         NoExceptions();
 
-        Run("send \"UI Root/Toolbar/Undo\" OnClick", "frames 2");
+        Click("UI Root/Toolbar/Undo");
         Assert.True(Find(Model + "heart").activeSelf);
         Assert.True(Find(Model + "lung").activeSelf);
     }

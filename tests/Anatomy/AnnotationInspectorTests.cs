@@ -19,13 +19,14 @@ public class AnnotationInspectorTests : InspectorTest
         Run("wait 1.2");
         Landmark pin = Find(Model + "heart").GetComponentInChildren<Landmark>();
 
-        Run("send " + Model + "heart/Pin(Clone) OnClick", "wait 2");
+        Click(Model + "heart/Pin(Clone)");
+        Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.landmark, InspectorController.use.shownPanel);
         Assert.Equal(new[] { "LabelWidget", "ActionsWidget", "AppearanceWidget" }, Shown());
         Assert.Equal("Apex", Shown<ObjectLabelWidget>().textInputBox.value);
         Assert.False(Shown<AppearanceWidget>().slider.gameObject.activeSelf);
 
-        Run("set \"UI Root/Inspector/Content/LabelWidget(Clone)/Input\" UIInput.value Cardiac apex", "frames 2");
+        Retype("UI Root/Inspector/Content/LabelWidget(Clone)/Input", "Cardiac apex");
         Assert.Equal("Cardiac apex", pin.label);
 
         Press("Red Head");
@@ -49,7 +50,7 @@ public class AnnotationInspectorTests : InspectorTest
         Run("frames 2");
         Note note = GameObject.FindWithTag("NoteRoot").GetComponentInChildren<Note>();
 
-        note.transform.Find("Input").gameObject.SendMessage("OnClick");
+        Click(note.transform.Find("Input").gameObject);
         Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.note, InspectorController.use.shownPanel);
         Assert.Equal(new[] { "ActionsWidget", "AppearanceWidget", "AppearanceWidget" }, Shown());
@@ -82,7 +83,7 @@ public class AnnotationInspectorTests : InspectorTest
         Callout callout = Find(Model + "heart").GetComponentInChildren<Callout>();
         float size = callout.myData.size;
 
-        callout.myInput.gameObject.SendMessage("OnClick");
+        Click(callout.myInput.gameObject);
         Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.callout, InspectorController.use.shownPanel);
         Assert.Equal(new[] { "ActionsWidget", "AppearanceWidget", "AppearanceWidget" }, Shown());

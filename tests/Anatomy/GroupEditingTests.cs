@@ -12,8 +12,7 @@ public class GroupEditingTests : InspectorTest
     void ModeButton(string name)
     {
         GameObject button = Content.GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject;
-        UICamera.currentTouchID = -1;
-        button.SendMessage("OnClick");
+        Click(button);
         Run("wait 2");
     }
 
@@ -33,13 +32,13 @@ public class GroupEditingTests : InspectorTest
         Assert.True(TagsController.Instance.DoesTagExist(made));
         Assert.Equal(made, Shown<ObjectLabelWidget>().textInputBox.value);
 
-        Run("set \"UI Root/Inspector/Content/LabelWidget(Clone)/Input\" UIInput.value Valves", "frames 2");
+        Retype("UI Root/Inspector/Content/LabelWidget(Clone)/Input", "Valves");
         Assert.True(TagsController.Instance.DoesTagExist("Valves"));
         Assert.False(TagsController.Instance.DoesTagExist(made));
         Press("Green");
         Color green = new HSBColor(0.275f, 0.337f, 0.855f).ToColor();
         Assert.Equal(green, TagsController.Instance.GetTagData("Valves").color);
-        Shown<InspectorDoneButton>().SendMessage("OnClick");
+        Click(Shown<InspectorDoneButton>().gameObject);
         Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.general, InspectorController.use.shownPanel);
         Assert.Equal("Valves", Content.GetComponentsInChildren<SimpleButtons>().Single().text);
@@ -50,16 +49,20 @@ public class GroupEditingTests : InspectorTest
         Assert.Equal(InspectorController.ShownPanel.editGroupList, InspectorController.use.shownPanel);
         Assert.Equal(new[] { "GroupsWidget", "GroupsWidget", "Done" }, Shown());
         Assert.Equal("Not In Groups", Shown<ButtonGroupWidget>(1).containerLabel);
-        Press("Valves");
+        // sent, not clicked: the scene's Inspector object (the group list's) is off the UI layer, so a press on the list
+        // counts as a press outside it and closes it
+        UICamera.currentTouchID = -1;
+        Content.GetComponentsInChildren<SimpleButtons>().First(s => s.text == "Valves").SendMessage("OnClick");
+        Run("wait 2");
         Assert.Equal(new[] { "Body\theart" }, TagsController.Instance.GetTaggedObjectsIDs("Valves"));
         Assert.Equal("Valves", Shown<ButtonGroupWidget>(0).GetComponentInChildren<SimpleButtons>().text);
         Assert.Null(Shown<ButtonGroupWidget>(1).GetComponentInChildren<SimpleButtons>());
-        Shown<InspectorDoneButton>().SendMessage("OnClick");
+        Click(Shown<InspectorDoneButton>().gameObject);
         Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.anatomy, InspectorController.use.shownPanel);
 
         // a right click on the group opens it for editing; Clear empties it, Delete removes it
-        Press("Valves", -2);
+        Press("Valves", 1);
         Assert.Equal(InspectorController.ShownPanel.editGroup, InspectorController.use.shownPanel);
         Press("Clear");
         Assert.Empty(TagsController.Instance.GetTaggedObjectsIDs("Valves"));

@@ -11,11 +11,13 @@ public class InspectorBarTests : InspectorTest
     {
         if (Isolated()) return;
         Editor();
-        Run("send \"UI Root/ModeSwitch\" OnClick", "wait 2");
+        Click("UI Root/ModeSwitch");
+        Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.none, InspectorController.use.shownPanel);
         Assert.Empty(Shown());
 
-        Run("send \"UI Root/ModeSwitch\" OnClick", "wait 2");
+        Click("UI Root/ModeSwitch");
+        Run("wait 2");
         Assert.Equal(InspectorController.ShownPanel.general, InspectorController.use.shownPanel);
         // the scene's DICOM viewer gives the general panel its toggle
         Assert.Equal(new[] { "ToggleWidget", "ActionsWidget", "GroupsWidget" }, Shown());

@@ -41,15 +41,22 @@ public abstract class InspectorTest : AnatomyTest
         return Content.GetComponentsInChildren<T>().Where(w => w.transform.parent == Content).ElementAt(index);
     }
 
-    /// <summary>Clicks a button of the shown widgets (left button, or the touch ID given): an action button by name, a
+    /// <summary>Clicks a button of the shown widgets (left button, or the mouse button given): an action button by name, a
     /// swatch or a group button by text.</summary>
-    protected void Press(string name, int touchID = -1)
+    protected void Press(string name, int button = 0)
     {
         GameObject go = Content.GetComponentsInChildren<ActionButton>().Select(b => b.gameObject).FirstOrDefault(b => b.name == name)
             ?? Content.GetComponentsInChildren<ColorSwatch>().Select(s => s.gameObject).FirstOrDefault(s => s.GetComponent<ColorSwatch>().tooltip == name)
             ?? Content.GetComponentsInChildren<SimpleButtons>().Select(s => s.gameObject).First(s => s.GetComponent<SimpleButtons>().text == name);
-        UICamera.currentTouchID = touchID; // which mouse button NGUI delivers the click for
-        go.SendMessage("OnClick");
+        Click(go, button);
         Run("wait 2");
+    }
+
+    /// <summary>Replaces what a field holds as a user does: clicks it, presses Backspace once a character, types the text.</summary>
+    protected void Retype(string field, string text)
+    {
+        int length = Get<UIInput>(field).value.Length;
+        Click(field);
+        Run(Enumerable.Repeat("key Backspace", length).Concat(new[] { "frames " + 2 * length, "type " + text, "frames 2" }).ToArray());
     }
 }

@@ -19,17 +19,15 @@ public class InspectorWidgetKitTests : InspectorTest
         Assert.Equal(1f, Shown<AppearanceWidget>().slider.GetCurrentPercent());
         int undos = UndoManager.use.undoCount;
 
-        thumb.SendMessage("OnPress", true);
-        thumb.SendMessage("OnDrag", new Vector2(-30f, 0f));
-        thumb.SendMessage("OnDrag", new Vector2(-20f, 0f));
-        Run("frames 1");
+        Vector3 at = Place(thumb);
+        Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down", "mouse " + F(at.x - 30f) + " " + F(at.y), "mouse " + F(at.x - 50f) + " " + F(at.y), "frames 5");
         Assert.Equal(0.5f, Get<Appearance>(Model + "heart").myData.color.a, 3);
         Assert.Equal(1f, Get<Appearance>(Model + "lung").myData.color.a);
         Assert.Equal(undos, UndoManager.use.undoCount);
-        thumb.SendMessage("OnPress", false);
+        Run("mouse " + F(at.x - 50f) + " " + F(at.y) + " 0 up", "frames 2");
         Assert.Equal(undos + 1, UndoManager.use.undoCount);
 
-        Run("send \"UI Root/Toolbar/Undo\" OnClick", "frames 2");
+        Click("UI Root/Toolbar/Undo");
         Assert.Equal(1f, Get<Appearance>(Model + "heart").myData.color.a, 3);
         NoExceptions();
     }
@@ -45,14 +43,12 @@ public class InspectorWidgetKitTests : InspectorTest
         Assert.Equal("Link Objects", link.tooltip);
         Assert.Equal("Remove Objects from Scene", Content.GetComponentsInChildren<ActionButton>().Single(b => b.name == "Trash").tooltip);
 
-        Run("set \"UI Root/Inspector/Content/LabelWidget(Clone)/Input\" UIInput.value Left heart", "frames 2");
+        Retype("UI Root/Inspector/Content/LabelWidget(Clone)/Input", "Left heart");
         Assert.Equal("Left heart", Get<PelteTo.Label>(Model + "heart").label);
 
         // control-click adds the lung: Link is offered, and a click links them
         Vector3 at = OnScreen(Model + "lung");
-        Input.Hold(KeyCode.LeftControl, true); // the host's "key" presses for one frame only; Ctrl is held over the click
-        Run("mouse " + F(at.x) + " " + F(at.y) + " 0", "wait 2");
-        Input.Hold(KeyCode.LeftControl, false);
+        Run("key LeftControl down", "mouse " + F(at.x) + " " + F(at.y) + " 0", "key LeftControl up", "wait 2");
         Assert.Equal(2, CASelection.use.selection.Count);
         link = Content.GetComponentsInChildren<ActionButton>().Single(b => b.name == "Link");
         Assert.True(link.isEnabled);
