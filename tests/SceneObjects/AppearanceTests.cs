@@ -32,10 +32,10 @@ public class AppearanceTests : AnatomyScene
         NearColor(new Color(1f, 0f, 0f, 0.5f), Shown(Bone2).color);
         Assert.Contains("Transparent", Shown(Bone2).shader.name);
 
-        Run("send _ControllerRoot Undo", "frames 1");
+        Click("UI Root/Toolbar/Undo");
         NearColor(Color.red, Shown(Bone2).color);
         Assert.Equal("Standard", Shown(Bone2).shader.name);
-        Run("send _ControllerRoot Undo", "frames 1");
+        Click("UI Root/Toolbar/Undo");
         NearColor(Color.white, Shown(Bone2).color);
         Assert.Equal(0, UndoManager.use.undoCount);
     }
@@ -159,7 +159,8 @@ public class AppearanceTests : AnatomyScene
         AppearanceController.use.SetAllWhite();
         Assert.Equal(undos + 2, UndoManager.use.undoCount);
 
-        Run("send _ControllerRoot Undo", "send _ControllerRoot Undo", "frames 1");
+        Click("UI Root/Toolbar/Undo");
+        Click("UI Root/Toolbar/Undo");
         NearColor(Color.red, Shown(Bone1).color);
         NearColor(new Color(0f, 0f, 1f, 0.5f), Shown(Bone2).color);
     }

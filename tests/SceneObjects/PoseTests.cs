@@ -28,7 +28,7 @@ public class PoseTests : AnatomyScene
         Assert.Empty(PositionandOrientationController.use.GetMovedObjects());
         Assert.Null(GameObject.Find("StickFollowTransform"));
 
-        Run("send _ControllerRoot Undo", "frames 1");
+        Click("UI Root/Toolbar/Undo");
         Near(new Vector3(-1f, 2f, 0f), At(Bone1));
     }
 

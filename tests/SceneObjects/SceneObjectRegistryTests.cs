@@ -52,7 +52,7 @@ public class SceneObjectRegistryTests : AnatomyScene
         registry.RemoveGOsFromScene(new List<GameObject> { Find(Bone1), Find(Bone2) });
         Assert.Equal(new[] { "Skull\tBone3" }, registry.GetActiveObjects());
 
-        Run("send _ControllerRoot Undo", "frames 1");
+        Click("UI Root/Toolbar/Undo");
         Assert.Equal(3, registry.GetActiveObjects().Count);
     }
 

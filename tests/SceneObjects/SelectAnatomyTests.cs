@@ -69,7 +69,7 @@ public class SelectAnatomyTests : AnatomyScene
         Click(OnScreen(Bone1));
         Assert.Empty(selection);
 
-        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
+        Click("UI Root/ModeSwitch");
         Click(OnScreen(Bone1), 1);
         Assert.Empty(selection);
 
@@ -81,7 +81,7 @@ public class SelectAnatomyTests : AnatomyScene
         Click(OnScreen(Bone1));
         Assert.Single(selection);
         // back in viewer mode the selection goes
-        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
+        Click("UI Root/ModeSwitch");
         Assert.Empty(selection);
     }
 
@@ -118,7 +118,7 @@ public class SelectAnatomyTests : AnatomyScene
         Click(OnScreen(Bone1));
         Run("wait 2");
         // the anatomy inspector's action
-        Find("UI Root/Inspector/Content").GetComponentsInChildren<BrideDor.ActionButton>().First(b => b.name == "Invert").SendMessage("OnClick");
+        Click(Find("UI Root/Inspector/Content").GetComponentsInChildren<BrideDor.ActionButton>().First(b => b.name == "Invert").gameObject);
         Assert.Equal(2, selection.Count);
         Assert.Contains(Find(Bone2), selection);
         Assert.Contains(Find("AnatomyRoot/Skull/Bone3"), selection);

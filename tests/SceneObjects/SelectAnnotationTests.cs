@@ -32,17 +32,17 @@ public class SelectAnnotationTests : AnatomyScene
         Annotations();
         GameObject note = Made<Note>(), callout = Made<Callout>();
 
-        note.transform.Find("Input").SendMessage("OnClick");
+        Click(note.transform.Find("Input").gameObject);
         Assert.Equal(new[] { note }, CASelection.use.selection);
         Assert.Equal(CASelection.SelectionType.note, CASelection.use.selectionType);
 
-        callout.transform.Find("Label/Input").SendMessage("OnClick");
+        Click(callout.transform.Find("Label/Input").gameObject);
         Assert.Equal(new[] { callout }, CASelection.use.selection);
         Assert.Equal(CASelection.SelectionType.callout, CASelection.use.selectionType);
 
         // in viewer mode clicks select nothing
-        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
-        note.transform.Find("Input").SendMessage("OnClick");
+        Click("UI Root/ModeSwitch");
+        Click(note.transform.Find("Input").gameObject);
         Assert.Empty(CASelection.use.selection);
     }
 
@@ -61,15 +61,15 @@ public class SelectAnnotationTests : AnatomyScene
         GameObject nasion = Pin(3, 1f), inion = Pin(4, -1f);
         Run("frames 2");
 
-        nasion.SendMessage("OnClick");
+        Click(nasion);
         Assert.Equal(new[] { nasion }, CASelection.use.selection);
         Assert.Equal(CASelection.SelectionType.landmark, CASelection.use.selectionType);
 
         Input.Hold(KeyCode.LeftControl, true);
         Run("frames 1");
-        inion.SendMessage("OnClick");
+        Click(inion);
         Assert.Equal(2, CASelection.use.selection.Count);
-        nasion.SendMessage("OnClick");
+        Click(nasion);
         Assert.Equal(new[] { inion }, CASelection.use.selection);
     }
 }
