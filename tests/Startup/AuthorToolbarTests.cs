@@ -21,7 +21,8 @@ public class AuthorToolbarTests : StartupScene
         Run("wait 3");
         Assert.Equal(UIWidget.Pivot.BottomRight, Place);
 
-        Run("send " + ModeSwitch + " OnClick", "wait 0.6");
+        Click(ModeSwitch);
+        Run("wait 0.6");
         Assert.Equal(UIWidget.Pivot.Center, Place);
         Assert.InRange(Get<UIWidget>(Bar).alpha, 0f, 0.9f);
         Run("wait 0.5");
@@ -34,7 +35,8 @@ public class AuthorToolbarTests : StartupScene
         Assert.Equal("Pan", UI_RadioButton.GetToggledButtonName("ActionPanel"));
         Assert.Equal(306, Get<UIWidget>(Bar + "/ActionPanel").topAnchor.absolute);
 
-        Run("send " + ModeSwitch + " OnClick", "wait 0.3");
+        Click(ModeSwitch);
+        Run("wait 0.3");
         Assert.InRange(Get<UIWidget>(Bar).alpha, 0f, 0.9f);
         Run("wait 0.5");
         Assert.Equal(UIWidget.Pivot.BottomRight, Place);
@@ -47,7 +49,8 @@ public class AuthorToolbarTests : StartupScene
         if (Isolated()) return;
         StartPlayer();
         Run("set Settings ProductManager.product QuareRa", "wait 10");
-        Run("send " + ModeSwitch + " OnClick", "wait 1");
+        Click(ModeSwitch);
+        Run("wait 1");
         Assert.Equal("Author", Title);
         Assert.Equal("Title_VELLANEXScience", Get<UISprite>(Bar + "/TitleImage").spriteName);
     }

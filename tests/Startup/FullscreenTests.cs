@@ -7,7 +7,7 @@ using Xunit;
 // icon and tooltip following.
 public class FullscreenTests : StartupScene
 {
-    const string Toggle = "\"UI Root/Toolbar/Fullscreen\"";
+    const string Toggle = "UI Root/Toolbar/Fullscreen";
 
     string Icon { get { return Get<UIButton>("UI Root/Toolbar/Fullscreen").normalSprite; } }
     string Tooltip { get { return Get<UILabel>("UI Root/Toolbar/Fullscreen/Tooltip").text; } }
@@ -20,14 +20,14 @@ public class FullscreenTests : StartupScene
         Assert.True(Screen.fullScreen);
         Assert.Equal(1920, Screen.width);
 
-        Run("send " + Toggle + " OnClick", "frames 1");
+        Click(Toggle);
         Assert.False(Screen.fullScreen);
         Assert.Equal(1024, Screen.width);
         Assert.Equal(768, Screen.height);
         Assert.Equal("Icon_Fullscreen", Icon);
         Assert.Equal("Full screen", Tooltip);
 
-        Run("send " + Toggle + " OnClick", "frames 1");
+        Click(Toggle);
         Assert.True(Screen.fullScreen);
         Assert.Equal("Icon_Windowed", Icon);
         Assert.Equal("Exit full screen", Tooltip);
@@ -47,9 +47,9 @@ public class FullscreenTests : StartupScene
         // the user made the window smaller
         Screen.SetResolution(1280, 720, false);
 
-        Run("send " + Toggle + " OnClick", "frames 1");
+        Click(Toggle);
         Assert.Equal(1920, Screen.width);
-        Run("send " + Toggle + " OnClick", "frames 1");
+        Click(Toggle);
         Assert.Equal(1280, Screen.width);
         Assert.Equal(720, Screen.height);
 

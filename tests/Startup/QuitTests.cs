@@ -6,7 +6,7 @@ using Xunit;
 // ("OnApplicationQuitNotification") and quit; with unsaved changes the CA scene's unsaved-changes window asks first.
 public class QuitTests : StartupScene
 {
-    const string Window = "\"UI Root/FocusMenu/Unsaved(Clone)\"";
+    const string Window = "UI Root/FocusMenu/Unsaved(Clone)";
 
     [Fact]
     public void EscapeTellsTheControllersAndQuits()
@@ -27,16 +27,17 @@ public class QuitTests : StartupScene
     public void WithUnsavedChangesQuittingOpensTheUnsavedWindowFirst()
     {
         if (Isolated()) return;
-        Started();
+        CAScene();
         Run("new Quit", "add Quit EscapeToQuit", "frames 1");
-        // the session title typed
-        Run("set \"UI Root/SessionTitle\" UIInput.value Arm", "send \"UI Root/SessionTitle\" OnSubmit", "frames 1");
+        // the session title typed (in editor mode, where it takes a click)
+        Type("UI Root/SessionTitle", "Arm");
+        Run("key Return", "frames 2");
 
         Run("key Escape", "frames 3");
         Assert.False(Engine.quitRequested);
         Assert.NotNull(Find("UI Root/FocusMenu/Unsaved(Clone)"));
 
-        Run("send " + Window + "/Cancel OnClick", "frames 2");
+        Click(Window + "/Cancel");
         Assert.False(Engine.quitRequested);
 
         // closing the window with the changes still there: cancelled, the window asks
@@ -44,7 +45,9 @@ public class QuitTests : StartupScene
         Assert.Contains("Application.Quit was cancelled", log);
         Assert.False(Engine.quitRequested);
 
-        Run("send " + Window + "/Continue OnClick", "frames 2");
+        // once the window has slid in
+        Run("wait 1");
+        Click(Window + "/Continue");
         Assert.True(Engine.quitRequested);
     }
 

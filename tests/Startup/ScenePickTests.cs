@@ -27,7 +27,8 @@ public class ScenePickTests : StartupScene
         Assert.True(Get<UI_RadioButton>("UI Root/Platforms/Desktop").isToggled);
         Assert.Equal("CA_Desktop", SceneManager.use.caSceneToUse);
         Assert.Equal("CA_Desktop", PlayerPrefs.GetString("CA_LastCAScene"));
-        Run("send \"UI Root/Platforms/VR\" OnClick", "frames 1");
+        // a click at the disabled button's place
+        Click(Place(Find("UI Root/Platforms/VR")));
         Assert.Equal("CA_Desktop", SceneManager.use.caSceneToUse);
 
         // the dock's TOC button

@@ -49,7 +49,7 @@ public class SceneRootsTests : StartupScene
         Assert.False(SessionManager.use.sessionCanBeSaved);
         Assert.True(SessionManager.use.sessionCanBeSavedAs);
 
-        Run("send \"UI Root/ModeSwitch\" OnClick", "frames 1");
+        Click(ModeSwitch);
         Run("new Web", "add Web CA_WebViewerRoot", "set Web CA_WebViewerRoot.session @" + Session("Lesson", "skull"), "wait 2");
 
         Assert.False(ObvoRaSimState.use.isAuthoring);

@@ -47,7 +47,7 @@ public abstract class StartupScene : SceneTest
         foreach (string part in parts) Run("new AnatomyRoot/Body/" + part, "add AnatomyRoot/Body/" + part + " SceneObject");
     }
 
-    protected const string ModeSwitch = "\"UI Root/ModeSwitch\"";
+    protected const string ModeSwitch = "UI Root/ModeSwitch";
 
     protected string ModeIcon { get { return Get<UISprite>("UI Root/ModeSwitch/Icon").spriteName; } }
 

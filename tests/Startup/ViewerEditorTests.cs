@@ -18,7 +18,8 @@ public class ViewerEditorTests : StartupScene
         Assert.Equal("Switch to Editor", Get<UILabel>("UI Root/ModeSwitch/Tooltip").text);
         Assert.Equal(new Vector3(0, -480, 0), ViewerBar);
 
-        Run("send " + ModeSwitch + " OnClick", "wait 1");
+        Click(ModeSwitch);
+        Run("wait 1");
 
         Assert.True(ViewerEditorController.use.isInEditorMode);
         Assert.True(ObvoRaSimState.use.isAuthoring);
@@ -28,7 +29,8 @@ public class ViewerEditorTests : StartupScene
         Assert.Equal(new Vector3(0, -700, 0), ViewerBar);
         Assert.Equal(1f, Get<UIWidget>("UI Root/ModeSwitch").alpha);
 
-        Run("send " + ModeSwitch + " OnClick", "wait 1");
+        Click(ModeSwitch);
+        Run("wait 1");
         Assert.True(ViewerEditorController.use.isInViewerMode);
         Assert.Equal("Icon_Viewer", ModeIcon);
         Assert.Equal(new Vector3(0, -480, 0), ViewerBar);
@@ -40,7 +42,8 @@ public class ViewerEditorTests : StartupScene
         if (Isolated()) return;
         Started();
 
-        Run("send \"UI Root/Viewer/Close\" OnClick", "wait 1");
+        Click("UI Root/Viewer/Close");
+        Run("wait 1");
         Assert.True(ViewerEditorController.use.isInEditorMode);
         Assert.Equal("Icon_Editor", ModeIcon);
 
