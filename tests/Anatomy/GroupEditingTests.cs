@@ -49,10 +49,7 @@ public class GroupEditingTests : InspectorTest
         Assert.Equal(InspectorController.ShownPanel.editGroupList, InspectorController.use.shownPanel);
         Assert.Equal(new[] { "GroupsWidget", "GroupsWidget", "Done" }, Shown());
         Assert.Equal("Not In Groups", Shown<ButtonGroupWidget>(1).containerLabel);
-        // sent, not clicked: the scene's Inspector object (the group list's) is off the UI layer, so a press on the list
-        // counts as a press outside it and closes it
-        UICamera.currentTouchID = -1;
-        Content.GetComponentsInChildren<SimpleButtons>().First(s => s.text == "Valves").SendMessage("OnClick");
+        Click(Content.GetComponentsInChildren<SimpleButtons>().First(s => s.text == "Valves").gameObject);
         Run("wait 2");
         Assert.Equal(new[] { "Body\theart" }, TagsController.Instance.GetTaggedObjectsIDs("Valves"));
         Assert.Equal("Valves", Shown<ButtonGroupWidget>(0).GetComponentInChildren<SimpleButtons>().text);
