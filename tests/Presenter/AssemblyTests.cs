@@ -58,8 +58,9 @@ public class AssemblyTests : PresenterScene
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
         PresenterSlide_ScoreKeeper score = slides[0].GetComponent<PresenterSlide_ScoreKeeper>();
-        Post("ClickOnStartOver");
-        Run("wait 2.5", "send " + Tools + "Zoom OnClick", "frames 1");
+        Tool("Zoom");   // before the parts come forward over the tool bar
+        Click("UI Root/StartOver");
+        Run("wait 2.5");
         Assert.Equal(new Vector3(-1f, 0f, -3f), Anatomy(Bone1).transform.localPosition);
         Assert.Equal(new[] { "Bone1[TARGET]", "Bone2[TARGET]" }, Find("AnatomyRoot/Skull").transform.Cast<Transform>().Select(t => t.name).Where(n => n.EndsWith("[TARGET]")).OrderBy(n => n));
 
@@ -91,7 +92,7 @@ public class AssemblyTests : PresenterScene
         Scene();
         Meshes();
         Load();
-        Run("send " + Tools + "Zoom OnClick", "frames 1");
+        Tool("Zoom");
         Vector3 home = OnScreen(Anatomy(Bone1).transform.position);
         MeshRenderer ghost = null;
 

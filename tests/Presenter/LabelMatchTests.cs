@@ -50,7 +50,7 @@ public class LabelMatchTests : PresenterScene
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
         PresenterSlide_ScoreKeeper score = slides[0].GetComponent<PresenterSlide_ScoreKeeper>();
-        Post("ClickOnStartOver");
+        Click("UI Root/StartOver");
         Run("wait 1.5");   // the labels come halfway through the transition
         Assert.Equal(new[] { "Mandible", "Frontal" }, Labels().Select(l => l.label.text));
         Vector3 home = Label("Mandible").transform.localPosition;
@@ -96,7 +96,7 @@ public class LabelMatchTests : PresenterScene
         Assert.True(UI_RadioButton.GetButtonState("Pan"));
         Assert.Equal(new Color(1f, 1f, 0f), Part(slide, Pick).GetComponent<UIButton>().defaultColor);
         ClickAnatomy(Bone1);
-        Click3D(Pin(1).gameObject);
+        Click(Pin(1).gameObject);
         ClickAnatomy(Bone1);   // the same label again: not added
         Tap(slide, "Details/Modes/LabelMatch/False");
 
@@ -107,11 +107,9 @@ public class LabelMatchTests : PresenterScene
         Assert.True(Labels()[2].inputLabel.gameObject.activeSelf);   // editable in the editor
 
         // the author renames the false answer, and closes the landmark's label
-        GameObject wrong = Labels()[2].gameObject;
-        wrong.GetComponent<UIInput>().value = "Ulna";
-        wrong.SendMessage("OnSubmit");
+        Type(Labels()[2].gameObject, "Ulna");
         Assert.Equal("Ulna", slide.labelMatchModeData.data[2].label);
-        Labels()[1].closeButton.SendMessage("OnClick");
+        Labels()[1].closeButton.SendMessage("OnClick");   // its close button lies under the label, where the mouse finds the label
         Run("wait 1");
         Assert.Equal(new[] { "Bone1", "Ulna" }, slide.labelMatchModeData.data.Select(d => d.label));
         Assert.Equal(2, Find("UI Root/DropLabels").GetComponentsInChildren<DropLabel>().Length);

@@ -38,14 +38,14 @@ public class MultipleChoiceTests : PresenterScene
         Assert.Equal(1f, Answer(2).GetComponent<UIWidget>().alpha);
         Assert.True(Answer(2).GetComponent<Collider>().enabled);
 
-        ClickUI(Answer(1));
+        Click(Answer(1));
         Assert.Equal(2, score.stars);
         Assert.False(score.completed);
         Assert.True(Background().r > 0.9f && Background().g < 0.1f, "red: " + Background());
         Run("wait 1");
         Assert.True(Vector4.Distance(new Color(0.2f, 0.2f, 0.2f), Background()) < 0.001f, "back to grey: " + Background());
 
-        ClickUI(Answer(2));
+        Click(Answer(2));
         Assert.True(score.completed);
         Assert.Equal(50f, score.score);   // the wrong answer halved what the right one is worth
         Assert.True(Background().g > 0.9f && Background().r < 0.1f, "green: " + Background());
@@ -79,8 +79,7 @@ public class MultipleChoiceTests : PresenterScene
         Assert.Equal("Mandible", Answer(3).GetComponentInChildren<UILabel>().text);   // the answers under the scene follow
 
         // in the editor a click on an answer under the scene edits it
-        ClickUI(Answer(2));
-        Run("set \"UI Root/Answers/Answer2/Label\" UIInput.value Ulna", "key Return", "frames 2");
+        Type(Answer(2), "Ulna");
         Assert.Equal("Ulna", slide.multiChoiceModeData.answer2);
         Assert.Equal("Ulna", Part(slide, Panel + "Answer2").GetComponent<UIInput>().value);
         Assert.Equal(3, slide.GetComponent<PresenterSlide_ScoreKeeper>().stars);   // not taken for a (wrong) answer

@@ -25,7 +25,7 @@ public class ObjectPickTests : PresenterScene
         Post("SetSlideList", new List<PresenterSlideData_v1> { pick, pin, SessionSlide(2) });
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
-        Post("ClickOnStartOver");
+        Click("UI Root/StartOver");
         Run("wait 2.5");
         PresenterSlide_ScoreKeeper score = slides[0].GetComponent<PresenterSlide_ScoreKeeper>();
 
@@ -40,7 +40,7 @@ public class ObjectPickTests : PresenterScene
         // the landmark slide shows its pin; a click on the bone is wrong, on the pin right
         Run("wait 2.5");
         ClickAnatomy(Bone2);
-        Click3D(Pin(1).gameObject);
+        Click(Pin(1).gameObject);
         PresenterSlide_ScoreKeeper pinScore = slides[1].GetComponent<PresenterSlide_ScoreKeeper>();
         Assert.True(pinScore.completed);
         Assert.Equal(2, pinScore.stars);
@@ -73,7 +73,7 @@ public class ObjectPickTests : PresenterScene
         Assert.True(UI_RadioButton.GetButtonState("Pan"));
         Assert.Equal(new Color(1f, 1f, 0f), Part(slide, Panel + "PickButton").GetComponent<UIButton>().defaultColor);
         ClickAnatomy(Bone2);
-        Click3D(Pin(1).gameObject);
+        Click(Pin(1).gameObject);
         ClickAnatomy(Bone2);   // once only
         Assert.Equal(new[] { Bone2 }, slide.pickModeData.correctObjectIDs);
         Assert.Equal("Nasion", Assert.Single(slide.pickModeData.correctLandmarks).label);

@@ -50,9 +50,11 @@ public class PlayPresentationTests : PresenterScene
         Assert.True(Get<UIWidget>(Viewer + "/LowerRight/Quiz").alpha > 0.99f);
         Assert.False(Get<UIButton>(Viewer + "/Lower/Next").isEnabled);
 
-        Run("send \"" + Viewer + "/Lower/StartOver\" OnClick", "wait 6");
+        Click(Viewer + "/Lower/StartOver");
+        Run("wait 6");
         Assert.Same(slides[0], PresenterController.use.focusedSlide);   // start over does not play on
-        Run("send \"" + Viewer + "/Lower/Close\" OnClick", "wait 1");
+        Click(Viewer + "/Lower/Close");
+        Run("wait 1");
         Assert.True(GameObject.Find("ViewerInterface(Clone)") == null);
         NoExceptions();
     }
@@ -70,21 +72,26 @@ public class PlayPresentationTests : PresenterScene
         Run("frames 2");
         Assert.False(Get<UIButton>(Viewer + "/Lower/Previous").isEnabled);
 
-        Run("send \"" + Viewer + "/Lower/Next\" OnClick", "wait 3");
+        Click(Viewer + "/Lower/Next");
+        Run("wait 3");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
         Assert.False(Get<UIButton>(Viewer + "/Lower/Next").isEnabled);   // the last slide, no loop
         Assert.True(Get<UIButton>(Viewer + "/Lower/Previous").isEnabled);
-        Run("send \"" + Viewer + "/Lower/Previous\" OnClick", "wait 3");
+        Click(Viewer + "/Lower/Previous");
+        Run("wait 3");
         Assert.Same(slides[0], PresenterController.use.focusedSlide);
 
         // looping, play runs on from the last slide to the first
-        Run("send \"" + Viewer + "/Lower/Loop\" OnClick", "send \"" + Viewer + "/Lower/PlayPause\" OnClick", "wait 2.1");
+        Click(Viewer + "/Lower/Loop");
+        Click(Viewer + "/Lower/PlayPause");
+        Run("wait 2.1");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
         Run("wait 4");
         Assert.Same(slides[0], PresenterController.use.focusedSlide);
 
         // without the loop, play stops at the end and shows the presentation complete
-        Run("send \"" + Viewer + "/Lower/Loop\" OnClick", "wait 4");
+        Click(Viewer + "/Lower/Loop");
+        Run("wait 4");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
         Run("wait 5");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);

@@ -57,14 +57,9 @@ public abstract class PresenterScene : SceneTest
         return data;
     }
 
-    /// <summary>Clicks an NGUI object (a slide card, a part of one, a button) in the middle of its collider, which must
-    /// be on the screen.</summary>
-    protected void Tap(GameObject go)
-    {
-        Vector3 at = OnScreen(go.GetComponent<Collider>().bounds.center, UICam);
-        Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, go.name + " is off the screen at " + at);
-        Click(at);
-    }
+    /// <summary>Clicks an NGUI object (a slide card, a part of one, a button) in the middle of its collider, where the
+    /// mouse must reach it.</summary>
+    protected void Tap(GameObject go) { Click(go); }
 
     protected void Tap(PresenterSlide slide, string part = null) { Tap(part == null ? slide.gameObject : Part(slide, part)); }
 
@@ -96,13 +91,15 @@ public abstract class PresenterScene : SceneTest
         Run("wait 1");
     }
 
-    /// <summary>Clicks into an input (or what selects it), types the text over what it holds and presses a key.</summary>
+    /// <summary>Clicks into an input (or what selects it), types the text over what it holds (a Backspace for each
+    /// character it holds) and presses a key.</summary>
     protected void Type(GameObject input, string text, string key = "Return")
     {
         Tap(input);
         Run("wait 0.3");
-        input.GetComponentInChildren<UIInput>().value = text;
-        Run("key " + key, "frames 2");
+        int held = input.GetComponentInChildren<UIInput>().value.Length;
+        for (int i = 0; i < held; i++) Run("key Backspace");
+        Run("type " + text, "key " + key, "frames " + (2 * held + 3));
     }
 
     /// <summary>The tool bar's Undo.</summary>
@@ -116,7 +113,7 @@ public abstract class PresenterScene : SceneTest
     /// shows.</summary>
     protected void OrbitTool()
     {
-        Run("send " + Tools + "Orbit OnClick", "frames 1");
+        Tool("Orbit");
         Assert.True(UI_RadioButton.GetButtonState("Orbit"));
     }
 

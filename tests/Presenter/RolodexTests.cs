@@ -46,7 +46,7 @@ public class RolodexTests : PresenterScene
         Assert.True(Quaternion.Angle(Quaternion.identity, items[0].transform.localRotation) > 30f);
 
         // the wheel turns the list a slide at a time; it does not change the slide
-        items[2].gameObject.SendMessage("OnScroll", -1f);
+        Wheel(Place(items[2].gameObject), -0.1f);
         Run("wait 1");
         Assert.True(Quaternion.Angle(Quaternion.identity, items[1].transform.localRotation) < 0.1f);
         Assert.Same(slides[2], PresenterController.use.focusedSlide);

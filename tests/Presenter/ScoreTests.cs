@@ -27,19 +27,19 @@ public class ScoreTests : PresenterScene
         });
         Run("wait 1");
         List<PresenterSlide> slides = SlidesInOrder();
-        Post("ClickOnStartOver");
+        Click("UI Root/StartOver");
         Run("wait 2.5");
         Assert.Same(slides[0], PresenterController.use.focusedSlide);
         Assert.Equal(1f, Get<UIWidget>(Score).alpha);   // a session with quiz slides shows the score
         Assert.Equal("0", Shown("Points"));
         Assert.Equal(0f, Get<UIWidget>(Score + "/Completed").alpha);
 
-        ClickUI(Find("UI Root/Answers/Answer1"));       // right at once: 100 points, three stars
+        Click("UI Root/Answers/Answer1");       // right at once: 100 points, three stars
         Run("wait 2.5");
         Assert.Same(slides[1], PresenterController.use.focusedSlide);
-        ClickUI(Find("UI Root/Answers/Answer1"));       // wrong twice: 25 points left, one star
-        ClickUI(Find("UI Root/Answers/Answer2"));
-        ClickUI(Find("UI Root/Answers/Answer3"));
+        Click("UI Root/Answers/Answer1");       // wrong twice: 25 points left, one star
+        Click("UI Root/Answers/Answer2");
+        Click("UI Root/Answers/Answer3");
         Assert.Same(slides[2], PresenterController.use.focusedSlide);
         Run("wait 4");
 
@@ -51,7 +51,7 @@ public class ScoreTests : PresenterScene
         Assert.Equal(ScoreManager.use.timeFormatted, Shown("Time"));
         Assert.True(Get<UIWidget>(Score + "/Completed").alpha > 0.99f);   // every slide done, the end slide seen
 
-        Post("ClickOnStartOver");
+        Click("UI Root/StartOver");
         Run("wait 4");
         Assert.Equal(0, ScoreManager.use.score);
         Assert.Equal("0", Shown("Points"));
@@ -84,7 +84,7 @@ public class ScoreTests : PresenterScene
         }
         Assert.True(new[] { 0, 2, 3 }.All(i => slides[i].GetComponent<PresenterSlide_ScoreKeeper>().completed));
 
-        ClickUI(Find("UI Root/Answers/Answer1"));
+        Click("UI Root/Answers/Answer1");
         Assert.Same(slides[3], PresenterController.use.focusedSlide);
         NoExceptions();
     }

@@ -47,13 +47,13 @@ public class SlideTextTests : PresenterScene
         Run("wait 3");
         Details(slide);
 
-        Type(Input(slide, "TitleInput"), "Skull");
+        Type(Input(slide, "TitleInput"), "Ann.Lee@example.org");   // an address, as issue 26 typed one
         Type(Input(slide, "TextInput"), "Look at the jaw");
         Type(Input(slide, "UrlInput"), "http://example.com/skull");
         Run("wait 1");
 
-        Assert.Equal("Skull", slide.title);
-        Assert.Equal("Skull", Part(slide, "Title").GetComponent<UILabel>().text);
+        Assert.Equal("Ann.Lee@example.org", slide.title);
+        Assert.Equal("Ann.Lee@example.org", Part(slide, "Title").GetComponent<UILabel>().text);
         Assert.Equal("Look at the jaw", slide.text);
         Assert.Equal("http://example.com/skull", slide.url);
         Assert.Equal("Look at the jaw", Get<UILabel>(Description + "/Label").text);
