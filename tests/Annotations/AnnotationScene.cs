@@ -2,6 +2,7 @@
 // scene's note, callout and landmark controllers and prefabs, its focus camera and author tool bar, over the model
 // "Head" a user builds (Skull, a 2x2x2 box at the origin, and Jaw beside it when asked for).
 using UnityEngine;
+using Xunit;
 
 public abstract class AnnotationScene : SceneTest
 {
@@ -17,6 +18,17 @@ public abstract class AnnotationScene : SceneTest
         Bone("Skull", 0f, "Head", "Skull bone", size: 2f);
         if (jaw) Bone("Jaw", 4f, "Head", "Mandible");
         OpenLesson(jaw ? new[] { SkullID, JawID } : new[] { SkullID });
+    }
+
+    /// <summary>The tool bar's Undo.</summary>
+    protected void Undo() { Click("UI Root/Toolbar/Undo"); }
+
+    /// <summary>The mouse rests on an object (a pin) where Click finds it, as long as the tooltip delay.</summary>
+    protected void Hover(GameObject go)
+    {
+        Vector3 at = Place(go);
+        Run("mouse " + F(at.x) + " " + F(at.y), "wait 1.5");
+        Assert.True(UICamera.hoveredObject == go, go.name + " at " + at + ": the mouse reaches " + UICamera.hoveredObject);
     }
 
     /// <summary>The stylus (no device here: it stays where it is put), 5 units in front of the origin.</summary>

@@ -63,7 +63,8 @@ public class CalloutsTests : AnnotationScene
         Run("key Space", "key X", "frames 4");
         Assert.Equal("Skull bone x", callout.text);
 
-        Run("send _ControllerRoot Undo", "wait 1");
+        Undo();
+        Run("wait 1");
         Assert.Empty(Callouts());
     }
 
@@ -86,20 +87,21 @@ public class CalloutsTests : AnnotationScene
         Assert.Equal(new Color(0, 1, 0, 0.2f), callout.myBackground.color);
         Assert.Equal(0.2f, CalloutController.use.GetAlpha(list), 3);
 
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(Color.green, callout.myBackground.color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(new Color(1, 1, 1, 0.75f), callout.myBackground.color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(Color.black, callout.myInput.label.color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(0.5f, callout.size);
 
         CalloutController.use.DeleteAllCallouts();
         Run("wait 1");
         Assert.Empty(Callouts());
 
-        Run("send _ControllerRoot Undo", "wait 0.5");
+        Undo();
+        Run("wait 0.5");
         Callout back = Assert.Single(Callouts());
         Assert.Equal("Nasal bone", back.text);
         Assert.Equal(new Vector3(1, 1, -2.5f), back.labelPosition_world);
@@ -183,10 +185,8 @@ public class CalloutsTests : AnnotationScene
 
         Post("MakeCallout", Data(""));
         Run("wait 0.5");
-        UICamera.selectedObject = Callouts()[0].myInput.gameObject;
-        Run("frames 1");
-        UICamera.selectedObject = null;
-        Run("wait 1");
+        Click(Callouts()[0].myInput.gameObject);
+        Run("mouse 100 100 0", "wait 1");   // a click on the background ends its editing
         Assert.Empty(Callouts());
     }
 
@@ -212,7 +212,8 @@ public class CalloutsTests : AnnotationScene
         Wheel(Skull + "/Callout(Clone)/Label/Input", 5f);
         Assert.True(callout.labelPosition_world.z < dragged.z, callout.labelPosition_world.ToString());
 
-        Run("send _ControllerRoot Undo", "frames 1");
+        Undo();
+        Run("frames 1");
         Assert.Equal(start, callout.labelPosition_world);
     }
 

@@ -31,9 +31,9 @@ public class LabelsTests : AnnotationScene
         LabelController.Instance.EditLabel(new List<GameObject> { both[1] }, "Mandible bone", false);
         Assert.Equal(undos + 2, UndoManager.use.undoCount);
 
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal("Bones", LabelOf("Jaw"));
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal("Skull bone", LabelOf("Skull"));
         Assert.Equal("Mandible", LabelOf("Jaw"));
         Assert.True(Get<Label>(Jaw).isDefault);
@@ -53,8 +53,7 @@ public class LabelsTests : AnnotationScene
         Run("frames 2");
         Assert.True(LabelController.Instance.allowLabels);
 
-        UICamera.currentTouchID = -1;
-        Run("send \"UI Root/Slides/Slide(Clone)\" OnClick", "frames 2");
+        Click("UI Root/Slides/Slide(Clone)");
 
         Assert.Equal("Cranium", LabelOf("Skull"));
         Assert.Equal("Mandible", LabelOf("Jaw"));

@@ -36,7 +36,8 @@ public class LandmarksTests : AnnotationScene
         Assert.Equal(new List<GameObject> { pin.gameObject }, CASelection.use.selection);
         Assert.Equal(CASelection.SelectionType.landmark, CASelection.use.selectionType);
 
-        Run("send _ControllerRoot Undo", "wait 1");
+        Undo();
+        Run("wait 1");
         Assert.Empty(Pins());
     }
 
@@ -74,7 +75,8 @@ public class LandmarksTests : AnnotationScene
         Assert.Equal(Color.white, Pin(1).head.GetComponent<Renderer>().material.GetColor("_SpecColor"));
         Assert.Equal(0.9f, Pin(1).shaft.GetComponent<Renderer>().material.GetFloat("_Shininess"));
 
-        Run("send " + Skull + "/Pin(Clone) OnClick", "frames 2");
+        Click(Skull + "/Pin(Clone)");
+        Run("mouse 1900 1000", "frames 2");   // the mouse off the pin
         Assert.Equal(CASelection.SelectionType.landmark, CASelection.use.selectionType);
         Landmark selected = (Landmark)CASelection.use.selection[0].GetComponent<Landmark>();
         Landmark other = selected.frame == 1 ? Pin(2) : Pin(1);
@@ -82,8 +84,7 @@ public class LandmarksTests : AnnotationScene
         Assert.Equal(selected.color, Head(selected));
         Assert.True(Head(other).maxColorComponent < 0.2f, Head(other).ToString());
 
-        other.gameObject.SendMessage("OnHover", true);
-        Run("wait 0.2");
+        Hover(other.gameObject);
         Assert.True(Head(other).maxColorComponent > 0.9f, Head(other).ToString());
         CASelection.use.Clear();
 
@@ -119,11 +120,11 @@ public class LandmarksTests : AnnotationScene
         Assert.Equal(Color.yellow, Pin(1).color);
         Assert.NotEqual(scale, Pin(1).scale.x);
 
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(scale, Pin(1).scale.x, 3);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(Color.red, Pin(1).color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal("Nasion", Pin(1).label);
 
         CASelection.use.Set(Pin(1).gameObject, CASelection.SelectionType.landmark);
@@ -136,9 +137,11 @@ public class LandmarksTests : AnnotationScene
         Assert.Empty(Pins());
         Assert.Single(skull.GetComponent<Landmarks>().myLandmarks);
 
-        Run("send _ControllerRoot Undo", "wait 1.2");
+        Undo();
+        Run("wait 1.2");
         Assert.Equal("Bregma", Assert.Single(Pins()).label);
-        Run("send _ControllerRoot Undo", "wait 1.2");
+        Undo();
+        Run("wait 1.2");
         Assert.Equal(2, Pins().Count);
 
         LandmarksController.use.ToggleLandmarks(new List<GameObject> { skull });

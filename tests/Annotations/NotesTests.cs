@@ -118,20 +118,21 @@ public class NotesTests : AnnotationScene
         Assert.Equal(Color.red, label.color);
         Assert.Equal(new Color(0, 1, 0, 0.2f), note.myBackground.color);
 
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(Color.green, note.myBackground.color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(new Color(1, 1, 0, 0.5f), note.myBackground.color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(Color.black, label.color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(24, label.fontSize);
 
         NoteController.use.DeleteAllNotes();
         Run("wait 1");
         Assert.Empty(Notes());
 
-        Run("send _ControllerRoot Undo", "frames 2");
+        Undo();
+        Run("frames 2");
         Note back = Assert.Single(Notes());
         Assert.Equal("Hello", back.text);
         Assert.Equal(new Color(1, 1, 0, 0.5f), back.myBackground.color);
@@ -165,17 +166,16 @@ public class NotesTests : AnnotationScene
         if (Isolated()) return;
         Scene();
         Post("MakeNote", Data("Kept"));
-        Post("MakeNote", Data(""));
+        NoteData blank = Data("");
+        blank.viewportPosition = new Vector2(0.4f, 0.2f);   // beside the other
+        Post("MakeNote", blank);
         Run("frames 2");
         Note kept = Notes().Find(n => n.text == "Kept");
         Note empty = Notes().Find(n => n.text == "");
 
-        UICamera.selectedObject = kept.GetComponentInChildren<UIInput>().gameObject;
-        Run("frames 1");
-        UICamera.selectedObject = empty.GetComponentInChildren<UIInput>().gameObject;
-        Run("frames 1");
-        UICamera.selectedObject = null;
-        Run("wait 1");
+        Click(kept.GetComponentInChildren<UIInput>().gameObject);
+        Click(empty.GetComponentInChildren<UIInput>().gameObject);
+        Run("mouse 1900 1000 0", "wait 1");   // a click on the background ends its editing
 
         Note left = Assert.Single(Notes());
         Assert.Equal("Kept", left.text);

@@ -33,11 +33,11 @@ public class TagsTests : AnnotationScene
         Assert.Empty(TagsOf("Skull"));
         Assert.Equal(Color.red, TagsController.Instance.GetTagData("Head bones").color);
 
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(new List<string> { "Head bones" }, TagsOf("Jaw"));
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.NotEqual(Color.red, TagsController.Instance.GetTagData("Head bones").color);
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(new List<string> { "New Group" }, TagsOf("Skull"));
         Assert.False(TagsController.Instance.DoesTagExist("Head bones"));
 
@@ -64,7 +64,7 @@ public class TagsTests : AnnotationScene
 
         TagsController.Instance.DeleteTag("Cranium");
         Assert.Equal(new List<string> { "Head" }, TagsOf("Skull"));
-        Run("send _ControllerRoot Undo");
+        Undo();
         Assert.Equal(new List<string> { "Head", "Cranium" }, TagsOf("Skull"));
     }
 

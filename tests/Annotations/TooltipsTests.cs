@@ -36,13 +36,13 @@ public class TooltipsTests : AnnotationScene
     {
         if (Isolated()) return;
         Scene();
-        var data = new LandmarkData { parentObjectID = SkullID, frame = 1, label = "Nasion" };
+        var data = new LandmarkData { parentObjectID = SkullID, frame = 1, label = "Nasion", localPosition = new Vector3(0.3f, 1, -1) };
         NotificationCenter.DefaultCenter().PostNotification(null, "RestoreLandmarks", new List<LandmarkData> { data });
         Run("wait 1");
 
-        Run("send " + Skull + "/Pin(Clone) OnTooltip true", "frames 1");
+        Hover(Find(Skull + "/Pin(Clone)"));
         Assert.Equal(new List<string> { "Nasion" }, Shown("UI Root/Tooltips"));
-        Run("send " + Skull + "/Pin(Clone) OnTooltip false", "frames 1");
+        Run("mouse 1900 1000", "frames 2");
         Assert.Empty(Shown("UI Root/Tooltips"));
     }
 
@@ -65,9 +65,10 @@ public class TooltipsTests : AnnotationScene
         Run("mouse 1900 1000", "frames 2");
         Assert.Empty(Shown("Stylus"));
 
-        var data = new LandmarkData { parentObjectID = SkullID, frame = 1, label = "Nasion" };
+        var data = new LandmarkData { parentObjectID = SkullID, frame = 1, label = "Nasion", localPosition = new Vector3(0.3f, 1, -1) };
         NotificationCenter.DefaultCenter().PostNotification(null, "RestoreLandmarks", new List<LandmarkData> { data });
-        Run("wait 1", "send " + Skull + "/Pin(Clone) OnTooltip true", "frames 1");
+        Run("wait 1");
+        Hover(Find(Skull + "/Pin(Clone)"));
         Assert.Equal(new List<string> { "Nasion" }, Shown("Stylus"));
     }
 }
