@@ -44,7 +44,7 @@ public class AnimationTests : MechanismTest
         Assert.False(Skinned);
         Assert.True(Get<MeshRenderer>(Frog + "/Body").enabled);
 
-        Run("send \"" + Panel + "/Play\" OnClick", "frames 2");
+        Click(Find(Panel + "/Play"));
         Assert.True(Skinned);
         Assert.False(Get<MeshCollider>(Frog + "/Body").enabled);
         Assert.True(Get<Animation>(Frog).IsPlaying("idle"));
@@ -52,13 +52,12 @@ public class AnimationTests : MechanismTest
         Assert.True(Get<Animation>(Frog).IsPlaying("hop"));   // the next clip after the first one's duration
         Assert.True(toggles[1].myToggle.value);
 
-        toggles[0].gameObject.SendMessage("OnClick");
-        Run("frames 2");
+        Click(toggles[0].gameObject);
         Assert.True(Get<Animation>(Frog).IsPlaying("idle"));
 
-        Run("send \"" + Panel + "/Pause\" OnClick", "frames 2");
+        Click(Find(Panel + "/Pause"));
         Assert.False(Get<Animation>(Frog).isPlaying);
-        Run("send \"" + Panel + "/Play\" OnClick", "frames 2");
+        Click(Find(Panel + "/Play"));
         Assert.False(Skinned);
         Assert.True(Get<MeshCollider>(Frog + "/Body").enabled);
     }
@@ -73,7 +72,7 @@ public class AnimationTests : MechanismTest
         SceneObjectController.use.AddObjectToActiveList("Frog\tBody");
         Assert.True(Find(Panel).activeSelf);
 
-        Run("send \"" + Panel + "/Play\" OnClick", "frames 2");
+        Click(Find(Panel + "/Play"));
         Assert.True(Skinned);
         NotificationCenter.DefaultCenter().PostNotification(null, "ApplyVariablesFromPresentationSlide", " ");
         Run("frames 1");

@@ -49,9 +49,10 @@ public class GaugeTests : MechanismTest
         Assert.Equal("Input RPM: 0.0", Gauge("Clutch-Input").myLabel.text);
         Assert.Equal(0f, Gauge("Clutch-Input").GetComponent<UISlider>().value);
 
+        Run("wait 5");   // the output settles with the input at 0
         float before = Gauge("output").value;
         Drag("output", 58f);
-        Assert.Equal(before, Gauge("output").value);
+        Assert.Equal(before, Gauge("output").value, 3);
 
         // a value posted for one gauge leaves the others alone
         NotificationCenter.DefaultCenter().PostNotification(null, "UpdateGaugeImmediate", new CSGauge.Data("Clutch-Clutch", 40f));

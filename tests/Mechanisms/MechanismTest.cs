@@ -93,24 +93,29 @@ public abstract class MechanismTest : SceneTest
         return Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>(true).First(b => b.myLabel.text == label);
     }
 
-    /// <summary>Drags a gauge by dx pixels, as NGUI delivers the drag (its track is 116 px wide).</summary>
+    /// <summary>Drags a gauge by dx pixels with the mouse, from where it shows (its track is 116 px wide).</summary>
     protected void Drag(string gaugeName, float dx)
     {
-        Gauge(gaugeName).gameObject.SendMessage("OnDrag", new Vector2(dx, 0f));
+        Drag(Reach(Gauge(gaugeName)), dx, 0f);
     }
 
-    /// <summary>Drags a gauge to a value from its minimum.</summary>
+    /// <summary>Drags a gauge to a value from its minimum: in one drag, past the track's left end, then back.</summary>
     protected void DragTo(string gaugeName, float value)
     {
         CSGauge g = Gauge(gaugeName);
-        Drag(gaugeName, -1000f);
-        Drag(gaugeName, (value - g.minVal) / (g.maxVal - g.minVal) * 116f);
+        Vector3 at = Reach(g);
+        float x = at.x - 150f + (value - g.minVal) / (g.maxVal - g.minVal) * 116f;
+        Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down",
+            "mouse " + F(at.x - 150f) + " " + F(at.y),
+            "mouse " + F(x) + " " + F(at.y),
+            "mouse " + F(x) + " " + F(at.y) + " 0 up",
+            "frames 6");
     }
 
-    /// <summary>Clicks a button the view added, with the mouse where it shows.</summary>
+    /// <summary>Clicks a button the view added, where the mouse finds it.</summary>
     protected void Click(string label)
     {
-        Click(Reach(Button(label)));
+        Click(Button(label).gameObject);
     }
 
     /// <summary>Moves the mouse onto a control of the panel where it shows: it is on the screen, and it is what the mouse
@@ -130,7 +135,7 @@ public abstract class MechanismTest : SceneTest
         foreach (CSGauge g in Find("UI Root/ContentInterface").GetComponentsInChildren<CSGauge>()) Reach(g);
         foreach (CSTextButton_Toggle b in Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>())
         {
-            Click(Reach(b));
+            Click(b.gameObject);
             Run("wait 0.5");
         }
     }

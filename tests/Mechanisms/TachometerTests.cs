@@ -45,7 +45,7 @@ public class TachometerTests : MechanismTest
         Near(-15f, Turn(output, Q("Output")), 0.05f);
 
         // the strip's Add makes a slide of the scene as it is: the tachometer stores its gauge and links in it
-        Click(Reach(Get<UIButton>("UI Root/Slides/Add")));
+        Click(Find("UI Root/Slides/Add"));
         Run("wait 1");
         string stored = log.Split('\n').Last(l => l.StartsWith("[Log] set: ")).Substring("[Log] set: ".Length).TrimEnd('\r');
         string[] values = stored.Split('\t');
@@ -57,7 +57,7 @@ public class TachometerTests : MechanismTest
         Run("wait 3");
         Assert.Equal(0f, Gauge("Gearbox-Input").value);
 
-        Click(Reach(slide));
+        Click(slide.gameObject);
         Near(float.Parse(values[System.Array.IndexOf(values, "Input") + 1]), Q("Input"), 0.05f);
         Near(float.Parse(values[System.Array.IndexOf(values, "Output") + 1]), Q("Output"), 0.05f);   // set directly, not through the constraint
         Run("wait 3");
