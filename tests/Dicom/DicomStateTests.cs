@@ -6,7 +6,7 @@ public class DicomStateTests : DicomTest
     void OpenHead(params string[] sets)
     {
         Set("Head");
-        foreach (string set in sets) Set(set);
+        foreach (string set in sets) Set(set, cdm: Beside);
         Scene();
         Run("key LeftAlt+D", "frames 3");
         Open("Head");

@@ -10,7 +10,7 @@ using PelteTo;
 using UnityEngine;
 using Xunit;
 
-public abstract class DicomTest : PlayerTest
+public abstract class DicomTest : SceneTest
 {
     protected const string W = "UI Root/ContentInterface/DicomWidget(Clone)/Window";
     protected const int Size = 64;
@@ -27,6 +27,9 @@ public abstract class DicomTest : PlayerTest
 
     /// <summary>PathManager's common data folder on Linux (the user's application data), as it is before the start.</summary>
     protected string dicomFolder { get { return Path.Combine(dataFolder, "config", "VELLANEX", Application.productName, "DICOM"); } }
+
+    /// <summary>The .cdm pose of a second set's plane: beside the first one's, where the mouse reaches it.</summary>
+    protected const string Beside = "  <initialPlanePositionString>1.2,0,0</initialPlanePositionString>\n";
 
     /// <summary>Slice values spread over the default window (31703..33832) and past both of its ends.</summary>
     protected static ushort[] Pixels(int slice)
@@ -84,13 +87,15 @@ public abstract class DicomTest : PlayerTest
     /// <summary>The path of a set's slice plane.</summary>
     protected static string Plane(string folder) { return PathOf(Rig(folder).transform) + "/Plane"; }
 
-    /// <summary>Sends a message to the object at path as NGUI delivers it, then runs a frame.</summary>
+    /// <summary>Sends a message to the object at path as NGUI delivers it, then runs a frame: the widget's controls,
+    /// which have no place of their own yet (each a one-unit collider at the window's centre, by the screen's left edge).</summary>
     protected void Send(string path, string message, string value = "")
     {
         Run(("send \"" + path + "\" " + message + " " + value).Trim(), "frames 1");
     }
 
-    protected void Open(string folder) { Send(Plane(folder), "OnClick"); }
+    /// <summary>Clicks a set's slice plane where the mouse finds it.</summary>
+    protected void Open(string folder) { Click(Plane(folder)); }
 
     protected string Text(string overlay) { return Get<UILabel>(W + "/" + overlay).text; }
 

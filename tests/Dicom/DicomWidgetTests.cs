@@ -9,7 +9,7 @@ public class DicomWidgetTests : DicomTest
     {
         if (Isolated()) return;
         Set("Head");
-        Set("Knee");
+        Set("Knee", cdm: Beside);
         Scene();
 
         Run("key LeftAlt+D", "frames 3");
