@@ -127,7 +127,7 @@ public abstract class SceneTest : PlayerTest
     }
 
     /// <summary>The mouse moved to a control's collider centre; fails when it reaches another object there.</summary>
-    Vector3 Reach(GameObject go)
+    protected Vector3 Reach(GameObject go)
     {
         Vector3 at = Place(go);
         Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
@@ -141,6 +141,14 @@ public abstract class SceneTest : PlayerTest
     {
         Click(field);
         Run("type " + text, "frames 2");
+    }
+
+    /// <summary>Replaces what a field holds as a user does: clicks it, presses Backspace once a character, types the text.</summary>
+    protected void Retype(string field, string text)
+    {
+        int length = Get<UIInput>(field).value.Length;
+        Click(field);
+        Run(Enumerable.Repeat("key Backspace", length).Concat(new[] { "frames " + 2 * length, "type " + text, "frames 2" }).ToArray());
     }
 
     /// <summary>Where the mouse finds an object: its collider's centre through the first UI camera that sees its layer.</summary>

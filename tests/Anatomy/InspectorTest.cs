@@ -51,12 +51,4 @@ public abstract class InspectorTest : AnatomyTest
         Click(go, button);
         Run("wait 2");
     }
-
-    /// <summary>Replaces what a field holds as a user does: clicks it, presses Backspace once a character, types the text.</summary>
-    protected void Retype(string field, string text)
-    {
-        int length = Get<UIInput>(field).value.Length;
-        Click(field);
-        Run(Enumerable.Repeat("key Backspace", length).Concat(new[] { "frames " + 2 * length, "type " + text, "frames 2" }).ToArray());
-    }
 }

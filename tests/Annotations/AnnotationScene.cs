@@ -26,9 +26,8 @@ public abstract class AnnotationScene : SceneTest
     /// <summary>The mouse rests on an object (a pin) where Click finds it, as long as the tooltip delay.</summary>
     protected void Hover(GameObject go)
     {
-        Vector3 at = Place(go);
-        Run("mouse " + F(at.x) + " " + F(at.y), "wait 1.5");
-        Assert.True(UICamera.hoveredObject == go, go.name + " at " + at + ": the mouse reaches " + UICamera.hoveredObject);
+        Reach(go);
+        Run("wait 1.5");
     }
 
     /// <summary>The stylus (no device here: it stays where it is put), 5 units in front of the origin.</summary>

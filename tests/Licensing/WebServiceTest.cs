@@ -51,15 +51,6 @@ public abstract class WebServiceTest : SceneTest
         Run("wait 2");
     }
 
-    /// <summary>Types into a field of the scenes, first deleting with Backspace what it holds.</summary>
-    protected void Retype(string field, string text)
-    {
-        int held = Get<UIInput>(field).value.Length;
-        if (held > 0) Click(field);
-        for (; held > 0; held--) Run("key Backspace", "frames 2");
-        Type(field, text);
-    }
-
     /// <summary>Registers an account, starts the Player and signs in with it.</summary>
     protected void StartSignedIn(string email = "ann@school.example", string password = "secret123")
     {

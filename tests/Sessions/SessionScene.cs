@@ -62,14 +62,6 @@ public abstract class SessionScene : WebServiceTest
         Run("wait 1");
     }
 
-    /// <summary>Replaces what a field holds as a user does: clicks it, presses Backspace once a character, types the text.</summary>
-    protected void Retype(string field, string text)
-    {
-        int length = Get<UIInput>(field).value.Length;
-        Click(field);
-        Run(Enumerable.Repeat("key Backspace", length).Concat(new[] { "frames " + 2 * length, "type " + text, "frames 2" }).ToArray());
-    }
-
     /// <summary>The rows of the cloud list of the open-session window, by title.</summary>
     protected Dictionary<string, GameObject> WebRows(string list = Window + "/User/List/Table")
     {
