@@ -42,6 +42,14 @@ public class LayoutAndTextHelpersTests : PlayerTest
             "set List/Item UIWidget.width 200",
             "set List/Item UIWidget.height 400",
             "add List/Item UI_ForwardScrollToPanel",
+            "add List/Item BoxCollider",
+            "set List/Item BoxCollider.size 200,400,1",
+            "new Camera",
+            "add Camera Camera",
+            "set Camera Camera.orthographic true",
+            "set Camera Camera.orthographicSize 540",
+            "set Camera Transform.localPosition 0,0,-100",
+            "add Camera UICamera",
             "add List/Item/Label UILabel",
             "set List/Item/Label UILabel.overflowMethod ResizeFreely",
             "set List/Item/Label UILabel.text \"The greater trochanter of the left femur\"",
@@ -49,7 +57,8 @@ public class LayoutAndTextHelpersTests : PlayerTest
             "frames 1");
         Assert.Equal(320, Get<UILabel>("List/Item/Label").width);
 
-        Run("send List/Item OnScroll -0.1");
+        // the wheel turned over the item
+        Run("mouse 960 540 scroll -0.1", "frames 2");
 
         Assert.Equal(25f, Find("List").transform.localPosition.y);
         Assert.Equal(250, Get<UILabel>("List/Item/Label").width);
