@@ -10,6 +10,7 @@ public class DicomControlsTests : DicomTest
         Scene();
         Run("key LeftAlt+D", "frames 3");
         Open("Head");
+        Settle();
     }
 
     [Fact]
@@ -17,24 +18,24 @@ public class DicomControlsTests : DicomTest
     {
         if (Isolated()) return;
         OpenHead();
-        Run("wait 1.2");
         Assert.Equal(Size + 64, Get<UIWidget>(W).height);
 
-        Send(W + "/Slider", "OnPress", "true");
-        Send(W + "/Slider", "OnDrag", "0,1000");
-        Send(W + "/Slider", "OnDrag", "0,-19");
+        // the thumb (at the track's top for the first slice) pushed up past the top, where it stops, then 19 down
+        Vector3 thumb = Press(W + "/Slider");
+        MoveTo(thumb + new Vector3(0, 300));
+        MoveTo(thumb + new Vector3(0, 281));
 
         Assert.Equal(1, dicom.slice);
         AssertImage(1, 0.0325f, 0.5f);
-        Send(W + "/Slider", "OnPress", "false");
+        LetGo(thumb + new Vector3(0, 281));
         Run("wait 1.1");
         Assert.Equal(64f, Find(W + "/Slider").transform.localPosition.y);
 
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Wheel(W + "/Texture", 0.1f);
         Assert.Equal(2, dicom.slice);
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Wheel(W + "/Texture", 0.1f);
         Assert.Equal(2, dicom.slice);
-        Send(W + "/Texture", "OnScroll", "-0.5");
+        Wheel(W + "/Texture", -0.5f);
         Assert.Equal(0, dicom.slice);
         NoFaults();
     }
@@ -45,14 +46,19 @@ public class DicomControlsTests : DicomTest
         if (Isolated()) return;
         OpenHead();
 
-        Send(W + "/Texture", "OnDrag", "1000,500");
+        Vector3 centre = Press(W + "/Texture");
+        MoveTo(centre + new Vector3(1000, 500));
 
         Assert.Equal(0.6f, dicom.luminance, 4);
         Assert.Equal(0.0825f, dicom.contrast, 4);
         AssertImage(0, dicom.contrast, dicom.luminance);
         Assert.Equal("Level: 60%\nWindow: 8%", Text("LevelWindow"));
 
-        Send(W + "/Texture", "OnDrag", "-1000,-100000");
+        // back left and down to the screen's bottom edge (the window near 0), let go; then once more from the image
+        // down to the edge: the window stops at 0 and the level stays
+        MoveTo(new Vector3(centre.x, 0));
+        LetGo(new Vector3(centre.x, 0));
+        Drag(W + "/Texture", 0, -centre.y);
 
         Assert.Equal(0f, dicom.contrast);
         Assert.Equal(0.5f, dicom.luminance, 4);
@@ -67,9 +73,9 @@ public class DicomControlsTests : DicomTest
         OpenHead();
         const string level = W + "/Tools/Level";
 
-        Send(level + "/Center", "OnDrag", "25.6,0");
-        Send(level + "/Right", "OnDrag", "51.2,0");
-        Send(level + "/Left", "OnDrag", "25.6,0");
+        Drag(level + "/Center", 25.6f, 0);
+        Drag(level + "/Right", 51.2f, 0);
+        Drag(level + "/Left", 25.6f, 0);
 
         Assert.Equal(0.6f, dicom.luminance, 4);
         Assert.Equal(0.1325f, dicom.contrast, 4);
@@ -87,15 +93,14 @@ public class DicomControlsTests : DicomTest
     {
         if (Isolated()) return;
         OpenHead();
-        Run("wait 1.2");
 
-        Send(W + "/Resize", "OnDrag", "2000,0");
+        Drag(W + "/Resize", 900, 0);
         Assert.Equal(new Vector2(1000, 1000), Get<UIWidget>(W).localSize);
 
-        Send(W + "/Resize", "OnDrag", "-5000,0");
+        Drag(W + "/Resize", -1000, 0);
         Assert.Equal(new Vector2(100, 100), Get<UIWidget>(W).localSize);
 
-        Send(W + "/Resize", "OnDrag", "150,0");
+        Drag(W + "/Resize", 150, 0);
         Assert.Equal(new Vector2(250, 250), Get<UIWidget>(W).localSize);
         NoFaults();
     }
@@ -119,7 +124,7 @@ public class DicomControlsTests : DicomTest
         Assert.Equal(1f, Get<UIWidget>(W + "/Resize").alpha);
         Assert.Equal(new Vector2(Size + 64, Size + 64), Get<UIWidget>(W).localSize);
 
-        Send(W + "/Close", "OnClick");
+        Click(W + "/Close");
         Run("wait 1.1");
 
         Assert.Equal(1f, Get<UILabel>(W + "/SelectAPlane").alpha);

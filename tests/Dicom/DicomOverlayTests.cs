@@ -17,7 +17,8 @@ public class DicomOverlayTests : DicomTest
         Assert.Equal("Slice: 0/2\nMode: CT\nThickness: 2.5\nPosition: HFS", Text("Tech"));
         Assert.Equal("Level: 50%\nWindow: 3%", Text("LevelWindow"));
 
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Settle();
+        Wheel(W + "/Texture", 0.1f);
         Assert.StartsWith("Slice: 1/2\n", Text("Tech"));
         NoFaults();
     }
@@ -35,7 +36,8 @@ public class DicomOverlayTests : DicomTest
         Assert.Equal("Institute: \nPhysician: \nDate: ", Text("Institute"));
         Assert.Equal("Slice: 0/2\nMode: \nThickness: \nPosition: ", Text("Tech"));
 
-        Send(W + "/Close", "OnClick");
+        Settle();
+        Click(W + "/Close");
 
         Assert.Equal("", Text("PatientInfo"));
         Assert.Equal("", Text("Institute"));

@@ -29,8 +29,9 @@ public class DicomSliceTests : DicomTest
         Scene();
         Run("key LeftAlt+D", "frames 3");
         Open("Head");
+        Settle();
 
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Wheel(W + "/Texture", 0.1f);
 
         Assert.Equal(1, dicom.slice);
         Assert.False(dicom.hasDicom);
@@ -38,13 +39,14 @@ public class DicomSliceTests : DicomTest
         Assert.Equal("", Text("PatientInfo"));
         Assert.Contains("Dicom failed to load: " + Path.Combine(head, "slice1.dcm"), log);
 
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Settle();   // the window back to its least size, the empty image with it
+        Wheel(W + "/Texture", 0.1f);
 
         Assert.Equal(2, dicom.slice);
         Assert.False(Get<UITexture>(W + "/Texture").enabled);
         Assert.Contains("Dicom file does not exist: " + Path.Combine(head, "slice2.dcm"), log);
 
-        Send(W + "/Texture", "OnScroll", "-0.2");
+        Wheel(W + "/Texture", -0.2f);
 
         AssertImage(0, 0.0325f, 0.5f);
         NoFaults();

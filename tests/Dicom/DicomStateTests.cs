@@ -1,4 +1,5 @@
 using MelreVan;
+using UnityEngine;
 using Xunit;
 
 public class DicomStateTests : DicomTest
@@ -10,6 +11,7 @@ public class DicomStateTests : DicomTest
         Scene();
         Run("key LeftAlt+D", "frames 3");
         Open("Head");
+        Settle();
     }
 
     [Fact]
@@ -18,15 +20,18 @@ public class DicomStateTests : DicomTest
         if (Isolated()) return;
         OpenHead();
         DicomStateData first = dicom.GetCurrentState();
-        Send(W + "/Texture", "OnScroll", "0.2");
-        Send(W + "/Texture", "OnDrag", "1000,500");
+        Wheel(W + "/Texture", 0.2f);
+        // the image dragged out to the right and up (kept there), then back to where the drag began
+        Vector3 centre = Press(W + "/Texture");
+        MoveTo(centre + new Vector3(1000, 500));
         DicomStateData kept = dicom.GetCurrentState();
         Assert.True(kept.dicomIsShown);
         Assert.Equal(dicom.currentMelreVanMeta.guid, kept.melreVanMeta.guid);
         Assert.Equal(2, kept.slice);
 
-        Send(W + "/Texture", "OnScroll", "-0.2");
-        Send(W + "/Texture", "OnDrag", "-1000,-500");
+        MoveTo(centre);
+        LetGo(centre);
+        Wheel(W + "/Texture", -0.2f);
         Transition(Kept(kept), 2f);
         Run("wait 1");
 
@@ -51,7 +56,7 @@ public class DicomStateTests : DicomTest
     {
         if (Isolated()) return;
         OpenHead();
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Wheel(W + "/Texture", 0.1f);
         DicomStateData kept = dicom.GetCurrentState();
 
         Transition(Kept(new DicomStateData()), 2f);
@@ -99,13 +104,15 @@ public class DicomStateTests : DicomTest
     {
         if (Isolated()) return;
         OpenHead("Knee");
-        Send(W + "/Close", "OnClick");
+        Click(W + "/Close");
         Open("Knee");
-        Send(W + "/Texture", "OnScroll", "0.1");
+        Settle();
+        Wheel(W + "/Texture", 0.1f);
         DicomStateData knee = dicom.GetCurrentState();
-        Send(W + "/Close", "OnClick");
+        Click(W + "/Close");
         Open("Head");
-        Send(W + "/Texture", "OnScroll", "0.2");
+        Settle();
+        Wheel(W + "/Texture", 0.2f);
 
         Transition(Kept(knee), 2f);
         Run("frames 1");

@@ -87,12 +87,34 @@ public abstract class DicomTest : SceneTest
     /// <summary>The path of a set's slice plane.</summary>
     protected static string Plane(string folder) { return PathOf(Rig(folder).transform) + "/Plane"; }
 
-    /// <summary>Sends a message to the object at path as NGUI delivers it, then runs a frame: the widget's controls,
-    /// which have no place of their own yet (each a one-unit collider at the window's centre, by the screen's left edge).</summary>
-    protected void Send(string path, string message, string value = "")
+    /// <summary>The widget at rest: slid in (half a second) and grown to the open set's image, or back to its least
+    /// size (a second), so that its controls stand at their places.</summary>
+    protected void Settle() { Run("wait 1.1"); }
+
+    /// <summary>The whole pixel where the mouse finds a control of the widget (a mouse moves by whole pixels).</summary>
+    protected Vector3 At(string path)
     {
-        Run(("send \"" + path + "\" " + message + " " + value).Trim(), "frames 1");
+        Vector3 at = Reach(Find(path));
+        return new Vector3(Mathf.Round(at.x), Mathf.Round(at.y));
     }
+
+    /// <summary>Drags a control of the widget as a user does: pressed where the mouse finds it, moved by (dx, dy) pixels,
+    /// let go there.</summary>
+    protected void Drag(string path, float dx, float dy) { Drag(At(path), dx, dy); }
+
+    /// <summary>Presses the mouse on a control of the widget where the mouse finds it, and holds it; returns the point.</summary>
+    protected Vector3 Press(string path)
+    {
+        Vector3 at = At(path);
+        Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down", "frames 2");
+        return at;
+    }
+
+    /// <summary>Moves the held mouse to a point of the screen.</summary>
+    protected void MoveTo(Vector3 at) { Run("mouse " + F(at.x) + " " + F(at.y), "frames 1"); }
+
+    /// <summary>Lets go of the held mouse at a point.</summary>
+    protected void LetGo(Vector3 at) { Run("mouse " + F(at.x) + " " + F(at.y) + " 0 up", "frames 2"); }
 
     /// <summary>Clicks a set's slice plane where the mouse finds it.</summary>
     protected void Open(string folder) { Click(Plane(folder)); }

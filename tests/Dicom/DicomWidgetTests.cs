@@ -39,8 +39,9 @@ public class DicomWidgetTests : DicomTest
         Scene();
         Run("key LeftAlt+D", "frames 3");
         Open("Head");
+        Settle();
 
-        Send(W + "/Close", "OnClick");
+        Click(W + "/Close");
 
         Assert.False(dicom.hasDicom);
         Assert.False(Get<UITexture>(W + "/Texture").enabled);

@@ -109,7 +109,7 @@ public class LabelMatchTests : PresenterScene
         // the author renames the false answer, and closes the landmark's label
         Type(Labels()[2].gameObject, "Ulna");
         Assert.Equal("Ulna", slide.labelMatchModeData.data[2].label);
-        Labels()[1].closeButton.SendMessage("OnClick");   // its close button lies under the label, where the mouse finds the label
+        Click(Labels()[1].closeButton);
         Run("wait 1");
         Assert.Equal(new[] { "Bone1", "Ulna" }, slide.labelMatchModeData.data.Select(d => d.label));
         Assert.Equal(2, Find("UI Root/DropLabels").GetComponentsInChildren<DropLabel>().Length);
