@@ -36,13 +36,32 @@ namespace Player
             alone = !additive;
             try
             {
-                RunFile(file);
+                RunScene(file);
             }
             finally
             {
                 alone = false;
             }
             Engine.holdAwake = false;
+        }
+
+        /// <summary>The scene files built so far; a file built again finds the roots kept over the load (the prefabs, which
+        /// are assets, and what the code keeps) as they are, and its lines for them are not run twice.</summary>
+        readonly HashSet<string> built = new HashSet<string>();
+        HashSet<string> kept;
+
+        void RunScene(string file)
+        {
+            HashSet<string> outer = kept;
+            kept = built.Add(Path.GetFullPath(file)) ? null : new HashSet<string>(Engine.Roots().Select(r => r.name));
+            try
+            {
+                RunFile(file);
+            }
+            finally
+            {
+                kept = outer;
+            }
         }
 
         /// <summary>Starts with a level other than the launch (the TOC, the CAVE): it loads as the player's first scene.</summary>
@@ -96,7 +115,7 @@ namespace Player
             // a scene file's parts: another command file (beside this one), and lines only a level loaded by itself runs
             if (command == "include")
             {
-                RunFile(Path.Combine(folder, a[0]));
+                RunScene(Path.Combine(folder, a[0]));
                 return;
             }
             if (command == "alone")
@@ -104,6 +123,7 @@ namespace Player
                 if (alone) Do(a[0], a.Skip(1).ToList());
                 return;
             }
+            if (kept != null && Array.IndexOf(editorCommands, command) >= 0 && kept.Contains(a[0].Trim('/').Split('/')[0])) return;
             Engine.holdAwake = Array.IndexOf(editorCommands, command) >= 0;
             switch (command)
             {
@@ -315,7 +335,8 @@ namespace Player
 
         /// <summary>A typed value: number, bool, text, enum name, x,y[,z[,w]], #PATH or #PATH:Component, @file, @file.obj for a mesh, @file.png for a texture,
         /// name:length for an animation clip, a;b;c for lists, time:value;time:value for a curve, 16 numbers row by row for a
-        /// matrix, a shader name for a new material, #PATH:Component.Method (a;b for several) for a UnityEvent's persistent calls.</summary>
+        /// matrix, a shader name for a new material, #PATH:Component.Method (a;b for several) for a UnityEvent's persistent calls or an
+        /// NGUI EventDelegate list.</summary>
         public static object Parse(string text, Type type)
         {
             if (text == "null" && !type.IsValueType) return null;
@@ -380,6 +401,11 @@ namespace Player
                 foreach (string call in text.Split(';'))
                     calls.AddPersistentListener((Object)Parse(call.Substring(0, call.LastIndexOf('.')), typeof(Object)), call.Substring(call.LastIndexOf('.') + 1));
                 return calls;
+            }
+            if (type == typeof(EventDelegate))
+            {
+                var target = (Object)Parse(text.Substring(0, text.LastIndexOf('.')), typeof(Object));
+                return new EventDelegate((EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), target, text.Substring(text.LastIndexOf('.') + 1)));
             }
             Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (element != null)
