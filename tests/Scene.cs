@@ -109,9 +109,6 @@ public abstract class SceneTest : PlayerTest
     /// <summary>Clicks an object where the focus camera shows it (an anatomy object, a pin, a slice plane).</summary>
     protected void Click3D(GameObject go) { Click(OnScreen(go.transform.position)); }
 
-    /// <summary>Clicks an NGUI object where the NGUI camera shows it.</summary>
-    protected void ClickUI(GameObject go) { Click(OnScreen(go.transform.position, UICam)); }
-
     /// <summary>Clicks a control of the scenes as a user does: the mouse at its collider's centre, where the first UI
     /// camera that sees its layer shows it; fails when the mouse there reaches another object.</summary>
     protected void Click(string path, int button = 0) { Click(Find(path), button); }
@@ -126,10 +123,12 @@ public abstract class SceneTest : PlayerTest
         Run("mouse " + F(at.x) + " " + F(at.y) + " scroll " + F(amount), "frames 2");
     }
 
-    /// <summary>The mouse moved to a control's collider centre; fails when it reaches another object there.</summary>
+    /// <summary>The mouse moved to a control's collider centre; fails when that is off the screen or the mouse reaches
+    /// another object there.</summary>
     protected Vector3 Reach(GameObject go)
     {
         Vector3 at = Place(go);
+        Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, go.name + " is off the screen at " + at);
         Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
         GameObject reached = UICamera.hoveredObject;
         Assert.True(reached == go, go.name + " at " + at + ": the mouse reaches " + (reached == null ? "nothing" : reached.name));

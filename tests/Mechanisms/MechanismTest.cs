@@ -96,14 +96,14 @@ public abstract class MechanismTest : SceneTest
     /// <summary>Drags a gauge by dx pixels with the mouse, from where it shows (its track is 116 px wide).</summary>
     protected void Drag(string gaugeName, float dx)
     {
-        Drag(Reach(Gauge(gaugeName)), dx, 0f);
+        Drag(Reach(Gauge(gaugeName).gameObject), dx, 0f);
     }
 
     /// <summary>Drags a gauge to a value from its minimum: in one drag, past the track's left end, then back.</summary>
     protected void DragTo(string gaugeName, float value)
     {
         CSGauge g = Gauge(gaugeName);
-        Vector3 at = Reach(g);
+        Vector3 at = Reach(g.gameObject);
         float x = at.x - 150f + (value - g.minVal) / (g.maxVal - g.minVal) * 116f;
         Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down",
             "mouse " + F(at.x - 150f) + " " + F(at.y),
@@ -118,21 +118,10 @@ public abstract class MechanismTest : SceneTest
         Click(Button(label).gameObject);
     }
 
-    /// <summary>Moves the mouse onto a control of the panel where it shows: it is on the screen, and it is what the mouse
-    /// is over (not the slide strip, not another control).</summary>
-    protected Vector3 Reach(Component control)
-    {
-        Vector3 at = OnScreen(control.GetComponent<Collider>().bounds.center, UICam);
-        Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, control.name + " is off the screen at " + at);
-        Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
-        Assert.Same(control.gameObject, UICamera.hoveredObject);
-        return at;
-    }
-
     /// <summary>Every gauge of the panel is where the mouse reaches it, and every button is clicked where it shows.</summary>
     protected void ClickEveryButton()
     {
-        foreach (CSGauge g in Find("UI Root/ContentInterface").GetComponentsInChildren<CSGauge>()) Reach(g);
+        foreach (CSGauge g in Find("UI Root/ContentInterface").GetComponentsInChildren<CSGauge>()) Reach(g.gameObject);
         foreach (CSTextButton_Toggle b in Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>())
         {
             Click(b.gameObject);

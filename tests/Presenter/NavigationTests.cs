@@ -55,7 +55,7 @@ public class NavigationTests : PresenterScene
     /// <summary>Moves the mouse onto a slide card and rests it there.</summary>
     void Rest(PresenterSlide slide)
     {
-        Vector3 p = OnScreen(slide.GetComponent<Collider>().bounds.center, UICam);
+        Vector3 p = Place(slide.gameObject);
         Run("mouse 100 100", "frames 1", "mouse " + F(p.x) + " " + F(p.y), "wait 1.5");
     }
 

@@ -86,7 +86,7 @@ public class SlideListTests : PresenterScene
     {
         if (Isolated()) return;
         List<PresenterSlide> slides = ThreeSlides();
-        Vector3 at = OnScreen(slides[0].GetComponent<Collider>().bounds.center, UICam);
+        Vector3 at = Place(slides[0].gameObject);
         Run("mouse " + F(at.x) + " " + F(at.y) + " 0 down", "wait 0.5");
         Assert.True(Exists(Strip + "/SlideDrag(Clone)"));
         for (int dy = 10; dy <= 110; dy += 10) Run("mouse " + F(at.x) + " " + F(at.y - dy));

@@ -31,7 +31,7 @@ public class OpenLocalFileTests : SessionScene
         Click("UI Root/Toolbar/Open");
         Run("wait 1");
         Assert.Equal(OpenSession_PanelManager.State.local, OpenSession_PanelManager.use.state);
-        ClickUI(FileRows()["skull.cas"]);
+        Click(FileRows()["skull.cas"]);
         // clearing deleted callouts and slides: the guard asks first (its window slides in)
         Run("wait 1");
         Click(UnsavedWindow + "/Continue");
@@ -57,14 +57,14 @@ public class OpenLocalFileTests : SessionScene
         File.WriteAllText(Path.Combine(Documents, "both.cas"), SessionXml("Both", "", Bone1, Bone2));
         Click("UI Root/Toolbar/Open");
         Run("wait 1");
-        ClickUI(FileRows()["heart.cas"]);
+        Click(FileRows()["heart.cas"]);
         Run("wait 2");
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
 
         // Open again: a file that is not a session is refused and the session stays
         Click("UI Root/Toolbar/Open");
         Run("wait 1");
-        ClickUI(FileRows()["broken.cas"]);
+        Click(FileRows()["broken.cas"]);
         Run("wait 2");
         Assert.Contains("[Error] Failed to get session", log);
         Assert.Equal("Heart", SessionManager.use.currentSessionTitle);
@@ -74,12 +74,12 @@ public class OpenLocalFileTests : SessionScene
         // an empty file leaves the window on show, where the next file clicked opens
         Click("UI Root/Toolbar/Open");
         Run("wait 1");
-        ClickUI(FileRows()["empty.cas"]);
+        Click(FileRows()["empty.cas"]);
         Run("wait 1");
         Assert.Contains("[Warning] File is empty", log);
         Assert.Equal(FocusPanelLogic.FocusMenuManager.State.shown, FocusPanelLogic.FocusMenuManager.use.state);
         Assert.Single(Find("UI Root/FocusMenu").GetComponentsInChildren<OpenSessionBrowser_LocalTOC>());
-        ClickUI(FileRows()["both.cas"]);
+        Click(FileRows()["both.cas"]);
         Run("wait 2");
         Assert.Equal("Both", SessionManager.use.currentSessionTitle);
         Assert.True(Anatomy(Bone1).activeSelf);

@@ -50,14 +50,14 @@ public class SaveLocalTests : SessionScene
         Click("UI Root/Toolbar/Save");
         Run("wait 1");
         GameObject row = FileRows()["skull.cas"];
-        ClickUI(row);
+        Click(row);
         Assert.Equal("Save", row.GetComponent<OpenSessionDirectoryItem>().OpenButton.GetComponentInChildren<UILabel>().text);
         Assert.Contains("already exists", Get<UILabel>(Popup + "/Message").text);
-        ClickUI(Find(Popup + "/Cancel"));
+        Click(Find(Popup + "/Cancel"));
         Assert.Equal("old", File.ReadAllText(file));
 
-        ClickUI(row);
-        ClickUI(Find(Popup + "/WarningOK"));
+        Click(row);
+        Click(Find(Popup + "/WarningOK"));
         Run("wait 1");
         Assert.False(Exists(SaveAs));
         Assert.Equal("Skull lesson", Utilities.Deserialize<AnatomySession>(File.ReadAllText(file)).sessionName);
