@@ -123,12 +123,10 @@ public abstract class SceneTest : PlayerTest
         Run("mouse " + F(at.x) + " " + F(at.y) + " scroll " + F(amount), "frames 2");
     }
 
-    /// <summary>The mouse moved to a control's collider centre; fails when that is off the screen or the mouse reaches
-    /// another object there.</summary>
+    /// <summary>The mouse moved to a control's collider centre; fails when it reaches another object there.</summary>
     protected Vector3 Reach(GameObject go)
     {
         Vector3 at = Place(go);
-        Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, go.name + " is off the screen at " + at);
         Run("mouse " + F(at.x) + " " + F(at.y), "frames 1");
         GameObject reached = UICamera.hoveredObject;
         Assert.True(reached == go, go.name + " at " + at + ": the mouse reaches " + (reached == null ? "nothing" : reached.name));

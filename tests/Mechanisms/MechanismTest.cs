@@ -121,7 +121,11 @@ public abstract class MechanismTest : SceneTest
     /// <summary>Every gauge of the panel is where the mouse reaches it, and every button is clicked where it shows.</summary>
     protected void ClickEveryButton()
     {
-        foreach (CSGauge g in Find("UI Root/ContentInterface").GetComponentsInChildren<CSGauge>()) Reach(g.gameObject);
+        foreach (CSGauge g in Find("UI Root/ContentInterface").GetComponentsInChildren<CSGauge>())
+        {
+            Vector3 at = Reach(g.gameObject);
+            Assert.True(at.x >= 0f && at.x < 1920f && at.y >= 0f && at.y < 1080f, g.name + " is off the screen at " + at);
+        }
         foreach (CSTextButton_Toggle b in Find("UI Root/ContentInterface").GetComponentsInChildren<CSTextButton_Toggle>())
         {
             Click(b.gameObject);
