@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // J49 Built-in session list: SessionListFromXML reads Resources <folder>/sessionList into SessionListContentDisplay;
-// a click opens the Resources session through OpenSession_PanelManager.GetStreamingSession.
+// a click opens the Resources session through OpenSession_PanelManager.GetStreamingSession (a missing one shows the fail
+// panel, whose Close goes back to the tab).
 public class BuiltInSessionListTests : SessionScene
 {
     const string List = Window + "/Default/List/Table";
@@ -47,7 +48,7 @@ public class BuiltInSessionListTests : SessionScene
     }
 
     [Fact]
-    public void AListedSessionThatIsMissingShowsTheFailPanel()
+    public void AListedSessionThatIsMissingShowsTheFailPanelWhoseCloseGoesBackToTheTab()
     {
         if (Isolated()) return;
         BuiltIn("lungs");
@@ -57,5 +58,10 @@ public class BuiltInSessionListTests : SessionScene
         Assert.True(Find(Window + "/Fail").activeSelf);
         Assert.False(Find(Window + "/Default").activeSelf);
         Assert.True(Anatomy(Bone1).activeSelf);
+
+        Click(Window + "/Fail/Close");
+        Assert.Equal(OpenSession_PanelManager.State.caDefault, OpenSession_PanelManager.use.state);
+        Assert.True(Find(Window + "/Default").activeSelf);
+        Assert.False(Find(Window + "/Fail").activeSelf);
     }
 }

@@ -52,7 +52,7 @@ public class UnsavedGuardTests : SessionScene
     }
 
     [Fact]
-    public void CancelForgetsTheWaitingSessionAndViewerChangesAreNoEdits()
+    public void CancelClosesTheWindowAndForgetsTheWaitingSessionAndViewerChangesAreNoEdits()
     {
         if (Isolated()) return;
         Saved();
@@ -62,6 +62,8 @@ public class UnsavedGuardTests : SessionScene
         Assert.True(Exists(Unsaved));
 
         Click(Unsaved + "/Cancel");
+        Run("wait 1");
+        Assert.False(Find(Unsaved).activeInHierarchy);   // the window closes
         SessionManager.use.SaveSession_local(Path.Combine(Documents, "other.cas"));
         Run("wait 2");
         Assert.Equal("Skull lesson", SessionManager.use.currentSessionTitle);

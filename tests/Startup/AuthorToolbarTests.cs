@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // J20 the author toolbar: AdjustGUIForEditorAndViewer shows the toolbar in editor mode and parks it in viewer mode,
-// offers Move on zSpace and Pan/Orbit/Zoom elsewhere, and titles it by platform and product.
+// offers Move on zSpace and Pan/Orbit/Zoom elsewhere, and titles it by platform and product. Its tools take their clicks
+// in front of a model at any zoom.
 public class AuthorToolbarTests : StartupScene
 {
     const string Bar = "AuthorToolbar";
@@ -41,6 +42,35 @@ public class AuthorToolbarTests : StartupScene
         Run("wait 0.5");
         Assert.Equal(UIWidget.Pivot.BottomRight, Place);
         NoExceptions();
+    }
+
+    [Fact]
+    public void AToolTakesItsClickOverAModelThatFillsTheView()
+    {
+        if (Isolated()) return;
+        Started();
+        Click(ModeSwitch);
+        Run("wait 2");
+        string bone = Bone("Bone1", size: 2f);
+        Run("frames 2");
+        Wheel(bone, 0.5f);
+        Run("frames 30");
+        Wheel(bone, 0.5f);
+        Run("frames 30");
+
+        // the model is what the focus camera finds under the tool
+        Vector3 at = Place(Find(Tools + "Mark"));
+        RaycastHit hit;
+        Assert.True(Physics.Raycast(Find(Cam).GetComponent<Camera>().ScreenPointToRay(at), out hit) && hit.collider.gameObject == Find(bone));
+        Click(Tools + "Mark");
+        Assert.Equal("Mark", UI_RadioButton.GetToggledButtonName("ActionPanel"));
+
+        // parked (the viewer), the same
+        Click(ModeSwitch);
+        Run("wait 2");
+        Assert.Equal(UIWidget.Pivot.BottomRight, Place);
+        Click(Tools + "Orbit");
+        Assert.Equal("Orbit", UI_RadioButton.GetToggledButtonName("ActionPanel"));
     }
 
     [Fact]

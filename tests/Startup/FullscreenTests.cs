@@ -4,7 +4,7 @@ using Xunit;
 
 // J16 window and fullscreen: the start scene's ForceFullscreen opens the player fullscreen at the largest resolution;
 // the tool bar's FullscreenToggle (click, or Esc while fullscreen) switches between fullscreen and the window, with its
-// icon and tooltip following.
+// icon and tooltip following. In the window the controls at the screen's edges and the author tools stay on it.
 public class FullscreenTests : StartupScene
 {
     const string Toggle = "UI Root/Toolbar/Fullscreen";
@@ -37,6 +37,33 @@ public class FullscreenTests : StartupScene
         Assert.Equal("Icon_Fullscreen", Icon);
         Run("key Escape", "frames 1");
         Assert.False(Screen.fullScreen);
+    }
+
+    [Fact]
+    public void InTheWindowTheControlsAtTheEdgesAndTheAuthorToolsAreOnTheScreen()
+    {
+        if (Isolated()) return;
+        Started();
+        Run("key Escape", "frames 2");
+        Assert.Equal(1024, Screen.width);
+
+        ClickOnScreen("UI Root/UpperRight/Log");
+        Run("wait 1");
+        Assert.True(Exists("UI Root/Camera/LogWindow(Clone)"));
+        ClickOnScreen(ModeSwitch);
+        Run("wait 2");
+        ClickOnScreen(Tools + "Orbit");
+        Assert.Equal("Orbit", UI_RadioButton.GetToggledButtonName("ActionPanel"));
+        int slides = PresenterController.use.GetAllSlideData().Count;
+        ClickOnScreen("UI Root/Slides/Add");
+        Assert.Equal(slides + 1, PresenterController.use.GetAllSlideData().Count);
+    }
+
+    void ClickOnScreen(string path)
+    {
+        Vector3 at = Place(Find(path));
+        Assert.True(at.x > 0 && at.x < Screen.width && at.y > 0 && at.y < Screen.height, path + " is off the screen at " + at);
+        Click(path);
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // J200: the display plane spans the screen at the focus; HUD objects (the author tool bar) are pinned to its edges and
-// corners, and a widget filling the screen (CADisplay_FillScreen, which no scene or code of the program names) spans it.
+// corners, and the tool bar's widget fills the screen (CADisplay_FillScreen).
 public class DisplayPlaneTests : SceneTest
 {
     [Fact]
@@ -15,9 +15,7 @@ public class DisplayPlaneTests : SceneTest
         CAScene(editor: false);
         Run("wait 3");
         Drag(new Vector3(960f, 950f), 300f, 0f, 1);
-        Run("wait 2",
-            "new Anchors/Fill", "add Anchors/Fill UIWidget", "add Anchors/Fill CADisplay_FillScreen",
-            "frames 2");
+        Run("wait 2");
         Transform corner = HUD.use.GetAnchorTransform(UIWidget.Pivot.TopLeft);
         Run("frames 1");
 
@@ -35,7 +33,7 @@ public class DisplayPlaneTests : SceneTest
         Assert.True(Vector3.Distance(turn * new Vector3(0.5f * plane.localScale.x, -0.5f * height, 0f), Find("AuthorToolbar").transform.position) < 1e-3f);
         Assert.Equal(30f, Find("AuthorToolbar").transform.eulerAngles.y, 3);
         Assert.Equal(plane.localScale.x / 1920f, Find("HUD").transform.localScale.x, 5);
-        Assert.Equal(1920, Get<UIWidget>("Anchors/Fill").width);
-        Assert.Equal(1080, Get<UIWidget>("Anchors/Fill").height);
+        Assert.Equal(1920, Get<UIWidget>("AuthorToolbar").width);
+        Assert.Equal(1080, Get<UIWidget>("AuthorToolbar").height);
     }
 }

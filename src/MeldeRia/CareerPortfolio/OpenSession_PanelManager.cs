@@ -123,7 +123,7 @@ public class OpenSession_PanelManager : MonoBehaviour {
     // send message from OnClick in state view for Fail Panel group
     public void OnFailClose()
     {
-        state = preSpinnerState;
+        state = savedState;
     }
 
     //==================

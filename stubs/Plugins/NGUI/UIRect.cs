@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIRect: the base of widgets and panels, with alpha, corners and edge anchors.
+// Stand-in for NGUI's UIRect: the base of widgets and panels, with alpha, corners and edge anchors (to a rect, a
+// camera's view or a point).
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -62,10 +63,13 @@ public abstract class UIRect : MonoBehaviour
     {
         Transform space = transform.parent;
         UIRect r = a.target.GetComponent<UIRect>();
+        Camera cam = r == null ? a.target.GetComponent<Camera>() : null;
         float min, max;
-        if (r != null)
+        if (r != null || cam != null)
         {
-            Vector3[] wc = r.worldCorners;
+            // a rect's corners, or a camera's view: the screen's edges
+            Vector3[] wc = r != null ? r.worldCorners : new[] { cam.ViewportToWorldPoint(new Vector3(0f, 0f, cam.nearClipPlane)), Vector3.zero,
+                cam.ViewportToWorldPoint(new Vector3(1f, 1f, cam.nearClipPlane)) };
             Vector3 bl = space ? space.InverseTransformPoint(wc[0]) : wc[0];
             Vector3 tr = space ? space.InverseTransformPoint(wc[2]) : wc[2];
             min = horizontal ? bl.x : bl.y;
