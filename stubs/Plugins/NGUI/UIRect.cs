@@ -68,10 +68,10 @@ public abstract class UIRect : MonoBehaviour
         if (r != null || cam != null)
         {
             // a rect's corners, or a camera's view: the screen's edges
-            Vector3[] wc = r != null ? r.worldCorners : new[] { cam.ViewportToWorldPoint(new Vector3(0f, 0f, cam.nearClipPlane)), Vector3.zero,
-                cam.ViewportToWorldPoint(new Vector3(1f, 1f, cam.nearClipPlane)) };
-            Vector3 bl = space ? space.InverseTransformPoint(wc[0]) : wc[0];
-            Vector3 tr = space ? space.InverseTransformPoint(wc[2]) : wc[2];
+            Vector3 wbl = r != null ? r.worldCorners[0] : cam.ViewportToWorldPoint(new Vector3(0f, 0f, cam.nearClipPlane));
+            Vector3 wtr = r != null ? r.worldCorners[2] : cam.ViewportToWorldPoint(new Vector3(1f, 1f, cam.nearClipPlane));
+            Vector3 bl = space ? space.InverseTransformPoint(wbl) : wbl;
+            Vector3 tr = space ? space.InverseTransformPoint(wtr) : wtr;
             min = horizontal ? bl.x : bl.y;
             max = horizontal ? tr.x : tr.y;
         }
