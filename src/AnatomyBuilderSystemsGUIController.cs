@@ -70,6 +70,15 @@ public class AnatomyBuilderSystemsGUIController : MonoBehaviour {
 
 			Back1.gameObject.SetActive(true);
 			Back2.gameObject.SetActive(false);
+			SetButtonEnabled(SkeletalSystem, true);
+			SetButtonEnabled(MuscularSystem, true);
+			SetButtonEnabled(NervousSystem, true);
+			SetButtonEnabled(CirculatorySystem, true);
+			SetButtonEnabled(DigestiveSystem, true);
+			SetButtonEnabled(RespiratorySystem, true);
+			SetButtonEnabled(UrinarySystem, true);
+			SetButtonEnabled(LymphaticSystem, true);
+			SetButtonEnabled(SkinSystem, true);
 
 		}
 		else
