@@ -30,7 +30,10 @@ public class AnatomyBuilderWarning : MonoBehaviour {
 	{
 		int NumObjectsSelected = (int)n.data;
 		
-		HideWarning();
+		if(NumObjectsSelected > objectAmountToTriggerWarning)
+			ShowWarning();
+		else
+			HideWarning();
 	}
 	
 	
