@@ -41,7 +41,8 @@ public class AnatomyGroup : MonoBehaviour
     {
         if (UnsavedController.use.ShowUnsavedMenu())
         {
-            UnsavedController.use.StartnewCAGroupOnSave(ResourceSessionToUse.text);
+            if (ResourceSessionToUse != null)
+                UnsavedController.use.StartnewCAGroupOnSave(ResourceSessionToUse.text);
         }
         else
         {
