@@ -461,7 +461,7 @@ namespace PelteTo
 							
 						}
 					}else{
-						if(myMaterial.material.color == Color.white)
+						if(colorToUse == Color.white)
 						{
 							myMaterial.material.color = myMaterial.startingColor;
 						}else{
