@@ -100,7 +100,7 @@ public class CSPresentationSlide
 			//creat a fake camera
 			GameObject cam = new GameObject();
 			cam.transform.position = Vector3.zero;
-			cam.transform.rotation = Quaternion.Euler(new Vector3(10.0f,180.0f,0.0f));
+			cam.transform.rotation = cameraData.focusRot;
 			
 			GameObject celeste = new GameObject();
 			celeste.transform.parent = cam.transform;
