@@ -38,6 +38,7 @@ public class BeveledGear_v : MonoBehaviour {
 	
 	void Update()
 	{
-		BeveledGear_m.desiredRPM = rpmGauge.value;
+		if( rpmGauge != null )
+			BeveledGear_m.desiredRPM = rpmGauge.value;
 	}
 }

@@ -69,6 +69,8 @@ public class ReductionGearbox_v : MonoBehaviour
 
 	void Update () 
 	{
+		if( inputGauge == null )
+			return;
 		float inputVal = inputGauge.value;
 
 		ReductionGearbox_m.desiredRPM = inputVal;
