@@ -260,36 +260,36 @@ public class InitializeData : MonoBehaviour {
     {
         string str2 = System.Text.RegularExpressions.Regex.Replace(objName, @"[\d-]", string.Empty);
         str2 = str2.Trim();
-        if (str2.Substring(str2.Length - 2).ToLower() == "_l")
+        if (str2.ToLower().EndsWith("_l"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
-        if (str2.Substring(str2.Length - 2).ToLower() == "_r")
+        if (str2.ToLower().EndsWith("_r"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
-        if (str2.Substring(str2.Length - 2).ToLower() == "_a")
+        if (str2.ToLower().EndsWith("_a"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
-        if (str2.Substring(str2.Length - 2).ToLower() == "_b")
+        if (str2.ToLower().EndsWith("_b"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
-        if (str2.Substring(str2.Length - 2).ToLower() == "_c")
+        if (str2.ToLower().EndsWith("_c"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
-        if (str2.Substring(str2.Length - 2).ToLower() == "_d")
+        if (str2.ToLower().EndsWith("_d"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
-        if (str2.Substring(str2.Length - 2).ToLower() == "_v")
+        if (str2.ToLower().EndsWith("_v"))
         {
             str2 = str2.Substring(0, str2.Length - 2);
         }
         str2 = str2.Replace("_", " ");
-        str2 = str2[0].ToString().ToUpper() + str2.Substring(1);
+        str2 = str2.Length > 0 ? str2[0].ToString().ToUpper() + str2.Substring(1) : str2;
         str2 = str2.Trim();
         return str2;
     }
