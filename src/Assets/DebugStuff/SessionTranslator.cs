@@ -496,9 +496,13 @@ public class SessionTranslator : MonoBehaviour
                     translation += (translatedLookup["\"" + splits[i].Trim() + "\""] + "\n");
                     continue;
                 }
+                else
+                {
+                    translation += (splits[i] + "\n");
+                }
             }
 
-            if (translation.Trim().Length > 0)
+            if (translation.Trim().Length > 0 && translation.Trim() != textKey.Trim())
             {
                 translation = translation.Trim();
                 return true;
@@ -594,7 +598,7 @@ public class SessionTranslator : MonoBehaviour
             //if no tab, then this is missing the translation section, assume that there are new line characters and that it's the entire line (several lines)
             while (!curLine.Contains("\t") && !sr.EndOfStream)
             {
-                curLine += sr.ReadLine();
+                curLine += "\n" + sr.ReadLine();
             }
 
             //no "0" or "2" -- standard line
@@ -617,12 +621,12 @@ public class SessionTranslator : MonoBehaviour
                         }
                         else if (multiLineStrKeyLine.Contains("\""))
                         {
-                            curLine += multiLineStrKeyLine;
+                            curLine += "\n" + multiLineStrKeyLine;
                             foundTabEntry = true;
                         }
                         else
                         {
-                            curLine += multiLineStrKeyLine;
+                            curLine += "\n" + multiLineStrKeyLine;
                         }
                     }
                 }
