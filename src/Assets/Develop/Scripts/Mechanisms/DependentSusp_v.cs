@@ -41,7 +41,9 @@ public class DependentSusp_v : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		DependentSusp_m.flex = flexGauge.percent;
+		if(flexGauge != null) {
+			DependentSusp_m.flex = flexGauge.percent;
+		}
 
 	}
 }
