@@ -24,6 +24,10 @@ public class AngleValve_c : MonoBehaviour {
     }
     #endregion
 
+    void OnDestroy () {
+        AngleValve_m.VariableChange -= OnVariableChange;
+    }
+    
     void Start(){
         List<DHMechanism.DHMechanismData> mechStateArray = ReadMechDataFromXML();
         foreach(DHMechanism.DHMechanismData md in mechStateArray){

@@ -27,6 +27,11 @@ public class HydraulicCyl_c : MonoBehaviour
     }
 
 
+    void OnDestroy()
+    {
+        HydraulicCyl_m.VariableChange -= OnVariableUpdate;
+    }
+
     void Start()
     {
         List<DHMechanism.DHMechanismData> mechData = ReadMechDataFromXML();

@@ -23,6 +23,10 @@ public class DependentSusp_c : MonoBehaviour {
 		return data;
 	}
 
+	void OnDestroy () {
+		DependentSusp_m.VariableChange -= OnVariableUpdate;
+	}
+	
 	// Use this for initialization
 	void Start () {
 		System.Collections.Generic.List <DHMechanism.DHMechanismData>data = ReadMechDataFromXML();

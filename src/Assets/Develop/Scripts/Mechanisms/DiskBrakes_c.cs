@@ -41,6 +41,10 @@ public class DiskBrakes_c : MonoBehaviour {
 		
 	}
 	
+	void OnDestroy () {
+		DiskBrakes_m.VariableChange -= VariableUpdate;
+	}
+	
 	// Update is called once per frame
 	void Update () {
 		float spinRate = -1.0f * (1.0f - DiskBrakes_m.brake) * wheelSpeed * Time.deltaTime;

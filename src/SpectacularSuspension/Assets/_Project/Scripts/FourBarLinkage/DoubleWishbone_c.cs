@@ -130,6 +130,11 @@ public class DoubleWishbone_c : MonoBehaviour {
 
 
 
+    void OnDestroy()
+    {
+        DoubleWishbone_m.VariableChange -= OnVariableChange;
+    }
+
     void Start()
     {
         // deserialize data for two DHmechanisms
