@@ -14,7 +14,8 @@ public class Tachometer : MonoBehaviour {
 	DHMechanism_v2 DHMech;
 
 	void SetInterfaceState (bool state) {
-		rpmGauge.gameObject.SetActive(state);
+		if(rpmGauge != null)
+			rpmGauge.gameObject.SetActive(state);
 	}
 
 	IEnumerator Start () {
@@ -72,6 +73,9 @@ public class Tachometer : MonoBehaviour {
 
 	void SubmitVariablesForPresentationSlide () {
 		
+		if(rpmGauge == null)
+			return;
+
 		string s = rpmGauge.gaugeName + "\t" + rpmGauge.value.ToString() ;
 
 		foreach(DHLink_v2 link in DHMech.myLinks) {
@@ -91,7 +95,7 @@ public class Tachometer : MonoBehaviour {
 
 		string[] linkValues = varaiblesToApply.Split('\t');
 
-		if(linkValues[0] != rpmGauge.gaugeName)
+		if(rpmGauge == null || linkValues[0] != rpmGauge.gaugeName)
 			return;
 
 		float finalRPM;
