@@ -93,6 +93,7 @@ public class LandmarkData
 			localRotaion = this.localRotaion,
 			localScale = this.localScale,
 			show = this.show,
+			isFloating = this.isFloating,
 			label = this.label.ToString(),
 			frmFrame = frmFrame,
 			frame = frame
@@ -125,6 +126,7 @@ public class LandmarkData
 		this.localRotaion = data.localRotaion;
 		this.localScale = data.localScale;
 		this.show = data.show;
+		this.isFloating = data.isFloating;
 		this.label = data.label;
 	}	
 	
