@@ -334,7 +334,7 @@ namespace PelteTo
 			{
 				GameObject go = SceneObjectController.use.GetGOByID(data.objectID);
 
-				if(go != null)
+				if(go != null && gameObjectToColorLookup.ContainsKey(go))
 				{
 					if(gameObjectToColorLookup[go] == data.color)
 					{
@@ -511,8 +511,10 @@ namespace PelteTo
 					go.layer = AppearanceController.use.visibleLayer;
 				}
 				
+				Color baseColor = objectColor;
 				foreach(ShaderDetails deet in gameObjectToShaderDetailsLookup[go])
 				{
+					objectColor = baseColor;
                     if (objectColor != Color.white && objectColor.r == objectColor.g && objectColor.g == objectColor.b)
                     {
                         Color nextColor = new Color(objectColor.r * deet.startingColor.r, objectColor.g * deet.startingColor.g, objectColor.b * deet.startingColor.b, objectColor.a);
@@ -569,7 +571,7 @@ namespace PelteTo
 					}
 					else
 					{
-						if (deet.material.color == Color.white)
+						if (objectColor == Color.white)
 						{
 							deet.material.color = deet.startingColor;
 						}
