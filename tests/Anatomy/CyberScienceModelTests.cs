@@ -82,7 +82,7 @@ public class CyberScienceModelTests : AnatomyTest
         NotificationCenter.DefaultCenter().PostNotification(null, "LoadCSModelByDataName", "lung");
         Run("wait 1");
         Assert.Contains("[Error] Could not get filename from data manifest for lung -- LoadContents/LoadData", log);
-        Assert.Contains("[Error] Failed to get asset bundle", log);
+        Assert.DoesNotContain("Failed to get asset bundle", log);
     }
 
     /// <summary>The player config (StreamingAssets/PlayerConfig.txt) of a grade-appropriate install.</summary>

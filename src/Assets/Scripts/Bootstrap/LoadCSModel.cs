@@ -13,6 +13,9 @@ public class LoadCSModel : MonoBehaviour {
 
 	private static int uniqueNameAddition=1;
 
+	private bool dataLoaded = false;
+	private bool modelLoaded = false;
+
 	void Awake()
 	{
 		_anatomyRoot = GameObject.FindGameObjectWithTag("AnatomyRoot");
@@ -71,9 +74,15 @@ public class LoadCSModel : MonoBehaviour {
 		yield return StartCoroutine(LoadData(dataName));
 
 		string modelName = DataManifest.GetModelName(dataName);
-		yield return StartCoroutine(LoadModelBytes(modelName));
+		if(dataLoaded)
+		{
+			yield return StartCoroutine(LoadModelBytes(modelName));
+		}
 
-		ApplyDefaultData();
+		if(dataLoaded && modelLoaded)
+		{
+			ApplyDefaultData();
+		}
 
 		yield return null;
 
@@ -88,6 +97,7 @@ public class LoadCSModel : MonoBehaviour {
 			yield return null;
 		}
 		string filename = DataManifest.GetFilename(dataName);
+		dataLoaded = false;
 		
 		yield return null;
 		if(filename==string.Empty)
@@ -97,6 +107,7 @@ public class LoadCSModel : MonoBehaviour {
 			yield break;
 		}
 		string filenameNoExtension = filename;
+		dataLoaded = true;
 		filename = filename + ".csData";
 		
 		
@@ -106,11 +117,12 @@ public class LoadCSModel : MonoBehaviour {
 			LogManager.AddLogItem("Loading " + localFilePath, "LoadContents/LoadData");
 			if(File.Exists(localFilePath))
 			{			
-				CSDataManager.LoadDataFromFile(localFilePath);
+				dataLoaded = CSDataManager.LoadDataFromFile(localFilePath);
 			}
 			else
 			{
 				Debug.LogError("Didn't find data file in resources or local");
+				dataLoaded = false;
 			}
 		}
 	}
@@ -118,6 +130,7 @@ public class LoadCSModel : MonoBehaviour {
 	IEnumerator LoadModelBytes(string modelName)
 	{
 		LogManager.AddLogItem("Requesting Asset Bytes for " + modelName, "LoadContents/LoadModel");
+		modelLoaded = false;
 		
 		while(!ModelManifest.ManifestIsReady())
 		{
@@ -212,6 +225,11 @@ public class LoadCSModel : MonoBehaviour {
 				{
 					childGO.transform.parent = CSModelManager.modelRoot.transform;
 				}
+				if(CSModelManager.children.ContainsKey(childGO.name))
+				{
+					childGO.name += uniqueNameAddition.ToString();
+					uniqueNameAddition++;
+				}
 				CSModelManager.children.Add(childGO.name,childGO);
 			}
 
@@ -248,6 +266,7 @@ public class LoadCSModel : MonoBehaviour {
 		
 		LogManager.AddLogItem(modelName + " loaded with " + CSModelManager.children.Count.ToString() + " objects", "LoadContent/LoadModelBytes");
 		CSModelManager.modelRoot.transform.parent = _anatomyRoot.transform;
+		modelLoaded = true;
 		
 		yield return null;
 	}
