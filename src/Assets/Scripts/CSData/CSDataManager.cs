@@ -53,7 +53,7 @@ public class CSDataManager  {
 				stream.Dispose();
 			}
 		}
-		catch(IOException e)
+		catch(Exception e)
 		{
 			LogManager.AddError("Exception caught! " + e.ToString(),"CSDataManager/LoadDataFromResources");
 			return false;
@@ -75,7 +75,7 @@ public class CSDataManager  {
 				currentData = (CSData)deserializer.Deserialize(textReader);
 			}
 		}
-		catch(IOException e)
+		catch(Exception e)
 		{
 			Debug.Log("Exception caught! " + e.ToString());
 			return false;
@@ -126,7 +126,7 @@ public class CSDataManager  {
 				}
 			}
 		}
-		catch(IOException e)
+		catch(Exception e)
 		{
 			Debug.Log("Exception caught! " + e.ToString());
 			errorThrown = true;
