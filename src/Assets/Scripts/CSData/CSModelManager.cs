@@ -162,6 +162,14 @@ public class CSModelManager {
 			yield return null;
 		}
 		
+		if(bundle.assetBundle==null)
+		{
+			errorMessage = "Could not create asset bundle for " + modelName;
+			LogManager.AddError(errorMessage,"CSModelManager/MakeBytesIntoAssetBundle");
+			errorThrown = true;
+			yield break;
+		}
+		
 		AssetBundleRequest request = bundle.assetBundle.LoadAssetAsync(modelName, typeof(GameObject));
 		
 		while(!request.isDone)
