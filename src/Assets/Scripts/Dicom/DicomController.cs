@@ -232,6 +232,8 @@ namespace MelreVan
 				
 				_slice = val;
 				LoadDicom();
+				if (_lookupValueTable16 == null)
+					CalculateLookupTable();
 				CalculatePixels();
 			}
 		}
@@ -259,7 +261,7 @@ namespace MelreVan
 		{
 			get
 			{
-				if (!hasDicom)
+				if (!hasDicom || maxSliceIndex == minSliceIndex)
 					return 0.0f;
 				return ((float)(slice - minSliceIndex) / (float)(maxSliceIndex - minSliceIndex));
 			}

@@ -55,7 +55,7 @@ public class DicomView_SliceSlider : MonoBehaviour
 		float maxY = heightOfContainer - _border;
 		float minY = _border;
 	
-		float percent = 1 - (float)(DicomController.use.slice - DicomController.use.minSliceIndex) / 
+		float percent = DicomController.use.maxSliceIndex == DicomController.use.minSliceIndex ? 1 : 1 - (float)(DicomController.use.slice - DicomController.use.minSliceIndex) / 
 			(float)(DicomController.use.maxSliceIndex - DicomController.use.minSliceIndex);
 	
 		int y = (int)(percent * (maxY - minY) + minY);
