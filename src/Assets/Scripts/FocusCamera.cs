@@ -245,8 +245,8 @@ namespace PelteTo{
 			
 			SetDistance (dist, true);
 			
-			minDistance = distance * 0.01f;
-			maxDistance = 2f * distance;
+			minDistance = dist * 0.01f;
+			maxDistance = 2f * dist;
 		}
 		
 		
