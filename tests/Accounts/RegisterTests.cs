@@ -88,7 +88,7 @@ public class RegisterTests : WebServiceTest
         Assert.False(Find("Keyboard/Spinner").activeSelf);
 
         Run("send Keyboard/Register OnClick", "wait 1");
-        Assert.Equal("Pasrse", Get<UILabel>("Keyboard/Feedback").text);
+        Assert.Equal("Unable to Register. Please check the log.", Get<UILabel>("Keyboard/Feedback").text);
         Assert.Equal(Color.red, Get<UILabel>("Keyboard/Feedback").color);
         Assert.True(Get<UIButton>("Keyboard/Register").isEnabled);
     }

@@ -29,7 +29,7 @@ namespace FocusPanelLogic {
             FocusMenuManager.use.NewFocusMenu(OnRegisterFailPanel, FocusMenuTransition.FadeDirection.left);
         }
 
-        string ResponseStatusToString(int errorCode) {
+        public static string ResponseStatusToString(int errorCode) {
             string feedbackString = "Unable to Register. Please check the log.";
             if (errorCode == 1) {
                 feedbackString = "Unable to Register because the License key not found.";

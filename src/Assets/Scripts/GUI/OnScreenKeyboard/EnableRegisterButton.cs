@@ -70,7 +70,7 @@ public class EnableRegisterButton : MonoBehaviour
         RemoveObeservers();
 
         feedback.color = Color.red;
-        feedback.text = "Pasrse";
+        feedback.text = FocusPanelLogic.Registering.ResponseStatusToString((int)n.data);
     }
 
     void RegistrationIsSeccessful(){
