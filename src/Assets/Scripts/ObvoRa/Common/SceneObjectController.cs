@@ -132,7 +132,10 @@ namespace PelteTo
 			
 			foreach(string id in currentActiveObjects)
 			{
-				activeObjectList.Add(id);
+				if(activeObjectList.Contains(id) == false)
+				{
+					activeObjectList.Add(id);
+				}
 			}
 			
 			_objectToSetActive = activeObjectList;
@@ -150,6 +153,7 @@ namespace PelteTo
 			{
 				_objectToSetActive.Add(id);
 				activeObjectIDs.Add(id);
+				AddActiveObjectsToPending(null);
 				
 				if(OnActiveListChange != null)
 				{
@@ -160,16 +164,28 @@ namespace PelteTo
 		
 		public void RemoveObjectFromActiveList(string id)
 		{
-			if(_objectToSetActive.Contains(id) == true)
+			if(_objectToSetActive.Contains(id) == true || activeObjectIDs.Contains(id) == true)
 			{
 				_objectToSetActive.Remove(id);
 				activeObjectIDs.Remove(id);
+				AddActiveObjectsToPending(id);
 				
 				if(OnActiveListChange != null)
 				{
 					OnActiveListChange();
 				}
 				
+			}
+		}
+		
+		private void AddActiveObjectsToPending(string exceptID)
+		{
+			foreach(string activeID in GetActiveObjects())
+			{
+				if(activeID != exceptID && _objectToSetActive.Contains(activeID) == false)
+				{
+					_objectToSetActive.Add(activeID);
+				}
 			}
 		}
 		
