@@ -40,6 +40,12 @@ public class ObjectPickModeController : PresenterModeController_Base {
         if (lm != null) {
             foreach (LandmarkData d in PresenterController.use.focusedSlide.pickModeData.correctLandmarks) {
                 if (d.frame == lm.frame && d.parentObjectID == lm.parentID) {
+                    // already complete, don't click again.
+                    PresenterSlide_ScoreKeeper sk = PresenterController.use.focusedSlide.GetComponent<PresenterSlide_ScoreKeeper>();
+                    if (sk.completed == true) {
+                        return;
+                    }
+
                     HandleCorrect();
                     HandleComplete();
                     return;
