@@ -7,6 +7,12 @@ public class FocusMenuUpdate : MonoBehaviour {
 		FocusMenuManager.use.OnFadeUpdate += HandleOnFadeUpdate;
 	}
 	
+	protected virtual void OnDestroy() {
+		if (FocusMenuManager.use != null) {
+			FocusMenuManager.use.OnFadeUpdate -= HandleOnFadeUpdate;
+		}
+	}
+	
 	protected virtual void HandleOnFadeUpdate(float alpha) {
 
 	}
