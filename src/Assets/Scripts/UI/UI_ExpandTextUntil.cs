@@ -17,6 +17,12 @@ public class UI_ExpandTextUntil : MonoBehaviour
 		if (myPanel != null && myLabel != null)
 			myPanel.onClipMove += this.OnChange;
 	}
+
+	void OnDestroy ()
+	{
+		if (myPanel != null)
+			myPanel.onClipMove -= this.OnChange;
+	}
 	
 	void OnChange (UIPanel panel)
 	{

@@ -45,6 +45,13 @@ public class UI_LocalAnchor: MonoBehaviour
 		}
 	}
 	
+	void OnDestroy()
+	{
+		if( myPanel != null ){
+			myPanel.onClipMove -= OnChange;
+		}
+	}
+	
 	void OnChange(UIPanel panel)
 	{
 		Vector3 refBounds = new Vector3( (float)reference.width, (float)reference.height, 0 );
