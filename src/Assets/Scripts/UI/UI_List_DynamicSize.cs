@@ -94,6 +94,10 @@ public class UI_List_DynamicSize : MonoBehaviour
 				foreach (GameObject go in objectList) {
 						index++;
 
+						if (!NGUITools.GetActive (go) && hideInactive) {
+								continue;
+						}
+
 						float prevY = currY;
 			
 						float middleY = currY;
@@ -105,6 +109,7 @@ public class UI_List_DynamicSize : MonoBehaviour
 						} else if (w != null) {
 								middleY -= w.height;
 						}
+						middleY -= verticalPadding;
 
 						if (pos.y <= prevY && pos.y > middleY) {
 								return index;
