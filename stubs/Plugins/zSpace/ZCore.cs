@@ -132,6 +132,18 @@ namespace zSpace.Core
             return Matrix4x4.Translate(new Vector3(side * Ipd * ViewerScale, 0f, 0f)).inverse;
         }
 
+        // The eye's off-axis projection through the display's edges, seen from the camera offset's distance and shifted to the eye's side.
+        public Matrix4x4 GetFrustumProjectionMatrix(Eye eye)
+        {
+            float n = GetFrustumAttributeFloat(FrustumAttribute.NearClip), f = GetFrustumAttributeFloat(FrustumAttribute.FarClip);
+            float toNear = n / cameraOffset.magnitude, side = (eye == Eye.Left ? -0.5f : eye == Eye.Right ? 0.5f : 0f) * Ipd;
+            float l = (-displaySize.x / 2f - side) * toNear, r = (displaySize.x / 2f - side) * toNear, t = displaySize.y / 2f * toNear;
+            Matrix4x4 m = new Matrix4x4();
+            m.m00 = 2f * n / (r - l); m.m02 = (r + l) / (r - l); m.m11 = n / t;
+            m.m22 = (f + n) / (n - f); m.m23 = 2f * f * n / (n - f); m.m32 = -1f;
+            return m;
+        }
+
         bool TargetLive(TargetType target) { return trackingEnabled && targetEnabled[(int)target]; }
 
         public bool IsTargetButtonPressed(TargetType target, int buttonId)

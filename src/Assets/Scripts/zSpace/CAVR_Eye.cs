@@ -58,7 +58,7 @@ public class CAVR_Eye : MonoBehaviour {
 			GetComponent<Camera>().enabled = false;
 			
 		if(PelteTo.zSpaceController.isUsingZSpace) {
-			GetComponent<Camera>().projectionMatrix = VRController.use.zCore.GetFrustumViewMatrix(myEye);
+			GetComponent<Camera>().projectionMatrix = VRController.use.zCore.GetFrustumProjectionMatrix(myEye);
 		}
 		else {
 			GetComponent<Camera>().projectionMatrix = PelteTo.VRController.use.CalculateProjectionMatrix(GetComponent<Camera>());
