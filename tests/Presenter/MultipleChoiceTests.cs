@@ -85,4 +85,22 @@ public class MultipleChoiceTests : PresenterScene
         Assert.Equal(3, slide.GetComponent<PresenterSlide_ScoreKeeper>().stars);   // not taken for a (wrong) answer
         NoExceptions();
     }
+
+    [Fact]
+    public void EscapeInAnAnswerOnTheCardPutsBackTheAnswerTheSlideHeld()
+    {
+        if (Isolated()) return;
+        Scene();
+        Load();
+        Post("SetSlideList", new List<PresenterSlideData_v1> { MultipleChoiceSlide(0, "Which is the jaw?", 1, "Femur", "Mandible", "Ulna") });
+        Run("wait 1");
+        PresenterSlide slide = SlidesInOrder()[0];
+        Details(slide);
+
+        Tap(slide, Panel + "Answer1");
+        Run("wait 0.3", "key Escape", "frames 2");
+        Tap(slide, Panel + "Check2");   // a click elsewhere: the answer lets go
+        Assert.Equal(new[] { "Femur", "Mandible", "Ulna" }, new[] { slide.multiChoiceModeData.answer1, slide.multiChoiceModeData.answer2, slide.multiChoiceModeData.answer3 });
+        NoExceptions();
+    }
 }

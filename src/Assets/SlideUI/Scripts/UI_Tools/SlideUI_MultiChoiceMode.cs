@@ -117,6 +117,9 @@ public class SlideUI_MultiChoiceMode : MonoBehaviour
         input1.text = _myManager.mySlide.multiChoiceModeData.answer1;
         input2.text = _myManager.mySlide.multiChoiceModeData.answer2;
         input3.text = _myManager.mySlide.multiChoiceModeData.answer3;
+        _storedValue1 = _myManager.mySlide.multiChoiceModeData.answer1;
+        _storedValue2 = _myManager.mySlide.multiChoiceModeData.answer2;
+        _storedValue3 = _myManager.mySlide.multiChoiceModeData.answer3;
 
         hint1.TriggerUpdate();
         hint2.TriggerUpdate();
@@ -134,6 +137,10 @@ public class SlideUI_MultiChoiceMode : MonoBehaviour
         input1.text = _myManager.mySlide.multiChoiceModeData.answer1;
         input2.text = _myManager.mySlide.multiChoiceModeData.answer2;
         input3.text = _myManager.mySlide.multiChoiceModeData.answer3;
+
+        _storedValue1 = _myManager.mySlide.multiChoiceModeData.answer1;
+        _storedValue2 = _myManager.mySlide.multiChoiceModeData.answer2;
+        _storedValue3 = _myManager.mySlide.multiChoiceModeData.answer3;
 
         checkedIndex = _myManager.mySlide.multiChoiceModeData.correctAnswerIndex;
 
