@@ -110,7 +110,15 @@ public class gui_AddUser : MonoBehaviour
         if (showForm)
         {
             GUILayout.Label("User ID");
-            login = GUILayout.TextField(login);
+            string newLogin = GUILayout.TextField(login);
+            if (newLogin != login)
+            {
+                login = newLogin;
+                isAvailable = false;
+                hasChecked = false;
+                isChecking = false;
+                DetachCheckAvailEvents();
+            }
 
 
             if (isAvailable == true)
