@@ -137,6 +137,7 @@ public class WaterPump_c : MonoBehaviour
 			return;
 		}
 		
+		NotificationCenter.DefaultCenter().PostNotification(this, "UpdateGaugeSmooth", new CSGauge.Data("input", val));
 		StartCoroutine(AdjustVariablesSmoothly(val));
 	}
 	
