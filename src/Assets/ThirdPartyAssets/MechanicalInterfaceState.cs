@@ -101,6 +101,8 @@ public class MechanicalInterfaceState : MonoBehaviour
 	/// </summary>
 	private void HandleOnListClear()
 	{
+		if (mainGauge == null)
+			return;
 		SetState(false);
 	}
 }

@@ -12,7 +12,8 @@ public class WaterPump_v : MonoBehaviour
     /// <param name="state">If set to <c>true</c> state.</param>
 	void SetInterfaceState(bool state)
 	{
-		rpmGauge.gameObject.SetActive(state);
+		if (rpmGauge != null)
+			rpmGauge.gameObject.SetActive(state);
 	}
 
 	void Start()
