@@ -5,6 +5,7 @@ using System.Text;
 using System.IO;
 using Object = UnityEngine.Object;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using CielaSpike;
@@ -19,9 +20,9 @@ public static class Utilities  {
     {
         Vector3 vec = Vector3.zero;
         string[] parts = str.Split(',');
-        vec.x = float.Parse(parts[0]);
-        vec.y = float.Parse(parts[1]);
-        vec.z = float.Parse(parts[2]);
+        vec.x = float.Parse(parts[0], CultureInfo.InvariantCulture);
+        vec.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
+        vec.z = float.Parse(parts[2], CultureInfo.InvariantCulture);
         return vec;
     }
 
@@ -29,8 +30,8 @@ public static class Utilities  {
     {
         Vector2 vec = Vector2.zero;
         string[] parts = str.Split(',');
-        vec.x = float.Parse(parts[0]);
-        vec.y = float.Parse(parts[1]);
+        vec.x = float.Parse(parts[0], CultureInfo.InvariantCulture);
+        vec.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
         return vec;
     }
 
@@ -38,52 +39,52 @@ public static class Utilities  {
     {
         Quaternion q = Quaternion.identity;
         string[] parts = str.Split(',');
-        q.x = float.Parse(parts[0]);
-        q.y = float.Parse(parts[1]);
-        q.z = float.Parse(parts[2]);
-        q.w = float.Parse(parts[3]);
+        q.x = float.Parse(parts[0], CultureInfo.InvariantCulture);
+        q.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
+        q.z = float.Parse(parts[2], CultureInfo.InvariantCulture);
+        q.w = float.Parse(parts[3], CultureInfo.InvariantCulture);
         return q;
     }
 
     public static string VectorToString(this Vector3 vec)
     {
-        string str = vec.x.ToString();
+        string str = vec.x.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += vec.y.ToString();
+        str += vec.y.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += vec.z.ToString();
+        str += vec.z.ToString(CultureInfo.InvariantCulture);
         return str;
     }
 
     public static string Vector2ToString( Vector2 vec)
     {
-        string str = vec.x.ToString();
+        string str = vec.x.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += vec.y.ToString();
+        str += vec.y.ToString(CultureInfo.InvariantCulture);
         return str;
     }
 
     public static string QuatToString(this Quaternion quat)
     {
-        string str = quat.x.ToString();
+        string str = quat.x.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += quat.y.ToString();
+        str += quat.y.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += quat.z.ToString();
+        str += quat.z.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += quat.w.ToString();
+        str += quat.w.ToString(CultureInfo.InvariantCulture);
         return str;
     }
 
     public static string RectToString(Rect rect)
     {
-        string str = rect.x.ToString();
+        string str = rect.x.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += rect.y.ToString();
+        str += rect.y.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += rect.width.ToString();
+        str += rect.width.ToString(CultureInfo.InvariantCulture);
         str += ",";
-        str += rect.height.ToString();
+        str += rect.height.ToString(CultureInfo.InvariantCulture);
         return str;
     }
 
@@ -91,10 +92,10 @@ public static class Utilities  {
     {
         Rect rect = new Rect(0,0,0,0);
         string[] parts = str.Split(',');
-        rect.x = float.Parse(parts[0]);
-        rect.y = float.Parse(parts[1]);
-        rect.width = float.Parse(parts[2]);
-        rect.height = float.Parse(parts[3]);
+        rect.x = float.Parse(parts[0], CultureInfo.InvariantCulture);
+        rect.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
+        rect.width = float.Parse(parts[2], CultureInfo.InvariantCulture);
+        rect.height = float.Parse(parts[3], CultureInfo.InvariantCulture);
         return rect;
     }
 
