@@ -35,6 +35,6 @@ public class SteamEngine_v : MonoBehaviour
 
 	void Update () 
 	{
-		SteamEngine_m.desiredRPM = rpmGauge.value;
+		if(rpmGauge != null) SteamEngine_m.desiredRPM = rpmGauge.value;
 	}
 }
