@@ -185,6 +185,8 @@ public class TagsController : MonoBehaviour
 
         if(data == null) return;
 
+        if( newName != oldName && tagDataLookup.ContainsKey( newName ) ) return;
+
         if( !UndoHasBeenSetForCurrentLabel )
         {
             Tags_Undo undo = new Tags_Undo();
