@@ -28,6 +28,11 @@ public class CAVE_CustomInput : MonoBehaviour {
         myUICamera.useMouse = false;
     }
 
+    void OnDestroy ()
+    {
+        UICamera.onCustomInput -= OnCustomInput;
+    }
+
     void OnCustomInput () 
     {
         ProcessWand();
