@@ -86,7 +86,7 @@ public class FollowTransform_Anatomy : FollowTransform {
 	
 	public override void InitializeAt( Vector3 position, Quaternion rotation ){
 		base.InitializeAt( position, rotation );
-		foreach(Follower f in _myFollowers){
+		foreach(Follower f in new List<Follower>(_myFollowers)){
 			f.UpdateOffset();
 		}
 	}
