@@ -72,6 +72,11 @@ public class ManualTrans_c : MonoBehaviour
 		NotificationCenter.DefaultCenter().AddObserver(this, "ApplyVariablesFromPresentationSlide");
 	}
 	
+	void OnDestroy()
+	{
+		ManualTrans_m.VariableChange -= VariableChange;
+	}
+	
 	void VariableChange()
 	{
 		float gearRot = shifterRotation.Evaluate(ManualTrans_m.gear);
