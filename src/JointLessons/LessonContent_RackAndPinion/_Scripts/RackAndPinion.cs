@@ -53,6 +53,11 @@ public class RackAndPinion_c : MonoBehaviour
 		NotificationCenter.DefaultCenter().AddObserver(this, "ApplyVariablesFromPresentationSlide");
 	}
 	
+	void OnDestroy()
+	{
+		RackAndPinion_m.VariableChange -= ChangeInVariables;
+	}
+	
 	void ChangeInVariables()
 	{
 		myMech.SetQ("Rotation", RackAndPinion_m.rotation);
