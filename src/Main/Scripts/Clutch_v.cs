@@ -78,6 +78,8 @@ public class Clutch_v : MonoBehaviour
 
     void Update()
     {
+        if (inputGauge == null)
+            return;
         float dr = inputGauge.value;
         Clutch_m.desiredRPM = dr;
         Clutch_m.SetEngagedDirectly(clutchGauge.percent);
