@@ -150,6 +150,7 @@ public class FoldedListContainer : MonoBehaviour
 		float linear = 0;
 		foreach (FoldedListItem item in _myItems)
 		{
+			item.gameObject.SetActive(true);
 			linear -= _halfGap;
 			item.transform.localPosition = new Vector3(0, linear, 0);
 			item.transform.localRotation = Quaternion.identity;
@@ -298,6 +299,7 @@ public class FoldedListContainer : MonoBehaviour
 				// partial fold 
 				theta -= _halfGap;
 				
+				item.gameObject.SetActive(true);
 				float rotAmount = Mathf.Asin(topFoldPedding / (item.widgetHeight + gap));
 				float di = item.widgetHeight * Mathf.Cos(rotAmount);
 				item.transform.localPosition = new Vector3(0, theta, -di);
@@ -311,6 +313,7 @@ public class FoldedListContainer : MonoBehaviour
 			else if (thisIndex < bottomFoldAt)
 			{
 				// in the clear
+				item.gameObject.SetActive(true);
 				theta -= _halfGap;
 
 				float a = item == bottomItem ? 50 : 0;
@@ -324,6 +327,7 @@ public class FoldedListContainer : MonoBehaviour
 				// partial fold 
 				theta -= _halfGap;
 				
+				item.gameObject.SetActive(true);
 				float rotAmount = Mathf.Asin(bottomFoldPedding / (item.widgetHeight + gap));
 				float di = 0.5f * (item.widgetHeight * Mathf.Cos(rotAmount));
 				item.transform.localPosition = new Vector3(0, theta, 0);
