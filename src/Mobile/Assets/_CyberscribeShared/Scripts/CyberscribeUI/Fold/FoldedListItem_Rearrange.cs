@@ -46,6 +46,10 @@ public class FoldedListItem_Rearrange : MonoBehaviour
 	private void OnDrag(Vector2 delta)
 	{
 		dragDistance += delta.y;
+		if (!_isRearranging)
+		{
+			_listenForLongClick = false;
+		}
 		if (_isRearranging)
 		{
 			_indicator.transform.localPosition += new Vector3(0, delta.y, 0);
