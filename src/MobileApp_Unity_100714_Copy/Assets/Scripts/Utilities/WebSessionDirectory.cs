@@ -831,6 +831,9 @@ public class WebSessionDirectory : MonoBehaviour {
 	private IEnumerator SendObject(WebSessionFile file) {
 		string sessionDataStr = CASession.SerializeCASessionToString(file.CASession);
 		if(string.IsNullOrEmpty(sessionDataStr)) {
+			file.ErrorMessage = "Serialization failed.";
+			file.RequestCompletedWithErrors = true;
+			file.PostState = WebSessionFileState.S3RequestComplete;
 			yield break;
 		}
 		
