@@ -14,7 +14,7 @@ namespace DrariVo {
         public DeleteFile(string url, string sessionId, string sessionToken, int fileId) {
 
             if (!string.IsNullOrEmpty(url)) {
-                _url = PelteTo.PathManager.use.awsServiceURL;
+                _url = url;
             }
 
             _sessionId = sessionId;

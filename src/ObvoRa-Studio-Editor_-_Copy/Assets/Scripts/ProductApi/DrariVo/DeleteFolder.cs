@@ -14,7 +14,7 @@ namespace DrariVo {
         public DeleteFolder(string url, string sessionId, string sessionToken, int folderId) {
 
             if (!string.IsNullOrEmpty(url)) {
-                _url = PelteTo.PathManager.use.awsServiceURL;
+                _url = url;
             }
 
             _sessionId = sessionId;
