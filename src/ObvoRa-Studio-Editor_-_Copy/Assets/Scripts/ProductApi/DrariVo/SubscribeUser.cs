@@ -16,7 +16,7 @@ namespace DrariVo {
         public SubscribeUser(string url, string sessionId, string sessionToken, int userId, string name, byte subscribeFlag) {
 
             if (!string.IsNullOrEmpty(url)) {
-                _url = PelteTo.PathManager.use.awsServiceURL;
+                _url = url;
             }
 
             _name = name;
