@@ -23,6 +23,11 @@ public class ZenvilinTexture : MonoBehaviour {
 		
 	}
 	
+	private void GOSetToHighres(Notification n)
+	{
+		SetToHighRes();
+	}
+	
 	void OnZenvilinTextureLoaded(Notification n)
 	{
 		ApplyZenvilinTexture.SteamInTextures sit = (ApplyZenvilinTexture.SteamInTextures)n.data;
