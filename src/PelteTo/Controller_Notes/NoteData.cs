@@ -59,6 +59,7 @@ public class NoteData
         this.fontColor = data.fontColor;
         this.backgroundColor = data.backgroundColor;
         this.backgroundTexture = data.backgroundTexture;
+        this.optionalWidth = data.optionalWidth;
     }
 
     public NoteData Copy()
