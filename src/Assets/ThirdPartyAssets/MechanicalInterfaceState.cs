@@ -48,6 +48,14 @@ public class MechanicalInterfaceState : MonoBehaviour
 		PelteTo.SceneObjectController.use.OnListClear += HandleOnListClear;
 	}
 	
+	void OnDestroy()
+	{
+		if (PelteTo.SceneObjectController.use == null)
+			return;
+		PelteTo.SceneObjectController.use.OnActiveListChange -= HandleOnActiveListChange;
+		PelteTo.SceneObjectController.use.OnListClear -= HandleOnListClear;
+	}
+	
 	void Start()
 	{
 		StartCoroutine(WaitAndInitializeValue());

@@ -13,6 +13,14 @@ public class AnimationInterfaceState : MonoBehaviour
 		myAnimationInterface.Initialize( gameObject );
 	}
 	
+	void OnDestroy ()
+	{
+		if (PelteTo.SceneObjectController.use == null)
+			return;
+		PelteTo.SceneObjectController.use.OnActiveListChange -= HandleOnActiveListChange;
+		PelteTo.SceneObjectController.use.OnListClear -= HandleOnListClear;
+	}
+	
 	void Update ()
 	{
 	}
