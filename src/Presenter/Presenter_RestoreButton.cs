@@ -26,7 +26,7 @@ public class Presenter_RestoreButton : MonoBehaviour
         }
         else
         {
-            timeToApplyTransition = PresenterController.use.focusedSlide.transitionTime;
+            timeToApplyTransition = PresenterController.use.focusedSlide != null ? PresenterController.use.focusedSlide.transitionTime : 2.0f;
         }
         myButton.isEnabled = false;
         iTween.PunchRotation(this.gameObject, iTween.Hash("amount", punch, "time", timeToApplyTransition, "oncomplete", "OnComplete"));
