@@ -38,6 +38,8 @@ public class AngleValve_v : MonoBehaviour {
     #endregion
 
     void Update() {
-        AngleValve_m.screwLevel = gauge.percent;
+        if (gauge != null) {
+            AngleValve_m.screwLevel = gauge.percent;
+        }
     }
 }
