@@ -34,6 +34,11 @@ public class FocusMenuTests : SettingsTest
         Assert.Equal(2, Get<BlurEffect>("UI Root/BlurCamera").iterations);
         Assert.True(Find(Home).activeSelf);
         Assert.Equal(Vector3.zero, Find(Home).transform.localPosition);
+
+        // shown again before the docked panel is put away, the panel stays
+        Press(Dock + "/Back", "wait 0.3");
+        Press("UI Root/Toolbar/Menu", "wait 1.5");
+        Assert.True(Find(Home).activeSelf);
     }
 
     [Fact]

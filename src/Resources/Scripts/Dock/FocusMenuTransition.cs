@@ -64,6 +64,7 @@ public class FocusMenuTransition : MonoBehaviour {
 
     public void UnDock()
     {
+        this.CancelInvoke("MakeInactive");
         this.gameObject.SetActive(true);
 
         iTween.MoveTo(this.gameObject, iTween.Hash("position", Vector3.zero, "islocal", true, "time", time, "easetype", easeType));
