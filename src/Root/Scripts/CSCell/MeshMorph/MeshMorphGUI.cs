@@ -18,7 +18,8 @@ public class MeshMorphGUI : MonoBehaviour
 
         GUILayout.FlexibleSpace();
         GUILayout.BeginHorizontal();
-        this.animationManager.morphIsEnabled = GUILayout.Toggle( this.animationManager.morphIsEnabled, "Enable" );
+        bool toggled = GUILayout.Toggle( this.animationManager.morphIsEnabled, "Enable" );
+        if (toggled != this.animationManager.morphIsEnabled) this.animationManager.morphIsEnabled = toggled;
         GUILayout.FlexibleSpace();
         GUILayout.EndHorizontal();
 
