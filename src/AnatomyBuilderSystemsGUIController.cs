@@ -106,45 +106,90 @@ public class AnatomyBuilderSystemsGUIController : MonoBehaviour {
 			SkeletalSystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			SkeletalSystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
 		}
+		else
+		{
+			SkeletalSystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			SkeletalSystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
+		}
 		if(AnatomyBuilderGUIController.circulatorySystemEnabled)
 		{
 			CirculatorySystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			CirculatorySystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
+		}
+		else
+		{
+			CirculatorySystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			CirculatorySystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
 		}
 		if(AnatomyBuilderGUIController.digestiveSystemEnabled)
 		{
 			DigestiveSystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			DigestiveSystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
 		}
+		else
+		{
+			DigestiveSystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			DigestiveSystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
+		}
 		if(AnatomyBuilderGUIController.lympaticSystemEnabled)
 		{
 			LymphaticSystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			LymphaticSystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
+		}
+		else
+		{
+			LymphaticSystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			LymphaticSystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
 		}
 		if(AnatomyBuilderGUIController.muscularSystemEnabled)
 		{
 			MuscularSystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			MuscularSystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
 		}
+		else
+		{
+			MuscularSystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			MuscularSystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
+		}
 		if(AnatomyBuilderGUIController.nervousSystemEnabled)
 		{
 			NervousSystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			NervousSystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
+		}
+		else
+		{
+			NervousSystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			NervousSystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
 		}
 		if(AnatomyBuilderGUIController.respiratorySystemEnabled)
 		{
 			RespiratorySystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			RespiratorySystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
 		}
+		else
+		{
+			RespiratorySystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			RespiratorySystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
+		}
 		if(AnatomyBuilderGUIController.skinSystemEnabled)
 		{
 			SkinSystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			SkinSystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
 		}
+		else
+		{
+			SkinSystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			SkinSystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
+		}
 		if(AnatomyBuilderGUIController.urinarySystemEnabled)
 		{
 			UrinarySystem.GetComponent<UI_ToggleEvent>().initalState = true;
 			UrinarySystem.GetComponent<UI_ToggleEvent>().ForceToggle(true);
+		}
+		else
+		{
+			UrinarySystem.GetComponent<UI_ToggleEvent>().initalState = false;
+			UrinarySystem.GetComponent<UI_ToggleEvent>().ForceToggle(false);
 		}
 		
 		//

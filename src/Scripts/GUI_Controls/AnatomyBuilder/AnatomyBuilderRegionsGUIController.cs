@@ -54,6 +54,14 @@ public class AnatomyBuilderRegionsGUIController : MonoBehaviour
 			NextButton.gameObject.SetActive(true);
 			BackButton1.gameObject.SetActive(true);
 			BackButton2.gameObject.SetActive(false);
+			SetButtonEnabled(HeadRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(ThoraxRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(AbdomenRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(PelvisRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(LeftArmRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(RightArmRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(LeftLegRegion.GetComponent<UIButton>(), true);
+			SetButtonEnabled(RightLegRegion.GetComponent<UIButton>(), true);
 		}
 		else
 		{
@@ -76,11 +84,21 @@ public class AnatomyBuilderRegionsGUIController : MonoBehaviour
 			HeadRegion.initalState = true;
 			HeadRegion.ForceToggle(true);
 		}
+		else
+		{
+			HeadRegion.initalState = false;
+			HeadRegion.ForceToggle(false);
+		}
 		
 		if(AnatomyBuilderGUIController.thoraxRegionEnabled == true)
 		{
 			ThoraxRegion.initalState = true;
 			ThoraxRegion.ForceToggle(true);
+		}
+		else
+		{
+			ThoraxRegion.initalState = false;
+			ThoraxRegion.ForceToggle(false);
 		}
 		
 		if(AnatomyBuilderGUIController.abdomenRegionEnabled == true)
@@ -88,11 +106,21 @@ public class AnatomyBuilderRegionsGUIController : MonoBehaviour
 			AbdomenRegion.initalState = true;
 			AbdomenRegion.ForceToggle(true);
 		}
+		else
+		{
+			AbdomenRegion.initalState = false;
+			AbdomenRegion.ForceToggle(false);
+		}
 		
 		if(AnatomyBuilderGUIController.pelvisRegionEnabled == true)
 		{
 			PelvisRegion.initalState = true;
 			PelvisRegion.ForceToggle(true);
+		}
+		else
+		{
+			PelvisRegion.initalState = false;
+			PelvisRegion.ForceToggle(false);
 		}
 		
 		if(AnatomyBuilderGUIController.leftArmRegionEnabled == true)
@@ -100,11 +128,21 @@ public class AnatomyBuilderRegionsGUIController : MonoBehaviour
 			LeftArmRegion.initalState = true;
 			LeftArmRegion.ForceToggle(true);
 		}
+		else
+		{
+			LeftArmRegion.initalState = false;
+			LeftArmRegion.ForceToggle(false);
+		}
 		
 		if(AnatomyBuilderGUIController.rightArmRegionEnabled == true)
 		{
 			RightArmRegion.initalState = true;
 			RightArmRegion.ForceToggle(true);
+		}
+		else
+		{
+			RightArmRegion.initalState = false;
+			RightArmRegion.ForceToggle(false);
 		}
 		
 		if(AnatomyBuilderGUIController.leftLegRegionEnabled == true)
@@ -112,11 +150,21 @@ public class AnatomyBuilderRegionsGUIController : MonoBehaviour
 			LeftLegRegion.initalState = true;
 			LeftLegRegion.ForceToggle(true);
 		}
+		else
+		{
+			LeftLegRegion.initalState = false;
+			LeftLegRegion.ForceToggle(false);
+		}
 		
 		if(AnatomyBuilderGUIController.rightLegRegionEnabled == true)
 		{
 			RightLegRegion.initalState = true;
 			RightLegRegion.ForceToggle(true);
+		}
+		else
+		{
+			RightLegRegion.initalState = false;
+			RightLegRegion.ForceToggle(false);
 		}
 		
 		// Go, StartOver and Next are only active if at least one touch has been selected.
