@@ -54,6 +54,7 @@ public class UniversalJoint_v : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		if (inputGauge == null || flexGauge == null) return;
 		UniversalJoint_m.rpm = inputGauge.value;
 		UniversalJoint_m.flex = flexGauge.value;
 	}
