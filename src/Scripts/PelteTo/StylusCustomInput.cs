@@ -327,7 +327,7 @@ public class StylusCustomInput : MonoBehaviour
 					} else if (UICamera.currentTouch.last != UICamera.currentTouch.current) {	
 						// New object hovered on.
 
-						if (UICamera.onDragStart != null) UICamera.onDragStart(UICamera.currentTouch.dragged);
+						if (UICamera.onDragOut != null) UICamera.onDragOut(UICamera.currentTouch.last, UICamera.currentTouch.dragged);
 						UICamera.Notify(UICamera.currentTouch.last, "OnDragOut", UICamera.currentTouch.dragged);
 						if (UICamera.onDragOver != null) UICamera.onDragOver(UICamera.currentTouch.last, UICamera.currentTouch.dragged);
 						UICamera.Notify(UICamera.currentTouch.current, "OnDragOver", UICamera.currentTouch.dragged);
