@@ -89,11 +89,15 @@ namespace ObvoRa {
 			   UnityEngine.Input.GetKey(KeyCode.RightCommand) ||
 			   UnityEngine.Input.GetKey(KeyCode.LeftControl) ||
 			   UnityEngine.Input.GetKey(KeyCode.RightControl)) {
+				if(CASelection.use.selectionType != CASelection.SelectionType.anatomy) {
+					CASelection.use.selection.Clear();
+				}
 				if(CASelection.use.selection.Contains(clickedGO)) {
 					CASelection.use.selection.Remove(clickedGO);
 				} else {
 					CASelection.use.selection.Add(clickedGO);
 				}
+				CASelection.use.selectionType = CASelection.SelectionType.anatomy;
 				CASelection.use.PostChange();
 
 				NotificationCenter.DefaultCenter().PostNotification(this, "UnhighlightAnatomy");
