@@ -55,11 +55,20 @@ public class UI_AnchorTo : MonoBehaviour
     return anchoredWorldPosition;
   }
   
+  private UIPanel subscribedPanel;
+
   IEnumerator Start ()
   {
     while (reference.panel == null)
       yield return null;
-    reference.panel.onClipMove += OnChange;
+    subscribedPanel = reference.panel;
+    subscribedPanel.onClipMove += OnChange;
+  }
+
+  void OnDestroy ()
+  {
+    if (subscribedPanel != null)
+      subscribedPanel.onClipMove -= OnChange;
   }
   
   void OnChange (UIPanel panel)
