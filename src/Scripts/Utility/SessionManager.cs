@@ -444,22 +444,32 @@ namespace PelteTo
 			
 			PlayerPrefs.SetString("lastSavedDirectory", saveDir);
 			
-			lastPath = pathToFile;
-			
-			hasBeenSaved = true;
-			isWebSaved = false;
+			string previousFileName = currentFileName;
 			
 			currentFileName = Path.GetFileName(pathToFile);
 			
 			AnatomySession anatomySession = AnatomySession.Current();
 			string anatomySessionString = Utilities.Serialize<AnatomySession>(anatomySession);
 
-			NotificationCenter.DefaultCenter().PostNotification(use, "ShowSaveFeedback");
+			try
+			{
+				using(StreamWriter newTask = new StreamWriter(pathToFile))
+	            {
+	                newTask.WriteLine(anatomySessionString);
+	            }
+			}
+			catch
+			{
+				currentFileName = previousFileName;
+				throw;
+			}
 			
-			using(StreamWriter newTask = new StreamWriter(pathToFile))
-            {
-                newTask.WriteLine(anatomySessionString);
-            }
+			lastPath = pathToFile;
+			
+			hasBeenSaved = true;
+			isWebSaved = false;
+			
+			NotificationCenter.DefaultCenter().PostNotification(use, "ShowSaveFeedback");
 			
 			NotificationCenter.DefaultCenter().PostNotification(this, "SessionSaved_Local");
 		}
