@@ -62,6 +62,10 @@ public class StickTargetController : MonoBehaviour {
 		ghostMaterial.color = normalColor;
 		ghostsShown = false;
 		
+		foreach(MeshCollider col in colliders){
+			col.enabled = true;
+		}
+		
 		if( Raycast() ){
 			waitToShow = true;
 		} else {
