@@ -68,8 +68,8 @@ public class CollectionTests : SessionFileTest
     public void AMissingBundleFailsTheCollectionAndEndsTheStreaming()
     {
         if (Isolated()) return;
-        Manifest("Body", Lod(0, "Body"));
-        StartWith("Body");
+        Manifest("Body", Lod(0, "Body"), "Old");
+        StartWith("Body", "Old");
 
         Open("body.cas", CS4Session("Body"));
         Run("wait 2");
@@ -77,6 +77,12 @@ public class CollectionTests : SessionFileTest
         Assert.Contains("[Error] http://media.example/models/body.1.0.csmodel failed to stream", log);
         Assert.Equal(CollectionManager.CACollection.State.failed, CollectionManager.use.collectionLookup["Body"].state);
         Assert.False(CollectionManager.use.isStreaming);
+
+        // the failed one gives the stream up: the next collection still loads
+        Art("Old", "old", "old.1.0.csmodel");
+        Open("old.cas", CS4Session("Old"));
+        Run("wait 2");
+        Assert.NotNull(GameObject.Find("AnatomyRoot/Old(Clone)/heart"));
         NoExceptions();
     }
 

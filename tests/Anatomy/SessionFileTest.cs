@@ -8,13 +8,18 @@ public abstract class SessionFileTest : SessionScene
         return "<CSSession><dataFileName>" + collection + "</dataFileName></CSSession>";
     }
 
-    /// <summary>A manifest of one collection with the given LOD entries.</summary>
-    protected void Manifest(string name, string lods)
+    /// <summary>A manifest of one collection with the given LOD entries (and of another, with one LOD of its name).</summary>
+    protected void Manifest(string name, string lods, string other = null)
     {
-        WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta><CollectionMeta>"
-            + "<collectionName>" + name + "</collectionName><dataFileName>" + name + ".1.csData</dataFileName><modelVersion>1</modelVersion>"
-            + "<focusPosition>0,0,0</focusPosition><cameraPosition>0,0,4</cameraPosition>"
-            + "<lodAssetBundles>" + lods + "</lodAssetBundles></CollectionMeta></ArrayOfCollectionMeta>");
+        WriteResource("DefaultCollectionManifest_CA.xml", "<ArrayOfCollectionMeta>" + Meta(name, lods)
+            + (other == null ? "" : Meta(other, Lod(0, other))) + "</ArrayOfCollectionMeta>");
+    }
+
+    static string Meta(string name, string lods)
+    {
+        return "<CollectionMeta><collectionName>" + name + "</collectionName><dataFileName>" + name + ".1.csData</dataFileName>"
+            + "<modelVersion>1</modelVersion><focusPosition>0,0,0</focusPosition><cameraPosition>0,0,4</cameraPosition>"
+            + "<lodAssetBundles>" + lods + "</lodAssetBundles></CollectionMeta>";
     }
 
     protected static string Lod(int level, string root)
@@ -22,11 +27,12 @@ public abstract class SessionFileTest : SessionScene
         return "<CollectionLODAsset><lodLevel>" + level + "</lodLevel><rootObjectName>" + root + "</rootObjectName></CollectionLODAsset>";
     }
 
-    /// <summary>The Player started; the collections' data file on the media host.</summary>
-    protected void StartWith(string name)
+    /// <summary>The Player started; the collections' data files on the media host.</summary>
+    protected void StartWith(params string[] names)
     {
-        WebFile("media.example/data/" + name + ".1.csData", "<CollectionDataFile><objectData>"
-            + "<CAData><defaultLabel>Heart</defaultLabel><goName>heart</goName></CAData></objectData></CollectionDataFile>");
+        foreach (string name in names)
+            WebFile("media.example/data/" + name + ".1.csData", "<CollectionDataFile><objectData>"
+                + "<CAData><defaultLabel>Heart</defaultLabel><goName>heart</goName></CAData></objectData></CollectionDataFile>");
         Scene();
     }
 }

@@ -73,6 +73,9 @@ namespace UnityEngine
 
         public Object[] LoadAllAssets(Type type) { return assets.Where(type.IsInstanceOfType).ToArray(); }
 
+        /// <summary>Frees the bundle; what was loaded from it stays (the host's registration keeps the assets for the next load).</summary>
+        public void Unload(bool unloadAllLoadedObjects) { Destroy(this); }
+
         /// <summary>The assets of that name; missing art comes out as a blank placeholder GameObject of that name.</summary>
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {

@@ -176,6 +176,14 @@ namespace PelteTo
 
 		void Update()
 		{
+			if(state == State.failed)
+			{
+				if(currentAssetStream == myCollection.collectionName)
+				{
+					currentAssetStream = "free";
+				}
+				return;
+			}
 
 			if(currentAssetStream == "free")
 			{
@@ -678,6 +686,8 @@ namespace PelteTo
 				{"Trigger", AnalyticsData.use.currentLoadTrigger.ToString() + " Session"}
 			}));
 			
+			createBundleRequest.assetBundle.Unload(false);
+
 			// Is there another?
 			currentAsset = GetQueuedAssetBundle();
 			if(currentAsset == null)
