@@ -166,7 +166,8 @@ namespace TaltaLor{
 
                 PositionAndOrientationData poData = objState.ConvertToPOData(go);
 
-                SessionManager.use.initialSession.currentState.positionAndOrientations.Add(poData);
+                if (SessionManager.use.initialSession != null)
+                    SessionManager.use.initialSession.currentState.positionAndOrientations.Add(poData);
             }
 
             if (SessionManager.use.initialSession != null) {
