@@ -51,7 +51,14 @@ public static class DataManifest
 				}
 								
 				LogManager.AddLogItem ("Seccessfully read data manifest string from file: " + fileName, "DataManifest/GetManifestFromLocalFile");
-				ReadXMLString ();
+				try {
+						ReadXMLString ();
+				} catch (Exception e) {
+						errorMessage = "Could not parse local data manifest";
+						manifestIsReady = false;
+						LogManager.AddError ("XML Parse Error: " + e.Message, "DataManifest/GetManifestFromLocalFile");
+						return false;
+				}
 				return true;
 		}
 

@@ -44,7 +44,14 @@ public static class ModelManifest
 				}
 								
 				LogManager.AddLogItem ("Seccessfully read model manifest string from file.", "GetManifestFromLocalFile/ModelManifest");
-				ReadXMLString ();
+				try {
+						ReadXMLString ();
+				} catch (Exception e) {
+						errorMessage = "Could not parse local model manifest";
+						manifestIsReady = false;
+						LogManager.AddError ("XML Parse Error: " + e.Message, "GetManifestFromLocalFile/ModelManifest");
+						return false;
+				}
 				return true;
 		}
 
