@@ -47,7 +47,7 @@ public class SlideTextTests : PresenterScene
         Run("wait 3");
         Details(slide);
 
-        Type(Input(slide, "TitleInput"), "Ann.Lee@example.org");   // an address, as issue 26 typed one
+        Type(Input(slide, "TitleInput"), "Ann.Lee@example.org");   // an address: its dots and at sign are kept
         Type(Input(slide, "TextInput"), "Look at the jaw");
         Type(Input(slide, "UrlInput"), "http://example.com/skull");
         Run("wait 1");
