@@ -1,8 +1,10 @@
-// Stand-in for the web server's form reading: the multipart/form-data bodies the program posts (DrariVoBase.GetData, the S3 form upload).
+// Stand-in for the web server's form reading: the multipart/form-data bodies the program posts (DrariVoBase.GetData, the S3 form upload) and URL-encoded ones (wwwAddNewUser).
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
 
 namespace WebService
 {
@@ -16,10 +18,16 @@ namespace WebService
 
     public static class Multipart
     {
-        /// <summary>The fields of a multipart/form-data body by name; none for any other body.</summary>
+        /// <summary>The fields of a multipart/form-data or URL-encoded body by name; none for any other body.</summary>
         public static Dictionary<string, Part> Parse(string contentType, byte[] body)
         {
             var fields = new Dictionary<string, Part>();
+            if ((contentType ?? "").StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase))
+            {
+                NameValueCollection pairs = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body));
+                foreach (string name in pairs.AllKeys) if (name != null) fields[name] = new Part { bytes = Encoding.UTF8.GetBytes(pairs[name]) };
+                return fields;
+            }
             Match b = Regex.Match(contentType ?? "", "multipart/form-data;.*boundary=\"?([^\";]+)\"?", RegexOptions.IgnoreCase);
             if (!b.Success) return fields;
             byte[] delimiter = Encoding.ASCII.GetBytes("--" + b.Groups[1].Value.Trim());

@@ -3,7 +3,7 @@
 // account service (AccountService), whose e-mails (verification links) are log lines; S3's browser-form upload and
 // multi-object delete store under FOLDER/<host>/<bucket>/; a GET of a verification link (…?action=VerifyEmail&Code=…)
 // verifies its account, any other GET serves the file FOLDER/<host>/<path> (maintenance status, manifests, session
-// files, update feed, home links, S3 objects). Anything else is 404.
+// files, update feed, home links, S3 objects), as does any other POST (a page answering a form). Anything else is 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,13 +83,13 @@ namespace WebService
                     body = buffer.ToArray();
                 }
                 Dictionary<string, Part> form = Multipart.Parse(request.ContentType, body);
+                string fields = string.Join(" ", form.Where(p => p.Key != "action").Select(p => p.Key + "=" + (Regex.IsMatch(p.Key, "Password|Token|Secret", RegexOptions.IgnoreCase) ? "***" : p.Value.text)));
                 if (form.ContainsKey("action"))
                 {
                     string action = form["action"].text;
                     string link = "http://127.0.0.1:" + port + request.Url.AbsolutePath + "?action=VerifyEmail&Code=";
                     string json = accounts.Handle(action, form.ToDictionary(p => p.Key, p => p.Value.text),
                         (email, code) => Log("e-mail to " + email + ": verify the address at " + link + code));
-                    string fields = string.Join(" ", form.Where(p => p.Key != "action").Select(p => p.Key + "=" + (Regex.IsMatch(p.Key, "Password|Token|Secret") ? "***" : p.Value.text)));
                     Log("POST " + request.Url.AbsolutePath + " action=" + action + " " + fields + " -> " + json.Substring(0, json.IndexOf(",\"Message\"", StringComparison.Ordinal) + 1) + "…}");
                     Answer(context.Response, 200, "application/json", Encoding.UTF8.GetBytes(json));
                     return;
@@ -102,6 +102,13 @@ namespace WebService
                 if (path.Length >= 2 && form.ContainsKey("key") && form.ContainsKey("file"))
                 {
                     S3Upload(context, path, form);
+                    return;
+                }
+                string page = FileAt(path);
+                if (page != null && File.Exists(page))
+                {
+                    Log("POST " + request.Url.AbsolutePath + " " + fields + " -> 200");
+                    Answer(context.Response, 200, ContentType(page), File.ReadAllBytes(page));
                     return;
                 }
                 NotFound(context, "POST");

@@ -31,7 +31,8 @@ public class PhpUserToolsTests : WebServiceTest
 
         Run("gui \"First Name\" Ana", "gui \"Last Name\" Kovač", "gui Password secret12", "frames 1", "gui Submit", "frames 3");
 
-        Assert.Contains("GET /db.example/php/addNewUser.php -> 200", requests);
+        // the details go in the request's body, not in its address
+        Assert.Contains("POST /db.example/php/addNewUser.php loginID=ana.k firstName=Ana lastName=Kovač email= password=*** -> 200", requests);
         Assert.Contains("[Log] User added", log);
     }
 

@@ -10,8 +10,8 @@ public class wwwAddNewUser : MonoBehaviour
 	
 	public void SubmitNewUser(string userID, string firstName, string lastName, string password, string email)
 	{
-		string post_url = url + "loginID=" +Escape(userID)+ "&firstName=" +Escape(firstName) + "&lastName=" +Escape(lastName)+ "&email=" +Escape(email)+ "&password=" +Escape(password);
-		WWW www = new WWW (post_url);
+		string post_data = "loginID=" +Escape(userID)+ "&firstName=" +Escape(firstName) + "&lastName=" +Escape(lastName)+ "&email=" +Escape(email)+ "&password=" +Escape(password);
+		WWW www = new WWW (url, System.Text.Encoding.UTF8.GetBytes(post_data));
 		
 		StartCoroutine (WaitForWWW(www));
 	}

@@ -26,6 +26,8 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) { }
 
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             requestUrl = url;
