@@ -73,6 +73,7 @@ public class SignInTests : WebServiceTest
         Press("Login/Fail/Back");
         SecuritySignIn("ann@school.example", "secret123", true);
         Assert.True(UserModel.use.userIsAuthorized);
+        Assert.True(UserModel.use.sessionExpiration > System.DateTime.UtcNow);   // the session's end, as the service answers it
         Assert.True(Find(Security + "/User").activeSelf);
         Assert.Equal("ann@school.example", Get<UnityEngine.UI.Text>(Security + "/User/Email").text);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(PathManager.use.userApplicationData, "userLSD.json")));

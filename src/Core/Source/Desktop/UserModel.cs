@@ -36,7 +36,7 @@ namespace VELLANEX.Security
 			this.userID = response.UserId;
 
 			this.sessionID = response.SessionId;
-			this.sessionExpiration = response.Expiration;
+			DateTime.TryParse(response.Expiration, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out this.sessionExpiration);
 			this.sessionToken = response.SessionToken;
 
 			this.firstName = response.FirstName;

@@ -10,7 +10,7 @@ namespace VELLANEX.Security
         public int UserId;
         public string SessionId;
         public string SessionToken;
-        public DateTime Expiration;
+        public string Expiration;
         public string FirstName;
         public string LastName;
         public string PhoneNumber;
