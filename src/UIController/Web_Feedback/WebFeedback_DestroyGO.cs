@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class WebFeedack_DestroyGO : MonoBehaviour
+public class WebFeedback_DestroyGO : MonoBehaviour
 {
     public void DieMotherFucker()
     {
